@@ -1,0 +1,42 @@
+using Talribex.SideScroller;
+using Talribex.Script;
+using Talribex.IO;
+using Talribex.Geometry;
+
+namespace Night {
+    public class CmdStageBank : ScriptCmd {
+        public CmdStageBank() {
+            addParamStr("保留");
+        }
+        // for edit 
+        public override Point getBoxSize() {
+            return new Point(140, 20);
+        }
+        public override void preWork(ScriptEvent se, VarTable localVT) {
+            se.beginCmd(nextCmd, localVT);
+        }
+
+        public override void work(ScriptEvent se, VarTable localVT) {
+        }
+
+        public override string getInfo() {
+            return "進入災變";
+        }
+
+
+        // 存檔
+        override public void write(BinWriter io) {
+            base.write(io);
+            byte reserve = 0;
+            io.write(reserve);
+        }
+
+        // 讀檔 
+        override public void read(BinReader io) {
+            base.read(io);
+            byte reserve;
+            io.read(out reserve);
+        }
+    }
+
+} // namespace Night

@@ -1,0 +1,61 @@
+namespace Night {
+    using UnityEngine;
+    using Talribex;
+    using Talribex.AI;
+    using Talribex.Debug;
+    using Talribex.Effect;
+    using Talribex.General2D;
+    using Talribex.ActSystem;
+    using Talribex.Geometry;
+    using Talribex.Physic;
+    using Talribex.SideScroller;
+    using Talribex.Time;
+    using TMPro;
+
+    internal class ShadowAI : AIGraph {
+        public ShadowAI() : base(SID.SHADOW) {
+            setTargetInfo(vTargetOfMonster, AIGraph.TARGET.FIRST, 3f);
+        }
+    }
+
+    //--------------------------------------------------
+    /// <summary> 巨大影子
+    /// </summary>
+    //--------------------------------------------------
+    public class Shadow : StageActObj {
+
+        // ----------------------------------------------------
+        public Shadow() {
+            defZ = 0.5f;
+            filePathName = "Character/Shadow";
+            softBlock = PhysicObj.SOFT_BLOCK.SOFT;
+            bUseInput = false;
+            bNoWriteEditor = false;
+            bNoAutoRelease = false;
+            mRecordMode = RecordMode.NORMAL;
+            // 參與物理運算層
+            this.selfCollideBit = 2;
+            this.targetCollideBit = 5;
+            // 要攻擊物件的 attribute
+            attackTargetFlag = StageObj.ATTRIBUTE.COLLIDEABLE; // 只打 Hero
+            // HP
+            queryUnitAttr(false);
+            // Fighter 攻擊組
+            queryActiveOverlapGroup();
+            queryPassiveOverlap(4);
+            // 添加 AI 工作
+            addAIGraph(new ShadowAI());
+            queryLifeBar();
+        }
+        public override void preWork(StageInfo info) {
+            base.preWork(info);
+            KeyManager keyMan = info.keyMan;
+        }
+        static int[] vBlockObjID = {SID.MINION_A, SID.HERO, SID.HEAVY_KNIGHT}; // 阻擋能通過的 Obj
+
+        public override void afterWork(StageInfo info) {
+            base.afterWork(info);
+            this.doSoftBlockX(vBlockObjID, info);
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Night
+{
+	public class HitInfo
+	{
+		public int damage;
+	}
+}

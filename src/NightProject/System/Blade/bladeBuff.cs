@@ -1,0 +1,18 @@
+using UnityEngine;
+using Talribex;
+using Talribex.Script;
+using Talribex.UnitAttrib;
+using Talribex.Stream;
+
+
+namespace Night
+{
+	public enum BLADE_SPELL {
+		FIRE=0,
+		ICE,
+		LIGHT,
+		LIGHTNING,
+		TIME,
+		MAGIC
+	}
+}

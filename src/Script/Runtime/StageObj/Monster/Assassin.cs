@@ -1,0 +1,72 @@
+using Spine;
+using Spine.Unity;
+using UnityEngine;
+using UnityEngine.Audio;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using TMPro;
+using Talribex.AI;
+using Talribex.ActSystem;
+using Talribex.Database;
+using Talribex.Effect;
+using Talribex.Game;
+using Talribex.Geometry;
+using Talribex.Input;
+using Talribex.Physic;
+using Talribex.SideScroller;
+using Talribex.SideScroller.Stage;
+using Talribex.UI.Button;
+using Talribex.Util;
+
+namespace Night
+{
+    class AssassinAI : AIGraph
+    {
+        public AssassinAI() :
+            base(SID.ASSASIN)
+        {
+            setTargetInfo(vTargetOfMonster, AIGraph.TARGET.FIRST, 3.0f);
+        }
+    }
+
+    public class Assassin : StageActObj
+    {
+        static int[] vBlockObjID = { SID.MINION_A, SID.HERO, SID.HEAVY_KNIGHT };
+
+        public Assassin()
+        {
+            defZ = 0.5f;
+            filePathName = "Character/Assassin";
+            softBlock = PhysicObj.SOFT_BLOCK.SOFT;
+
+            bUseInput = false;
+            bNoWriteEditor = false;
+            bNoAutoRelease = false;
+            mRecordMode = StageObj.RecordMode.NORMAL;
+
+            selfCollideBit = 2;
+            targetCollideBit = 5;
+            attackTargetFlag = 0x01;
+
+            queryUnitAttr(false);
+            queryActiveOverlapGroup();
+            queryPassiveOverlap(4);
+            
+            addAIGraph(new AssassinAI());
+
+            queryLifeBar();
+        }
+
+        public override void preWork(StageInfo info)
+        {
+            base.preWork(info);
+        }
+        public override void afterWork(StageInfo info)
+        {
+            base.afterWork(info);
+
+            doSoftBlockX(vBlockObjID, info);
+        }
+    }
+}

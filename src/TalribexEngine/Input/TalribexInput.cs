@@ -1,0 +1,73 @@
+using UnityEngine;
+
+namespace Talribex.Input
+{
+	public enum JKEY 
+	{
+		NULL,
+		UP_1,
+		DOWN_1,
+		LEFT_1,
+		RIGHT_1,
+		L_TRIGGER,
+		R_TRIGGER,
+		L_BUTTON,
+		R_BUTTON,
+		MENU_START,
+		A_CROSS,
+		B_CIRCLE,
+		X_SQUARE,
+		Y_TRIANBLE,
+		DPAD_UP,
+		DPAD_DOWN,
+		DPAD_LEFT,
+		DPAD_RIGHT,
+		SELECT,
+		UP_2,
+		DOWN_2,
+		LEFT_2,
+		RIGHT_2,
+		COUNT
+	};
+	public enum KEY
+	{
+		LBUTTON,
+		RBUTTON,
+		ENTER,
+		SHIFT,
+		CONTROL,
+		INSERT,
+		DELETE,
+		BACKSPACE,
+		LEFT,
+		RIGHT,
+		UP,
+		DOWN,
+		F1,
+		F2,
+		F3,
+		F4,
+		F5,
+		F6,
+		F7,
+		F8,
+		F9,
+		SPACE,
+		J_MENU,
+		ESCAPE,
+		ALPHA_1,
+		ALPHA_2,
+		ALPHA_3,
+		ALPHA_4,
+		PAGE_UP,
+		PAGE_DOWN,
+		MID_BUTTON,
+		COUNT
+	};
+	public enum KS {
+		DOWN,
+		UP,
+		PRESS,
+		RELEASE
+	};
+}

@@ -1,0 +1,7 @@
+using Talribex.Behavior;
+
+namespace Talribex.Script
+{
+	public delegate void FN_ReadScriptVM();
+	public delegate void FN_WriteScriptVM();
+}

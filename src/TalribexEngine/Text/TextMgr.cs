@@ -1,0 +1,18 @@
+using UnityEngine;
+using Talribex;
+using Talribex.Res;
+
+namespace Talribex.Text
+{
+	public enum Language {
+		TRAD_CHINESE,
+		ENGLISH,
+		JAPAN,
+		KOREAN,
+		BRAZIL_PORTUGUESE,
+		GERMAN,
+		RUSSIAN,
+		SIMP_CHINESE,
+		COUNT
+	};
+}

@@ -1,0 +1,21 @@
+using System;
+using UnityEngine;
+using BIT = System.UInt32;
+using Talribex.Render;
+using Talribex.Geometry;
+using Talribex.Debug;
+using Talribex.Stage;
+using Talribex.Animation;
+
+namespace Talribex.Physic
+{
+    public class BackupPhysic
+    {
+        public Point mPos;
+        public Point mPrePos;
+        public Point speed;
+        public BIT bit;
+        public float gravityScale = 1.0f;
+        public float minSpeedY = -60;
+    }
+}
