@@ -1,14 +1,10 @@
 using Talribex;
 using Talribex.Time;
-using Talribex.Texture;
 using Talribex.Physic;
 using Talribex.Sound;
 using Talribex.Geometry;
-using Talribex.General2D;
-using Talribex.Constraint2D;
 
 using System.Collections.Generic;
-using Talribex.RepeatAni;
 
 namespace Talribex.SideScroller {
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Pelvilix;
 using Talribex;
 using Talribex.IO;
 using Talribex.UnitAttrib;

@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using Talribex;
 using Talribex.Geometry;
 using Talribex.Time;
-using Talribex.Message;
 using Night;
 using Talribex.Editor;
 using Talribex.Sound;
-using Talribex.General2D;
 
 namespace Talribex.SideScroller {
 ////CLASS LayerMan : =============================================================

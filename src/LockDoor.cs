@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.Events;
 using Night;
-using Map2019;
 
 public class LockDoor : MonoBehaviour {
 	void Start() { }

@@ -1,10 +1,8 @@
 using Talribex;
 using Talribex.ActSystem;
-using Talribex.Collide;
 using Talribex.Effect;
 using Talribex.Geometry;
 using Talribex.IO;
-using Talribex.Map;
 using Talribex.Physic;
 using Talribex.SideScroller;
 using Talribex.Time;

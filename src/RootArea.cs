@@ -2,7 +2,6 @@ using Talribex;
 using Talribex.ActSystem;
 using Talribex.Effect;
 using Talribex.Geometry;
-using Talribex.MethodExt;
 using Talribex.SideScroller;
 using Talribex.Time;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using Talribex.Ani;
-using Talribex.Debug;
 using Talribex.Editor;
 using Talribex.Effect;
 using Talribex.Geometry;

@@ -4,11 +4,6 @@ using Talribex.Time;
 using Talribex.Geometry;
 using Talribex.SideScroller;
 using Talribex.SideScroller.StageObjComp;
-using Talribex.Action.UIManager;
-using Talribex.Action.Common;
-using Talribex.Battle.BattleSystem;
-using Talribex.Player;
-using Talribex.Action.CommonFunction;
 
 namespace Night
 {

@@ -1,15 +1,12 @@
 using Talribex;
-using Talribex.Action;
 using Talribex.ActSystem;
 using Talribex.Effect;
 using Talribex.Geometry;
 using Talribex.IO;
-using Talribex.Math.Collision2D;
 using Talribex.Physic;
 using Talribex.SideScroller;
 using Talribex.Sound;
 using Talribex.Time;
-using Talribex.UI.Sprite;
 using Night;
 using System.Xml.Serialization;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using Talribex;
-using Talribex.Action;
 using Talribex.Editor;
 using Talribex.Geometry;
 using Talribex.IO;

@@ -1,5 +1,4 @@
 using Talribex;
-using Talribex.Action;
 using Talribex.ActSystem;
 using Talribex.Editor;
 using Talribex.Geometry;
@@ -8,7 +7,6 @@ using Talribex.Physic;
 using Talribex.SideScroller;
 using Talribex.Sound;
 using Talribex.Time;
-using Talribex.UI.Sprite;
 using Night;
 using System.Xml.Serialization;
 

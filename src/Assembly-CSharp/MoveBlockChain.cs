@@ -7,12 +7,7 @@ using Talribex.Time;
 using Talribex.SideScroller;
 using Talribex.Physic;
 using Talribex.Geometry;
-using Talribex.Log;
 using Night;
-using BehaviorDesigner.Runtime;
-using BELBERENBase;
-using BELBERENEnemyBase;
-using BELBERENEnemy;
 using Rect = Talribex.Geometry.Rect;
 
 public class MoveBlockChain : MonoBehaviour {

@@ -2,8 +2,6 @@ using UnityEngine;
 using Talribex;
 using Talribex.IO;
 using Talribex.Geometry;
-using Talribex.Pattern;
-using Talribex.Interface;
 using UnityStandardAssets.ImageEffects;
 
 using Talribex.Light;

@@ -3,7 +3,6 @@ using Talribex.Time;
 using Talribex.Script;
 using Talribex.Editor;
 using Talribex.Geometry;
-using Talribex.Range;
 using Talribex.SideScroller;
 using Parse = Talribex.Script.Parse;
 

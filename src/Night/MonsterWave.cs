@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using Talribex.IO;
 using Talribex.Time;
 using Talribex.Geometry;
-using Talribex.Range;
-using Talribex.String;
 using Talribex.Editor;
 using Talribex.SideScroller;
 using Talribex.Effect;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using UnityEngine;
-using Protocol;
 
 public class ObjPool2Info
 {

@@ -1,9 +1,7 @@
 #define MOD1
 using System;
 using System.Collections.Generic;
-using Talribex.CmdPattern;
 using Talribex.Geometry;
-using Talribex.Type;
 using Talribex.Editor;
 using Talribex.IO;
 using UnityEngine;

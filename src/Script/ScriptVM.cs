@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using KeepContinue;
 using UnityEngine;
 using Talribex.IO;
 using Talribex.SideScroller;

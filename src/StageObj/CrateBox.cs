@@ -1,14 +1,11 @@
-using Talribex.Collision;
 using Talribex.Geometry;
 using Talribex.AI;
 using Talribex.ActSystem;
 using Talribex.Overlap;
 using Talribex.SideScroller;
-using Talribex.Utility;
 using Talribex.Physic;
 using Talribex.IO;
 using Talribex.Editor;
-using Talribex.Animation;
 
 namespace Night
 {

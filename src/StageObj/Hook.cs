@@ -1,24 +1,15 @@
 using UnityEngine;
-using Talribex.Collision;
 using Talribex.Geometry;
 using Talribex.ActSystem;
 using Talribex.IO;
 using Talribex.SideScroller;
 using Talribex.Overlap;
-using Talribex.Animation;
 using Talribex.Editor;
-using Talribex.Utility;
 using Talribex.Render;
-using Talribex.Pool;
-using Talribex.Debug;
 using Talribex.UnitAttrib;
 using Talribex.AI;
 using Talribex.Physic;
-using Talribex.Statistics;
 using Talribex.Item;
-using Talribex.Battle;
-using Talribex.Application;
-using Talribex.Asset;
 
 namespace Night
 {

@@ -3,16 +3,12 @@ using Talribex.Time;
 using Talribex.Item;
 using Talribex.SideScroller;
 using Talribex.Effect;
-using Talribex.Debug;
 using Talribex.Geometry;
 using Talribex.ActSystem;
 using Talribex.UnitAttrib;
 using Talribex.AI;
 using Talribex.Physic;
-using Talribex.Statistics;
-using Talribex.Battle;
 using Talribex.Overlap;
-using Talribex.Movement;
 using UnityEngine;
 
 namespace Night

@@ -1,4 +1,3 @@
-using Talribex.Animator;
 using Talribex.Geometry;
 using Talribex.SideScroller;
 using Talribex.Time;

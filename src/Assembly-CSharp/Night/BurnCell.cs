@@ -1,10 +1,8 @@
 using UnityEngine;
-using Talribex.DataStructure;
 using Talribex.Time;
 using Talribex.Geometry;
 using Talribex.Effect;
 using Talribex.AI;
-using Talribex.Resource;
 
 namespace Night
 {

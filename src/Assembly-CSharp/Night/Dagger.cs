@@ -4,7 +4,6 @@ using Talribex.Geometry;
 using Talribex.Time;
 using Talribex.SideScroller;
 using Talribex.Effect;
-using Talribex.Resource;
 
 namespace Night
 {

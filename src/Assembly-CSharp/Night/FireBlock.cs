@@ -1,6 +1,5 @@
 using UnityEngine;
 using Talribex.Sound;
-using Talribex.Resource;
 using Talribex.IO;
 using Talribex.Geometry;
 using Talribex.Physic;

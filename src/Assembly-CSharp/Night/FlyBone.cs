@@ -4,7 +4,6 @@ using Talribex.ActSystem;
 using Talribex.SideScroller;
 using Talribex.Physic;
 using Talribex.Time;
-using Talribex.DataStructure;
 
 namespace Night
 {

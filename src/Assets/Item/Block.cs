@@ -1,21 +1,11 @@
 using UnityEngine;
-using Talribex.Player;
-using Talribex.Loader;
-using Talribex.EventSystem;
 using Talribex.Time;
 using Talribex.IO;
-using Talribex.Util;
-using Boomlagoon.JSON;
-using Talribex.Interface;
 using Talribex.Geometry;
-using Talribex.Network;
 using Talribex.Effect;
-using Talribex.Action;
-using Talribex.UI;
 using Talribex.SideScroller;
 using Talribex.Physic;
 using Talribex.ActSystem;
-using Talribex.Interface.Scroller;
 using Talribex.Editor;
 
 namespace Night

@@ -5,7 +5,6 @@ using Talribex.Script;
 using Talribex.Geometry;
 using Talribex.Editor;
 using Talribex.IO;
-using Talribex.Obj;
 
 namespace Night
 {

@@ -4,7 +4,6 @@ using Talribex.GUI;
 using Talribex.Geometry;
 using Talribex.ActSystem;
 using Talribex.UnitAttrib;
-using Talribex.Map.Physic;
 using Talribex.Item;
 using Talribex.Effect;
 using Talribex.Text;

@@ -2,14 +2,10 @@ using Talribex.Sound;
 using Talribex.Script;
 using Talribex.Effect;
 using Talribex.SideScroller;
-using Parameters;
-using Talribex.Resource;
-using Talribex.Info;
 using Talribex.IO;
 using Talribex;
 using Talribex.Geometry;
 using Talribex.Time;
-using Talribex.Map;
 using Talribex.Item;
 using UnityEngine;
 

@@ -1,10 +1,6 @@
 using UnityEngine;
 using System;
 
-using Talribex.Graphics;
-using Talribex.System;
-using Talribex.Util;
-using Talribex.Physics;
 using Talribex.SideScroller;
 using Talribex.ActSystem;
 

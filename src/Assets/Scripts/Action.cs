@@ -1,6 +1,4 @@
 using Talribex.Editor;
-using Talribex.Graphics;
-using Talribex.Util;
 using UnityEngine;
 
 using Talribex.IO;

@@ -11,10 +11,8 @@ using System;
 using Talribex.AI;
 using Talribex;
 using Talribex.Effect;
-using Talribex.Camera;
 using Talribex.Sound;
 using UnityEngine;
-using Talribex.Statistics;
 using Steamworks;
 
 namespace Night

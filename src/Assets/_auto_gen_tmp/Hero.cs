@@ -1,16 +1,10 @@
 using Talribex.ActSystem;
-using Talribex.Audio;
-using Talribex.Collision;
-using Talribex.ComponentSystem;
 using Talribex.Effect;
-using Talribex.GameScript;
 using Talribex.Item;
 using Talribex.Light;
-using Talribex.Math;
 using Talribex.SideScroller;
 using Talribex.Time;
 using Talribex.UnitAttrib;
-using Talribex.Universal;
 using System.Collections.Generic;
 using UnityEngine;
 using XftWeapon;

@@ -4,7 +4,6 @@ using Talribex.SideScroller;
 using Talribex.Geometry;
 using Talribex.ActSystem;
 using Talribex.Input;
-using Talribex.Common;
 
 
 namespace Night

@@ -1,7 +1,5 @@
 using UnityEngine;
 using Talribex.SideScroller;
-using Talribex.Gesture;
-using Talribex.Resource;
 using Talribex.Sound;
 using Talribex.Geometry;
 using Talribex.AI;

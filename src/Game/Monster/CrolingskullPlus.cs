@@ -1,7 +1,6 @@
 using Talribex.AI;
 using Talribex.SideScroller;
 using Talribex.Effect;
-using Talribex.Gesture;
 using Talribex.Script;
 using Talribex.Geometry;
 using Talribex.Sound;

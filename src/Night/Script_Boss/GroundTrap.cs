@@ -6,7 +6,6 @@ using Talribex.Geometry;
 using Talribex.Physic;
 using Talribex.SideScroller;
 using Talribex.Effect;
-using GameLib;
 using Talribex.Time;
 
 namespace Night

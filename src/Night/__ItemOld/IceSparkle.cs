@@ -2,7 +2,6 @@ using UnityEngine;
 
 using Talribex;
 using Talribex.ActSystem;
-using Talribex.Anim;
 using Talribex.Geometry;
 using Talribex.Physic;
 using Talribex.SideScroller;

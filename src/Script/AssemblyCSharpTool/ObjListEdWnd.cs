@@ -2,13 +2,10 @@ using System;
 using System.Collections.Generic;
 
 using Talribex.Geometry;
-using Talribex.Math;
 using Talribex.Input;
-using Talribex.Log;
 using Talribex.Render;
 using Talribex.GUI;
 using Talribex.SideScroller;
-using Talribex.Iff;
 using UnityEngine;
 using TMPro;
 using Rect = Talribex.Geometry.Rect;

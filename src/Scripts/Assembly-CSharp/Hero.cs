@@ -1,18 +1,12 @@
 using Talribex;
-using Talribex.Animation2D;
-using Talribex.Attrib;
 using Talribex.Editor;
 using Talribex.Effect;
 using Talribex.Geometry;
 using Talribex.IO;
-using Talribex.Sfx2D;
 using Talribex.SideScroller.Attrib;
 using Talribex.SideScroller.Stage;
 using Talribex.UnitAttrib;
-using Talribex.Util;
-using Talribex.Util.Cmp;
 using Night.ToadRacing;
-using RacingMode;
 
 namespace Night
 {

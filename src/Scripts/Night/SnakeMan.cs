@@ -1,11 +1,9 @@
 using System;
 using Talribex.SideScroller;
-using Talribex.Animation;
 using UnityEngine;
 using Talribex.Geometry;
 using Talribex.Effect;
 using Talribex.ActSystem;
-using Talribex.Grid;
 using Talribex.AI;
 using Talribex.Physic;
 

@@ -1,6 +1,5 @@
 using System;
 using Talribex.SideScroller;
-using Talribex.Animation;
 using UnityEngine;
 using Talribex.Geometry;
 using Talribex.Effect;

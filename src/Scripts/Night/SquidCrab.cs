@@ -1,5 +1,4 @@
 using Talribex.SideScroller;
-using Talribex.Animation;
 using UnityEngine;
 using Talribex.Geometry;
 using Talribex.Effect;

@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Talribex.Resource;
 using Talribex.Geometry;
 using Talribex.Ani;
 using Talribex.Time;
-using Talribex.CmdPattern;
 
 
 namespace Night

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Talribex.Resource;
 using Talribex.Ani;
 using Talribex.Time;
-using Talribex.CmdPattern;
 using Talribex.Geometry;
 using Talribex.Overlap;
 using Talribex.SideScroller;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Talribex.AI;
-using Talribex.Resource;
 using Talribex.Script;
 namespace Night
 {

@@ -1,6 +1,5 @@
 using Talribex.Editor;
 using Talribex.IO;
-using Talribex.Net;
 using System;
 using UnityEngine;
 

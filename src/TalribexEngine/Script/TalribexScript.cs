@@ -1,4 +1,3 @@
-using Talribex.Behavior;
 
 namespace Talribex.Script
 {

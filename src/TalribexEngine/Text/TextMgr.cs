@@ -1,6 +1,5 @@
 using UnityEngine;
 using Talribex;
-using Talribex.Res;
 
 namespace Talribex.Text
 {

@@ -1,7 +1,3 @@
-using Talribex.Behavior;
-using Talribex.Dat;
-using Talribex.Graphic;
-using Talribex.Res;
 
 
 namespace Talribex.UnitAttrib

@@ -1,14 +1,10 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using Talribex.TypeExt;
 using Talribex.SideScroller;
 using Talribex.Geometry;
-using Talribex.Collide;
-using Talribex.SideScroll;
 using Talribex.Time;
 using Talribex.Render;
-using Talribex.Combat;
 using Talribex.Effect;
 using Talribex.ActSystem;
 using Talribex.Physic;

@@ -1,14 +1,10 @@
 using UnityEngine;
 
 using Talribex.Geometry;
-using Talribex.TypeExt;
 using Talribex.Time;
 using Talribex.Render;
-using Talribex.Collide;
 using Talribex.ActSystem;
 using Talribex.SideScroller;
-using Talribex.SideScroll;
-using Talribex.Combat;
 using Talribex.Effect;
 using Talribex.IO;
 using Rect = Talribex.Geometry.Rect;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Talribex.IO;
 using Talribex.Geometry;
-using Talribex.Debug;
 using Rect = Talribex.Geometry.Rect;
 
 namespace Talribex.Physic

@@ -2,11 +2,9 @@ using System.Collections.Generic;
 using System;
 using BIT = System.UInt32;
 using Talribex.Render;
-using Talribex.Animation;
 using Talribex.Geometry;
 using Talribex.IO;
 using UnityEngine;
-using Talribex.Debug;
 using Rect = Talribex.Geometry.Rect;
 
 namespace Talribex.Physic

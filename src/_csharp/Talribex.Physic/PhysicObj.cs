@@ -3,9 +3,6 @@ using UnityEngine;
 using BIT = System.UInt32;
 using Talribex.Render;
 using Talribex.Geometry;
-using Talribex.Debug;
-using Talribex.Stage;
-using Talribex.Animation;
 
 namespace Talribex.Physic
 {

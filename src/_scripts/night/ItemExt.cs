@@ -2,8 +2,6 @@ using UnityEngine;
 
 using Talribex;
 using Talribex.IO;
-using Talribex.XLSTable;
-using Talribex.Buff.Effect;
 
 namespace Night
 {

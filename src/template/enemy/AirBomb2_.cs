@@ -1,22 +1,13 @@
 using UnityEngine;
-using Talribex.Animation;
-using Talribex.Skill;
-using Talribex.FSM;
-using Talribex.Utility;
-using Talribex.Game;
-using Talribex.Manager;
 using Talribex.SideScroller;
 using Talribex.Time;
 using Talribex.Geometry;
 using Talribex.IO;
 using Talribex.Effect;
-using talribex.Singleton;
 
 using ComboMap = System.Collections.Generic.Dictionary<string, int>;
 using Talribex.UnitAttrib;
-using Talribex.SoundLine;
 using Talribex.Ani;
-using Talribex.FrameSystem;
 
 namespace Night
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Night;
 using Talribex.Geometry;
-using Talribex.Util;
 using Talribex.SideScroller;
 using Talribex.Time;
 using Rect = Talribex.Geometry.Rect;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Talribex.GUI;
 using Talribex.Text;
-using Talribex.Scene;
 using TMPro;
 using Talribex.SideScroller;
 using Talribex.Item;

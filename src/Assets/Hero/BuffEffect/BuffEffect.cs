@@ -1,6 +1,5 @@
 using Talribex.Effect;
 using Talribex.Time;
-using Talribex.Util;
 using Talribex.SideScroller;
 using Talribex.AI;
 

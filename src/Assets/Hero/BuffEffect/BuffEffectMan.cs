@@ -1,5 +1,4 @@
 using Talribex.SideScroller;
-using Talribex.TalribexUtil;
 
 namespace Night
 {

@@ -1,5 +1,4 @@
 using Talribex.ActSystem;
-using Talribex.ColiGroup;
 using Talribex.Geometry;
 using Talribex.Overlap;
 using Talribex.SideScroller;

@@ -4,7 +4,6 @@ using Talribex.Script;
 using Talribex.Geometry;
 using Talribex.Editor;
 using Talribex.IO;
-using Talribex.Obj;
 
 namespace Night {
 	public class CmdAchievement : Talribex.Script.ScriptCmd

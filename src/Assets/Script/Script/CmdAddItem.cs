@@ -6,7 +6,6 @@ using Talribex.Script;
 using Talribex.Geometry;
 using Talribex.Editor;
 using Talribex.IO;
-using Talribex.Obj;
 
 namespace Night
 {

@@ -5,8 +5,6 @@ using Talribex.Script;
 using Talribex.Geometry;
 using Talribex.Editor;
 using Talribex.IO;
-using Talribex.Array;
-using Talribex.Obj;
 
 namespace Night {
 	public class CmdAddMoney : Talribex.Script.ScriptCmd

@@ -6,7 +6,6 @@ using Talribex.SideScroller;
 using Talribex.Script;
 using Talribex.Editor;
 using Talribex.IO;
-using Talribex.Obj;
 
 namespace Night
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Talribex;
 using Talribex.IO;
-using Talribex.Obj;
 using Talribex.Editor;
 using Talribex.Geometry;
 using Talribex.SideScroller;

@@ -1,7 +1,5 @@
 using Talribex.SideScroller;
 using Talribex.ActSystem;
-using Talribex.Animation;
-using Talribex.Graphics;
 using Talribex.Geometry;
 using Talribex.Time;
 using Talribex.Physic;

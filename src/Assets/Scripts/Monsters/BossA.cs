@@ -1,11 +1,8 @@
 using Talribex.SideScroller;
 using Talribex.ActSystem;
-using Talribex.Animation;
-using Talribex.Graphics;
 using Talribex.Geometry;
 using Talribex.Time;
 using Talribex.Physic;
-using Talribex.Augment;
 using Talribex.Effect;
 using Talribex.AI;
 

@@ -1,13 +1,10 @@
 using UnityEngine;
 using System;
 using Talribex.SideScroller;
-using Talribex.Util;
 using Talribex.Geometry;
 using Talribex.Item;
 using Talribex.Time;
-using Talribex.Btn;
 using Talribex.Effect;
-using Talribex.Map;
 
 namespace Night {
     public class ItemSpell427 : ItemSpell {

@@ -1,14 +1,11 @@
 using UnityEngine;
 using System;
 using Talribex.SideScroller;
-using Talribex.Util;
 using Talribex.Effect;
 using Talribex.Geometry;
 using Talribex.ActSystem;
 using Talribex.Time;
-using Talribex.Controller;
 using Talribex.Item;
-using Talribex.Map;
 
 namespace Night {
     public class MiniCrow : ExtObj {

@@ -1,16 +1,13 @@
 using UnityEngine;
 using Talribex.Geometry;
 using Talribex.IO;
-using Talribex.Math;
 using Talribex.SideScroller;
 using Talribex.Script;
 using Talribex.Time;
-using Talribex.Util;
 using Talribex.Editor;
 using Talribex.Render;
 using Talribex.Effect;
 using Talribex.Sound;
-using Talribex.UI;
 
 namespace Night
 {

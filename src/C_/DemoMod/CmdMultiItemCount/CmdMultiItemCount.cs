@@ -1,10 +1,8 @@
 using UnityEngine;
 using Talribex.Geometry;
 using Talribex.IO;
-using Talribex.Math;
 using Talribex.SideScroller;
 using Talribex.Script;
-using Talribex.Util;
 namespace Night
 {
     public class CmdMultiItemCount : ScriptCmd

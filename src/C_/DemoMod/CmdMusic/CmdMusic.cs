@@ -1,12 +1,10 @@
 using UnityEngine;
 using Talribex.Geometry;
 using Talribex.IO;
-using Talribex.Math;
 using Talribex.SideScroller;
 using Talribex.Sound;
 using Talribex.Script;
 using Talribex.Time;
-using Talribex.Util;
 using Talribex.Editor;
 using Talribex.Render;
 using Talribex.Effect;

@@ -3,7 +3,6 @@ using Talribex.IO;
 using Talribex.Editor;
 using Talribex.Sound;
 using Talribex.Geometry;
-using Talribex.Object;
 using Talribex.Time;
 
 namespace Talribex.SideScroller

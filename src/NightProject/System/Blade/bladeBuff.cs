@@ -2,7 +2,6 @@ using UnityEngine;
 using Talribex;
 using Talribex.Script;
 using Talribex.UnitAttrib;
-using Talribex.Stream;
 
 
 namespace Night

@@ -1,7 +1,6 @@
 using Talribex.SideScroller;
 using Talribex.Effect;
 using Talribex.Geometry;
-using Talribex.Resource;
 using UnityEngine;
 namespace Night
 {

@@ -1,6 +1,5 @@
 using Talribex.ActSystem;
 using Talribex.Physic;
-using Talribex.Resource;
 using Talribex.SideScroller;
 using Talribex.Sound;
 using UnityEngine;

@@ -3,7 +3,6 @@ using Talribex.ActSystem.SpineExtention;
 using Talribex.Effect;
 using Talribex.Geometry;
 using Talribex.Physic;
-using Talribex.Resource;
 using Talribex.SideScroller;
 using Talribex.SideScroller.Editor;
 using Talribex.Time;

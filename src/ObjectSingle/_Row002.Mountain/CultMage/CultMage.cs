@@ -3,7 +3,6 @@ using Talribex.AI;
 using Talribex.Effect;
 using Talribex.Geometry;
 using Talribex.Physic;
-using Talribex.Resource;
 using Talribex.SideScroller;
 using Talribex.Sound;
 using UnityEngine;

@@ -2,7 +2,6 @@ using UnityEngine;
 using Talribex.AI;
 using System.Collections.Generic;
 using Talribex.Geometry;
-using Talribex.Resource;
 using Talribex.Script;
 using Talribex.Time;
 using Talribex.SideScroller;

@@ -1,10 +1,8 @@
 using Talribex.ActSystem;
-using Talribex.Action;
 using Talribex.Geometry;
 using Talribex.Input;
 using Talribex.IO;
 using Talribex.Item;
-using Talribex.Timer;
 
 namespace Night {
 public class AE_Key : Talribex.ActSystem.AE_Key {

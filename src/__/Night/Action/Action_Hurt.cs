@@ -3,9 +3,6 @@ using Talribex.Editor;
 using Talribex.Geometry;
 using Talribex.IO;
 using Talribex.ActSystem ;
-using Talribex.Char;
-using Talribex.Actor;
-using Talribex.StageObj;
 
 namespace Talribex.ActSystem
 {

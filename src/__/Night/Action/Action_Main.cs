@@ -1,16 +1,11 @@
 using UnityEngine;
-using Talribex.Type;
 using Talribex.Input;
 using Talribex.IO;
 using Talribex.SideScroller;
 using System.Collections.Generic;
 using Talribex.Editor;
-using Talribex.Sys;
-using Talribex.Octopus.HexMark.Instance;
 using Talribex.Geometry;
-using Talribex.Display;
 using Talribex.Overlap;
-using Talribex.StageObj;
 
 namespace Talribex.ActSystem
 {

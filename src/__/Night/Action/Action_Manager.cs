@@ -2,9 +2,7 @@ using UnityEngine;
 using System;
 using Talribex.IO;
 using Talribex.SideScroller;
-using Talribex.Octopus.HexMark.Instance;
 using Talribex.Editor;
-using Talribex.Sys;
 
 namespace Talribex.ActSystem
 {

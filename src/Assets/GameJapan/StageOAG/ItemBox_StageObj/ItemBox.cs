@@ -1,6 +1,5 @@
 using Talribex.Item;
 using Talribex.Physic;
-using Talribex.RPGSystem;
 using Talribex.SideScroller;
 using Talribex.Geometry;
 using Talribex.Time;
@@ -8,10 +7,6 @@ using Talribex.IO;
 using Talribex.Effect;
 using Talribex.AI;
 using Talribex.ActSystem;
-using Talribex.Resource;
-using Talribex.Property;
-using Talribex.Skill;
-using Talribex.WND;
 using Talribex.Editor;
 
 namespace Night

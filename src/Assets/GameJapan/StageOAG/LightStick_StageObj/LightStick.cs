@@ -3,12 +3,9 @@ using Talribex.Overlap;
 using Talribex.ActSystem;
 using Talribex.Geometry;
 using Talribex.Time;
-using Talribex.Skill;
 using Talribex.Effect;
-using Talribex.Space;
 using Talribex.Physic;
 using Talribex.Item;
-using Talribex.Resource;
 
 namespace Night
 {

@@ -1,11 +1,9 @@
 using Talribex.SideScroller;
-using Talribex.RPGSystem;
 using Talribex.Time;
 
 using Talribex.Physic;
 using Talribex.ActSystem;
 using Talribex.Overlap;
-using Talribex.Skill;
 using Talribex.Effect;
 
 using UnityEngine;

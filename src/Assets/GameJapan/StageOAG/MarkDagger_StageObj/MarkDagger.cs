@@ -2,14 +2,11 @@ using UnityEngine;
 
 using Talribex.SideScroller;
 using Talribex.Overlap;
-using Talribex.Skill;
 using Talribex.Physic;
 using Talribex.Time;
 using Talribex.Effect;
-using Talribex.Animation;
 using Talribex.Geometry;
 using System.Collections.Generic;
-using Talribex.Resource;
 
 namespace Night
 {

@@ -3,9 +3,6 @@ using UnityEngine;
 using Talribex;
 using Talribex.Geometry;
 using Talribex.Render;
-using Talribex.Misc;
-using Talribex.Network;
-using Talribex.Task;
 using Talribex.GUI;
 
 namespace Talribex.GUI

@@ -3,10 +3,7 @@ using System;
 using Talribex.Sound;
 using Talribex.Effect;
 using Night;
-using Talribex.Platform;
-using Talribex.SaveData;
 using Talribex.IO;
-using FishingEngineV2;
 using Talribex.Geometry;
 using Rect = Talribex.Geometry.Rect;
 

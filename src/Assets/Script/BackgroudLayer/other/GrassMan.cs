@@ -1,12 +1,9 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Talribex.IO;
-using Talribex.Gui;
 using Talribex.Sound;
 using Talribex.Effect;
 using Night;
-using Talribex.Platform;
-using Talribex.SaveData;
 using Talribex.Geometry;
 using Rect = Talribex.Geometry.Rect;
 

@@ -2,9 +2,7 @@ namespace Night {
     using UnityEngine;
     using Talribex;
     using Talribex.AI;
-    using Talribex.Debug;
     using Talribex.Effect;
-    using Talribex.General2D;
     using Talribex.ActSystem;
     using Talribex.Geometry;
     using Talribex.Physic;

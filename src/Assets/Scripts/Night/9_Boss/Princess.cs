@@ -5,9 +5,7 @@ using Talribex.Physic;
 using Talribex.Script;
 using Talribex.ActSystem;
 using Talribex.Geometry;
-using Talribex.SpriteAct;
 using Talribex.SideScroller;
-using Talribex.FSM;
 using Talribex.Sound;
 
 

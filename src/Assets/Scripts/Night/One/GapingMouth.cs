@@ -1,13 +1,10 @@
 using Night;
-using Talribex.Augment;
 using Talribex.Geometry;
 using Talribex.Sound;
 using Talribex.Time;
-using Talribex.Unity.Geometry;
 using Talribex.ActSystem;
 using UnityEngine;
 using Talribex.Script;
-using Talribex.Unity.Tool;
 using Talribex.SideScroller;
 using Talribex.Physic;
 

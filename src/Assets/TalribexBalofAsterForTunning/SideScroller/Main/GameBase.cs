@@ -6,15 +6,9 @@ using Talribex.Ani;
 using Talribex.AI;
 using Talribex.Input;
 using Talribex.Item;
-using Talribex.OIScreen;
-using Talribex.SG;
 using Talribex.SideScroller;
-using Talribex.Wavefront;
 using Talribex.GUI;
 using Talribex.UnitAttrib;
-using Talribex.Physix;
-using Talribex.AudioSys;
-using Talribex.Unity3D;
 using Talribex.Overlap;
 namespace Night
 {

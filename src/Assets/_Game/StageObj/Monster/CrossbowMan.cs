@@ -3,11 +3,8 @@ using Talribex.SideScroller;
 using Talribex.ActSystem;
 using Talribex.Editor;
 using Talribex.IO;
-using Talribex.Loader;
 using Talribex.Geometry;
-using Talribex.Renderer;
 using Talribex.Effect;
-using Talribex.Util;
 using UnityEngine;
 
 namespace Night

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Talribex;
 using Talribex.ActSystem;
-using Talribex.Anim;
 using Talribex.Effect;
 using Talribex.Geometry;
 using Talribex.SideScroller;

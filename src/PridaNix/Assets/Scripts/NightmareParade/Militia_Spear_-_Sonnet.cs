@@ -4,11 +4,7 @@ using UnityEngine.UI;
 
 using Talribex;
 using Talribex.AI;
-using Talribex.Math;
-using Talribex.Video;
-using Talribex.Encoding;
 using Talribex.Physic;
-using Talribex.Network;
 using Talribex.SideScroller;
 
 using Spine;

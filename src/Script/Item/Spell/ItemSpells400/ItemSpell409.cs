@@ -2,18 +2,11 @@ using Talribex.Geometry;
 using Talribex.ActSystem;
 using Talribex.SideScroller;
 using Talribex.Item;
-using Talribex.Collision;
 
 using Talribex.Effect;
-using Talribex.Network;
 using Night.KnowID;
 
 using Talribex.Time;
-using Talribex.BinaryTable;
-using Talribex.Error;
-using Talribex.Math;
-using Talribex.Res;
-using Talribex.Utility;
 
 
 

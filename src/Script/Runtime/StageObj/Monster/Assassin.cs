@@ -8,16 +8,12 @@ using UnityEngine.UI;
 using TMPro;
 using Talribex.AI;
 using Talribex.ActSystem;
-using Talribex.Database;
 using Talribex.Effect;
-using Talribex.Game;
 using Talribex.Geometry;
 using Talribex.Input;
 using Talribex.Physic;
 using Talribex.SideScroller;
 using Talribex.SideScroller.Stage;
-using Talribex.UI.Button;
-using Talribex.Util;
 
 namespace Night
 {

@@ -8,17 +8,13 @@ using UnityEngine.UI;
 using TMPro;
 using Talribex.AI;
 using Talribex.ActSystem;
-using Talribex.Database;
 using Talribex.Effect;
-using Talribex.Game;
 using Talribex.Geometry;
 using Talribex.Input;
 using Talribex.Physic;
 using Talribex.SideScroller;
 using Talribex.SideScroller.Stage;
 using Talribex.Time;
-using Talribex.UI.Button;
-using Talribex.Util;
 using Rect = Talribex.Geometry.Rect;
 
 namespace Night

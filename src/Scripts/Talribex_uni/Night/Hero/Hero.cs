@@ -1,18 +1,13 @@
 using System;
 using UnityEngine;
 using Entry;
-using Holoville.HOTween.Core;
-using Talribex.Privilegeless;
 using Talribex.Geometry;
 using Talribex.Item;
 using Talribex.Input.UnityInput;
 using Talribex.SideScroller;
 using Talribex.Physic;
 using Talribex.Effect;
-using Talribex.Random;
-using Talribex.CoroutineEx;
 using TMPro;
-using Talribex.World.Fame;
 
 namespace Night {
     public partial class Hero : StageActObj {

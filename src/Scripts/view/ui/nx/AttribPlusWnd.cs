@@ -1,5 +1,4 @@
 using Talribex.Text;
-using Talribex.Util;
 using TMPro;
 using UnityEngine;
 

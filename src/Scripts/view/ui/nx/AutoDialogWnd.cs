@@ -6,7 +6,6 @@ using Talribex.Geometry;
 
 using UnityEngine.UI;
 using TMPro;
-using Talribex.Util;
 
 namespace Night
 {

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using Talribex.Editor;
 using Talribex.IO;
-using Talribex.Type;
 
 namespace Talribex.ActSystem
 {

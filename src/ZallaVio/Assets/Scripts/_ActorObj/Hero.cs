@@ -8,7 +8,6 @@ namespace Night
     using Talribex.Geometry;
     using Talribex.Physic;
     using Talribex.Item;
-    using Talribex.Struct;
 
     public partial class Hero : StageActObj
     {

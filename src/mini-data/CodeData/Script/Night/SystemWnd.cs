@@ -4,7 +4,6 @@ using Talribex.Geometry;
 using Talribex.GUI;
 using Talribex.SideScroller;
 using Talribex.SideScroller.Game;
-using Talribex.UI;
 using UnityEngine;
 
 namespace Night

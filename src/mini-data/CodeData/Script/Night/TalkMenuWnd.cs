@@ -5,7 +5,6 @@ using Talribex.SideScroller;
 using Talribex.SideScroller.Game;
 using Talribex.SideScroller.UI;
 using Talribex.Time;
-using Talribex.UI;
 using UnityEngine;
 using Night;
 

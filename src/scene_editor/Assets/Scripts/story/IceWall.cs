@@ -3,7 +3,6 @@ using Talribex;
 using Talribex.Geometry;
 using Talribex.ActSystem;
 using Talribex.Time;
-using Talribex.SpineSystem;
 
 using Talribex.Effect;
 using Rect = Talribex.Geometry.Rect;

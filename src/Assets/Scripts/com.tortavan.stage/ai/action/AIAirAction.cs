@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Talribex.AI;
 using Talribex.Geometry;
-using RPGCore;
 
 namespace Night
 {

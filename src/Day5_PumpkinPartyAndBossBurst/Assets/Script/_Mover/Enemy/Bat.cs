@@ -1,6 +1,4 @@
 namespace Night {
-using Talribex.UnityExt;
-using Talribex.Util;
 using Talribex.Time;
 using Talribex.AI;
 using Talribex.SideScroller;

@@ -9,7 +9,6 @@ namespace Night {
 	using Debug = UnityEngine.Debug;
 	using System.Collections.Generic;
 	using Spine;
-	using Talribex.Resource;
 	using Talribex.Effect;
 	using Talribex.AI;
 	

@@ -10,7 +10,6 @@ namespace Night {
 	using Rect = Talribex.Geometry.Rect;
 	using Talribex.Effect;
 	using Talribex.Sound;
-	using Talribex.Resource;
 	using Talribex.AI;
 	
 	internal class BlackDitchAI : AIGraph {

@@ -1,7 +1,6 @@
 using Talribex.Effect;
 using Talribex.Geometry;
 using Talribex.SideScroller;
-using Talribex.Math;
 using Talribex.Time;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using Talribex.Math;
 using Talribex.SideScroller;
 using Talribex.Geometry;
 using Talribex.ActSystem;

@@ -4,8 +4,6 @@ using Talribex;
 using System.Collections.Generic;
 using Talribex.Geometry;
 using Talribex.Render;
-using Talribex.Misc;
-using Talribex.Task;
 using Talribex.GUI;
 
 namespace Talribex.GUI

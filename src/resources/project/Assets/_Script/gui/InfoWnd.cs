@@ -1,10 +1,8 @@
 using System;
 using UnityEngine;
 using Talribex;
-using Talribex.Exception;
 using Talribex.Geometry;
 using Talribex.GUI;
-using Talribex.Stat;
 using Talribex.Text;
 using Talribex.Time;
 

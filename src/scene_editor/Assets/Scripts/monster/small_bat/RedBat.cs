@@ -4,7 +4,6 @@ using SID_PARAM = ActiveObjectParam.SID_INFO_PARAM_ENUM;
 using Talribex.Geometry;
 using Talribex.Time;
 using Talribex.AI;
-using Talribex.Camera;
 using Talribex.Physic;
 using Talribex.SideScroller;
 using Talribex.ActSystem;

@@ -2,19 +2,10 @@ using UnityEngine;
 using Talribex.ActSystem;
 using Talribex.Geometry;
 using Talribex.SideScroller;
-using Talribex.SideHuman;
 using Talribex.Physic;
-using Talribex.Distortion;
-using Talribex.Extension;
 using Talribex.Effect;
 using Talribex.Time;
 using Talribex.AI;
-using Talribex.Obj;
-using Talribex.Map;
-using Talribex.Mode;
-using Talribex.Util;
-using Talribex.Json;
-using LitJson;
 
 
 namespace Night

@@ -2,7 +2,6 @@ using UnityEngine;
 using Talribex.ActSystem;
 using Talribex.Geometry;
 using Talribex.SideScroller;
-using Talribex.SideHuman;
 using Talribex.Physic;
 using Talribex.Effect;
 using Talribex.Time;

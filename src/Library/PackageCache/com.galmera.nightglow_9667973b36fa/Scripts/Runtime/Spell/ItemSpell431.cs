@@ -5,9 +5,7 @@ using Talribex.Effect;
 using Talribex.Geometry;
 using Talribex.ActSystem;
 using Talribex.Time;
-using Talribex.UI;
 using Talribex.Script;
-using Talribex.Util;
 using Talribex.Item;
 using Talribex.Input;
 

@@ -9,7 +9,6 @@ using Talribex.Effect;
 using Talribex.Editor;
 using Talribex.Physic;
 using Talribex.Ani;
-using Talribex.TalribexEditor;
 using Talribex.Sound;
 
 namespace Night{

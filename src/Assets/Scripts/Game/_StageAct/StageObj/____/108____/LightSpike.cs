@@ -1,4 +1,3 @@
-using FMODUnity;
 using Talribex.ActSystem;
 using Talribex.AI;
 using Talribex.Geometry;
