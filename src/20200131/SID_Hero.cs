@@ -3,7 +3,6 @@ using Talribex.Effect;
 using Talribex.Time;
 using Talribex.Geometry;
 using Talribex.SideScroller;
-using Talribex.SideScroller.StageObjComp;
 
 namespace Night
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 using Talribex.IO;
 using Talribex.Ani;
 using Talribex.Time;
-using Talribex.Time.Event;
 using Talribex.SideScroller;
 using Night;
 using Talribex.Editor;

@@ -7,7 +7,6 @@ using Talribex.Ani;
 using Talribex.Geometry;
 using Talribex.Render;
 using Talribex.Time;
-using Talribex.Time.Event;
 using Talribex.Effect;
 using Talribex.Input;
 using Talribex.ActSystem;

@@ -3,8 +3,6 @@ using Talribex.Editor;
 using Talribex.Effect;
 using Talribex.Geometry;
 using Talribex.IO;
-using Talribex.SideScroller.Attrib;
-using Talribex.SideScroller.Stage;
 using Talribex.UnitAttrib;
 using Night.ToadRacing;
 

@@ -1,6 +1,5 @@
 using Talribex.AI;
 using Talribex.ActSystem;
-using Talribex.ActSystem.SpineExtention;
 using Talribex.Effect;
 using Talribex.Geometry;
 using Talribex.Physic;

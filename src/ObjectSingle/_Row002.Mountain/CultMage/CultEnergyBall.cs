@@ -1,10 +1,8 @@
 using Talribex.ActSystem;
-using Talribex.ActSystem.SpineExtention;
 using Talribex.Effect;
 using Talribex.Geometry;
 using Talribex.Physic;
 using Talribex.SideScroller;
-using Talribex.SideScroller.Editor;
 using Talribex.Time;
 using UnityEngine;
 

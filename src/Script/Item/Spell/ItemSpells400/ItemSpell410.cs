@@ -4,7 +4,6 @@ using Talribex.SideScroller;
 using Talribex.Item;
 
 using Talribex.Effect;
-using Night.KnowID;
 
 using Talribex.Time;
 

@@ -2,7 +2,6 @@ using Talribex.Geometry;
 using Talribex.ActSystem;
 using Talribex.SideScroller;
 using Talribex.Item;
-using Night.KnowID;
 using Talribex.Effect;
 using UnityEngine;
 using System.Collections.Generic;

@@ -13,7 +13,6 @@ using Talribex.Geometry;
 using Talribex.Input;
 using Talribex.Physic;
 using Talribex.SideScroller;
-using Talribex.SideScroller.Stage;
 
 namespace Night
 {

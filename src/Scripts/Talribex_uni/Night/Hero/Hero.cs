@@ -3,7 +3,6 @@ using UnityEngine;
 using Entry;
 using Talribex.Geometry;
 using Talribex.Item;
-using Talribex.Input.UnityInput;
 using Talribex.SideScroller;
 using Talribex.Physic;
 using Talribex.Effect;

@@ -3,7 +3,6 @@ using Talribex;
 using Talribex.Geometry;
 using Talribex.GUI;
 using Talribex.SideScroller;
-using Talribex.SideScroller.Game;
 using UnityEngine;
 
 namespace Night

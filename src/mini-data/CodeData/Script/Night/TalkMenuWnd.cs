@@ -2,8 +2,6 @@ using Talribex;
 using Talribex.GUI;
 using Talribex.Script;
 using Talribex.SideScroller;
-using Talribex.SideScroller.Game;
-using Talribex.SideScroller.UI;
 using Talribex.Time;
 using UnityEngine;
 using Night;

@@ -3,7 +3,6 @@ using Talribex.Editor;
 using Talribex.Geometry;
 using Talribex.IO;
 using Talribex.SideScroller;
-using Talribex.SideScroller.Game;
 
 namespace Night
 {
