@@ -1,3 +1,4 @@
+using Talribex.AI;
 namespace Night
 {
 	class TheKeeperAI : AIGraph

@@ -5,6 +5,7 @@ using Talribex.Geometry;
 using Talribex.IO;
 using Talribex.UnitAttrib;
 using Night.ToadRacing;
+using Talribex.AI;
 
 namespace Night
 {

@@ -6,6 +6,7 @@ namespace Night {
 	using System.Diagnostics;
 	using Talribex.Geometry;
 	using Talribex.Physic;
+using Talribex.AI;
 	using Debug = UnityEngine.Debug;
 	
 	internal class BigRatAI : AIGraph {

@@ -1,6 +1,7 @@
 using Talribex.Geometry;
 using Talribex.Physic;
 using Talribex.SideScroller;
+using Talribex.AI;
 
 namespace Night
 {
