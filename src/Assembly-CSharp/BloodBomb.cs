@@ -195,7 +195,7 @@ namespace Night
 					int num = hitDamage / 4;
 					bool applyCrit = false;
 					AE_Overlap atkOpr = default(AE_Overlap);
-					targetObj.onOverlapDamageAI_Arrow(num, 0, false, atkOpr, targetObj, AE_Overlap.HURT.NORMAL_BACK, out applyCrit);
+					targetObj.onOverlapDamageAI_Arrow(num, 0, false, atkOpr, targetObj, AE_Overlap.HURT.NORMAL_BACK, ref applyCrit);
 					if (targetObj.unitAttr.bDead)
 					{
 						targetObj.startAI("死亡");

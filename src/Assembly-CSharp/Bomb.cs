@@ -150,7 +150,7 @@ namespace Night
 				{
 					bool applyCrit = false;
 					AE_Overlap atkOpr = default(AE_Overlap);
-					stageActObj.onOverlapDamageAI_Arrow(dmg, atkHurtGate, false, atkOpr, item, AE_Overlap.HURT.NORMAL_BACK, out applyCrit);
+					stageActObj.onOverlapDamageAI_Arrow(dmg, atkHurtGate, false, atkOpr, item, AE_Overlap.HURT.NORMAL_BACK, ref applyCrit);
 					float pushRate = 1f;
 					stageActObj._beHitAI(null, AE_Overlap.HURT.NORMAL_BACK, default(Point), pushRate, atkHurtGate);
 				}

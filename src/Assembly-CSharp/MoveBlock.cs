@@ -8,6 +8,7 @@ using Talribex.SideScroller;
 using Talribex.Physic;
 using Talribex.Geometry;
 using Night;
+using Game = Night.Game;
 using Rect = Talribex.Geometry.Rect;
 
 public class MoveBlock {

@@ -7,6 +7,7 @@ using Talribex.GUI;
 using Talribex.Text;
 using TMPro;
 using UnityEngine.UI;
+using Talribex.SideScroller;
 
 namespace Night
 {

@@ -5,6 +5,7 @@ using Talribex.Geometry ;
 using System.Collections.Generic ;
 using Talribex.SideScroller ;
 using Night ;
+using Game = Night.Game;
 using Talribex.AI;
 
 public class HurtObj : MonoBehaviour {

@@ -6,6 +6,7 @@ using Talribex.SideScroller ;
 using Talribex.Geometry ;
 
 using Night ;
+using Game = Night.Game;
 
 public class HurtObjMan {
 	public static HurtObjMan theOne ;

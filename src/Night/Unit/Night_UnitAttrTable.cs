@@ -3,10 +3,10 @@ using UnityEngine;
 using Talribex;
 using Talribex.Editor;
 using Night;
-using IO = Talribex.IO.File;
 using BinReader = Talribex.IO.BinReader;
 using BinWriter = Talribex.IO.BinWriter;
 using ActionSys = Night.ActionSys;
+using Stage = Talribex.SideScroller.Stage;
 
 namespace Talribex.UnitAttrib {
 public class UnitAttrTable {
@@ -125,7 +125,7 @@ public class UnitAttrTable {
 		for (int i = 0; i < vUnitAttr.Length; i++)
 		{
 			vUnitAttr[i] = new UnitAttrib();
-			BinReader reader = IO.OpenReadResource(getPathNameOffset(i));
+			BinReader reader = IO.File.OpenReadResource(getPathNameOffset(i));
 			if (reader != null) {
 				vUnitAttr[i].read(reader);
 				reader.release();
@@ -137,7 +137,7 @@ public class UnitAttrTable {
 	{
 		for (int i = 0; i < vUnitAttr.Length; i++)
 		{
-			BinWriter writer = IO.OpenWriteResource(getPathNameOffset(i));
+			BinWriter writer = IO.File.OpenWriteResource(getPathNameOffset(i));
 			if (writer != null) {
 				vUnitAttr[i].write(writer);
 				writer.release();
@@ -157,7 +157,7 @@ public class UnitAttrTable {
 			Game.theOne.writeGameBaseData();
 			
 			write();
-			IO.RefreshUnityProject();
+			IO.File.RefreshUnityProject();
 		}
 		ED_GUI.LabelField("     HP          ATK    經驗值   金錢   韌性                 (抗)火,冰,雷,毒,血,咀咒               (抗)定身,迷惑,暈眩  不死(銀箭加成)", 700);
 		ED_GUI.EndHorizontal();

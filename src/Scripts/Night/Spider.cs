@@ -80,7 +80,7 @@ namespace Night
         {
             base.preWork(info);
 
-            VirtualInput key = info.keyMan;
+            Talribex.Input.KeyMan key = info.keyMan;
 
         } // end preWork
 

@@ -4,6 +4,7 @@ using UnityEngine;
 using Talribex.Geometry;
 using Talribex.Ani;
 using Talribex.Time;
+using Talribex.SideScroller;
 
 
 namespace Night

@@ -250,15 +250,15 @@ namespace Talribex.Editor
 
         public static void Box(Point pos, float w, float h, string text)
         {
-            GUI.Box(new UnityEngine.Rect(pos.x - w / 2, pos.y, w, h), text);
+            UnityEngine.GUI.Box(new UnityEngine.Rect(pos.x - w / 2, pos.y, w, h), text);
         }
 
         public static void Box(Point pos, float w, float h, string text, Color color)
         {
-            Color c = GUI.color;
-            GUI.color = color;
-            GUI.Box(new UnityEngine.Rect(pos.x - w / 2, pos.y, w, h), text);
-            GUI.color = c;
+            Color c = UnityEngine.GUI.color;
+            UnityEngine.GUI.color = color;
+            UnityEngine.GUI.Box(new UnityEngine.Rect(pos.x - w / 2, pos.y, w, h), text);
+            UnityEngine.GUI.color = c;
         }
         
 

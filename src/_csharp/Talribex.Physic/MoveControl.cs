@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using BIT = System.UInt32;
 using Talribex.Geometry;
 using Talribex.IO;
 

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using BIT = System.UInt32;
 using Talribex.Render;
 using Talribex.Geometry;
 

@@ -583,7 +583,7 @@ namespace Night {
         }
 
         //===
-        public override OverlapObj addActiveOverlap(ActionSys actSys, WeapnTrail wt, AE_Overlap aeOverlap, float timeLen, AniObj aniObj)
+        public override OverlapObj addActiveOverlap(Talribex.ActSystem.ActionSys actSys, WeapnTrail wt, Talribex.ActSystem.AE_Overlap aeOverlap, float timeLen, AniObj aniObj)
         {
             OverlapObj oo = base.addActiveOverlap(actSys, wt, aeOverlap, timeLen, aniObj);
             nameGoMap.set(aniObj.getUnityGO(), nameGroupAE_Overlap);
@@ -905,7 +905,7 @@ namespace Night {
                 shadowAni.work(null, aniObj.getUnityGO(), stageInfo.timeInfo.timePass, noCloneShowGO);
             }
 
-            Night.Stage theStage = (Night.Stage)stageInfo.stage;
+            Stage theStage = stageInfo.stage;
 
             this.updateSubWeaponEffect();
             if (lightMask != null)
@@ -994,7 +994,7 @@ namespace Night {
 
         private void updateAniObjPosZ(StageInfo stageInfo)
         {
-            Stage theStage = (Night.Stage)stageInfo.stage;
+            Stage theStage = stageInfo.stage;
             if (dirControl == DIR_CONTROL.LEFT)
             {
                 bFaceRight = false;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Night;
+using Game = Night.Game;
 using Talribex.Geometry;
 using Talribex.SideScroller;
 using Talribex.Time;

@@ -43,7 +43,7 @@ namespace Night
 			base.afterWork(info);
 			doSoftBlockX(vBlockObjID, info);
 			oliBottleDelay -= info.timeInfo.timePass;
-			StageActObj.AE_Notify aE_Notify = actSys.popNotify();
+			AE_Notify aE_Notify = actSys.popNotify();
 			while (aE_Notify != null)
 			{
 				if (aE_Notify.info == "射擊")

@@ -1,6 +1,7 @@
 using Talribex.ActSystem;
 using Talribex.Geometry;
 using Talribex.IO;
+using SHAKE = Talribex.SideScroller.SHAKE;
 using Talribex.Overlap;
 using Talribex.Physic;
 using UnityEngine;

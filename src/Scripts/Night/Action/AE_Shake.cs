@@ -1,5 +1,6 @@
 using Talribex.ActSystem;
 using Talribex.IO;
+using SHAKE = Talribex.SideScroller.SHAKE;
 
 namespace Night {
 public class AE_Shake : Talribex.ActSystem.AE_Shake {

@@ -61,7 +61,7 @@ namespace Night {
         }
         public override void preWork(StageInfo info) {
             base.preWork(info);
-            KeyManager keyMan = info.keyMan;
+            Talribex.Input.KeyMan keyMan = info.keyMan;
         }
         public override void release() {
             base.release();

@@ -81,7 +81,7 @@ namespace Night {
         }
         public override void preWork(StageInfo info) {
             base.preWork(info);
-            KeyManager keyMan = info.keyMan;
+            Talribex.Input.KeyMan keyMan = info.keyMan;
         }
         static int[] vBlockObjID = {SID.MINION_A, SID.HERO, SID.HEAVY_KNIGHT}; // 阻擋能通過的 Obj
 

@@ -55,7 +55,7 @@ namespace Night {
         }
         public override void preWork(StageInfo info) {
             base.preWork(info);
-            KeyManager keyMan = info.keyMan;
+            Talribex.Input.KeyMan keyMan = info.keyMan;
         }
         public void fnShootHitTarget(StageObj so) {
             Hero hero = so as Hero;

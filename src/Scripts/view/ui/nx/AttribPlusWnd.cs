@@ -1,6 +1,7 @@
 using Talribex.Text;
 using TMPro;
 using UnityEngine;
+using Talribex.SideScroller;
 
 namespace Night {
     public class AttribPlusWnd : Talribex.GUI.PrefabWnd {

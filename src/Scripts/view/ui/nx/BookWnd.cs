@@ -6,6 +6,7 @@ using Talribex.Geometry;
 
 using UnityEngine.UI;
 using TMPro;
+using Talribex.SideScroller;
 
 namespace Night
 {

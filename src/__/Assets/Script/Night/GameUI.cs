@@ -1,5 +1,6 @@
 using UnityEngine;
 using Talribex.GUI;
+using Talribex.SideScroller;
 
 namespace Night
 {

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Talribex;
 using Talribex.Item;
 using Talribex.IO;
+using UnitAttrib = Talribex.UnitAttrib;
 
 namespace Night {
     public class ItemNight : BaseItem {

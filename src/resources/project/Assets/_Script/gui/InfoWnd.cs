@@ -5,6 +5,7 @@ using Talribex.Geometry;
 using Talribex.GUI;
 using Talribex.Text;
 using Talribex.Time;
+using Talribex.SideScroller;
 
 namespace Night
 {

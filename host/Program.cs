@@ -1,0 +1,49 @@
+// The short example that plays Unity's part: it makes the GameObject that holds MainCom (with the
+// MainCom2 and Camera that MainCom looks up), runs the stand-in's frames and presses the keys it is
+// given. Usage: dotnet run --project host -- [frames] [frame:KeyCode:down|up ...] [--keys file]
+// (a keys file holds one "frame key down|up" a line).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+
+static class Program
+{
+  static int Main(string[] args)
+  {
+    int frames = 600;
+    var presses = new List<(int frame, KeyCode key, bool down)>();
+    for (int i = 0; i < args.Length; i++)
+    {
+      if (args[i] == "--keys") foreach (string line in File.ReadAllLines(args[++i])) add(presses, line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries));
+      else if (args[i].Contains(":")) add(presses, args[i].Split(':'));
+      else frames = int.Parse(args[i]);
+    }
+
+    var go = new GameObject("Main Camera");
+    go.tag = "MainCamera";
+    go.AddComponent<Camera>();
+    go.AddComponent<MainCom2>();
+    go.AddComponent<MainCom>();
+
+    for (int f = 0; f < frames; f++)
+    {
+      foreach (var p in presses)
+      {
+        if (p.frame != f) continue;
+        Debug.Log("host: frame " + f + " key " + p.key + (p.down ? " down" : " up"));
+        if (p.down) UnityLoop.KeyDown(p.key); else UnityLoop.KeyUp(p.key);
+      }
+      UnityLoop.Step();
+      if (UnityLoop.QuitRequested) break;
+    }
+    foreach (Exception e in UnityLoop.Errors) Console.Error.WriteLine(e);
+    return UnityLoop.Errors.Count == 0 ? 0 : 1;
+  }
+
+  static void add(List<(int, KeyCode, bool)> presses, string[] part)
+  {
+    if (part.Length < 3) return;
+    presses.Add((int.Parse(part[0]), Enum.Parse<KeyCode>(part[1]), part[2] == "down"));
+  }
+}

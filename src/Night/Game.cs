@@ -1,0 +1,257 @@
+using UnityEngine;
+using Talribex.IO;
+using Talribex.GUI;
+using Talribex.Sound;
+using Talribex.Script;
+using Talribex.SideScroller;
+using Talribex.Geometry;
+
+namespace Night
+{
+    // 遊戲: 建立關卡, 主角, 介面與各表, 每個frame推動它們; 換關/回存檔點/結局
+    public class Game : Talribex.SideScroller.Game
+    {
+        public static new Game theOne { get { return (Game)Talribex.SideScroller.Game.theOne; } }
+
+        public static Talribex.Text.TextTable itemInfoTable = new Talribex.Text.TextTable();
+        const string ITEM_INFO_PATH = "Config/item_text";
+
+        public enum DIFFICULT
+        {
+            EASY, NORMAL, HARD
+        }
+
+        public enum RETURN_SAVE_POINT
+        {
+            DEATH, USE_ITEM
+        }
+
+        enum MODE
+        {
+            INIT, MAIN_TITLE, PLAY
+        }
+
+        const float FADE_TIME = 0.5f;
+        const string AUTO_SLOT_FILE = "slot_auto.sav";
+
+        public DIFFICULT difficult = DIFFICULT.NORMAL;
+        public GameUI gameUI;
+        public KeyMan keyMan;
+        public Stage stage { get { return curStage; } }
+
+        public SoundClipR[] vSndDoor = new SoundClipR[3];
+        public SoundClipR doorSoundWalk;
+
+        MODE mode = MODE.INIT;
+        FrameWorker frameWorker = new FrameWorker();
+        WndInfo wndInfo = new WndInfo();
+
+        // 換關
+        bool bEnterWorld;
+        bool bFadeInStage;
+        string nextStageName;
+        string nextDoorName;
+        Point nextPos;
+
+        // 最後的存檔點
+        string saveStageName;
+        Point savePos;
+
+        public Game(bool bRunInBackground)
+        {
+            Application.runInBackground = bRunInBackground;
+        }
+
+        public void initMini()
+        {
+            AssetPrefabMan.InitMiniAssetBundle();
+            StageObjTypes.register();
+
+            keyMan = new KeyMan();
+            new Talribex.Light.LightMaskMan();
+
+            curStage = new Stage();
+            curStage.setKeyMan(keyMan);
+            curStageDataMan.scanDirectory(this);
+
+            Hero hero = (Hero)curStage.createObj(SID.HERO);
+            hero.bUseInput = true;
+            hero.bNoWriteEditor = true;
+            curStage.setMainObj(hero);
+
+            itemInfoTable.read(ITEM_INFO_PATH);
+            ScriptVM.readResource();
+            FormulaTable.theOne.readTSV();
+
+            for (int i = 0; i < vSndDoor.Length; i++)
+                vSndDoor[i] = SoundClipR.Query();
+            vSndDoor[0].load("Sound_Mini/door_open_001");
+            vSndDoor[1].load("Sound_Mini/door_open_002");
+            vSndDoor[2].load("Sound_Mini/door_electric_001");
+            doorSoundWalk = SoundClipR.Query();
+            doorSoundWalk.load("Sound_Mini/door_walk_001");
+
+            gameUI = new GameUI();
+            gameUI.initMini(curStage);
+
+            enterStage(gameConfig.initStage, curStage.baseData.initPos, null);
+            toMainTitle(MainTitleWnd.TO_MAIN_TITLE.NORMAL);
+        }
+
+        // 進入遊戲: 完整介面在之後的frame分批建立
+        public void beginPlay()
+        {
+            mode = MODE.PLAY;
+            frameWorker.addWork(gameUI.initFull, "GameUI.initFull");
+        }
+
+        public override bool isPlay() { return mode == MODE.PLAY && !bEnterWorld; }
+        public bool isModePlay() { return mode == MODE.PLAY; }
+        public bool isInEnterWorld() { return bEnterWorld; }
+
+        public void toMainTitle(MainTitleWnd.TO_MAIN_TITLE toMainTitle)
+        {
+            mode = MODE.MAIN_TITLE;
+            gameUI.openMainTitleWnd(toMainTitle);
+        }
+
+        //   換關
+        void enterStage(string stageName, Point pos, string doorName)
+        {
+            _refreshBank();
+            Talribex.SideScroller.StageBaseData data = curStageDataMan.getStageBaseData(stageName);
+            if (data == null)
+                data = readStageBaseData(stageName);
+            curStage.load(stageName, data as Night.StageBaseData, getBank());
+
+            Talribex.SideScroller.StageObj hero = curStage.getMainObj();
+            if (doorName != null)
+            {
+                Talribex.SideScroller.StageObj door = curStage.getObjInName(SID.DOOR, doorName);
+                if (door != null)
+                    pos = door.pos;
+            }
+            hero.setPos(pos);
+            curStage.setCameraTarget(hero);
+            curStage.applyCameraInfo();
+            curStage.playMusic();
+        }
+
+        void beginEnterWorld(string stageName, Point pos, string doorName, bool bFade)
+        {
+            if (bEnterWorld)
+                return;
+            bEnterWorld = true;
+            nextStageName = stageName;
+            nextPos = pos;
+            nextDoorName = doorName;
+            if (bFade)
+                curStage.layerCover.beginFadeOut(FADE_TIME, onFadeOutEnterWorld);
+            else
+                onFadeOutEnterWorld();
+        }
+
+        void onFadeOutEnterWorld()
+        {
+            enterStage(nextStageName, nextPos, nextDoorName);
+            curStage.layerCover.beginFadeIn(FADE_TIME, true, 2);
+            bFadeInStage = true;
+        }
+
+        public void beginJumpStage(Point pos, string stageName, bool bFade)
+        {
+            beginEnterWorld(stageName, pos, null, bFade);
+        }
+
+        public void beginEnterDoor(string linkStageName, string linkDoorName)
+        {
+            beginEnterWorld(linkStageName, default(Point), linkDoorName, true);
+        }
+
+        public void beginReturnSavePoint(RETURN_SAVE_POINT type)
+        {
+            string stageName = saveStageName != null ? saveStageName : gameConfig.initStage;
+            beginEnterWorld(stageName, savePos, null, true);
+        }
+
+        public void beginEndMovie(string movieName, float fadeOutTime)
+        {
+            curStage.layerCover.beginFadeOut(fadeOutTime, delegate ()
+            {
+                gameUI.openMovieWnd(movieName, 0, true);
+            });
+        }
+
+        public void beginSlowTime(float time, float initSpeed, float finalSpeed)
+        {
+            timeInfo.beginSlow(time, initSpeed, finalSpeed);
+        }
+
+        //   存檔
+        public void writeAutoSlotGame(bool bShowInfo)
+        {
+            writeAutoSlotGame(null, curStage.getMainObj().pos, bShowInfo);
+        }
+
+        public void writeAutoSlotGame(string stageName, Point pos, bool bShowInfo)
+        {
+            saveStageName = stageName != null ? stageName : curStage.baseData.stageID;
+            savePos = pos;
+
+            BinWriter io = File.OpenWriteSave(AUTO_SLOT_FILE);
+            if (io == null)
+                return;
+            byte ver = 0;
+            io.write(ver);
+            io.write(saveStageName);
+            savePos.write(io);
+            io.write((byte)difficult);
+            curStage.getMainObj().writeSave(io);
+            ScriptVM.shareVT.writeSave(io);
+            curStage.objRecordMan.write(io);
+            curStage.objDisplayMan.write(io);
+            io.release();
+            if (bShowInfo)
+                gameUI.openInfo(Talribex.Text.TextTrans.Find("存檔完成"));
+        }
+
+        //   每個frame
+        public void work()
+        {
+            timeInfo.work();
+            frameWorker.doWork();
+
+            Talribex.SideScroller.StageObj mainObj = curStage.getMainObj();
+            keyMan.work(mainObj != null && mainObj.bFaceRight);
+
+            wndInfo.init(timeInfo.timePass, keyMan);
+            gameUI.work(wndInfo);
+
+            if (!gameUI.isPauseGame())
+            {
+                curStage.setKeyMan(gameUI.isBlockInput() || bEnterWorld ? null : keyMan);
+                curStage.work(timeInfo);
+            }
+
+            if (bFadeInStage && curStage.layerCover.isFadeOff())
+            {
+                bFadeInStage = false;
+                bEnterWorld = false;
+            }
+        }
+
+        public void lateWork()
+        {
+            curStage.lateWork(timeInfo);
+            curStage.baseData.bloomParam.work(timeInfo.timePass);
+            Talribex.Light.LightMaskMan.theOne.work(timeInfo.timePass);
+            MusicMan.theOne.work();
+        }
+
+        public override void release()
+        {
+            gameUI.release();
+            base.release();
+        }
+    }
+}

@@ -1,0 +1,33 @@
+// Stand-in for UnityEngine.Debug: the log goes to the console
+using System;
+
+namespace UnityEngine
+{
+    public static class Debug
+    {
+        public static void Log(object message)
+        {
+            Console.WriteLine(message);
+        }
+
+        public static void Log(object message, Object context)
+        {
+            Console.WriteLine(message);
+        }
+
+        public static void LogError(object message)
+        {
+            Console.Error.WriteLine("Error: " + message);
+        }
+
+        public static void LogError(object message, Object context)
+        {
+            LogError(message);
+        }
+
+        public static void LogException(Exception exception)
+        {
+            Console.Error.WriteLine(exception);
+        }
+    }
+}
