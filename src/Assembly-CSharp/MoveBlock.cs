@@ -10,6 +10,7 @@ using Talribex.Geometry;
 using Night;
 using Game = Night.Game;
 using Rect = Talribex.Geometry.Rect;
+using StageObj = Talribex.SideScroller.StageObj;
 
 public class MoveBlock {
     enum TYPE

@@ -37,6 +37,12 @@ namespace Night
 
         KeyMan keyMan;
 
+        public new Action curAct
+        {
+            get { return base.curAct as Action; }
+            set { base.curAct = value; }
+        }
+
         protected override string alterActName(string name)
         {
             if (fnAlterChangeAct == null)

@@ -1,6 +1,7 @@
 using Talribex.IO;
 using Talribex.Geometry;
 using Talribex.SideScroller;
+using Talribex.Physic;
 
 namespace Night
 {

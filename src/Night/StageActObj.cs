@@ -1,4 +1,3 @@
-using Talribex.ActSystem;
 using Talribex.AI;
 using Talribex.Effect;
 using Talribex.Editor;

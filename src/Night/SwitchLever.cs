@@ -2,6 +2,7 @@ using Talribex.IO;
 using Talribex.Time;
 using Talribex.Geometry;
 using Talribex.SideScroller;
+using Talribex.Physic;
 using Talribex.ActSystem;
 
 namespace Night

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 using Talribex.Geometry;
+using Rect = Talribex.Geometry.Rect;
 
 public class SpriteGrid
 {

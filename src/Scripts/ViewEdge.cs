@@ -2,6 +2,7 @@ using UnityEngine;
 
 using Talribex;
 using Talribex.Geometry;
+using Rect = Talribex.Geometry.Rect;
 
 public class ViewEdge : MonoBehaviour
 {

@@ -7,6 +7,8 @@ using Talribex.SideScroller ;
 using Night ;
 using Game = Night.Game;
 using Talribex.AI;
+using Rect = Talribex.Geometry.Rect;
+using StageObj = Talribex.SideScroller.StageObj;
 
 public class HurtObj : MonoBehaviour {
 

@@ -7,6 +7,8 @@ using Talribex.Geometry ;
 
 using Night ;
 using Game = Night.Game;
+using Rect = Talribex.Geometry.Rect;
+using StageObj = Talribex.SideScroller.StageObj;
 
 public class HurtObjMan {
 	public static HurtObjMan theOne ;

@@ -6,6 +6,7 @@ using Talribex.Render ;
 
 using System.Collections.Generic ;
 using Night ;
+using Rect = Talribex.Geometry.Rect;
 
 class HurtPolygonTime {
 	PolygonCollider2D polygon2D ;

@@ -60,7 +60,7 @@ namespace Night
         public override void preWork (StageInfo info)
         {
             base.preWork (info);
-            KeyMan keyMan = info.keyMan;
+            KeyMan keyMan = (KeyMan)info.keyMan;
         }
 
         public override void afterWork (StageInfo info)

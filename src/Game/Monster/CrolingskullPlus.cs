@@ -240,7 +240,7 @@ namespace Night
                 enableAI (false);
             }
             base.preWork (info);
-            KeyMan keyMan = info.keyMan;
+            KeyMan keyMan = (KeyMan)info.keyMan;
         }
 
         void doGroundSpit (StageInfo info)

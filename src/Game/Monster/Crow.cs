@@ -108,7 +108,7 @@ namespace Night
                     }
                 }
             }
-            Talribex.Gesture.KeyMan keyMan = info.keyMan;
+            Talribex.Input.KeyMan keyMan = info.keyMan;
         }
 
         public override void afterWork (StageInfo info)

@@ -23,7 +23,7 @@ namespace Night
 			COUNT,
 		}
 
-		public class IF_DO_EXECUTION : IF_OBJ_FILTER
+		public class IF_DO_EXECUTION : Talribex.SideScroller.Stage.IF_OBJ_FILTER
 		{
 			Hero hero;
 			public IF_DO_EXECUTION(Hero _hero)

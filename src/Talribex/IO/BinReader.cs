@@ -22,13 +22,40 @@ namespace Talribex.IO
             bLeaveOpen = _bLeaveOpen;
         }
 
-        public void read(out byte value) { value = reader.ReadByte(); }
-        public void read(out bool value) { value = reader.ReadBoolean(); }
-        public void read(out short value) { value = reader.ReadInt16(); }
-        public void read(out int value) { value = reader.ReadInt32(); }
-        public void read(out long value) { value = reader.ReadInt64(); }
-        public void read(out float value) { value = reader.ReadSingle(); }
-        public void read(out string value) { value = reader.ReadString(); }
+        public void read(out byte value)
+        {
+            value = reader.ReadByte();
+        }
+
+        public void read(out bool value)
+        {
+            value = reader.ReadBoolean();
+        }
+
+        public void read(out short value)
+        {
+            value = reader.ReadInt16();
+        }
+
+        public void read(out int value)
+        {
+            value = reader.ReadInt32();
+        }
+
+        public void read(out long value)
+        {
+            value = reader.ReadInt64();
+        }
+
+        public void read(out float value)
+        {
+            value = reader.ReadSingle();
+        }
+
+        public void read(out string value)
+        {
+            value = reader.ReadString();
+        }
 
         public void read(out Color value)
         {
@@ -45,12 +72,35 @@ namespace Talribex.IO
             data = reader.ReadBytes(reader.ReadInt32());
         }
 
-        public byte readByte() { return reader.ReadByte(); }
-        public bool readBool() { return reader.ReadBoolean(); }
-        public short readShort() { return reader.ReadInt16(); }
-        public int readInt() { return reader.ReadInt32(); }
-        public float readFloat() { return reader.ReadSingle(); }
-        public string readString() { return reader.ReadString(); }
+        public byte readByte()
+        {
+            return reader.ReadByte();
+        }
+
+        public bool readBool()
+        {
+            return reader.ReadBoolean();
+        }
+
+        public short readShort()
+        {
+            return reader.ReadInt16();
+        }
+
+        public int readInt()
+        {
+            return reader.ReadInt32();
+        }
+
+        public float readFloat()
+        {
+            return reader.ReadSingle();
+        }
+
+        public string readString()
+        {
+            return reader.ReadString();
+        }
 
         public object readBasicType()
         {

@@ -21,12 +21,35 @@ namespace Talribex.IO
             bLeaveOpen = _bLeaveOpen;
         }
 
-        public void write(byte value) { writer.Write(value); }
-        public void write(bool value) { writer.Write(value); }
-        public void write(short value) { writer.Write(value); }
-        public void write(int value) { writer.Write(value); }
-        public void write(long value) { writer.Write(value); }
-        public void write(float value) { writer.Write(value); }
+        public void write(byte value)
+        {
+            writer.Write(value);
+        }
+
+        public void write(bool value)
+        {
+            writer.Write(value);
+        }
+
+        public void write(short value)
+        {
+            writer.Write(value);
+        }
+
+        public void write(int value)
+        {
+            writer.Write(value);
+        }
+
+        public void write(long value)
+        {
+            writer.Write(value);
+        }
+
+        public void write(float value)
+        {
+            writer.Write(value);
+        }
 
         public void write(Color value)
         {
@@ -94,7 +117,7 @@ namespace Talribex.IO
             {
                 return;
             }
-            writer.Flush();
+            // bLeaveOpen: 串流由呼叫者管理 (可能已關閉)
             if (!bLeaveOpen)
             {
                 writer.Close();

@@ -158,17 +158,26 @@ namespace Talribex.SideScroller
 		}
 
 		// 物件立即建立, 下一個frame才加入關卡
-		public NightObj createObjNextFrame(int sid, Point pos, bool bWriteEditor, bool bFaceRight)
+		public NightObj createObjNextFrame(int sid, Point pos)
 		{
 			NightObj so = newObj(sid);
 			if (so == null)
 				return null;
-			so.bNoWriteEditor = !bWriteEditor;
+			so.bNoWriteEditor = true;
 			so.defPos = pos;
 			so.setPos(pos);
+			vNextFrameObj.Add(so);
+			return so;
+		}
+
+		public NightObj createObjNextFrame(int sid, Point pos, bool bWriteEditor, bool bFaceRight)
+		{
+			NightObj so = createObjNextFrame(sid, pos);
+			if (so == null)
+				return null;
+			so.bNoWriteEditor = !bWriteEditor;
 			so.bInitFaceRight = bFaceRight;
 			so.bFaceRight = bFaceRight;
-			vNextFrameObj.Add(so);
 			return so;
 		}
 

@@ -16,9 +16,11 @@ namespace UnityEngine
 
     public static class Application
     {
+        public static bool runInBackground { get; set; }
+
         public static string dataPath
         {
-            get { return Path.Combine(Resources.checkoutRoot(), "Assets"); }
+            get { return Path.GetDirectoryName(Resources.root()); }
         }
 
         public static string streamingAssetsPath

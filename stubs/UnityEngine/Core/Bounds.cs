@@ -31,13 +31,6 @@ namespace UnityEngine
             get { return center + extents; }
         }
 
-        public bool Contains(Vector3 point)
-        {
-            Vector3 a = min;
-            Vector3 b = max;
-            return point.x >= a.x && point.x <= b.x && point.y >= a.y && point.y <= b.y && point.z >= a.z && point.z <= b.z;
-        }
-
         public override string ToString()
         {
             return "Center: " + center + ", Extents: " + extents;

@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine.Component, Behaviour and MonoBehaviour
 using System;
 using System.Collections;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -112,6 +111,5 @@ namespace UnityEngine
         {
             return UnityLoop.startCoroutine(this, routine);
         }
-
     }
 }

@@ -10,19 +10,9 @@ namespace UnityEngine
             Console.WriteLine(message);
         }
 
-        public static void Log(object message, Object context)
-        {
-            Console.WriteLine(message);
-        }
-
         public static void LogError(object message)
         {
             Console.Error.WriteLine("Error: " + message);
-        }
-
-        public static void LogError(object message, Object context)
-        {
-            LogError(message);
         }
 
         public static void LogException(Exception exception)

@@ -45,6 +45,5 @@ namespace UnityEngine
             }
             return current + Sign(target - current) * maxDelta;
         }
-
     }
 }

@@ -1,7 +1,5 @@
 // Stand-in for UnityEngine.Object: the base of every object the engine owns, null when destroyed
 using System;
-using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {

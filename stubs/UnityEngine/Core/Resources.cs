@@ -38,30 +38,26 @@ namespace UnityEngine
             return curRoot = Path.Combine(Directory.GetCurrentDirectory(), "Assets", "Resources");
         }
 
-        internal static string checkoutRoot()
-        {
-            return Path.GetDirectoryName(Path.GetDirectoryName(root()));
-        }
-
         public static Object Load(string path)
         {
-            return Load(path, typeof(Object));
+            return load(path, typeof(Object));
         }
 
         public static T Load<T>(string path) where T : Object
         {
-            return (T)Load(path, typeof(T));
+            return (T)load(path, typeof(T));
         }
 
-        public static Object Load(string path, Type systemTypeInstance)
+        static Object load(string path, Type type)
         {
-            string key = systemTypeInstance.FullName + ":" + path;
+            string key = type.FullName + ":" + path;
             if (vLoaded.TryGetValue(key, out Object found) && found)
             {
                 return found;
             }
-            Object o = loadNew(path, systemTypeInstance);
-            if (o != null)
+            Object o = loadNew(path, type);
+            // files are read anew each time (they may have been written since); the blanks stay the same objects
+            if (o != null && !(o is TextAsset))
             {
                 vLoaded[key] = o;
             }

@@ -7,10 +7,11 @@ using Talribex.Geometry;
 using Talribex.SideScroller;
 using Talribex.Time;
 using Rect = Talribex.Geometry.Rect;
+using StageObj = Talribex.SideScroller.StageObj;
 
 namespace Talribex.AI
 {
-	public class AIData
+	public partial class AIData
 	{
 		public StageObj selfObj;
 		public AIGraph aiGraph;
@@ -193,7 +194,7 @@ namespace Talribex.AI
 		}
 	}
 
-	public abstract class AIGraph
+	public abstract partial class AIGraph
 	{
 		public enum TARGET
 		{

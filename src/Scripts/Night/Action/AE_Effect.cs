@@ -19,12 +19,12 @@ public class AE_Effect : Talribex.ActSystem.AE_Effect {
 	public override void updateActName(string oriName, string newName) {
 	}
 
-	public override void onStartAct(ActInfo _info) {
+	public override void onStartAct(Talribex.ActSystem.ActInfo _info) {
 		base.onStartAct(_info);
 		goBone = null;
 	}
 
-	public override Point onGetBonePos(ActInfo _info) {
+	public override Point onGetBonePos(Talribex.ActSystem.ActInfo _info) {
 		Point result = default(Point);
 		if (effectInfo.linkBoneName != "" && goBone == null && spineBone == null && _info.stageObj is StageActObj) {
 			StageActObj stageActObj = (StageActObj)_info.stageObj;

@@ -6,7 +6,7 @@ public class AE_FightBack : Talribex.ActSystem.AE_FightBack {
 	public override void updateActName(string oriName, string newName) {
 	}
 
-	public override void onTrigger(ActInfo _info) {
+	public override void onTrigger(Talribex.ActSystem.ActInfo _info) {
 		((StageActObj)_info.stageObj).aeFightBack = this;
 	}
 

@@ -6,7 +6,7 @@ public class AE_HurtGate : Talribex.ActSystem.AE_HurtGate {
 	public override void updateActName(string oriName, string newName) {
 	}
 
-	public override bool work(ActInfo _info) {
+	public override bool work(Talribex.ActSystem.ActInfo _info) {
 		if (isAlways()) {
 			((ActionSys)_info.sys).curHurtGate = this;
 		} else if (isRange() && checkRange(_info.sys.curTime, _info.sys.curAniTime)) {

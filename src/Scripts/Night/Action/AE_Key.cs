@@ -51,7 +51,7 @@ public class AE_Key : Talribex.ActSystem.AE_Key {
 		}
 	}
 
-	public override bool onTriggerKey(ActInfo _info, bool bBladeSpell) {
+	public override bool onTriggerKey(Talribex.ActSystem.ActInfo _info, bool bBladeSpell) {
 		bool bComboChecked = false;
 		KeyMan.CMD comboDir = KeyMan.CMD.NULL;
 		KeyMan keyMan = (KeyMan)_info.keyMan;

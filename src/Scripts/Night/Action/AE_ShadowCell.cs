@@ -7,7 +7,7 @@ public class AE_ShadowCell : Talribex.ActSystem.AE_ShadowCell {
 	public override void updateActName(string oriName, string newName) {
 	}
 
-	public override void onTrigger(ActInfo _info) {
+	public override void onTrigger(Talribex.ActSystem.ActInfo _info) {
 		if (_info.stageObj is StageObj) {
 			StageObj stageObj = (StageObj)_info.stageObj;
 			if (stageObj.shadowAni == null) {

@@ -6,7 +6,7 @@ public class AE_Slow : Talribex.ActSystem.AE_Slow {
 	public override void updateActName(string oriName, string newName) {
 	}
 
-	public override void onTrigger(ActInfo _info) {
+	public override void onTrigger(Talribex.ActSystem.ActInfo _info) {
 		ItemSpell spell = ItemSpellMan.theOne.getSpell(403);
 		if (spell != null && spell.cooldown.bEnd) {
 			Game.theOne.beginSlowTime(time, initSpeed, finalSpeed);

@@ -7,7 +7,7 @@ public class AE_Sound : Talribex.ActSystem.AE_Sound {
 	public override void updateActName(string oriName, string newName) {
 	}
 
-	public override void onPlaySound(ActInfo _info) {
+	public override void onPlaySound(Talribex.ActSystem.ActInfo _info) {
 		float soundVolume = AE_SoundLine.calcSoundVolumeByHero(_info.stageObj.pos);
 		if (bNoUseRange) {
 			soundVolume = 1f;

@@ -32,7 +32,7 @@ public class AE_SoundLine : Talribex.ActSystem.AE_SoundLine {
 	public override void updateActName(string oriName, string newName) {
 	}
 
-	public override void onTouch(ActInfo _info) {
+	public override void onTouch(Talribex.ActSystem.ActInfo _info) {
 		Talribex.Physic.Floor highFloor = _info.stageObj.hitGroundInfo.highFloor;
 		if (highFloor != null) {
 			SoundLine.GROUND gid = highFloor.getGroundID(_info.stageObj.pos.x);

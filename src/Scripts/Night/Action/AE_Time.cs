@@ -8,7 +8,7 @@ public class AE_TimeAct : Talribex.ActSystem.AE_Time {
 	public override void updateActName(string oriName, string newName) {
 	}
 
-	public override bool onTimeUp(ActInfo _info) {
+	public override bool onTimeUp(Talribex.ActSystem.ActInfo _info) {
 		if (_info.stageObj is StageActObj) {
 			return ((StageActObj)_info.stageObj).actSys.startAct(timeActName) != null;
 		}

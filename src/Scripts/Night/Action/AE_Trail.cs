@@ -6,7 +6,7 @@ public class AE_Trail : Talribex.ActSystem.AE_Trail {
 	public override void updateActName(string oriName, string newName) {
 	}
 
-	public override void onBeginTrail(ActInfo info, float timeLen) {
+	public override void onBeginTrail(Talribex.ActSystem.ActInfo info, float timeLen) {
 		if (info.stageObj is Hero) {
 			((Hero)info.stageObj).weaponTrail.begin(timeLen);
 		} else if (info.stageObj is Dephil) {

@@ -9,6 +9,7 @@ using Talribex.Time;
 using Talribex.Physic;
 using Talribex.ActSystem;
 using Talribex.Effect;
+using Rect = Talribex.Geometry.Rect;
 
 namespace Night
 {
@@ -127,7 +128,7 @@ namespace Night
         public override void preWork(StageInfo info)
         {
             base.preWork(info);
-            KeyMan key = info.keyMan;
+            KeyMan key = (KeyMan)info.keyMan;
 
         }
 

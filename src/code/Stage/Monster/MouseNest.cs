@@ -53,7 +53,7 @@ namespace Night
         public override void preWork(StageInfo info)
         {
             base.preWork(info);
-            KeyMan key = info.keyMan;
+            KeyMan key = (KeyMan)info.keyMan;
 
         }
 

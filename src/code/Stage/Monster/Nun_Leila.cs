@@ -48,7 +48,7 @@ namespace Night
         public override void preWork(StageInfo info)
         {
             base.preWork(info);
-            KeyMan key = info.keyMan;
+            KeyMan key = (KeyMan)info.keyMan;
 
         }
 

@@ -48,7 +48,7 @@ namespace Night
         public override void preWork(StageInfo info)
         {
             base.preWork(info);
-            KeyMan key = info.keyMan;
+            KeyMan key = (KeyMan)info.keyMan;
         }
 
          static int[] vBlockObjID = new int[] { SID.MINION_A, SID.HERO, SID.HEAVY_KNIGHT };

@@ -62,7 +62,7 @@ namespace Night
         {
             base.preWork(info);
 
-            KeyMan key = info.keyMan;
+            KeyMan key = (KeyMan)info.keyMan;
         }
 
         static int[] vBlockObjID = new int[] { SID.MINION_A, SID.HERO };

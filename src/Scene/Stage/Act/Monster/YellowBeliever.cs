@@ -64,7 +64,7 @@ namespace Night
 		public override void preWork(StageInfo info)
 		{
 			base.preWork(info);
-			KeyMan pKeyMan = info.keyMan;
+			KeyMan pKeyMan = (KeyMan)info.keyMan;
 		}
 		//--------------------------------------------
 		public override void afterWork(StageInfo info)

@@ -5,7 +5,7 @@ using Talribex.Input;
 
 namespace Talribex.ActSystem
 {
-    public abstract class AE_Overlap : ActEvent
+    public abstract partial class AE_Overlap : ActEvent
     {
         public enum COLLIDE
         {

@@ -8,6 +8,7 @@ namespace Night
     using Talribex.Geometry;
     using Talribex.Physic;
     using Talribex.Item;
+using Rect = Talribex.Geometry.Rect;
 
     public partial class Hero : StageActObj
     {

@@ -101,7 +101,7 @@ namespace Night {
 		override public void preWork(StageInfo info) {
 			base.preWork(info);
 			rotateBone += 30 * info.timeInfo.timePass;
-			KeyMan keyMan = info.keyMan;
+			KeyMan keyMan = (KeyMan)info.keyMan;
 		}
 		
 		override public void afterWork(StageInfo info) {

@@ -59,7 +59,7 @@ using Talribex.AI;
 
 		override public void preWork(StageInfo info) {
 			base.preWork(info);
-			KeyMan keyMan = info.keyMan;
+			KeyMan keyMan = (KeyMan)info.keyMan;
 		}
 		
 		override public void afterWork(StageInfo info) {

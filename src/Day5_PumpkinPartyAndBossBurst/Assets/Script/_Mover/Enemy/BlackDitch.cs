@@ -133,7 +133,7 @@ namespace Night {
 				enableAI(false);
 			}
 			base.preWork(info);
-			KeyMan keyMan = info.keyMan;
+			KeyMan keyMan = (KeyMan)info.keyMan;
 		}
 		
 		static int[]vBlockObjID = new int[] {

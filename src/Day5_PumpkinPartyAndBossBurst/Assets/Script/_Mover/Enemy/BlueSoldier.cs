@@ -37,7 +37,7 @@ using Talribex.AI;
 
 		override public void preWork(StageInfo info) {
 			base.preWork(info);
-			KeyMan keyMan = info.keyMan;
+			KeyMan keyMan = (KeyMan)info.keyMan;
 		}
 		static int[]vBlockObjID = new int[] {
 			SID.MINION_A,

@@ -38,7 +38,7 @@ namespace Night
         public override void preWork(StageInfo info)
         {
             base.preWork(info);
-            KeyMan km = info.keyMan;
+            KeyMan km = (KeyMan)info.keyMan;
         }
 
         public override void afterWork(StageInfo info)

@@ -6,6 +6,7 @@ using Talribex.Physic;
 using Talribex.Effect;
 using Talribex.Time;
 using Talribex.AI;
+using Rect = Talribex.Geometry.Rect;
 
 namespace Night
 {
@@ -118,7 +119,7 @@ namespace Night
         {
             base.preWork(info);
 
-            KeyMan keyMan = info.keyMan;
+            KeyMan keyMan = (KeyMan)info.keyMan;
         }
 
         public override void afterWork(StageInfo info)

@@ -5,6 +5,7 @@ using Talribex.SideScroller;
 using Talribex.Physic;
 using Talribex.Effect;
 using Talribex.Time;
+using Rect = Talribex.Geometry.Rect;
 
 namespace Night
 {

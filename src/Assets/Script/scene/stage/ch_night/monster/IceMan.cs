@@ -84,7 +84,7 @@ namespace Night
         {
             base.preWork(info);
 
-            KeyMan keyMan = info.keyMan;
+            KeyMan keyMan = (KeyMan)info.keyMan;
 
 
         }

@@ -10,6 +10,7 @@ using Talribex.Editor;
 using Talribex.Physic;
 using Talribex.Ani;
 using Talribex.Sound;
+using Rect = Talribex.Geometry.Rect;
 
 namespace Night{
 	public class ToadEggs : StageActObj {

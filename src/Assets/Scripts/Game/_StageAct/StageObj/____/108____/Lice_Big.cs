@@ -78,7 +78,7 @@ namespace Night
 
 
 
-            KeyMan key = info.keyMan;
+            KeyMan key = (KeyMan)info.keyMan;
         }
 
 

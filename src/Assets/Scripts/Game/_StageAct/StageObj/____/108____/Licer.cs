@@ -61,7 +61,7 @@ namespace Night
         public override void preWork(Talribex.SideScroller.StageInfo info)
         {
             base.preWork(info);
-            KeyMan key = info.keyMan;
+            KeyMan key = (KeyMan)info.keyMan;
         }
 
 

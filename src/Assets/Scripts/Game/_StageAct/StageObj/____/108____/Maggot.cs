@@ -85,7 +85,7 @@ namespace Night
         {
             base.preWork(info);
 
-            KeyMan key = info.keyMan;
+            KeyMan key = (KeyMan)info.keyMan;
         }
 
         public override bool isDeadFinish()
