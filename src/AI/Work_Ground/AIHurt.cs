@@ -67,8 +67,8 @@ namespace Talribex.AI {
                     this.step = STEP.REST;
                     if(this.extEndAIName!="") {
                         AIWork aiw=info.aiGraph.start( this.extEndAIName, info );
-                        if(aiw is AIExecution) {
-                            ( aiw as AIExecution ).toDizzy( (Night.StageActObj) info.selfObj );
+                        if(aiw is Night.AIExecution) {
+                            ( aiw as Night.AIExecution ).toDizzy( (Night.StageActObj) info.selfObj );
                         }
                     }
                 }

@@ -341,7 +341,7 @@ namespace Night
                 bNeedDelete = true;
             }
 
-            List<Talribex.SideScroller.StageObj> vObj =
+            List<StageObj> vObj =
                 info.stage.getObjList(SID.ICE_CUBE);
             for(int i=0; i< vObj.Count; i++)
             {
@@ -387,7 +387,7 @@ namespace Night
             }
             if (!bNeedDelete)
             {
-                List<Talribex.SideScroller.StageObj> vSo = info.stage.getObjInType(
+                List<StageObj> vSo = info.stage.getObjInType(
                     vTargetTypeID,
                     _fnFilterSO_NotDeadExtLine);
                 if (vHitSo != null)

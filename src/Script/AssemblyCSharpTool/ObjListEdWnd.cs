@@ -168,7 +168,7 @@ public class ObjListEdWnd : LayoutWnd {
 
 		int	oldSel = listObj.getCurSel();
 
-		List<Talribex.SideScroller.StageObj> vObj = stage.getObjList(objType);
+		List<StageObj> vObj = stage.getObjList(objType);
 		listObj.clear();
 		for (int i = 0; i < vObj.Count; ++i) {
 			StageObj enemy = (StageObj)vObj[i];

@@ -7,7 +7,7 @@ using Talribex.Geometry;
 using Talribex.Overlap;
 using Talribex.SideScroller;
 using Rect = Talribex.Geometry.Rect;
-using Camera = Talribex.SideScroller.Camera;
+using Camera = Talribex.SideScroller.SideCamera;
 
 namespace Night
 {

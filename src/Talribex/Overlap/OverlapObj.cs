@@ -260,10 +260,6 @@ namespace Talribex.Overlap
             {
                 overlapNotifyObj.onOverlap(this, po, po.getObj());
             }
-            if (po.obj != null)
-            {
-                po.obj.onPassiveOverlap(aeOverlap, obj, po.obj);
-            }
         }
 
         public void draw(DrawTool dt)

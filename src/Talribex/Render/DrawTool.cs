@@ -46,7 +46,7 @@ namespace Talribex.Render
             GL.Color(clr);
 
             float angle = 0;
-            float period = (float)(Math.PI * 2 / MAX_CIRLCE_POINT);
+            float period = (float)(System.Math.PI * 2 / MAX_CIRLCE_POINT);
             for (int i = 0; i < MAX_CIRLCE_POINT; i++) 
             {
                 GL.Vertex(

@@ -17,6 +17,8 @@ namespace Talribex.SideScroller
 		const float FAR_GAP = 6f;
 		const float SIZE_SPEED = 4f;
 
+		public static Rect shareFarRect;	// 目前關卡攝影機的遠距範圍, 給不經過關卡的物件用
+
 		public Camera cameraCom;
 		public Point curPos;
 		public Rect rect;
@@ -210,6 +212,7 @@ namespace Talribex.SideScroller
 			shakeInfo.work(timePass);
 			shakeOffset = shakeInfo.calcShakeOffset();
 			updateRect();
+			shareFarRect = getFarRect();
 			applyToCamera();
 		}
 	}

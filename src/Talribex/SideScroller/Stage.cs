@@ -31,14 +31,17 @@ namespace Talribex.SideScroller
 			BOSS_DEATH
 		}
 
+		// 過濾器: 子類別改寫其中一個 func (Night.StageObj 或 Talribex.SideScroller.StageObj 版本)
 		public abstract class OBJ_FILER
 		{
-			public abstract bool func(NightObj so);
+			public virtual bool func(NightObj so) { return func((StageObj)so); }
+			public virtual bool func(StageObj so) { return true; }
 		}
 
 		public interface IF_OBJ_FILTER
 		{
-			bool func(StageObj so);
+			bool func(NightObj so) { return func((StageObj)so); }
+			bool func(StageObj so) { return true; }
 		}
 
 		public delegate bool FN_OBJ_FILTER(NightObj so);
@@ -253,6 +256,12 @@ namespace Talribex.SideScroller
 		}
 
 		public void getObjInType_OF(int[] vSID, OBJ_FILER of, List<NightObj> vOut)
+		{
+			vOut.Clear();
+			doObjList(vSID, so => { if (pass(so, of)) vOut.Add(so); return false; });
+		}
+
+		public void getObjInType_OF(int[] vSID, OBJ_FILER of, List<StageObj> vOut)
 		{
 			vOut.Clear();
 			doObjList(vSID, so => { if (pass(so, of)) vOut.Add(so); return false; });

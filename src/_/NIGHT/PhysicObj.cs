@@ -39,6 +39,7 @@ namespace Talribex.Physic
             NO,
             SOFT,
             HARD,
+            NULL = NO,
         }
         //-----------------------------
         public Point pos
@@ -425,6 +426,12 @@ namespace Talribex.Physic
         protected int targetCollideBit = COLLIDE_BIT_STATIC;
 
         protected const int COLLIDE_BIT_STATIC = 1;
+
+        public const int COLLIDE_NO = 0;
+        public const int COLLIDE_MAP = COLLIDE_BIT_STATIC;
+        public const int COLLIDE_MON = 1 << 1;
+        public const int COLLIDE_PLAYER = 1 << 2;
+        public const int COLLIDE_OBJ = 1 << 3;
 
         protected int selfCollideBit = 0;
 

@@ -17,6 +17,12 @@ namespace Talribex.Physic
 
         public float gravityY = -65;
 
+        // 碰撞群組的位元: 0 地圖, 1 怪物, 2 主角, 3 物件
+        public const int BIT_0 = 1 << 0;
+        public const int BIT_1 = 1 << 1;
+        public const int BIT_2 = 1 << 2;
+        public const int BIT_3 = 1 << 3;
+
         GameObject goStaticCollider;
         public void makeCollider()
         {

@@ -212,10 +212,6 @@ namespace UnityEngine
 
         static void report(Exception e)
         {
-            if (e is TargetInvocationException && e.InnerException != null)
-            {
-                e = e.InnerException;
-            }
             Errors.Add(e);
             Debug.LogException(e);
         }

@@ -10,7 +10,7 @@ namespace Night
 	/// <summary>
 	/// 在空中的追擊流程
 	/// </summary>
-	public class AIAirChase: Talribex.AI.AIAirChase
+	public partial class AIAirChase: Talribex.AI.AIAirChase
 	{
 		private const float MAX_SPEED = 10f;
 		private static string[] vChaseActName = { "飛行" };

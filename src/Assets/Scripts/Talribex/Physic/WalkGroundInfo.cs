@@ -10,6 +10,7 @@ namespace Talribex.Physic
             NORMAL,
             UP_STAIR,
             DOWN_STAIR,
+            ORIGINAL,
         };
 
         public Line line;

@@ -61,7 +61,7 @@ namespace Night
 			effectBox2D = effectInfo.goEffect.GetComponent<BoxCollider2D> ();
 
 			Talribex.Geometry.Rect rect = new Talribex.Geometry.Rect (effectBox2D);
-			List<Talribex.SideScroller.StageObj>	vSobj = Game.theOne.curStage.getObjListInRect (Hero.vMonsterID, rect, objFilter);
+			List<StageObj>	vSobj = Game.theOne.curStage.getObjListInRect (Hero.vMonsterID, rect, objFilter);
 
 			for (int i = 0; i < vSobj.Count; i++) {
 				StageActObj sao = vSobj [i] as StageActObj;

@@ -23,6 +23,7 @@ namespace Talribex.ActSystem
             HIT_FALL_HIGH,
             EXECUTION_B,
             NORMAL_UP,
+            NORMAL = NORMAL_BACK,
         }
 
         public static string[] vHurtName = new string[] {

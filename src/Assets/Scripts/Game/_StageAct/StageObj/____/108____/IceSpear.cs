@@ -98,7 +98,7 @@ namespace Night
             float timePass = info.timeInfo.timePass;
 
             objFilter.set(vHitSo, attackerSO);
-            System.Collections.Generic.List<Talribex.SideScroller.StageObj> vTargetSo = info.stage.getObjListInRect(vTargetSID, rect, objFilter);
+            System.Collections.Generic.List<StageObj> vTargetSo = info.stage.getObjListInRect(vTargetSID, rect, objFilter);
 
             for (int i = 0; i < vTargetSo.Count; i++)
             {
