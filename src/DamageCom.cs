@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Talribex.ActSystem;
 using Talribex.Geometry;
@@ -27,6 +28,7 @@ public class DamageCom : MonoBehaviour
     Talribex.SideScroller.StageObj attackerSO;
     bool bAttackFaceRight = true;
     bool bDisable;
+    List<StageActObj> vHitObj = new List<StageActObj>();
 
     public void setPreSetTarget(TARGET _target)
     {
@@ -37,6 +39,36 @@ public class DamageCom : MonoBehaviour
     {
         attackerSO = so;
         bAttackFaceRight = bFaceRight;
+    }
+
+    // 每幀: 框碰到的對象各打一次
+    void Update()
+    {
+        Talribex.SideScroller.Game game = Talribex.SideScroller.Game.theOne;
+        if (bDisable || game == null || game.curStage == null)
+        {
+            return;
+        }
+        BoxCollider2D[] vBox2D = GetComponentsInChildren<BoxCollider2D>();
+        List<StageObj> vObj = game.curStage.getObjList();
+        for (int i = 0; i < vObj.Count; i++)
+        {
+            StageActObj so = vObj[i] as StageActObj;
+            if (so == null || vHitObj.Contains(so) || !so.isEnablePassiveOverlap() || !isTarget(so))
+            {
+                continue;
+            }
+            so.passiveOverlapObj.updateBoxRect();
+            for (int j = 0; j < vBox2D.Length; j++)
+            {
+                if (so.passiveOverlapObj.checkOverlap(new Talribex.Geometry.Rect(vBox2D[j])))
+                {
+                    vHitObj.Add(so);
+                    applyHit(so);
+                    break;
+                }
+            }
+        }
     }
 
     public void setDisable()
@@ -63,7 +95,7 @@ public class DamageCom : MonoBehaviour
 
     public bool isTarget(StageActObj so)
     {
-        if (so.getSID() == exclusiveTargetSID)
+        if (exclusiveTargetSID >= 0 && so.getSID() == exclusiveTargetSID)
         {
             return false;
         }

@@ -7,16 +7,16 @@ namespace Night
 
 	public class AIDeath : Talribex.AI.AIDeath
 	{
-		string deathActName;
+		public string[] vDeathActName;
 
 		public AIDeath()
 			: this(null)
 		{
 		}
 
-		public AIDeath(string _deathActName)
+		public AIDeath(string deathActName)
 		{
-			deathActName = _deathActName;
+			vDeathActName = deathActName != null ? new string[] { deathActName } : null;
 			name = "死亡";
 		}
 
@@ -24,20 +24,28 @@ namespace Night
 		{
 			base.onStart(info);
 			StageActObj obj = info.selfObj as StageActObj;
-			if (obj != null && deathActName != null && obj.actSys.getAction(deathActName) != null)
+			if (obj != null && vDeathActName != null && obj.actSys.getAction(vDeathActName[0]) != null)
 			{
-				obj.actSys.startAct(deathActName);
+				obj.actSys.startAct(vDeathActName[0]);
 			}
 		}
 
 		override public void work(AIData info)
 		{
 			base.work(info);
-			if (bDeathEnd)
+			if (bDeathEnd || vDeathActName == null)
 			{
+				bDeathEnd = true;
 				return;
 			}
-			bDeathEnd = deathActName == null || AIAct.isLeft(info, deathActName);
+			bDeathEnd = true;
+			foreach (string actName in vDeathActName)
+			{
+				if (!AIAct.isLeft(info, actName))
+				{
+					bDeathEnd = false;
+				}
+			}
 		}
 	}
 }

@@ -7,7 +7,7 @@ namespace Night
 
 	public class AIDodge : Talribex.AI.AIDodge
 	{
-		const string DODGE_ACT_NAME = "閃避";
+		public string actDodgeName = "閃避";
 
 		public AIDodge(string _endAIName, int _counterMin, int _counterMax)
 			: base(_endAIName, _counterMin, _counterMax)
@@ -18,12 +18,12 @@ namespace Night
 		override public void onStart(AIData info)
 		{
 			base.onStart(info);
-			((StageActObj)info.selfObj).actSys.startAct(DODGE_ACT_NAME);
+			((StageActObj)info.selfObj).actSys.startAct(actDodgeName);
 		}
 
 		override public bool isActEnd(AIData info)
 		{
-			return AIAct.isLeft(info, DODGE_ACT_NAME);
+			return AIAct.isLeft(info, actDodgeName);
 		}
 	}
 }

@@ -10,8 +10,10 @@ namespace Night
 		public delegate void FN_END_ACT_BOX(BoxInfo boxInfo);
 		public FN_END_ACT_BOX fnEndActBox;
 
-		string[] vRunActName = { "跑步" };
-		string[] vStandActName = { "站立" };
+		static readonly string[] vDefRunActName = { "跑步" };
+		static readonly string[] vDefStandActName = { "站立" };
+		string[] vRunActName = vDefRunActName;
+		string[] vStandActName = vDefStandActName;
 		string[] curBoxActName;
 		int curBoxActOffset;
 
@@ -25,6 +27,11 @@ namespace Night
 		{
 			vRunActName = _vRunActName;
 			vStandActName = _vStandActName;
+		}
+
+		public void setDefaultActName()
+		{
+			setActName(vDefRunActName, vDefStandActName);
 		}
 
 		override public void onStartBoxInfo(AIData info, BoxInfo boxInfo)

@@ -43,6 +43,7 @@ namespace Night
         public SoundClipR doorSoundWalk;
 
         MODE mode = MODE.INIT;
+        bool bInitFull;
         FrameWorker frameWorker = new FrameWorker();
         WndInfo wndInfo = new WndInfo();
 
@@ -51,7 +52,7 @@ namespace Night
         bool bFadeInStage;
         string nextStageName;
         string nextDoorName;
-        Point nextPos;
+        Point? nextPos;
 
         // 最後的存檔點
         string saveStageName;
@@ -94,15 +95,19 @@ namespace Night
             gameUI = new GameUI();
             gameUI.initMini(curStage);
 
-            enterStage(gameConfig.initStage, curStage.baseData.initPos, null);
+            enterStage(gameConfig.initStage, null, null);
             toMainTitle(MainTitleWnd.TO_MAIN_TITLE.NORMAL);
         }
 
-        // 進入遊戲: 完整介面在之後的frame分批建立
-        public void beginPlay()
+        // 標題視窗關掉就進入遊戲: 完整介面在之後的frame分批建立
+        void beginPlay()
         {
             mode = MODE.PLAY;
-            frameWorker.addWork(gameUI.initFull, "GameUI.initFull");
+            if (!bInitFull)
+            {
+                bInitFull = true;
+                frameWorker.addWork(gameUI.initFull, "GameUI.initFull");
+            }
         }
 
         public override bool isPlay() { return mode == MODE.PLAY && !bEnterWorld; }
@@ -116,7 +121,8 @@ namespace Night
         }
 
         //   換關
-        void enterStage(string stageName, Point pos, string doorName)
+        // pos 為 null 時放在關卡的起始位置
+        void enterStage(string stageName, Point? pos, string doorName)
         {
             _refreshBank();
             Talribex.SideScroller.StageBaseData data = curStageDataMan.getStageBaseData(stageName);
@@ -125,19 +131,20 @@ namespace Night
             curStage.load(stageName, data as Night.StageBaseData, getBank());
 
             Talribex.SideScroller.StageObj hero = curStage.getMainObj();
+            Point heroPos = pos.HasValue ? pos.Value : curStage.baseData.initPos;
             if (doorName != null)
             {
                 Talribex.SideScroller.StageObj door = curStage.getObjInName(SID.DOOR, doorName);
                 if (door != null)
-                    pos = door.pos;
+                    heroPos = door.pos;
             }
-            hero.setPos(pos);
+            hero.setPos(heroPos);
             curStage.setCameraTarget(hero);
             curStage.applyCameraInfo();
             curStage.playMusic();
         }
 
-        void beginEnterWorld(string stageName, Point pos, string doorName, bool bFade)
+        void beginEnterWorld(string stageName, Point? pos, string doorName, bool bFade)
         {
             if (bEnterWorld)
                 return;
@@ -148,7 +155,10 @@ namespace Night
             if (bFade)
                 curStage.layerCover.beginFadeOut(FADE_TIME, onFadeOutEnterWorld);
             else
-                onFadeOutEnterWorld();
+            {
+                enterStage(stageName, pos, doorName);
+                bEnterWorld = false;
+            }
         }
 
         void onFadeOutEnterWorld()
@@ -165,13 +175,15 @@ namespace Night
 
         public void beginEnterDoor(string linkStageName, string linkDoorName)
         {
-            beginEnterWorld(linkStageName, default(Point), linkDoorName, true);
+            beginEnterWorld(linkStageName, null, linkDoorName, true);
         }
 
         public void beginReturnSavePoint(RETURN_SAVE_POINT type)
         {
-            string stageName = saveStageName != null ? saveStageName : gameConfig.initStage;
-            beginEnterWorld(stageName, savePos, null, true);
+            if (saveStageName != null)
+                beginEnterWorld(saveStageName, savePos, null, true);
+            else
+                beginEnterWorld(gameConfig.initStage, null, null, true);
         }
 
         public void beginEndMovie(string movieName, float fadeOutTime)
@@ -219,6 +231,8 @@ namespace Night
         public void work()
         {
             timeInfo.work();
+            if (mode == MODE.MAIN_TITLE && !gameUI.mainTitleWnd.bSelfShow)
+                beginPlay();
             frameWorker.doWork();
 
             Talribex.SideScroller.StageObj mainObj = curStage.getMainObj();

@@ -52,7 +52,7 @@ namespace Night
         public static List<StageActObj> GetTargets(Hero hero, Rect r)
         {
             List<StageActObj> vTarget = new List<StageActObj>();
-            foreach (NightObj obj in Game.theOne.curStage.getObjListInRect(Hero.vMonsterID, r, null))
+            foreach (var obj in Game.theOne.curStage.getObjListInRect(Hero.vMonsterID, r, null))
             {
                 StageActObj so = obj as StageActObj;
                 if (so != null && CheckCanHitTaget(hero, so))

@@ -177,6 +177,9 @@ namespace Night
         public static int RED_DEATH_BAT = 292;
         public static int RED_CRAWLING_SKELETON = 293;
 
+        // queryPassiveOverlap 的群組位元: bit2 主角攻擊判定
+        public static int OVERLAP_HERO = 4;
+
         public SID()
         {
         }

@@ -3,7 +3,6 @@ using Talribex.Time;
 using Talribex.Geometry;
 using Talribex.SideScroller;
 using Talribex.Physic;
-using Talribex.ActSystem;
 
 namespace Night
 {
@@ -32,7 +31,7 @@ namespace Night
             restoreClock.restart();
         }
 
-        public override void onPassiveOverlap(AE_Overlap aeop, object activeObj, object passiveObj)
+        public override void onPassiveOverlap(Talribex.ActSystem.AE_Overlap aeop, object activeObj, object passiveObj)
         {
             if (!bOn)
                 turnOn();

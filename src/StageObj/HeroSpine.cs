@@ -292,7 +292,7 @@ namespace Night
 				EffectInfo.FLIP flip = (!this.bFaceRight) ? EffectInfo.FLIP.LEFT_RIGHT : EffectInfo.FLIP.NULL;
 				this.bladeState = HeroSpine.BLADE_STATE.NONE;
 				Talribex.Effect.EffectMan.AddEffectInternal(EnchantControl.vHitName[(int)this.curBladeSpell], 4f, 2f, stageActObj.centerPos, -2f, flip);
-				this.hurtShake = StageObj.SHAKE.MEDIUM;
+				this.hurtShake = Talribex.SideScroller.SHAKE.MEDIUM;
 				Game.theOne.stage.baseData.bloomParam.flash(stageActObj.centerPos);
 				return true;
 			}

@@ -199,5 +199,36 @@ namespace Night.Tests
             Assert.False(monster.matchCollideType(walker));
             Assert.True(walker.bCollideStatic);
         }
+
+        [Fact]
+        public void damageComHitsItsTargetGroupWithItsDamage()
+        {
+            Fighter monster = new Fighter("monster", 10, 300, 0);
+            DamageCom dc = new GameObject("spell").AddComponent<DamageCom>();
+            dc.damage = 35;
+            dc.setPreSetTarget(DamageCom.TARGET.MONSTER);
+
+            dc.applyHit(monster);
+
+            Assert.Equal(300 - 35, monster.unitAttr.HP.cur);
+        }
+
+        [Fact]
+        public void damageComLeavesOthersAndTheExcludedAlone()
+        {
+            Fighter monster = new Fighter("monster", 10, 300, 0);
+            DamageCom forHero = new GameObject("trap").AddComponent<DamageCom>();
+            forHero.damage = 35;
+            forHero.setPreSetTarget(DamageCom.TARGET.HERO);
+            DamageCom refused = new GameObject("sting").AddComponent<DamageCom>();
+            refused.damage = 35;
+            refused.setPreSetTarget(DamageCom.TARGET.NULL);
+            refused.fnCheckHitTarget = so => false;
+
+            forHero.applyHit(monster);
+            refused.applyHit(monster);
+
+            Assert.Equal(300, monster.unitAttr.HP.cur);
+        }
     }
 }

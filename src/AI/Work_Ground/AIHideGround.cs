@@ -1,6 +1,7 @@
 using Talribex.SideScroller;
 using Night;
 using UnityEngine;
+using AnimationObj = Talribex.Ani.AniObj;
 
 namespace Talribex.AI {
     public abstract class AIHideGround : AIWork {

@@ -565,7 +565,7 @@ namespace Night
 			
 			if (newAct.hasAE_Overlap() && actSys != vActSys[4])
 			{
-				if (equipments.get(EQUIP_POS.WEAPON + curWeaponOffset) != null)
+				if (equipments.get(EQUIP_POS.WEAPON_1 + curWeaponOffset) != null)
 				{
 					return true;
 				}
@@ -796,7 +796,7 @@ namespace Night
 										actSys.startActSP(item.actName, unitAttr);
 										return true;
 									}
-									else if (item.useItem == ItemNight.USE_ITEM.EARTH)
+									else if (item.useItem == ItemNight.USE_ITEM.GROUND)
 									{
 										if (bOnGroundOrObj)
 										{

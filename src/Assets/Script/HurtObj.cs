@@ -83,7 +83,7 @@ public class HurtObj : MonoBehaviour {
 				}
 			}
 			else {
-				so.dmgHP_Hero ( realDamage, StageObj.LOST_HP.HIT ) ;
+				so.dmgHP_Hero ( realDamage, Night.StageObj.LOST_HP.HIT ) ;
 				if ( Hero.bNoHeroDeath ) {
 					if ( hero.unitAttr.HP.cur <= 0 ) {
 						hero.unitAttr.HP.full();
@@ -107,7 +107,7 @@ public class HurtObj : MonoBehaviour {
 			}
 		}
 		else  {
-			so.dmgHP_Monster ( realDamage, StageObj.LOST_HP.HIT ) ;
+			so.dmgHP_Monster ( realDamage, Night.StageObj.LOST_HP.HIT ) ;
 			if ( curRect.centerX > so.pos.x ) p.x = -p.x ;
 			
 			so._beHitAI(null, ActSystem.AE_Overlap.HURT.NORMAL_BACK, new Point(10,0), 0.5f, 30, true);

@@ -11,6 +11,7 @@ using System;
 using Talribex.AI;
 using Talribex;
 using Talribex.Effect;
+using Talribex.SideScroller;
 using Talribex.Sound;
 using UnityEngine;
 using Steamworks;
@@ -973,7 +974,7 @@ namespace Night
 			{
 				--count;
 				int decSlotID = 0;
-				ItemBag.DEL_RESULT delResult = itemBag.decItemForHero( id, out decSlotID );
+				ItemBag.DEL_RESULT delResult = itemBag.decItemForHero( id, ref decSlotID );
 				if( delResult == ItemBag.DEL_RESULT.SUCCESS_REMOVE_SLOT )
 				{
 					equipments.onItemSlotForward( decSlotID + 1 );

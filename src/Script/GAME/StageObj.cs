@@ -120,6 +120,12 @@ namespace Talribex.SideScroller
 		public const int	OVERLAP_BIT_NPC = 0x00000002;
 		public const int	OVERLAP_BIT_MONSTER = 0x00000004;
 
+		// attackTargetFlag 的攻擊對象
+		public static class objType
+		{
+			public const int Hero = OVERLAP_BIT_PLAYER;
+		}
+
 		public		int		attackTargetFlag;
 		public		OverlapGroup	activeOverlapGroup;		
 		public		OverlapObj		passiveOverlapObj;

@@ -1,10 +1,10 @@
 using Talribex;
 using Talribex.Editor;
 using Talribex.Effect;
+using Talribex.SideScroller;
 using Talribex.Geometry;
 using Talribex.IO;
 using Talribex.UnitAttrib;
-using Night.ToadRacing;
 using Talribex.AI;
 
 namespace Night
@@ -353,12 +353,14 @@ namespace Night
 			NORMAL,
 			LOW,
 			EXTHAUSTED,
+			NONE,
 		}
 		public enum SPELL
 		{
 			WORM,
 			BLOOD_DART,
             COUNT,
+			MAX = COUNT,
 		}
 	}
 }

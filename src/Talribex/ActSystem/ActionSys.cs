@@ -10,6 +10,12 @@ namespace Talribex.ActSystem
     // 一個物件的所有動作: 依名稱切換目前動作, 逐幀推進並觸發動作事件
     public class ActionSys
     {
+        // 動作編輯視窗: 物件資訊視窗改了資料時的通知
+        public class EdWnd
+        {
+            public delegate void FN_UPDATE_EVENT();
+        }
+
         const string RESOURCE_PATH = "Action/";
 
         public List<Action> vAction = new List<Action>();

@@ -3,6 +3,7 @@ using UnityEngine;
 using Talribex.ActSystem;
 using Talribex.Effect;
 using Talribex.Geometry;
+using Talribex.Physic;
 using Talribex.Render;
 using Talribex.SideScroller;
 using Rect = Talribex.Geometry.Rect;
@@ -10,7 +11,7 @@ using Rect = Talribex.Geometry.Rect;
 namespace Talribex.Overlap
 {
     // 物件的攻擊框 (主動) 或受傷框 (被動)
-    public class OverlapObj : PoolObj
+    public class OverlapObj : CollisionObj, PoolObj
     {
         const string HURT_BOX_NAME = "HurtBox";
 
@@ -211,6 +212,18 @@ namespace Talribex.Overlap
             for (int i = 0; i < vRect.Count; i++)
             {
                 if (vRect[i].isOverlap(rect))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        public override bool checkOverlap(Geometry2D geo)
+        {
+            for (int i = 0; i < vRect.Count; i++)
+            {
+                if (geo.isOverlap(vRect[i].rect))
                 {
                     return true;
                 }

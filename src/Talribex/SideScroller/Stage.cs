@@ -544,35 +544,36 @@ namespace Talribex.SideScroller
 				addObj(vNextFrameObj[i]);
 			vNextFrameObj.Clear();
 
-			int count = vObj.Count;
-			for (int i = 0; i < count; i++)
+			// 這個frame開始時的物件; 途中建立的下個frame才動, 途中刪除的照樣做完這個frame
+			NightObj[] vWork = vObj.ToArray();
+			for (int i = 0; i < vWork.Length; i++)
 			{
-				StageObj so = vObj[i];
+				StageObj so = vWork[i];
 				if (!isActive(so) || !so.bCurNeedWork)
 					continue;
 				so.curWorkKeyMan = so.bUseInput || so == tmpControlObj ? keyMan : null;
 				info.keyMan = so.curWorkKeyMan;
 				so.preWork(info);
 			}
-			for (int i = 0; i < count; i++)
+			for (int i = 0; i < vWork.Length; i++)
 			{
-				StageObj so = vObj[i];
+				StageObj so = vWork[i];
 				if (!isActive(so) || !so.bCurNeedWork)
 					continue;
 				info.keyMan = so.curWorkKeyMan;
 				so.work(info);
 			}
-			for (int i = 0; i < count; i++)
+			for (int i = 0; i < vWork.Length; i++)
 			{
-				StageObj so = vObj[i];
+				StageObj so = vWork[i];
 				if (!isActive(so) || !so.bCurNeedWork)
 					continue;
 				info.keyMan = so.curWorkKeyMan;
 				so.finalWork(info);
 			}
-			for (int i = 0; i < count; i++)
+			for (int i = 0; i < vWork.Length; i++)
 			{
-				StageObj so = vObj[i];
+				StageObj so = vWork[i];
 				if (!isActive(so) || !so.bCurNeedWork)
 					continue;
 				info.keyMan = so.curWorkKeyMan;
@@ -594,10 +595,10 @@ namespace Talribex.SideScroller
 				battleInScreenClock.work(timeInfo.timePass);
 
 			scriptVM.work();
-			for (int i = 0; i < vObj.Count; i++)
+			for (int i = 0; i < vWork.Length; i++)
 			{
-				if (vObj[i].scriptVM != null)
-					vObj[i].scriptVM.work();
+				if (vWork[i].scriptVM != null)
+					vWork[i].scriptVM.work();
 			}
 			workDelayScript(timeInfo.timePass);
 
@@ -658,6 +659,8 @@ namespace Talribex.SideScroller
 				int sid;
 				io.read(out sid);
 				NightObj so = newObj(sid);
+				if (so == null)
+					return;	// 不認得的型別, 後面的資料對不上
 				so.read(io);
 				so.setPos(so.defPos);
 				if (!so.checkBank(curBank))

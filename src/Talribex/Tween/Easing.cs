@@ -1,5 +1,3 @@
-using UnityEngine;
-
 namespace Talribex.Tween
 {
     public static class Easing
@@ -11,7 +9,7 @@ namespace Talribex.Tween
             {
                 return b;
             }
-            return c * Mathf.Pow(2, 10 * (t / d - 1)) + b;
+            return c * System.MathF.Pow(2, 10 * (t / d - 1)) + b;
         }
     }
 }

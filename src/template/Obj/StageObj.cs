@@ -811,6 +811,7 @@ namespace Night {
         {
             HIT,    //被打
             DOT,    //中毒、中火、撕裂
+            NORMAL = HIT,
         }
         public int dmgHP_Monster(int dmg, LOST_HP type, int dmgHurtGate)
         {

@@ -7,7 +7,7 @@ namespace Talribex.Physic
 {
     public class Floor
     {
-        public enum TYPE { GROUND, PLATFORM, CEILING, NULL };
+        public enum TYPE { GROUND, PLATFORM, CEILING, NULL, SLOPE };
 
         public static ObjPool2<Floor> Pool = new ObjPool2<Floor>("Floor");
         public static Floor Query()

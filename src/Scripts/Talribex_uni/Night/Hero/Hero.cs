@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Entry;
 using Talribex.Geometry;
 using Talribex.Item;
 using Talribex.SideScroller;
@@ -36,7 +35,7 @@ namespace Night {
 				"Obj/Dagger/HeroDagger", 
 				"DaggerBody", 
 				"Obj/Dagger_explode",
-				this.vMonsterID);
+				Hero.vMonsterID);
 			itemBag.bUpdateUI = true;
 		}
 
@@ -65,7 +64,7 @@ namespace Night {
 				"Obj/Dagger/MultiDagger", 
 				"DaggerBody", 
 				"Obj/MultiDagger_explode",
-				this.vMonsterID);
+				Hero.vMonsterID);
 			itemBag.bUpdateUI = true;
 		}
 
@@ -143,7 +142,7 @@ namespace Night {
 				"Obj/Dagger/PoisonSting", 
 				"DaggerBody", 
 				"Obj/PoisonSting_explode",
-				this.vMonsterID);
+				Hero.vMonsterID);
 
 			if(useItemSlot.curStack <= 0) {
 				itemBag.bUpdateUI = true;
@@ -163,7 +162,7 @@ namespace Night {
 				"Obj/Dagger/PoisonSting", 
 				"DaggerBody", 
 				"Obj/PoisonSting_explode",
-				this.vMonsterID);
+				Hero.vMonsterID);
 
 			if(useItemSlot.curStack <= 0) {
 				itemBag.bUpdateUI = true;
@@ -182,7 +181,7 @@ namespace Night {
 				"Obj/Dagger/PoisonSting", 
 				"DaggerBody", 
 				"Obj/PoisonSting_explode",
-				this.vMonsterID);
+				Hero.vMonsterID);
 
 
 			itemBag.bUpdateUI = true;
@@ -273,7 +272,7 @@ namespace Night {
 				"Obj/Dagger/HeroDagger", 
 				"DaggerBody", 
 				"Obj/Dagger_explode", 
-				this.vMonsterID);
+				Hero.vMonsterID);
 			itemBag.bUpdateUI = true;
         }
 
@@ -559,7 +558,7 @@ namespace Night {
 			fallArrow.bPlayHitSound = true;
 			fallArrow.bShootByHero = true;
 			fallArrow.setDefZ(this.defZ);
-			fallArrow.setHitTarget(this.vMonsterID);
+			fallArrow.setHitTarget(Hero.vMonsterID);
             
             int damage = (int) (getCurTotalATK() + arrow.getAttrValue(AttrEffect.SUB.ATK, this.getCurWeaponLevel()));
 			if(getCurWeaponItemID() == 139 && curArrowID == STD_ARROW_ID)
@@ -697,7 +696,7 @@ namespace Night {
 					fallArrow.enablePenetrate();
 				}
 
-				fallArrow.setHitTarget(this.vMonsterID);
+				fallArrow.setHitTarget(Hero.vMonsterID);
 
 					if(arrow.ID == FIRE_BULLET_ID)
 						explodeID = "Obj/Explosive/BombShockWave_forArrow27";

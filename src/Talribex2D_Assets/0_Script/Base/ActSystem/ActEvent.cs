@@ -185,6 +185,7 @@ namespace Talribex.ActSystem
     {
       ANIMATION,
       ACTION,
+      TRIGGER,
     }
 
     public enum SUB
@@ -192,6 +193,7 @@ namespace Talribex.ActSystem
       CONTROL,
       FLIP,
       TRACK_TARGET,
+      MOVE,
     }
   }//end class
 }//end namespace

@@ -1,0 +1,217 @@
+using Talribex.Item;
+using Talribex.Effect;
+using Talribex.Geometry;
+using Talribex.SideScroller;
+using Talribex.UnitAttrib;
+
+namespace Night
+{
+    // 主角的裝備屬性與加點: 把裝備上的屬性效果與升級加的點數加總
+    public partial class Hero : StageActObj
+    {
+        // 道具/施法力量的上限
+        public const int MAX_POWER = 99;
+
+        const int FIRST_ARMOR_POS = (int)EQUIP_POS.HELMET;
+        const int EQUIP_POS_COUNT = (int)EQUIP_POS.COUNT;
+
+        // weaponOffset < 0: 不算武器
+        ItemSlot weaponOf(int weaponOffset, Equipments equipments)
+        {
+            if (weaponOffset < 0 || weaponOffset >= FIRST_ARMOR_POS)
+                return null;
+            return getWeapon(weaponOffset, equipments);
+        }
+
+        float attribPlusRate(AttribPlus attrib)
+        {
+            return FormulaTable.theOne.vAttribPlusRate[(int)attrib] * unitAttr.vAttribPlus[(int)attrib];
+        }
+
+        // 武器欄 weaponOffset 的武器, 加上防具與戒指, 此屬性數值的總和
+        public float getTotalEqupmentAttrValue(int weaponOffset, Equipments equipments, AttrEffect.SUB sub)
+        {
+            float value = 0f;
+            ItemSlot slot = weaponOf(weaponOffset, equipments);
+            if (slot != null && slot.baseItem is ItemNight)
+                value += slot.getLevelAttribValue(sub);
+            for (int pos = FIRST_ARMOR_POS; pos < EQUIP_POS_COUNT; pos++)
+            {
+                slot = equipments.get((EQUIP_POS)pos, true);
+                if (slot != null)
+                    value += slot.getLevelAttribValue(sub);
+            }
+            return value;
+        }
+
+        // 同上, 但是比例 (1 = 100%)
+        public float getTotalEqupmentAttrRate(int weaponOffset, Equipments equipments, AttrEffect.SUB sub)
+        {
+            float rate = 0f;
+            ItemSlot slot = weaponOf(weaponOffset, equipments);
+            if (slot != null && slot.baseItem is ItemNight)
+                rate += slot.getLevelAttribRate(sub);
+            for (int pos = FIRST_ARMOR_POS; pos < EQUIP_POS_COUNT; pos++)
+            {
+                slot = equipments.get((EQUIP_POS)pos, true);
+                if (slot != null)
+                    rate += slot.getLevelAttribRate(sub);
+            }
+            return rate / 100f;
+        }
+
+        // bWithWeapon: 算不算目前的武器
+        public int getTotalEqupmentAttr(bool bWithWeapon, AttrEffect.SUB sub)
+        {
+            return (int)getTotalEqupmentAttrValue(bWithWeapon ? curWeaponOffset : -1, equipments, sub);
+        }
+
+        public float _getTotalEqupmentAttrRate(bool bWithWeapon, AttrEffect.SUB sub)
+        {
+            return getTotalEqupmentAttrRate(bWithWeapon ? curWeaponOffset : -1, equipments, sub);
+        }
+
+        public float getTotalItemATKPower(bool bWithEquip)
+        {
+            float power = unitAttr.vAttribPlus[(int)AttribPlus.ITEM_POWER];
+            if (bWithEquip)
+                power += getTotalEqupmentAttrValue(curWeaponOffset, equipments, AttrEffect.SUB.ITEM_ATK_POWER);
+            return power;
+        }
+
+        public float getTotalItemATKPowerLimit(bool bWithEquip)
+        {
+            return System.Math.Min(getTotalItemATKPower(bWithEquip), MAX_POWER);
+        }
+
+        public float getTotalMagicPower()
+        {
+            return unitAttr.vAttribPlus[(int)AttribPlus.MAGIC_POWER]
+                + getTotalEqupmentAttrValue(curWeaponOffset, equipments, AttrEffect.SUB.MAGIC_POWER);
+        }
+
+        public float getTotalMagicPowerLimit()
+        {
+            return System.Math.Min(getTotalMagicPower(), MAX_POWER);
+        }
+
+        // 投擲道具的傷害, 依道具力量加成
+        public int calcItemDamage(int baseDmg)
+        {
+            int level = (int)getTotalItemATKPowerLimit(true);
+            return (int)(baseDmg * (1f + FormulaTable.theOne.vItemDmgExtRate[level]));
+        }
+
+        public int getArmorDEF()
+        {
+            return getTotalEqupmentAttr(false, AttrEffect.SUB.DEF);
+        }
+
+        // 格擋時減少的傷害比例
+        public float getTotalItemBlockDamageRate(bool bWithWeapon)
+        {
+            float rate = 0f;
+            ItemSlot slot = bWithWeapon ? weaponOf(curWeaponOffset, equipments) : null;
+            if (slot != null && slot.baseItem is ItemNight)
+                rate += ((ItemNight)slot.baseItem).getBlockDamageRate();
+            rate += getTotalEqupmentAttrRate(-1, equipments, AttrEffect.SUB.BLOCK_DMG_RATE);
+            return System.Math.Min(rate, 1f);
+        }
+
+        public float getTotalHurtGate(int weaponOffset, Equipments equipments, bool bUseSkill)
+        {
+            float hurtGate = getTotalEqupmentAttrValue(weaponOffset, equipments, AttrEffect.SUB.HURT_GATE);
+            if (bUseSkill)
+                hurtGate += getMiscSkill4HurtGate();
+            return hurtGate;
+        }
+
+        public float getTotalResist(int weaponOffset, Equipments equipments, ItemNight.ELEMENT element)
+        {
+            float r = 0f;
+            ItemSlot slot = weaponOf(weaponOffset, equipments);
+            if (slot != null && slot.baseItem is ItemNight)
+                r += slot.getTotalResitValue((ItemNight)slot.baseItem, element);
+            for (int pos = FIRST_ARMOR_POS; pos < EQUIP_POS_COUNT; pos++)
+            {
+                slot = equipments.get((EQUIP_POS)pos, true);
+                if (slot != null)
+                    r += slot.getTotalResitValue((ItemNight)slot.baseItem, element);
+            }
+            return r;
+        }
+
+        // 招式消耗的體力, 加點 SP_COST 減少
+        public int getTotalCostSP(int cost)
+        {
+            if (bFullMPSP)
+                return 0;
+            float rate = 1f - attribPlusRate(AttribPlus.STAMINA_COST) / 100f;
+            if (rate < 0f)
+                rate = 0f;
+            return (int)(cost * rate);
+        }
+
+        public int getTotalDEX()
+        {
+            return unitAttr.DEX.point;
+        }
+
+        public int getTotalLUCK()
+        {
+            return unitAttr.LUCK.point;
+        }
+
+        public void calcCriticalRate()
+        {
+            criticalRate = UnitAttrib.BASIC_CRITICAL_HIT_RATE + getTotalDEX() * UnitAttrib.DEX_2_CRITICAL_HIT_RATE;
+        }
+
+        // 還沒分配的屬性點: 每升一級一點
+        public int getRemainSkillPoint()
+        {
+            int remain = levelExp.curLevel - 1 - unitAttr.totalAttribPlus;
+            return remain < 0 ? 0 : remain;
+        }
+
+        // 表格的基礎值, 再加上加點與裝備的生命比例
+        public void buildMaxHP_SP_MP()
+        {
+            float hpRate = unitAttr.HP.rate;
+            float mpRate = unitAttr.MP.rate;
+            float spRate = unitAttr.SP.rate;
+            updateAttribTable(false);
+            float hpExt = attribPlusRate(AttribPlus.MAX_HP) / 100f
+                + getTotalEqupmentAttrRate(curWeaponOffset, equipments, AttrEffect.SUB.HP_RATE);
+            unitAttr.HP.setMax((int)(unitAttr.HP.max * (1f + hpExt)), false);
+            unitAttr.HP.setRate(hpRate);
+            unitAttr.MP.setRate(mpRate);
+            unitAttr.SP.setRate(spRate);
+        }
+
+        // 升級道具: 補足下一級的經驗值直接升一級
+        void addLevel()
+        {
+            if (levelExp.curLevel >= LevelExp.expTable.maxLevel)
+                return;
+            levelExp.curExp = System.Math.Max(levelExp.curExp, levelExp.getNextLevelExp());
+            if (!levelExp.doLevelUp())
+                return;
+            buildMaxHP_SP_MP();
+            bShowLevelUp = true;
+            if (peloadLevelUpInfo != null)
+            {
+                peloadLevelUpInfo.setPosition(getLevelUpEffectPos());
+                effectlevelUp = EffectMan.AddEffectInternal(peloadLevelUpInfo);
+            }
+        }
+
+        // 升級特效在頭上
+        Point getLevelUpEffectPos()
+        {
+            Point p = topPos;
+            p.y += 1f;
+            return p;
+        }
+    }
+}
