@@ -55,7 +55,7 @@ public class LayerCover {
 		Color col = new Color(0,0,0, 1.0f);
 		centerSprite.color = col;
 	}
-	public void beginFadeIn(float time, bool forceBegin, int _skipUpdateCounter) {
+	public void beginFadeIn(float time, bool forceBegin = false, int _skipUpdateCounter = 0) {
 		if(time == 0f) {
 			fade = FADE.OFF;
 			centerSprite.gameObject.SetActive(false);

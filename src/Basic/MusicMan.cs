@@ -264,7 +264,7 @@ namespace Talribex.Sound
 
         public void work()
         {
-            float timePass = Time.deltaTime;
+            float timePass = UnityEngine.Time.deltaTime;
             updateVolume(timePass);
 
             switch (mode)

@@ -381,7 +381,7 @@ namespace Night
             StageObj noviceSO = Game.theOne.curStage.getObjInRectNotDead(Hero.vMonsterID, frontRect) as StageObj;
             if (noviceSO!=null)
             {
-                float stealRate = ItemSpell.getLevelTableFloat(FormulaTable.theOne.vSpell417_LevelPower, FormulaTable.theOne.vSpell417_StealRate) / 100;
+                float stealRate = getLevelTableFloat(FormulaTable.theOne.vSpell417_LevelPower, FormulaTable.theOne.vSpell417_StealRate) / 100;
                 if (noviceSO.bCanStealMoney)
                 {
                     noviceSO.bCanStealMoney = false;
@@ -477,7 +477,7 @@ namespace Night
             {
                 ItemSpell.hero.unitAttr.HP.cur = 1;
             }
-            float addTime = ItemSpell.getLevelTableFloat(FormulaTable.theOne.vSpell418_LevelPower, FormulaTable.theOne.vSpell418_ReduceTime);
+            float addTime = getLevelTableFloat(FormulaTable.theOne.vSpell418_LevelPower, FormulaTable.theOne.vSpell418_ReduceTime);
             for (int i = 0; i < 8; ++i)
             {
                 var itemSlot2 = ItemSpell.hero.itemBag.getQuickItem(i);

@@ -71,6 +71,7 @@ namespace Night
             keyMan = new KeyMan();
             new Talribex.Light.LightMaskMan();
 
+            gameUI = new GameUI();
             curStage = new Stage();
             curStage.setKeyMan(keyMan);
             curStageDataMan.scanDirectory(this);
@@ -80,6 +81,7 @@ namespace Night
             hero.bNoWriteEditor = true;
             curStage.setMainObj(hero);
 
+            new EnvSoundMan().read();
             itemInfoTable.read(ITEM_INFO_PATH);
             ScriptVM.readResource();
             FormulaTable.theOne.readTSV();
@@ -92,7 +94,6 @@ namespace Night
             doorSoundWalk = SoundClipR.Query();
             doorSoundWalk.load("Sound_Mini/door_walk_001");
 
-            gameUI = new GameUI();
             gameUI.initMini(curStage);
 
             enterStage(gameConfig.initStage, null, null);

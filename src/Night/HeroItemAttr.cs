@@ -213,5 +213,22 @@ namespace Night
             p.y += 1f;
             return p;
         }
+
+        // 施法力量給的法術效果倍率
+        public float getTotalMagicPowerRate()
+        {
+            return 1f + FormulaTable.theOne.vMagicDmgExtRate[(int)getTotalMagicPowerLimit()];
+        }
+
+        // 附魔的數值表重讀後, 背包裡每件道具改用新的效果
+        public void remapItemExtEnchant()
+        {
+            for (int i = 0; i < itemBag.getItemSlotCount(); i++)
+            {
+                ItemSlot slot = itemBag.getItemSlotByOffset(i);
+                if (slot != null && slot.itemExt is ItemExt && slot.baseItem is ItemNight)
+                    ((ItemExt)slot.itemExt).reApplyEnchant((ItemNight)slot.baseItem);
+            }
+        }
     }
 }

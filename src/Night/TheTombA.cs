@@ -44,7 +44,7 @@ namespace Night
 
 			selfCollideBit = BIT.IDX.MONSTER;
 			targetCollideBit = BIT.IDX.OVERLAP_INTERACTIVE | BIT.IDX.OVERLAP_ACTIVE;
-			attackTargetFlag = (uint)Talribex.ActSystem.ActObj.ATTACK_TARGET.CHARACTER | (uint)Talribex.ActSystem.ActObj.ATTACK_TARGET.MONSTER;
+			attackTargetFlag = Talribex.ActSystem.AEInfo.TARGET_FLAG_ENEMY | Talribex.ActSystem.AEInfo.TARGET_FLAG_PLAYER;
 
 			queryUnitAttr(false);
 			queryActiveOverlapGroup();

@@ -41,7 +41,7 @@ namespace Night
 
 			selfCollideBit = BIT.IDX.MONSTER;
 			targetCollideBit = BIT.IDX.OVERLAP_INTERACTIVE | BIT.IDX.OVERLAP_ACTIVE;
-			attackTargetFlag = (uint)Talribex.ActSystem.ActObj.ATTACK_TARGET.CHARACTER;
+			attackTargetFlag = Talribex.ActSystem.AEInfo.TARGET_FLAG_ENEMY;
 
 			queryUnitAttr(false);
 			queryActiveOverlapGroup();

@@ -46,7 +46,7 @@ internal class EffectCell
 
 	public void makeGUI()
 	{
-		ED_GUI.prefabRPath(ref pathName, ref prefab);
+		ED_GUI.prefabRPath(ref pathName, ref prefab, 140);
 	}
 }
 

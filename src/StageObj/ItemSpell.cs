@@ -11,7 +11,7 @@ using Talribex.Overlap;
 
 namespace Night
 {
-	public abstract class ItemSpell
+	public abstract partial class ItemSpell
 	{
 		private const float HIT_BACK_DMG_RATE = 1.5f;
 

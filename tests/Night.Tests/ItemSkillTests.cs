@@ -15,7 +15,7 @@ namespace Night.Tests
         static string tempPath(string name)
         {
             string dir = Path.Combine(Path.GetTempPath(), "night-itemskill-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
+            System.IO.Directory.CreateDirectory(dir);
             return Path.Combine(dir, name);
         }
 

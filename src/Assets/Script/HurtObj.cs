@@ -102,7 +102,7 @@ public class HurtObj : MonoBehaviour {
 					hero.doDeathAct () ;
 				}
 				else {
-					hero.startActHurt(p.x,p.y,true, ActSystem.AE_Overlap.HURT.NORMAL_BACK, null, 0.4f);
+					hero.startActHurt(p.x,p.y,true, Talribex.ActSystem.AE_Overlap.HURT.NORMAL_BACK, null, 0.4f);
 				}
 			}
 		}
@@ -110,7 +110,7 @@ public class HurtObj : MonoBehaviour {
 			so.dmgHP_Monster ( realDamage, Night.StageObj.LOST_HP.HIT ) ;
 			if ( curRect.centerX > so.pos.x ) p.x = -p.x ;
 			
-			so._beHitAI(null, ActSystem.AE_Overlap.HURT.NORMAL_BACK, new Point(10,0), 0.5f, 30, true);
+			so._beHitAI(null, Talribex.ActSystem.AE_Overlap.HURT.NORMAL_BACK, new Point(10,0), 0.5f, 30, true);
 		}
 
 		if (element != ItemNight.ELEMENT.NONE) {

@@ -89,12 +89,6 @@ namespace Night
 		ActionSys[] vActSys = new ActionSys[ 7 ];
 		
 		//爬梯相關物理量
-		enum CLIMB
-		{
-			NULL = -1,
-			UP,
-			DWON
-		};
 		
 		private HitRate   hitRate = new HitRate();
 		private Clock     slowRenenPunishment = new Clock(1.5f);	// 就算心招值連擊也無法恢復的硬直時間
@@ -163,12 +157,6 @@ namespace Night
 		public  WeapnTrail weaponTrail	                = null;
 		
 		//魔法吟唱相關物理量
-		public enum SPELL
-		{
-			NULL = -1,
-			WORM,
-			NAGA
-		};
 		const int SPELL_MP_COST = 40;
 		const float MAX_SPELL_TIME = 2.0f;
 		public  SPELL      curSpell;
@@ -194,26 +182,9 @@ namespace Night
 		
 		
 		//爬梯處理
-		public  enum BLOCK_RESULT
-		{
-			NOT_BLOCK_ACT = 0,
-			BLOCKER,
-			BLOCK_LADDER_TO_START,
-			BLOCK_LADDER_TO_END
-		}
 		public BLOCK_RESULT		blockResult = BLOCK_RESULT.NOT_BLOCK_ACT;
 		
 		//切換Session用
-		enum LADDER
-		{
-			NULL = -1,
-			CHANGE_FROM_TOP,
-			INPUT_JUMP,
-			SET_POS_AFTER_CHANGE_SESSION,
-			PERFORM_EXIT_POS_NORMAL,
-			PERFORM_EXIT_POS_BLOCK,
-			END
-		};
 		bool	bWaitLadderLoad = false;
 		Point walkStageLadderPos  = new Point();  //給下個場景時使用,到達場景後,立刻切攀爬動作
 		public bool bNeedWalkStageSave = false;
@@ -254,11 +225,6 @@ namespace Night
 		
 		string[] vActNameBow = new string[]{ "弓墊步/往前", "弓墊步/往後", "弓墊步2/往前", "弓墊步2/往後"};
 		
-		public enum BOW_STATE
-		{
-			NULL,
-			SLIDER_START
-		};
 		BOW_STATE bowState = BOW_STATE.NULL;
 		
 		int[] vSpellItemID =
@@ -1058,12 +1024,6 @@ namespace Night
 		EffectInfo preloadHitByHeroEffect = null;
 		EffectInfo lowHPEffect = null;
 
-		public enum SP_STATE
-		{
-			EXTHAUSTED,
-			LOW,
-			NORMAL
-		};
 		public SP_STATE spState;
 		int curActUseSP;
 	}

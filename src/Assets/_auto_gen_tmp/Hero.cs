@@ -80,7 +80,7 @@ namespace Night
 
 		public void afterStageReadSave()
 		{
-			if (this.weaponTrail)
+			if (this.weaponTrail != null)
 			{
 				this.weaponTrail.onChangeStage();
 			}
@@ -94,7 +94,7 @@ namespace Night
             setLightMaskInBone("Bip001 Pelvis");
 			this.lastOnGroundY = -9999f;
 			this.fallDamageRate = 1f;
-			if (this.weaponTrail)
+			if (this.weaponTrail != null)
 			{
 				this.weaponTrail.onChangeStage();
 			}

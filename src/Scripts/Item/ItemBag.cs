@@ -81,7 +81,7 @@ namespace Talribex.Item
                 {
                     Night.ItemNight itemN = (Night.ItemNight)vItemSlot[i].baseItem;
                     if (itemN.sub == Night.ItemNight.SUB.EQUIPMENT
-                        && itemN.equipPos == Talribex.UnitAttrib.EQUIP_POS.WEAPON_0
+                        && itemN.equipPos == Talribex.UnitAttrib.EQUIP_POS.WEAPON_1
                         )
                     {
                         vSlot.Add(vItemSlot[i]);

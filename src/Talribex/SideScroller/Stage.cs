@@ -611,6 +611,10 @@ namespace Talribex.SideScroller
 
 		public void lateWork(TimeInfo timeInfo)
 		{
+			Night.FallPhysic.WorkAll();
+			Talribex.Effect.EffectMan.Work(timeInfo.timePass, camera.getShakeOffset());
+			if (EnvSoundMan.theOne != null)
+				EnvSoundMan.theOne.work(baseData.envSoundGroup, timeInfo.timePass);
 			layerMan.work(timeInfo, camera.getShakeOffset());
 			grassMan.work();
 			layerCover.work();

@@ -60,7 +60,7 @@ namespace Talribex.UnitAttrib
         public List<ItemSlot> getWeaponList()
         {
             List<ItemSlot> list = new List<ItemSlot>();
-            for (int i = (int)EQUIP_POS.LEFT_HAND; i <= (int)EQUIP_POS.RIGHT_HAND; i++)
+            for (int i = (int)EQUIP_POS.WEAPON_1; i <= (int)EQUIP_POS._WEAPON_3; i++)
             {
                 int offset = vItemOffset[i];
                 ItemSlot slot = itemBag.getItemSlotByOffset(offset);
@@ -85,7 +85,7 @@ namespace Talribex.UnitAttrib
         public List<ItemSlot> getRingList()
         {
             List<ItemSlot> list = new List<ItemSlot>();
-            for (int i = (int)EQUIP_POS.RING1; i <= (int)EQUIP_POS.RING4; i++)
+            for (int i = (int)EQUIP_POS.RING_0; i <= (int)EQUIP_POS._RING_3; i++)
             {
                 int offset = vItemOffset[i];
                 ItemSlot slot = itemBag.getItemSlotByOffset(offset);

@@ -85,7 +85,7 @@ namespace Night
                 signTable.bRefreshDoubleJump = false;
                 signTable.bRefreshAirDash = false;
 
-                Talribex.ActSystem.AE_Shift ae = ((Action)actSys.curAct).getAE_Shift();
+                Night.AE_Shift ae = ((Action)actSys.curAct).getAE_Shift();
                 curSlopeRZ = Talribex.Math.stepNear(0f, curSlopeRZ, 45f * info.timeInfo.timePass * 1000f);
                 aniObj.setExtRotateZ(0f);
 
@@ -94,7 +94,7 @@ namespace Night
             }
             else if (actSys.curAct.name == "滑坡/落下")
             {
-                Talribex.ActSystem.AE_Shift ae = ((Action)actSys.curAct).getAE_Shift();
+                Night.AE_Shift ae = ((Action)actSys.curAct).getAE_Shift();
                 curSlopeRZ = Talribex.Math.stepNear(targetSlopeRZ, curSlopeRZ, 45f * info.timeInfo.timePass * 1000f);
                 aniObj.setExtRotateZ(0f);
 
@@ -103,7 +103,7 @@ namespace Night
             }
             else if (actSys.curAct.name == "滑坡/循環")
             {
-                Talribex.ActSystem.AE_Shift ae = ((Action)actSys.curAct).getAE_Shift();
+                Night.AE_Shift ae = ((Action)actSys.curAct).getAE_Shift();
                 if (curSlopeRZ > 0f)
                 {
                     accuSlopeSpeedX += curSlopeRZ * info.timeInfo.timePass;

@@ -62,6 +62,13 @@ namespace Talribex.Effect {
             NULL,
             NEGTIVE_X,
             ROTATE_Y_180,
+            // 其他檔案用的名稱: 不翻 / 左右翻
+            NONE = NULL,
+            RIGHT = NULL,
+            LEFT = NEGTIVE_X,
+            LEFT_RIGHT = NEGTIVE_X,
+            H = NEGTIVE_X,
+            VERTICAL = NEGTIVE_X,
         }
 
         public enum LINK {

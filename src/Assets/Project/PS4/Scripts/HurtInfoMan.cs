@@ -4,6 +4,7 @@ using Talribex.ActSystem;
 using Talribex.Geometry;
 using Talribex.Time;
 using Night;
+using AE_Overlap = Talribex.ActSystem.AE_Overlap;
 
 public class HurtInfo {
     public String                 uniqueName = "";

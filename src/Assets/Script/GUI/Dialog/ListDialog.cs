@@ -10,7 +10,7 @@ namespace Talribex.GUI
 		private ListWnd listKey;
 		private FN_PICK fnPickCmd = null;
 
-		public void init(WndMan wndMan, string caption, float itemW, int wCount, int hCount, FN_PICK fn)
+		public void init(WndMan wndMan, string caption, float itemW, int wCount, int hCount, FN_PICK fn = null)
 		{
 
 			fnPickCmd = fn;

@@ -36,7 +36,7 @@ namespace Talribex.Item
                 return baseMaxStack;
             }
             float Count残虐の顎 = 0.5f * hero.itemBag.getItemCount(250, true);
-            if ((this as Night.ItemNight).sub == Night.ItemNight.SUB.MISC)
+            if ((this as Night.ItemNight).sub == Night.ItemNight.SUB.COMSUME)
             {
                 return hero.skillTree.getMiscSkill10ItemStack(baseMaxStack, Count残虐の顎);
             }

@@ -278,7 +278,7 @@ namespace Night
 				{
 					ItemNight item = (ItemNight)(oriList[i].baseItem);
 					if ( item.ID != WOOD_ARROW_ID && item.sub == ItemNight.SUB.EQUIPMENT &&
-						item.equipPos == Talribex.UnitAttrib.EQUIP_POS.MAIN_WEAPON )
+						item.equipPos == Talribex.UnitAttrib.EQUIP_POS.WEAPON_1 )
 					{
 						newList.Add(oriList[i]);
 					}
@@ -333,7 +333,7 @@ namespace Night
 				{
 					ItemNight item = (ItemNight)(oriList[i].baseItem);
 					if ( item.ID != WOOD_ARROW_ID && item.sub == ItemNight.SUB.EQUIPMENT &&
-						item.equipPos != Talribex.UnitAttrib.EQUIP_POS.MAIN_WEAPON )
+						item.equipPos != Talribex.UnitAttrib.EQUIP_POS.WEAPON_1 )
 					{
 						newList.Add(oriList[i]);
 					}
@@ -350,7 +350,7 @@ namespace Night
 				{
 					ItemNight item = (ItemNight)(oriList[i].baseItem);
 					if ( item.ID != WOOD_ARROW_ID && item.sub == ItemNight.SUB.EQUIPMENT &&
-						item.equipPos != Talribex.UnitAttrib.EQUIP_POS.MAIN_WEAPON &&
+						item.equipPos != Talribex.UnitAttrib.EQUIP_POS.WEAPON_1 &&
 						item.equipPos != Talribex.UnitAttrib.EQUIP_POS.RING_0 )
 					{
 						newList.Add(oriList[i]);

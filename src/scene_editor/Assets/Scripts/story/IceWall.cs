@@ -10,7 +10,7 @@ using Rect = Talribex.Geometry.Rect;
 
 namespace Night
 {
-    public class IceWall : Talribex.Effect.ExtObj
+    public class IceWall : ExtObj
     {
         static EffectInfo preloadEffectInfo;
         EffectInfo effectInfo;

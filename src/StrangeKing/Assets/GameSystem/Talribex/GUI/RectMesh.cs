@@ -30,7 +30,7 @@ namespace Talribex.GUI
 			}
 		}
 
-		public RectMesh (GameObject _goParent, string name, float z, Material mtr)
+		public RectMesh (GameObject _goParent, string name, float z, Material mtr = null)
 		{
 			if (mtr != null) {
 				material = mtr;

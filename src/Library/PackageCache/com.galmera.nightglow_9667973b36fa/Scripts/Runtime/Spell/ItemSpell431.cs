@@ -74,7 +74,7 @@ namespace Night
 
             ((Stage)Game.theOne.curStage).refreshAllMonsterNotBoss();
             Game.theOne.beginReturnSavePoint(Game.RETURN_SAVE_POINT.USE_ITEM);
-            ItemSpell431.showCastEffect(hero, preloadCastEffectInfo);
+            showCastEffect(hero, preloadCastEffectInfo);
             return true;
         }
         public override void preWork()
