@@ -880,7 +880,7 @@ namespace Talribex.Ani
 			}
 		}
 
-		public void updateDisplay(string aniName, bool bCloseOther)
+		public void updateDisplay(string aniName, bool bCloseOther = true)
 		{
 			this.mPreAniName = aniName;
 			if (this.vDisplay == null)

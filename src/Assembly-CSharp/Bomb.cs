@@ -124,7 +124,7 @@ namespace Night
 			setSize(6f, 4f);
 			Rect r = this.rect;
 			r.bottom--;
-			Game.theOne.curStage.layerMan.breakDestructive(r);
+			Game.theOne.curStage.layerMan.breakDestructive(r, true);
 			int[] tid = Hero.vAllUnitID;
 			List<StageObj> objInType = Game.theOne.curStage.getObjInType(tid, _fnObjInRect);
 			foreach (StageObj item in objInType)

@@ -45,7 +45,7 @@ public class BloomParam {
 
 		bloom.quality = Bloom.BloomQuality.Cheap;
 
-		if( Game.theOne.gameConfig.bloom == GameConfig.BLOOM.OFF ) {
+		if( Game.theOne.gameConfig.bloom == GameConfig.BLOOM.NULL ) {
 			bloom.tweakMode = Bloom.TweakMode.Basic;
 			bloom.enabled = false;
 		} else if( Game.theOne.gameConfig.bloom == GameConfig.BLOOM.CHEAP ) {

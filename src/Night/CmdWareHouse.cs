@@ -4,7 +4,6 @@ using Talribex.Script;
 using Talribex.Editor;
 using Talribex.Geometry;
 using Talribex.SideScroller;
-using Parse = Talribex.Script.Parse;
 
 namespace Night
 {

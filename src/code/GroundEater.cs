@@ -111,8 +111,8 @@ namespace Night
 
 
             Line l2 = new Line(curPos, prePos);
-            Point pos;
-            if (Game.theOne.curStage.physicMan.checkGroundPlatform(l2, out pos) != null)
+            Point pos = new Point();
+            if (Game.theOne.curStage.physicMan.checkGroundPlatform(l2, ref pos) != null)
             {
                 mode = MODE.HIDE;
                 effectInfoFall.release();

@@ -107,7 +107,7 @@ namespace Night
             Point onGroundPos = new Point();
             Point pos2 = curPos;
             pos2.y += 1.0f;
-            if (Game.theOne.curStage.physicMan.getGroundPlatform(pos2, -2.0f, out onGroundPos) != null)
+            if (Game.theOne.curStage.physicMan.getGroundPlatform(pos2, -2.0f, ref onGroundPos) != null)
             {
                 curPos.y = onGroundPos.y + 0.001f;
 

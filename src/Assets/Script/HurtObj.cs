@@ -143,7 +143,7 @@ public class HurtObj : MonoBehaviour {
 		}
 
 		so.showDamageInfo (realDamage);
-		DamageSound.theOne.play (attackHurtSound);
+		DamageSound.theOne.play (attackHurtSound, DamageSound.DEF_HUMAN_BLODY);
 
 		so.showBloodHero ( so.centerPos, so.bFaceRight ) ;
 		so.hurtLineTime.restart () ;

@@ -24,6 +24,12 @@ namespace Talribex.AI
 			_bReadFile = reloadFromTable();
 		}
 
+		// 不改追擊距離
+		public void setTargetInfo(int[] _vTargetType, TARGET tg)
+		{
+			setTargetInfo(_vTargetType, tg, targetDist);
+		}
+
 		public static string fnGetTableName(int sid)
 		{
 			return "AI/" + sid;

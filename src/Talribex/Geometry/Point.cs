@@ -66,6 +66,12 @@ namespace Talribex.Geometry
             return (float)System.Math.Sqrt(getDistancePow(p));
         }
 
+        // 向量長度
+        public float getDistance()
+        {
+            return (float)System.Math.Sqrt(x * x + y * y);
+        }
+
         // 距離小於 dist
         public bool isShorter(Point p, float dist)
         {

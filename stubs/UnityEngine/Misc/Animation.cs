@@ -59,7 +59,7 @@ namespace UnityEngine
             get { return vState.Exists(s => s.enabled); }
         }
 
-        public bool Play(string animation, PlayMode mode)
+        public bool Play(string animation, PlayMode mode = PlayMode.StopSameLayer)
         {
             AnimationState state = this[animation];
             if (state == null)

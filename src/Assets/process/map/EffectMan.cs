@@ -510,7 +510,7 @@ namespace Talribex.Effect {
             }
         }
 
-        public static EffectInfo AddEffectInternal(string prefabPathName, float emitTime, float lefTime, Point pos, float z, EffectInfo.FLIP flip) {
+        public static EffectInfo AddEffectInternal(string prefabPathName, float emitTime, float lefTime, Point pos, float z, EffectInfo.FLIP flip = EffectInfo.FLIP.NULL) {
             Init();
             return theOne.addEffectInternal(prefabPathName, emitTime, lefTime, pos, z, flip);
         }

@@ -25,7 +25,7 @@ namespace Talribex.Input
             {
                 return bPress;
             }
-            else if (state == KS.HOLD)
+            else if (state == KS.DOWN)
             {
                 return bDown;
             }

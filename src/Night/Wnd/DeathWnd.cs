@@ -1,0 +1,6 @@
+namespace Night
+{
+    public class DeathWnd : Talribex.GUI.PrefabWnd
+    {
+    }
+}

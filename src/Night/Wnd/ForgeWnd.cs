@@ -1,0 +1,6 @@
+namespace Night
+{
+    public class ForgeWnd : Talribex.GUI.PrefabWnd
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Night
+{
+    public class GainSkillWnd : Talribex.GUI.PrefabWnd
+    {
+    }
+}

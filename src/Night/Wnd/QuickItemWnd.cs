@@ -1,0 +1,6 @@
+namespace Night
+{
+    public class QuickItemWnd : Talribex.GUI.PrefabWnd
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Night
+{
+    public class QuizWnd : Talribex.GUI.PrefabWnd
+    {
+    }
+}

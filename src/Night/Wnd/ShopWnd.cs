@@ -1,0 +1,6 @@
+namespace Night
+{
+    public class ShopWnd : Talribex.GUI.PrefabWnd
+    {
+    }
+}

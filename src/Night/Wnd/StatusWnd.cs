@@ -1,0 +1,6 @@
+namespace Night
+{
+    public class StatusWnd : Talribex.GUI.PrefabWnd
+    {
+    }
+}

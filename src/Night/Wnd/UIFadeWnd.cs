@@ -1,0 +1,6 @@
+namespace Night
+{
+    public class UIFadeWnd : Talribex.GUI.PrefabWnd
+    {
+    }
+}

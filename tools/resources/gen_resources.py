@@ -1,0 +1,264 @@
+#!/usr/bin/env python3
+# Writes the binary files of Assets/Resources in the layout their readers expect (Talribex.IO.BinReader:
+# little-endian, strings with a 7-bit length prefix as .NET's BinaryWriter). Run from the checkout's root.
+import os
+import struct
+
+ROOT = os.path.join("Assets", "Resources")
+STAGE = "FT00reD"          # GameConfig.initStage
+LANGUAGES = 8              # Language.COUNT
+
+
+class Bin:
+    def __init__(self):
+        self.b = bytearray()
+
+    def byte(self, v): self.b += struct.pack("<B", v); return self
+    def bool(self, v): return self.byte(1 if v else 0)
+    def short(self, v): self.b += struct.pack("<h", v); return self
+    def int(self, v): self.b += struct.pack("<i", v); return self
+    def float(self, v): self.b += struct.pack("<f", v); return self
+    def point(self, x, y): return self.float(x).float(y)
+
+    def string(self, s):
+        data = s.encode("utf-8")
+        n = len(data)
+        while n >= 0x80:
+            self.b.append((n & 0x7F) | 0x80)
+            n >>= 7
+        self.b.append(n)
+        self.b += data
+        return self
+
+    def save(self, path):
+        full = os.path.join(ROOT, path + ".bytes")
+        os.makedirs(os.path.dirname(full), exist_ok=True)
+        with open(full, "wb") as f:
+            f.write(self.b)
+
+
+# StageDataMan.readTable: byte ver, int count, the stage folders
+def stage_table():
+    Bin().byte(0).int(1).string("Stage/" + STAGE).save("Config/stage_table")
+
+
+# Talribex.SideScroller.StageBaseData.read (ver 9: up to initPos) + Night.StageBaseData.read (ver 2)
+def stage_base():
+    io = Bin().byte(9).string(STAGE)
+    io.point(0, 0)                  # worldPos
+    io.point(1, 1)                  # sizeScreen
+    io.string("")                   # music
+    io.float(0).float(0).float(0)   # backColor
+    io.float(0).float(0)            # (not used)
+    io.byte(0).float(3.5).float(1.31).float(0.12)   # BloomParam ver 0
+    io.float(12)                    # cameraSize
+    io.float(11.5).float(2.5)       # cameraXGapA, B
+    io.float(0)                     # overlapMusicTime
+    io.point(4, 1)                  # initPos: the hero's start, just above the floor
+    io.byte(2).byte(0).byte(0)      # Night: ver, space NO_MAP, disp ABOVE
+    io.save("Stage/" + STAGE + "/base")
+
+
+# TextTable.read(string): byte ver, int count; key, TextInfo (short ver 1, byte n, n texts)
+# the texts are the columns of the imported sheet: 8 languages, then the key (importAndRead(…, 9, 8, …))
+def text_table(path, rows):
+    io = Bin().byte(0).int(len(rows))
+    for key, texts in rows:
+        io.string(key).short(1).byte(len(texts))
+        for t in texts:
+            io.string(t)
+    io.save(path)
+
+
+def langs(trad, eng, key):
+    return [trad, eng, eng, eng, eng, eng, eng, trad, key]
+
+
+ITEMS = [
+    # id, name, english, info, sub, equipPos, weapon, maxStack, attr (AttrEffect.SUB, value)
+    (20, "箭", "Arrow", "普通的箭", 8, 0, 0, 99, None),
+    (25, "子彈", "Bullet", "普通的子彈", 8, 0, 0, 99, None),
+    (50, "天網", "Sky Net", "初始的劍", 6, 0, 1, 1, (1, 20)),
+    (112, "可愛兔子的服飾", "Bunny Gloves", "手套", 6, 6, 0, 1, (2, 2)),
+    (152, "梯子", "Ladder Boots", "靴子", 6, 7, 0, 1, (2, 2)),
+    (162, "蕾拉的服飾", "Leila's Dress", "衣服", 6, 5, 0, 1, (2, 5)),
+]
+
+
+def item_text():
+    rows = []
+    for id, name, eng, info, *_ in ITEMS:
+        rows.append((str(id) + "A", langs(name, eng, str(id) + "A")))
+        rows.append((str(id) + "B", langs(info, info, str(id) + "B")))
+    text_table("Config/item_text", rows)
+
+
+# TextTrans.table (TextTrans.ReadTable): key is the traditional Chinese text, 8 languages
+def string_table():
+    rows = [("存檔完成", ["存檔完成", "Saved", "Saved", "Saved", "Saved", "Saved", "Saved", "存档完成"]),
+            ("攻擊", ["攻擊", "Attack", "Attack", "Attack", "Attack", "Attack", "Attack", "攻击"])]
+    text_table("Config/text_table", rows)
+
+
+# ItemTable.read: byte ver, int count; BaseItem.read + ItemNight.read (ver 15)
+def item_table():
+    io = Bin().byte(0).int(len(ITEMS))
+    for id, name, eng, info, sub, pos, weapon, stack, attr in ITEMS:
+        io.byte(0).string(name).string(info).int(id).int(stack)
+        io.byte(15).byte(sub).byte(pos).int(0)
+        io.byte(5).byte(5).byte(5).byte(5)    # atkRate STR DEX INT FTH: NULL
+        io.int(10)                            # price
+        io.byte(weapon).byte(0).string("")    # weapon, act, meshA
+        io.int(0).string("").int(1)           # DEF, actName, oriPrice
+        io.int(0).byte(0).int(0).int(0)       # DamageGate, resistElement, elementValue, ShieldDmg
+        io.byte(0).byte(0).float(0).float(0)  # useItem, helmType, blockDamageRate, maxCoolDown
+        if attr:
+            io.short(1).byte(0).byte(attr[0]).float(attr[1]).byte(1)   # AttrEffect, disp VALUE
+        else:
+            io.short(0)
+        io.bool(False).float(0)               # bQuestSell, enchantRate
+    io.save("Config/item_table")
+
+
+# DialogTable.read(BinReader): short ver, short count; key, DialogInfo (short ver, short count, cells: short ver, name, text)
+def dialog_tables():
+    for lang in range(LANGUAGES):
+        text = "光芒守護著這裡。" if lang in (0, 7) else "The light guards this place."
+        io = Bin().short(0).short(1).string("存檔點")
+        io.short(0).short(1).short(0).string("").string(text)
+        io.save("Config/dialog.tbl" + str(lang))
+
+
+# UnitAttrTable.Init: Night UnitAttrib.read (BaseUnitAttrib ver 0, then ver 11)
+def unit_attr(name, hp, mp, sp, points, exp, money):
+    io = Bin().byte(0).byte(3)
+    for v in (hp, mp, sp):
+        io.int(v).int(v)               # cur, max
+    io.byte(6)
+    for v in points:                   # STR DEX INT FAITH LUCK CON: initial, point
+        io.int(v).int(v)
+    io.byte(11)
+    for _ in range(8):                 # smash slash pierce fire ice thunder poison bleed DefRate
+        io.int(0)
+    io.int(exp).int(0).int(money)      # EXP, bit, money
+    io.byte(0).int(0).byte(0)          # bodyType, defHurtRate, hurtGateType
+    io.int(100)                        # maxDefHurtGate
+    io.byte(0).int(0)                  # natureResist, value
+    for _ in range(7):
+        io.int(0)                      # vElementResist
+    io.int(40).bool(False)             # baseATKHurtGate, bUnDead
+    io.byte(9)
+    for _ in range(9):
+        io.int(0)                      # vAttribPlus
+    io.save("CharacterExt/unit_attr/" + name + "_attr")
+
+
+# Stage.read: byte ver, PhysicMan (byte ver, float gravityY, LineGroup: byte ver, floors, walls), then the objects:
+# int sid + the object's read (PhysicObj, Talribex.SideScroller.StageObj ver 4, Night.StageObj ver 1, StageActObj)
+W, H = 24.0, 13.5           # one screen (StageDataMan.CELL_SIZE)
+SID_BIG_RAT = 58
+SID_SAVE_POINT = 121
+
+
+def stage_obj(io, sid, x, y, name, guid, file_path, act_obj):
+    io.int(sid)
+    io.byte(0).point(x, y).point(0, 0).point(0, 0).float(1).float(-60).int(0)   # PhysicObj: pos, speed, extShift, gravityScale, minSpeedY, bit
+    io.byte(4).int(0).point(x, y).string(name)                                  # StageObj: bit, defPos, name
+    io.b += bytes([guid] * 16)                                                  # guid
+    io.string("").int(3).bool(False)                                            # dialogName, bankMask (both banks), bInMemory
+    io.byte(1).string(file_path).byte(0)                                        # Night.StageObj: filePathName, recordMode
+    if act_obj:
+        io.byte(0).byte(0).int(0)                                               # StageActObj: initIdleType NORMAL, param
+
+
+def stage():
+    io = Bin().byte(0)
+    io.byte(0).float(-65)
+    io.byte(0).int(1)
+    io.byte(0).point(0, 0).point(W, 0).byte(0).int(0)      # Floor ver 0: line, GROUND, bit
+    io.int(2)
+    io.point(0, 0).point(0, H)                             # walls: left, right
+    io.point(W, 0).point(W, H)
+    io.int(2)
+    stage_obj(io, SID_SAVE_POINT, 8, 0, "存檔點", 1, "Obj/SavePoint", False)
+    stage_obj(io, SID_BIG_RAT, 16, 0, "BigRat", 2, "Character/BigRat", True)
+    io.save("Stage/" + STAGE + "/stage")
+
+
+# ActionSys.read: byte ver, short count, Action.TYPE_MAN objects (int type id 0 = Night.Action)
+# Action ver 4: name, aniName, frameBegin, frameEnd, endActName, events, height, bit; Night.Action ver 0
+AE_KEY, AE_FACE, AE_CONTROL, AE_OVERLAP = 0, 1, 2, 8
+ATTACK, MOVE_LEFT, MOVE_RIGHT, MOVE_X = 1, 8, 9, 12
+KS_DOWN, KS_UP, KS_PRESS = 0, 1, 2
+SUB_MOVE = 3
+
+
+def ev_base(io, type_id, begin=-1, end=-1, sub=None):
+    io.int(type_id)
+    if sub is None:
+        io.byte(1).int(begin).int(end)
+    else:
+        io.byte(2).int(begin).int(end).byte(sub)
+
+
+def ae_key(io, cmd, state, act):
+    ev_base(io, AE_KEY)
+    io.byte(0).short(0).short(cmd).short(state)   # Talribex AE_Key ver 0: cmdA, cmdB, stateB
+    io.byte(0).string(act)                        # Night AE_Key ver 0: actName
+
+
+def ae_face(io):
+    ev_base(io, AE_FACE, sub=SUB_MOVE)
+    io.byte(0)
+
+
+def ae_control(io, speed):
+    ev_base(io, AE_CONTROL)
+    io.byte(0).float(speed)
+
+
+def ae_overlap(io, begin, end, box):
+    ev_base(io, AE_OVERLAP, begin, end)
+    io.byte(2).string(box).int(0).point(3, 0)    # Talribex AE_Overlap ver 2: box, hurt NORMAL, force
+    io.byte(0)                                    # Night AE_Overlap ver 0
+
+
+def action(io, name, frames, end_act, events):
+    io.int(0).byte(4).string(name).string(name).int(0).int(frames).string(end_act)
+    io.short(len(events))
+    for e in events:
+        e(io)
+    io.float(0).int(0)                            # height, bit
+    io.byte(0)                                    # Night.Action ver 0
+
+
+def actions(file_name, box, walk_speed):
+    stand = [lambda io: ae_key(io, MOVE_X, KS_DOWN, "走路"),
+             lambda io: ae_key(io, ATTACK, KS_PRESS, "攻擊/第一段")]
+    walk = [lambda io: ae_face(io),
+            lambda io: ae_control(io, walk_speed),
+            lambda io: ae_key(io, ATTACK, KS_PRESS, "攻擊/第一段"),
+            lambda io: ae_key(io, MOVE_X, KS_UP, "站立")]
+    acts = [("站立", 30, "", stand),
+            ("走路", 30, "", walk),
+            ("攻擊/第一段", 15, "站立", [lambda io: ae_overlap(io, 3, 8, box)]),
+            ("受傷/正面", 10, "站立", []),
+            ("死亡", 30, "", [])]
+    io = Bin().byte(0).short(len(acts))
+    for name, frames, end_act, events in acts:
+        action(io, name, frames, end_act, events)
+    io.save("Action/" + file_name)
+
+
+if __name__ == "__main__":
+    stage_table()
+    stage_base()
+    item_text()
+    string_table()
+    item_table()
+    dialog_tables()
+    unit_attr("hero", 100, 200, 200, [10, 10, 10, 10, 10, 10], 0, 0)
+    unit_attr("BigRat", 30, 0, 0, [5, 5, 0, 0, 0, 5], 10, 5)
+    stage()
+    actions("hero", "劍攻擊範圍", 6)
+    actions("BigRat", "攻擊範圍", 2)
