@@ -23,6 +23,9 @@ static class Program
     var go = new GameObject("Main Camera");
     go.tag = "MainCamera";
     go.AddComponent<Camera>();
+    var fade = new GameObject("FADE_SPRITE");
+    fade.transform.SetParent(go.transform, false);
+    fade.AddComponent<SpriteRenderer>();
     go.AddComponent<MainCom2>();
     go.AddComponent<MainCom>();
 

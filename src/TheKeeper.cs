@@ -73,7 +73,7 @@ namespace Night
 
 			selfCollideBit = BIT.IDX.MONSTER;
 			targetCollideBit = BIT.IDX.OVERLAP_INTERACTIVE | BIT.IDX.OVERLAP_ACTIVE;
-			attackTargetFlag = (uint)Talribex.ActSystem.ActObj.ATTACK_TARGET.CHARACTER | (uint)Talribex.ActSystem.ActObj.ATTACK_TARGET.MONSTER;
+			attackTargetFlag = (int)Talribex.ActSystem.ActObj.ATTACK_TARGET.CHARACTER | (int)Talribex.ActSystem.ActObj.ATTACK_TARGET.MONSTER;
 
 			queryUnitAttr(false);
 			queryActiveOverlapGroup();

@@ -76,7 +76,7 @@ namespace Night
         {
         }
 
-        public bool objFilter(Talribex.SideScroller.StageObj so)
+        public bool objFilter(StageObj so)
         {
             return CheckCanHitTaget(hero, so);
         }

@@ -87,6 +87,17 @@ namespace Night
             step(timePass);
         }
 
+        // 開始動作並從 unitAttr 付出它的體力 (使用道具的動作)
+        public Action startActSP(string name, Talribex.UnitAttrib.UnitAttrib unitAttr)
+        {
+            Action act = startAct(name) as Action;
+            if (act != null && act.costSP > 0)
+            {
+                unitAttr.SP.add(-act.costSP);
+            }
+            return act;
+        }
+
         public AE_Notify popNotify()
         {
             return popBaseNotify() as AE_Notify;

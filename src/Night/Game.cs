@@ -43,7 +43,7 @@ namespace Night
         public SoundClipR doorSoundWalk;
 
         MODE mode = MODE.INIT;
-        bool bInitFull;
+        bool bLoadGame;
         FrameWorker frameWorker = new FrameWorker();
         WndInfo wndInfo = new WndInfo();
 
@@ -68,6 +68,8 @@ namespace Night
             AssetPrefabMan.InitMiniAssetBundle();
             StageObjTypes.register();
 
+            Action.Init();
+            Talribex.UnitAttrib.UnitAttrTable.Init();
             keyMan = new KeyMan();
             new Talribex.Light.LightMaskMan();
 
@@ -84,7 +86,6 @@ namespace Night
             new EnvSoundMan().read();
             itemInfoTable.read(ITEM_INFO_PATH);
             ScriptVM.readResource();
-            FormulaTable.theOne.readTSV();
 
             for (int i = 0; i < vSndDoor.Length; i++)
                 vSndDoor[i] = SoundClipR.Query();
@@ -97,18 +98,22 @@ namespace Night
             gameUI.initMini(curStage);
 
             enterStage(gameConfig.initStage, null, null);
-            toMainTitle(MainTitleWnd.TO_MAIN_TITLE.NORMAL);
+
+            // 標題顯示時, 完整介面與主角 (物品, 裝備, 數值表) 在之後的frame分批建立
+            mode = MODE.MAIN_TITLE;
+            gameUI.openWnd(typeof(MainTitleWnd));
+            gameUI.mainTitleWnd.open(MainTitleWnd.TO_MAIN_TITLE.NORMAL);
+            frameWorker.addWork(gameUI.initFull, "GameUI.initFull");
+            frameWorker.addWork(hero.initFull, "Hero.initFull");
         }
 
-        // 標題視窗關掉就進入遊戲: 完整介面在之後的frame分批建立
+        // 標題視窗關掉就進入遊戲; 沒有讀檔就是新遊戲
         void beginPlay()
         {
             mode = MODE.PLAY;
-            if (!bInitFull)
-            {
-                bInitFull = true;
-                frameWorker.addWork(gameUI.initFull, "GameUI.initFull");
-            }
+            if (!bLoadGame)
+                frameWorker.addWork(curStage.hero.toNewGame, "Hero.toNewGame");
+            bLoadGame = false;
         }
 
         public override bool isPlay() { return mode == MODE.PLAY && !bEnterWorld; }
@@ -210,8 +215,19 @@ namespace Night
         {
             saveStageName = stageName != null ? stageName : curStage.baseData.stageID;
             savePos = pos;
+            writeSlotGame(AUTO_SLOT_FILE);
+            if (bShowInfo)
+                gameUI.openInfo(Talribex.Text.TextTrans.Find("存檔完成"));
+        }
 
-            BinWriter io = File.OpenWriteSave(AUTO_SLOT_FILE);
+        public void writeSlotGame(string fileName)
+        {
+            if (saveStageName == null)
+            {
+                saveStageName = curStage.baseData.stageID;
+                savePos = curStage.getMainObj().pos;
+            }
+            BinWriter io = File.OpenWriteSave(fileName);
             if (io == null)
                 return;
             byte ver = 0;
@@ -224,8 +240,27 @@ namespace Night
             curStage.objRecordMan.write(io);
             curStage.objDisplayMan.write(io);
             io.release();
-            if (bShowInfo)
-                gameUI.openInfo(Talribex.Text.TextTrans.Find("存檔完成"));
+        }
+
+        // 讀檔: 主角與全域變數立即讀入, 關卡在下一個frame換到存檔點
+        public bool loadSlotGame(string fileName)
+        {
+            BinReader io = File.OpenReadSave(fileName);
+            if (io == null)
+                return false;
+            byte ver;
+            io.read(out ver);
+            io.read(out saveStageName);
+            savePos.read(io);
+            difficult = (DIFFICULT)io.readByte();
+            curStage.getMainObj().readSave(io);
+            ScriptVM.shareVT.readSave(io);
+            curStage.objRecordMan.read(io);
+            curStage.objDisplayMan.read(io);
+            io.release();
+            bLoadGame = true;
+            beginEnterWorld(saveStageName, savePos, null, true);
+            return true;
         }
 
         //   每個frame

@@ -107,6 +107,13 @@ namespace Night
             return getTotalEqupmentAttr(false, AttrEffect.SUB.DEF);
         }
 
+        // 防禦值即減傷的百分比: 受到的傷害乘上 (1 - 此值)
+        public float getTotalDEFRate(bool bWithWeapon = true)
+        {
+            float rate = getTotalEqupmentAttr(bWithWeapon, AttrEffect.SUB.DEF) / 100f;
+            return System.Math.Clamp(rate, 0f, 1f);
+        }
+
         // 格擋時減少的傷害比例
         public float getTotalItemBlockDamageRate(bool bWithWeapon)
         {
@@ -195,8 +202,19 @@ namespace Night
             if (levelExp.curLevel >= LevelExp.expTable.maxLevel)
                 return;
             levelExp.curExp = System.Math.Max(levelExp.curExp, levelExp.getNextLevelExp());
-            if (!levelExp.doLevelUp())
-                return;
+            if (levelExp.doLevelUp())
+                onLevelUp();
+        }
+
+        // 吸收靈魂的經驗值, 夠了就升級
+        public void addExp(long exp)
+        {
+            if (levelExp.addExp(exp))
+                onLevelUp();
+        }
+
+        void onLevelUp()
+        {
             buildMaxHP_SP_MP();
             bShowLevelUp = true;
             if (peloadLevelUpInfo != null)

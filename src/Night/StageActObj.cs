@@ -672,19 +672,6 @@ namespace Night
         {
         }
 
-        // 被攻擊框碰到 (本物件為被攻擊方)
-        public virtual void onPassiveOverlap(AE_Overlap attackAeop, object activeObj, object passiveObj)
-        {
-        }
-
-        public override void onPassiveOverlap(Talribex.ActSystem.AE_Overlap attackAeop, object activeObj, object passiveObj)
-        {
-            if (attackAeop is AE_Overlap)
-            {
-                onPassiveOverlap((AE_Overlap)attackAeop, activeObj, passiveObj);
-            }
-        }
-
         public override void onOverlap(OverlapObj activeOO, OverlapObj passiveOO, object passiveObj)
         {
             base.onOverlap(activeOO, passiveOO, passiveObj);
@@ -771,6 +758,13 @@ namespace Night
             if (unitAttr != null)
             {
                 preHP = unitAttr.HP.cur;
+            }
+            // 第一次進入關卡時讀入自己的動作 (Action/<filePathName 的最後一段>)
+            if (actSys.vAction.Count == 0 && !string.IsNullOrEmpty(filePathName))
+            {
+                string[] temp = filePathName.Split('/');
+                actSys.load(temp[temp.Length - 1]);
+                actSys.startAct("站立");
             }
         }
 

@@ -10,9 +10,9 @@ public static class TDebug
         watch.Restart();
     }
 
-    public static void Log(string message)
+    public static void Log(string message, bool bShowTime = true)
     {
-        UnityEngine.Debug.Log("[" + watch.ElapsedMilliseconds + "ms] " + message);
+        UnityEngine.Debug.Log(bShowTime ? "[" + watch.ElapsedMilliseconds + "ms] " + message : message);
     }
 
     // 新的一段: 從 0 起算

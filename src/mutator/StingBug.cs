@@ -24,7 +24,7 @@ namespace Night
 
 			selfCollideBit = BIT.IDX.MONSTER_FLY;
 			targetCollideBit = BIT.IDX.OVERLAP_INTERACTIVE | BIT.IDX.OVERLAP_ACTIVE;
-			attackTargetFlag = (uint)Talribex.ActSystem.ActObj.ATTACK_TARGET.CHARACTER;
+			attackTargetFlag = (int)Talribex.ActSystem.ActObj.ATTACK_TARGET.CHARACTER;
 
 			queryUnitAttr(false);
 			queryActiveOverlapGroup();

@@ -70,7 +70,7 @@ namespace Night
 
 			selfCollideBit = BIT.IDX.MONSTER;
 			targetCollideBit = BIT.IDX.OVERLAP_INTERACTIVE | BIT.IDX.OVERLAP_ACTIVE;
-			attackTargetFlag = (uint)Talribex.ActSystem.ActObj.ATTACK_TARGET.CHARACTER;
+			attackTargetFlag = (int)Talribex.ActSystem.ActObj.ATTACK_TARGET.CHARACTER;
 
 			queryUnitAttr(false);
 			queryActiveOverlapGroup();

@@ -443,7 +443,7 @@ namespace Night
 				Line line = new Line(pos, pos);
 				line.p2.y += 4;
 				Point hitPos = new Point();
-				Area area = Game.theOne.curStage.physicMan.checkCeiling(line, ref hitPos);
+				Talribex.Physic.Floor area = Game.theOne.curStage.physicMan.checkCeiling(line, ref hitPos);
 				if (area != null)
 				{
 					return false;
@@ -594,8 +594,8 @@ namespace Night
 			line2.shift(size.x/2, 0);
 			
 			Point hitPos = new Point();
-			Area area1 = Game.theOne.curStage.physicMan.checkCeiling(line1, ref hitPos);
-			Area area2 = Game.theOne.curStage.physicMan.checkCeiling(line2, ref hitPos);
+			Talribex.Physic.Floor area1 = Game.theOne.curStage.physicMan.checkCeiling(line1, ref hitPos);
+			Talribex.Physic.Floor area2 = Game.theOne.curStage.physicMan.checkCeiling(line2, ref hitPos);
 			if (area1 != null || area2 != null)
 			{
 				return true;

@@ -99,7 +99,7 @@ public class HurtObj : MonoBehaviour {
 					hero.reduceSlopeSpeed () ;
 				}
 				else if ( hero.unitAttr.bDead ) {
-					hero.doDeathAct () ;
+					hero.doDeathAct (true) ;
 				}
 				else {
 					hero.startActHurt(p.x,p.y,true, Talribex.ActSystem.AE_Overlap.HURT.NORMAL_BACK, null, 0.4f);
@@ -113,7 +113,7 @@ public class HurtObj : MonoBehaviour {
 			so._beHitAI(null, Talribex.ActSystem.AE_Overlap.HURT.NORMAL_BACK, new Point(10,0), 0.5f, 30, true);
 		}
 
-		if (element != ItemNight.ELEMENT.NONE) {
+		if (element != ItemNight.ELEMENT.NULL) {
 			int realDmg = ItemSpell.calcElementResistInt (so, elementDamage, element);
 			realDmg = calcDifficultDamage (realDmg);
 			if(element == ItemNight.ELEMENT.BLEED)

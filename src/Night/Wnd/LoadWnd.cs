@@ -1,6 +1,58 @@
+using UnityEngine;
+
 namespace Night
 {
-    public class LoadWnd
+    // 讀檔: 選一個有存檔的欄, 讀進遊戲
+    public class LoadWnd : SaveWnd
     {
+        public LoadWnd(GameObject goParent, GameObject _goGroup, bool bUseConfirm) : base(goParent, _goGroup, bUseConfirm, "LOAD_UI")
+        {
+        }
+
+        public void open()
+        {
+            begin();
+        }
+
+        void load()
+        {
+            if (!HasSlot(curSlot) || !Game.theOne.loadSlotGame(SlotFileName(curSlot)))
+            {
+                GameUI.PlaySound(GameUI.SOUND.ERROR);
+                return;
+            }
+            GameUI.PlaySound(GameUI.SOUND.CONFIRM);
+            bEnd = true;
+        }
+
+        public override void work(KeyMan keyMan)
+        {
+            if (bEnd || keyMan == null)
+                return;
+            if (bConfirmOpen)
+            {
+                confirmWnd.work(keyMan);
+                if (confirmWnd.result == ConfirmWnd.RESULT.CONFIRM)
+                    load();
+                if (confirmWnd.result != ConfirmWnd.RESULT.NULL)
+                {
+                    confirmWnd.hide();
+                    bConfirmOpen = false;
+                }
+                return;
+            }
+            if (workSelect(keyMan))
+            {
+                if (!HasSlot(curSlot))
+                    GameUI.PlaySound(GameUI.SOUND.ERROR);
+                else if (confirmWnd != null)
+                {
+                    confirmWnd.open("確定讀取存檔嗎？");
+                    bConfirmOpen = true;
+                }
+                else
+                    load();
+            }
+        }
     }
 }

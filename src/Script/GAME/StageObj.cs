@@ -242,7 +242,7 @@ namespace Talribex.SideScroller
 			if (aiData == null) 
 			{
 				aiData = new AIData();
-				aiData.selfObj = this;
+				aiData.selfObj = (Night.StageObj)this;
 				aiData.aiGraph = aiGraph;
 			}
 		}

@@ -14,7 +14,7 @@ namespace Talribex.AI
 
 		public static int[] vTargetOfMonster = { SID.HERO, SID.FAKE_HERO };
 
-		public int sid;
+		private int sid;
 		protected bool _bReadFile;
 		private List<AIWork> vGroundChase2;
 
@@ -30,7 +30,7 @@ namespace Talribex.AI
 			setTargetInfo(_vTargetType, tg, targetDist);
 		}
 
-		public static string fnGetTableName(int sid)
+		static string fnGetTableName(int sid)
 		{
 			return "AI/" + sid;
 		}

@@ -158,10 +158,11 @@ namespace Talribex.ActSystem
             return curAct != null && curAct.checkName(vName);
         }
 
-        public Action startAct(string name)
+        // bCheckChange false: 強制切換, 不問擁有者 (如傳送後回到站立)
+        public Action startAct(string name, bool bCheckChange = true)
         {
             Action act = getAction(alterActName(name));
-            if (act == null || act.bTmpDisable || !checkChangeAct(act))
+            if (act == null || act.bTmpDisable || (bCheckChange && !checkChangeAct(act)))
             {
                 return null;
             }

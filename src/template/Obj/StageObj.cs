@@ -136,6 +136,19 @@ namespace Night {
             base.addExtShift(speedX, speedY);
         }
 
+        // 被攻擊框碰到 (本物件為被攻擊方)
+        public virtual void onPassiveOverlap(AE_Overlap attackAeop, object activeObj, object passiveObj)
+        {
+        }
+
+        public override void onPassiveOverlap(Talribex.ActSystem.AE_Overlap attackAeop, object activeObj, object passiveObj)
+        {
+            if (attackAeop is AE_Overlap)
+            {
+                onPassiveOverlap((AE_Overlap)attackAeop, activeObj, passiveObj);
+            }
+        }
+
         public virtual bool isInBattle()
         {
             return false;
@@ -212,7 +225,7 @@ namespace Night {
         public virtual float getTotalResistValue(ItemNight.ELEMENT element)
         {
             float val = 0;
-            if (element != ItemNight.ELEMENT.NORMAL)
+            if (element != ItemNight.ELEMENT.NULL)
             {
                 val = unitAttr.vElementResist[(int)element - 1];
             }
@@ -226,7 +239,7 @@ namespace Night {
         }
         public virtual float getResistDmgRate(ItemNight.ELEMENT element)
         {
-            if (element == ItemNight.ELEMENT.NORMAL)
+            if (element == ItemNight.ELEMENT.NULL)
             {
                 return 1f;
             }

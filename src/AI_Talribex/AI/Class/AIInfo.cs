@@ -7,7 +7,7 @@ using Talribex.Geometry;
 using Talribex.SideScroller;
 using Talribex.Time;
 using Rect = Talribex.Geometry.Rect;
-using StageObj = Talribex.SideScroller.StageObj;
+using StageObj = Night.StageObj;
 
 namespace Talribex.AI
 {

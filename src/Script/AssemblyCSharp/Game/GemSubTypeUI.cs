@@ -69,7 +69,7 @@ public class GemSubTypeUI {
 		if (bResetOrder) {
 			for (int i = 0; i < vGemSlot.Length; ++i) {
 				vGemSlot[i].createID(gemSlot.baseItem.ID);
-				vGemSlot[i].applyEnchant(gemSlot.getGemElement(), (ItemExt.ENCHANT)((int)ItemExt.ENCHANT.GEM_1 + i));
+				vGemSlot[i].applyEnchant(gemSlot.getGemElement(), (ItemExt.ENCHANT)((int)ItemExt.ENCHANT.A + i));
 			}
 		}
 		applyEnchant(newItemSlot);

@@ -35,7 +35,7 @@ namespace Night
 
 		public class OBJ_FILTER : Stage.OBJ_FILER
 		{
-			public override bool func (Talribex.SideScroller.StageObj so)
+			public override bool func (StageObj so)
 			{
 				return ItemSpell.CheckCanHitTaget (ItemSpell.hero, so);
 			}

@@ -79,7 +79,7 @@ namespace Night
 			return bEnd;
 		}
 			
-		public bool fnObjFilter (Talribex.SideScroller.StageObj so)
+		public bool fnObjFilter (StageObj so)
 		{
 			if (!ItemSpell.CheckCanHitTaget (hero, so))
 				return false;

@@ -27,7 +27,7 @@ namespace Talribex.GUI
 			}
 		}
 
-		public void init(WndMan _wndMan, string name, float x, float y, float w, float h, FN_CHANGE fn)
+		public void init(WndMan _wndMan, string name, float x, float y, float w, float h, FN_CHANGE fn = null)
 		{
 			init (_wndMan, "TextWnd", x, y, w, h, FrameMesh.STYLE.UNDER_LINE);
 			fnChange = fn;

@@ -207,7 +207,7 @@ namespace Night
             if (slot.baseItem == null)
                 return ICON_TYPE.NULL;
             ItemNight item = slot.baseItem as ItemNight;
-            if (item.sub == ItemNight.SUB.CONSUMPTION)
+            if (item.sub == ItemNight.SUB.COMSUME)
                 return ICON_TYPE.COMSUME;
             else if (item.sub == ItemNight.SUB.SPELL)
             {
