@@ -367,7 +367,7 @@ namespace Talribex.Ani
 			return default(Point);
 		}
 
-		public Point getBonePosSpine(string boneName, Point offset, float scale, bool bFaceRight)
+		public Point getBonePosSpine(string boneName, Point offset, float scale, bool bFaceRight = false)
 		{
 			if (this.vSkelAni == null)
 			{
@@ -812,11 +812,11 @@ namespace Talribex.Ani
 			return this.goAni != null && this.goAni.activeSelf;
 		}
 
-		public void show(bool b)
+		public void show(bool bShow)
 		{
 			if (this.goAni != null)
 			{
-				this.goAni.SetActive(b);
+				this.goAni.SetActive(bShow);
 			}
 		}
 
@@ -1064,7 +1064,7 @@ namespace Talribex.Ani
 			this.mPreAniName = aniName;
 		}
 
-		public void setAni(string aniName, float extSpeedRate, float actLen, bool bForce, bool bLoop, bool _bKeepFinalFrame, bool bAniNoBlend)
+		public void setAni(string aniName, float extSpeedRate, float actLen, bool bForce, bool bLoop, bool _bKeepFinalFrame = false, bool bAniNoBlend = false)
 		{
 			if (actLen <= 0f)
 			{

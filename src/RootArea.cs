@@ -201,7 +201,7 @@ namespace Night
 								//主角
 								if (dotObj is Hero)
 								{
-									dotObj.dmgHP_Hero(dotDmg, StageObj.LOST_HP.HIT, final_dmg);
+									dotObj.dmgHP_Hero(dotDmg, StageObj.LOST_HP.HIT, final_dmg, true);
 								}
 								else
 								{

@@ -71,7 +71,7 @@ namespace Night
 				{
 					ItemBox itemBox = (ItemBox)Game.theOne.curStage.createObj(Night.SID.ITEM_BOX);
 					itemBox.gravityScale = 1f;
-					itemBox.setDropItem(itemSlot.baseItem.ID);
+					itemBox.setDropItem(itemSlot.baseItem.ID, itemSlot.curStack);
 					itemBox.setPos(pos);
 				}
 				bOpen = true;

@@ -10,7 +10,7 @@ using Talribex.Time;
 namespace Night
 {
     // 有動作系統的物件: 怪物與主角
-    public class StageActObj : StageObj
+    public partial class StageActObj : StageObj
     {
         // 打擊停頓與反擊慢動作 (GameConfig 讀寫)
         public static float _MAX_HIT_PAUSE_TIME = 0.12f;
@@ -169,6 +169,7 @@ namespace Night
             {
                 bDeadNow = true;
                 onDeadNow();
+                dropDeathReward();
             }
             preHP = unitAttr.HP.cur;
         }

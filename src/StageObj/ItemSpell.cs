@@ -67,7 +67,7 @@ namespace Night
 			}
 		}
 
-		public static bool CheckCanHitTaget(StageObj attackerSO, StageObj _targetSO)
+		public static bool CheckCanHitTaget(Talribex.SideScroller.StageObj attackerSO, Talribex.SideScroller.StageObj _targetSO)
 		{
 			if (_targetSO == null)
 			{

@@ -138,7 +138,7 @@ namespace Night
             string _explodePrefabPathName,
             Point _intiPos,
             Point _initForce,
-            float _gravityScale)
+            float _gravityScale = 1)
         {
             attackerSO = _attackerSO;
             initPos = _intiPos;

@@ -23,6 +23,15 @@ namespace Night
             }
             GameUI.PlaySound(GameUI.SOUND.CONFIRM);
             bEnd = true;
+            // 讀完後回到遊戲: 關掉打開它的選單
+            GameUI gameUI = GameUI.theOne;
+            if (gameUI.systemWnd != null && gameUI.systemWnd.bSelfShow)
+            {
+                gameUI.systemWnd.show(false);
+                gameUI.showDefaultWnd(true);
+            }
+            if (gameUI.sideMenuWnd != null)
+                gameUI.closeSideMenuWnd(true);
         }
 
         public override void work(KeyMan keyMan)

@@ -75,7 +75,7 @@ namespace Night
             goDifficult.SetActive(false);
             goDemoReminder.SetActive(false);
             state = STATE.MENU;
-            curMenu = SaveWnd.HasSlot(0) || SaveWnd.HasSlot(1) || SaveWnd.HasSlot(2) ? MENU.LOAD_GAME : MENU.NEW_GAME;
+            curMenu = MENU.NEW_GAME;
             updateMenu();
         }
 

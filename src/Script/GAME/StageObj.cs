@@ -125,6 +125,10 @@ namespace Talribex.SideScroller
 		{
 			public const int Hero = OVERLAP_BIT_PLAYER;
 		}
+		public static class ATTRIBUTE
+		{
+			public const int COLLIDEABLE = OVERLAP_BIT_PLAYER;
+		}
 
 		public		int		attackTargetFlag;
 		public		OverlapGroup	activeOverlapGroup;		

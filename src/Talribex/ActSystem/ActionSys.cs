@@ -219,6 +219,16 @@ namespace Talribex.ActSystem
             return startAct(name);
         }
 
+        // 不是其中之一才切換到第一個
+        public Action keepAct(string[] vName)
+        {
+            if (checkAct(vName))
+            {
+                return curAct;
+            }
+            return startAct(vName[0]);
+        }
+
         public void clearAirOnlyOnceAct()
         {
             for (int i = 0; i < vAction.Count; i++)

@@ -114,7 +114,7 @@ namespace Talribex.Physic
             return lg;
         }
 
-        public LineGroup addExtRoom(Rect rect, bool bWallL, bool bWallR, bool bTopCeiling, bool bBottomCeiling)
+        public LineGroup addExtRoom(Rect rect, bool bWallL, bool bWallR, bool bTopCeiling, bool bBottomCeiling = false)
         {
             LineGroup lg = new LineGroup();
             vExtLG.Add(lg);

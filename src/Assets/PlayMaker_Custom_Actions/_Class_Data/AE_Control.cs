@@ -145,12 +145,12 @@ namespace Night
                     if (cmd == KeyMan.CMD.MOVE_LEFT)
                     {
                         if (info.stageObj.bFaceRight == false) 
-                            info.stageObj.addExtShift(-fSpeedX);
+                            info.stageObj.addExtShift(-fSpeedX, 0);
                     }
                     else if (cmd == KeyMan.CMD.MOVE_RIGHT)
                     {
                         if (info.stageObj.bFaceRight)
-                            info.stageObj.addExtShift(fSpeedX);
+                            info.stageObj.addExtShift(fSpeedX, 0);
                     }
                 }
                 else if (dir == DIR.BACK)
@@ -158,12 +158,12 @@ namespace Night
                     if (cmd == KeyMan.CMD.MOVE_LEFT)
                     {
                         if (info.stageObj.bFaceRight)
-                            info.stageObj.addExtShift(-fSpeedX);
+                            info.stageObj.addExtShift(-fSpeedX, 0);
                     }
                     else if (cmd == KeyMan.CMD.MOVE_RIGHT)
                     {
                         if (info.stageObj.bFaceRight == false)
-                            info.stageObj.addExtShift(fSpeedX);
+                            info.stageObj.addExtShift(fSpeedX, 0);
                     }
                 }
             }

@@ -1,6 +1,7 @@
 using Talribex.ActSystem;
 using Talribex.Geometry;
 using Talribex.IO;
+using Talribex.Item;
 using SHAKE = Talribex.SideScroller.SHAKE;
 using Talribex.Overlap;
 using Talribex.Physic;

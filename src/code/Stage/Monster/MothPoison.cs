@@ -8,6 +8,7 @@ using Talribex.IO;
 using Talribex.Time;
 using Talribex.Physic;
 using Talribex.ActSystem;
+using Editor = Talribex.Editor;
 using Talribex.Effect;
 using Rect = Talribex.Geometry.Rect;
 

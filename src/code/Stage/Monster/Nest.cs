@@ -7,6 +7,7 @@ using Talribex.IO;
 using Talribex.Time;
 using Talribex.Physic;
 using Talribex.ActSystem;
+using Editor = Talribex.Editor;
 
 namespace Night
 {

@@ -463,11 +463,11 @@ namespace Night
         }
 
 
-        public Shop openShopWnd(string shopName, TalkMenuWnd.MODE mode, int[] vItemID )
+        public Shop openShopWnd(string shopName, TalkMenuWnd.MODE mode, int[] vItemID = null)
         {
             Shop shop = (Shop)Game.theOne.curStage.getObjInName(shopName);
             if (shop == null) return null;
-            shop.setExtItem(vItemID);
+            if (vItemID != null) shop.setExtItem(vItemID);
 
             shopWnd.open(shop, mode);
 

@@ -1,0 +1,69 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+namespace Night.Tests
+{
+    [CollectionDefinition("Start", DisableParallelization = true)]
+    public class StartCollection
+    {
+    }
+
+    // 開始: 場景 (Main Camera 上的 Camera, MainCom2, MainCom) 一frame一frame跑, MainCom.Start 建立遊戲, 標題出現;
+    // 選新遊戲與難度後標題關掉, 進入關卡; 按住右鍵後, 關卡裡的主角走到了右邊的新位置.
+    [Collection("Start")]
+    public class StartTests
+    {
+        static void press(KeyCode key)
+        {
+            UnityLoop.KeyDown(key);
+            UnityLoop.Step();
+            UnityLoop.KeyUp(key);
+            UnityLoop.Step();
+        }
+
+        static void runUntil(Func<bool> fn, int maxFrames)
+        {
+            for (int i = 0; i < maxFrames && !fn(); i++)
+                UnityLoop.Step();
+            Assert.Empty(UnityLoop.Errors);
+            Assert.True(fn());
+        }
+
+        [Fact]
+        public void newGameThenHeroWalksRight()
+        {
+            UnityLoop.Reset();
+            GameObject go = new GameObject("Main Camera");
+            go.tag = "MainCamera";
+            go.AddComponent<Camera>();
+            GameObject goFade = new GameObject("FADE_SPRITE");
+            goFade.transform.SetParent(go.transform, false);
+            goFade.AddComponent<SpriteRenderer>();
+            go.AddComponent<MainCom2>();
+            go.AddComponent<MainCom>();
+
+            UnityLoop.Step();
+            Game game = Game.theOne;
+            Assert.NotNull(game);
+            runUntil(() => game.gameUI.mainTitleWnd.bSelfShow && game.stage.hero.itemBag != null, 300);
+
+            press(KeyCode.Z);   // 新遊戲
+            press(KeyCode.Z);   // 難度
+            runUntil(() => game.isModePlay(), 300);
+            UnityLoop.RunFrames(30);
+
+            Hero hero = game.stage.hero;
+            Assert.Contains(hero, game.stage.getObjList());
+            float x = hero.pos.x;
+            UnityLoop.KeyDown(KeyCode.RightArrow);
+            UnityLoop.RunFrames(40);
+            UnityLoop.KeyUp(KeyCode.RightArrow);
+            UnityLoop.RunFrames(5);
+
+            Assert.Empty(UnityLoop.Errors);
+            Assert.Same(hero, game.stage.getMainObj());
+            Assert.True(hero.pos.x > x + 1, "hero x " + x + " -> " + hero.pos.x);
+        }
+    }
+}
