@@ -20,6 +20,8 @@ static class Program
       else frames = int.Parse(args[i]);
     }
 
+    // no asset bundles are built here: the prefabs and sounds come from Assets/Resources, as in the editor
+    AssetPrefabMan.ResourceType = AssetPrefabMan.RESOURCE_TYPE.RESOURCE_DIR;
     var go = new GameObject("Main Camera");
     go.tag = "MainCamera";
     go.AddComponent<Camera>();

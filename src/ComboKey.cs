@@ -4,7 +4,9 @@ using System.Collections.Generic;
 using Night;
 using CMD = Night.KeyMan.CMD;
 
-public class ComboKey {	
+public class ComboKey {
+	class CmdTime { public CMD cmd; public float time; public CmdTime(CMD c, float t) { cmd = c; time = t; } }
+
 	public enum SUB {
 		NULL,
 		BACK_FRONT, // 左右鍵在技能的開頭(左)與結尾(右)

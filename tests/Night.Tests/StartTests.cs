@@ -4,14 +4,8 @@ using Xunit;
 
 namespace Night.Tests
 {
-    [CollectionDefinition("Start", DisableParallelization = true)]
-    public class StartCollection
-    {
-    }
-
     // 開始: 場景 (Main Camera 上的 Camera, MainCom2, MainCom) 一frame一frame跑, MainCom.Start 建立遊戲, 標題出現;
     // 選新遊戲與難度後標題關掉, 進入關卡; 按住右鍵後, 關卡裡的主角走到了右邊的新位置.
-    [Collection("Start")]
     public class StartTests
     {
         static void press(KeyCode key)
@@ -34,6 +28,7 @@ namespace Night.Tests
         public void newGameThenHeroWalksRight()
         {
             UnityLoop.Reset();
+            AssetPrefabMan.ResourceType = AssetPrefabMan.RESOURCE_TYPE.RESOURCE_DIR;
             GameObject go = new GameObject("Main Camera");
             go.tag = "MainCamera";
             go.AddComponent<Camera>();

@@ -8,7 +8,6 @@ namespace Night.Tests
 {
     // 視窗: 遊戲照開始的樣子跑起來 (標題, 新遊戲, 難度), 再用按鍵操作 GameUI 的視窗;
     // 確認框回答按鍵選的, 選項框把選的寫進劇本變數, 側邊選單打開系統視窗時遊戲暫停, 存檔寫進存檔欄, 讀檔回到存的地方.
-    [Collection("Start")]
     public class WindowTests
     {
         static void press(KeyCode key)
@@ -30,6 +29,7 @@ namespace Night.Tests
         static Game startGame()
         {
             UnityLoop.Reset();
+            AssetPrefabMan.ResourceType = AssetPrefabMan.RESOURCE_TYPE.RESOURCE_DIR;
             GameObject go = new GameObject("Main Camera");
             go.tag = "MainCamera";
             go.AddComponent<Camera>();

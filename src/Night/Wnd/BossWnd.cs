@@ -12,7 +12,7 @@ namespace Night
         StageObj boss;
         TextMeshPro tmName;
         Transform tfHPBar;
-        public float hpRate;
+        float hpRate;
 
         public void init(WndMan wndMan, Stage stg)
         {

@@ -107,11 +107,6 @@ namespace Night
             return vSlot[curSelect];
         }
 
-        public int getCurSelect()
-        {
-            return curSelect;
-        }
-
         public void setCurSelect(int select)
         {
             curSelect = select;

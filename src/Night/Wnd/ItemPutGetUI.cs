@@ -14,8 +14,8 @@ namespace Night
         bool bShowPrice;
         WareHouseWnd.MODE mode;
         ItemSlot slot;
-        public int amount;
-        public int maxAmount;
+        int amount;
+        int maxAmount;
         public bool bEnd = true;
 
         public ItemPutGetUI(GameObject goParent, TextMeshPro _tmItemName, bool _bShowPrice)

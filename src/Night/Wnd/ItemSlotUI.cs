@@ -12,8 +12,7 @@ namespace Night
         GameObject goSelect;
         GameObject goEquip;
         public ItemSlot slot;
-        public bool bSelect;
-        public bool bEquip;
+        bool bSelect;
 
         public ItemSlotUI(GameObject goTemplate, Vector3 pos, bool bClone)
         {
@@ -55,7 +54,6 @@ namespace Night
 
         public void showEquip(bool b)
         {
-            bEquip = b;
             goEquip.SetActive(b);
         }
     }

@@ -8,7 +8,7 @@ namespace Night
         GameObject goHandle;
         float topY;
         float bottomY;
-        public float rate;
+        float rate;
 
         public SliderH(GameObject goSlider)
         {

@@ -7,7 +7,7 @@ namespace Night
     {
         TMP_Text tmText;
         int maxLine;
-        public int curLine;
+        int curLine;
 
         public TextScrollUI(TMP_Text _tmText, int _maxLine)
         {

@@ -8,8 +8,6 @@ namespace Night
         GameObject goSelect;
         GameObject goOn;
         GameObject goOff;
-        public bool bSelect;
-        public bool bOn;
 
         public ToggleUI(GameObject goToggle)
         {
@@ -18,13 +16,11 @@ namespace Night
             goOff = SubUI.FindChild(goToggle, "OFF");
         }
 
-        public void update(bool _bSelect, bool _bOn)
+        public void update(bool bSelect, bool bOn)
         {
-            bSelect = _bSelect;
-            bOn = _bOn;
-            if (goSelect != null) goSelect.SetActive(bSelect);
-            if (goOn != null) goOn.SetActive(bOn);
-            if (goOff != null) goOff.SetActive(!bOn);
+            goSelect.SetActive(bSelect);
+            goOn.SetActive(bOn);
+            goOff.SetActive(!bOn);
         }
     }
 }

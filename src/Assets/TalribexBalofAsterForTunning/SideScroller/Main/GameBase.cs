@@ -167,7 +167,7 @@ namespace Night
                         attachNPC = (NPC)stage.getObjInArea(this.vSID_NPC_SHOP, interactRect);
                         if (attachNPC != null)
                         {
-                            if (attachNPC.sub == NPC.SUB.SHOP && attachNPC.aniObj.isActive() && attachNPC.checkBank(Game.theOne.getBank()))
+                            if (attachNPC.sub == NPC.SUB.TALK_FRONT && attachNPC.aniObj.isActive() && attachNPC.checkBank(Game.theOne.getBank()))
                             {
                                 Point p2 = Talribex.GUI.UIRender.theOne.WorldToScreenPos(attachNPC.topPos);
                                 p2.shift(1, 1);
@@ -394,7 +394,7 @@ namespace Night
 
                             TDebug.LogNew("Hero.doSavePoint D");
 
-                            if (this.soSavePoint.mode == SavePoint.MODE.AUTO && this.actSys.curAct.name != "點燈")
+                            if (this.soSavePoint.mode == SavePoint.MODE.OFF && this.actSys.curAct.name != "點燈")
                             {
                                 TDebug.LogNew("Hero.doSavePoint E1");
                                 this.actSys.startAct("點燈");
@@ -676,7 +676,7 @@ namespace Night
                     Talribex.Geometry.Line tryLine = new Talribex.Geometry.Line(this.ladderBeginPos, this.ladderBeginPos);
                     tryLine.p2.y -= 2;
 
-                    GroundInfo gi = info.stage.physicMan.checkGroundPlatform(tryLine, ref isectPos);
+                    Talribex.Physic.Floor gi = info.stage.physicMan.checkGroundPlatform(tryLine, ref isectPos);
                     if (gi != null)
                     {
                         this.ladderBeginPos.y = isectPos.y + 0.001f;
