@@ -84,6 +84,7 @@ namespace Night
             curStage.setMainObj(hero);
 
             new EnvSoundMan().read();
+            new TeleportTable().readTable();
             itemInfoTable.read(ITEM_INFO_PATH);
             ScriptVM.readResource();
 
@@ -277,7 +278,8 @@ namespace Night
             wndInfo.init(timeInfo.timePass, keyMan);
             gameUI.work(wndInfo);
 
-            if (!gameUI.isPauseGame())
+            // 標題時關卡停著 (主角的完整初始化在標題時分批完成)
+            if (mode == MODE.PLAY && !gameUI.isPauseGame())
             {
                 curStage.setKeyMan(gameUI.isBlockInput() || bEnterWorld ? null : keyMan);
                 curStage.work(timeInfo);

@@ -29,6 +29,7 @@ namespace Night.Tests
         static Game startGame()
         {
             UnityLoop.Reset();
+            AssetPrefabMan.ResourceType = AssetPrefabMan.RESOURCE_TYPE.RESOURCE_DIR;
             GameObject go = new GameObject("Main Camera");
             go.tag = "MainCamera";
             go.AddComponent<Camera>();

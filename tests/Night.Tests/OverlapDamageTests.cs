@@ -14,6 +14,12 @@ namespace Night.Tests
         const string ATTACK_BOX = "攻擊框";
         const float FRAME = 1f / 30f;
 
+        // 傷害數字的樣板, 程式在 Hero.initFull 載入
+        public OverlapDamageTests()
+        {
+            DamageInfo.INIT();
+        }
+
         class Fighter : StageActObj
         {
             public GameObject go;

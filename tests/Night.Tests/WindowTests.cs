@@ -54,7 +54,7 @@ namespace Night.Tests
             return (GameObject)UnityEngine.Object.Instantiate(Resources.Load<GameObject>("UI/UI_TEST_PARENT"));
         }
 
-        static void pressWork(KeyCode key, Action work)
+        static void pressWork(KeyCode key, System.Action work)
         {
             UnityLoop.KeyDown(key);
             UnityLoop.Step();

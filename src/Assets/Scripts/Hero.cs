@@ -53,7 +53,7 @@ namespace Night
 		public static bool	bShowDefaultWnd		    = false;
 		
 		public static string[] vNoHurtActName= {"閃避", "翻滾", "閃避射擊", "格擋", "翻滾2", "衝撞", "標靶衝撞", "標靶格擋", "暫時無敵/放電", "閃避/後跳閃避", "閃避/衝撞", "暫時無敵/閃避/拉棍"};
-		// 主角的攻擊與道具打得到的: 有屬性表的怪物, 與其他的怪物類別 (StageActObj)
+		// 主角的攻擊與道具打得到的: 有屬性表的怪物, 與其他的怪物類別 (StageActObj); 全部單位再加上主角 (炸彈, 泥巴)
 		public static int[] vMonsterID       = {SID.ALIEN, SID.ARROW_TOWER, SID.ASSASIN, SID.BABY_FLY, SID.BAT, SID.BAT_PLUS, SID.BEAR_WOLF, SID.BIG_RAT, SID.BLACK_DITCH, SID.BLOOD_BAG, SID.BLUE_SOLDIER, SID.BLUE_ZOMBIE, SID.BOSS_A,
 			                                SID.CRAWLING_SKELETON, SID.CROLING_SKULL_PLUS, SID.CROSSBOW_MAN, SID.CROW, SID.CROW_KING, SID.CRUTCH_MAN, SID.CULT_MAGE, SID.DEATH_BAT, SID.DUMMY, SID.FINAL_BOSS, SID.FRESH_WATER_FISHMAN,
 			                                SID.GAPING_MOUTH, SID.GRAVEYARD_BIRD, SID.GREAT_GOLEM, SID.GROUND_TENTACLE, SID.GROUND_TRAP, SID.HAING_CORPSE, SID.HEAVY_KNIGHT, SID.HEAVY_KNIGHT_AXE, SID.ICE_SKELETON, SID.ICE_MAN,
@@ -63,7 +63,7 @@ namespace Night
 			                                SID.SQUID_CRAB, SID.STING_BUG, SID.TENTACLE_MAN, SID.THE_FORGOTTEN, SID.THE_KEEPER, SID.TOAD_BODY, SID.TOAD_CANNON, SID.TOAD_EGGS, SID.TRAP_MAN, SID.TREE_NODULES, SID.TWIG_MANTIS,
 			                                SID.VILLAGER_03, SID.WHITE_PAW_CAT, SID.YELLOW_BELIEVER, SID.YELLOW_WITCH, SID.ZOMBIE_BALL,
 			                                SID.MINER, SID.CORPSE_SLAVE, SID.THE_TOMB_A, SID.THE_TOMB_B, SID.TOAD, SID.MINER_EXPLODE, SID.PLAGUE_DOCTOR, SID.SLIME, SID.MINE_TUMOR, SID.DEPHIL };
-		public static int[] vAllUnitID        = vMonsterID;
+		public static int[] vAllUnitID        = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Append(vMonsterID, SID.HERO));
 		
 		public static int[] vBlockObjID      = {SID.CRATE_BOX, SID.BRICK_WALL};
 		

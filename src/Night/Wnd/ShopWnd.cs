@@ -115,7 +115,7 @@ namespace Night
         }
 
         // 買一個: 錢不夠或背包與倉庫都放不下時失敗, 錢不動
-        public bool buy(ItemSlot slot)
+        bool buy(ItemSlot slot)
         {
             int price = GetPrice(slot);
             if (hero.unitAttr.money < price)

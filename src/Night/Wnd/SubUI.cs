@@ -20,12 +20,15 @@ namespace Night
             show(false);
         }
 
-        // 找子物件; prefab 裡沒有時補一個空的, 介面的邏輯照常運作
+        // 找子物件; prefab 裡沒有時以 Transform.Find 取 (空白的 prefab 給空白的子物件), 再沒有就補一個空的
         public static GameObject FindChild(GameObject goParent, string childName)
         {
             GameObject go = UnityUtility.findChildR(goParent, childName);
             if (go != null)
                 return go;
+            Transform tf = goParent != null ? goParent.transform.Find(childName) : null;
+            if (tf != null)
+                return tf.gameObject;
             go = new GameObject(childName);
             if (goParent != null)
                 go.transform.parent = goParent.transform;

@@ -61,7 +61,7 @@ namespace Talribex.SideScroller
 		public SideCamera camera;
 		public LayerMan layerMan = new LayerMan();
 		public LayerCover layerCover;
-		public ComponentRWMan componentRWMan = new ComponentRWMan();
+		public ComponetRWMan componentRWMan = new ComponetRWMan();
 		public ObjDisplayMan objDisplayMan = new ObjDisplayMan();
 		public ObjRecordMan objRecordMan = new ObjRecordMan();
 		public GrassMan grassMan = new GrassMan();

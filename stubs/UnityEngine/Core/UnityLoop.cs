@@ -241,6 +241,10 @@ namespace UnityEngine
                 return go.transform;
             }
             Component c = (Component)Activator.CreateInstance(type, true);
+            if (c is MonoBehaviour)
+            {
+                initSerialized(c);
+            }
             c.go = go;
             go.vComponents.Add(c);
             if (suspendWake == 0 && go.activeInHierarchy)
@@ -248,6 +252,29 @@ namespace UnityEngine
                 awake(c);
             }
             return c;
+        }
+
+        // as Unity's serializer leaves them: a script's serialized arrays, lists and strings are empty, never null
+        static void initSerialized(Component c)
+        {
+            for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (f.IsInitOnly || f.GetValue(c) != null || f.IsDefined(typeof(NonSerializedAttribute), false) || !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)
+                    {
+                        continue;
+                    }
+                    if (f.FieldType.IsArray && f.FieldType.GetArrayRank() == 1)
+                    {
+                        f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+                    }
+                    else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>) || f.FieldType == typeof(string))
+                    {
+                        f.SetValue(c, f.FieldType == typeof(string) ? "" : Activator.CreateInstance(f.FieldType));
+                    }
+                }
+            }
         }
 
         static void subtree(GameObject go, List<GameObject> v, bool activeOnly)

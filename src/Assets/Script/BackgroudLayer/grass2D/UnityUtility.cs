@@ -108,6 +108,9 @@ public class UnityUtility {
     public static GameObject findChildR(GameObject go, string name) {
         GameObject goFind = null;
         findChildR(go, name, out goFind);
+        // Unity 已在上面找過直接的子物件; 替身的空白 prefab 由 Find 造出要找的子物件
+        if (goFind == null && go != null && go.transform.Find(name) != null)
+            goFind = go.transform.Find(name).gameObject;
         return goFind;
     }
 
@@ -189,7 +192,9 @@ public class UnityUtility {
             if (find != null)
                 return find;
         }
-        return null;
+        // 同 findChildR: 替身的空白 prefab 由 Find 造出要找的子物件
+        Transform t = go.transform.Find(name);
+        return t != null ? t.gameObject : null;
     }
 
     public static List<GameObject> findAllChildR_Force(GameObject go, string name) {

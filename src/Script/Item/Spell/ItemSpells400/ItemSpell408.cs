@@ -19,6 +19,7 @@ namespace Night
 			castPreloadEffectInfo.maxEmitTime = 1.4f;
 			castPreloadEffectInfo.maxLeftTime = 0.1f;
 			castPreloadEffectInfo.preCreateFreeGameObject();
+			hurtClock.setEnd();
 		}
 
 
