@@ -36,14 +36,23 @@ static class Program
       foreach (var p in presses)
       {
         if (p.frame != f) continue;
-        Debug.Log("host: frame " + f + " key " + p.key + (p.down ? " down" : " up"));
+        Debug.Log("host: frame " + f + " key " + p.key + (p.down ? " down" : " up") + heroInfo());
         if (p.down) UnityLoop.KeyDown(p.key); else UnityLoop.KeyUp(p.key);
       }
       UnityLoop.Step();
       if (UnityLoop.QuitRequested) break;
     }
+    Debug.Log("host: end" + heroInfo());
     foreach (Exception e in UnityLoop.Errors) Console.Error.WriteLine(e);
     return UnityLoop.Errors.Count == 0 ? 0 : 1;
+  }
+
+  // what the scene view would show of the hero: where it stands and its action
+  static string heroInfo()
+  {
+    Night.Hero hero = Night.Game.theOne != null ? Night.Game.theOne.stage.hero : null;
+    if (hero == null) return "";
+    return ", hero at (" + hero.pos.x.ToString("0.00") + ", " + hero.pos.y.ToString("0.00") + ")" + (hero.actSys.curAct != null ? " " + hero.actSys.curAct.name : "");
   }
 
   static void add(List<(int, KeyCode, bool)> presses, string[] part)

@@ -104,6 +104,7 @@ namespace Night
             mode = MODE.MAIN_TITLE;
             gameUI.openWnd(typeof(MainTitleWnd));
             gameUI.mainTitleWnd.open(MainTitleWnd.TO_MAIN_TITLE.NORMAL);
+            TDebug.Log("Game.initMini main title");
             frameWorker.addWork(gameUI.initFull, "GameUI.initFull");
             frameWorker.addWork(hero.initFull, "Hero.initFull");
         }
@@ -111,6 +112,7 @@ namespace Night
         // 標題視窗關掉就進入遊戲; 沒有讀檔就是新遊戲
         void beginPlay()
         {
+            TDebug.Log(bLoadGame ? "Game.beginPlay load" : "Game.beginPlay new game");
             mode = MODE.PLAY;
             if (!bLoadGame)
                 frameWorker.addWork(curStage.hero.toNewGame, "Hero.toNewGame");
@@ -136,6 +138,7 @@ namespace Night
             if (data == null)
                 data = readStageBaseData(stageName);
             curStage.load(stageName, data as Night.StageBaseData, getBank());
+            TDebug.Log("Game.enterStage " + stageName + ": " + curStage.getObjCount() + " objects");
 
             Talribex.SideScroller.StageObj hero = curStage.getMainObj();
             Point heroPos = pos.HasValue ? pos.Value : curStage.baseData.initPos;

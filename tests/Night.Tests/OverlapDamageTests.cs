@@ -14,9 +14,10 @@ namespace Night.Tests
         const string ATTACK_BOX = "攻擊框";
         const float FRAME = 1f / 30f;
 
-        // 傷害數字的樣板, 程式在 Hero.initFull 載入
+        // 傷害數字的樣板: 如 host 從 Resources 讀, 如 Hero.initFull 載入
         public OverlapDamageTests()
         {
+            AssetPrefabMan.ResourceType = AssetPrefabMan.RESOURCE_TYPE.RESOURCE_DIR;
             DamageInfo.INIT();
         }
 

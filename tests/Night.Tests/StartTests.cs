@@ -4,11 +4,11 @@ using Xunit;
 
 namespace Night.Tests
 {
-    // 開始: 場景 (Main Camera 上的 Camera, MainCom2, MainCom) 一frame一frame跑, MainCom.Start 建立遊戲, 標題出現;
-    // 選新遊戲與難度後標題關掉, 進入關卡; 按住右鍵後, 關卡裡的主角走到了右邊的新位置.
+    // 開始: 場景 (Main Camera 上的 Camera, MainCom2, MainCom, 如 host/Program.cs) 一frame一frame跑, MainCom.Start 建立遊戲,
+    // 標題出現; 選新遊戲與難度後標題關掉, 進入關卡; 按住右鍵後, 關卡裡的主角走到了右邊的新位置.
     public class StartTests
     {
-        static void press(KeyCode key)
+        internal static void press(KeyCode key)
         {
             UnityLoop.KeyDown(key);
             UnityLoop.Step();
@@ -16,7 +16,7 @@ namespace Night.Tests
             UnityLoop.Step();
         }
 
-        static void runUntil(Func<bool> fn, int maxFrames)
+        internal static void runUntil(Func<bool> fn, int maxFrames)
         {
             for (int i = 0; i < maxFrames && !fn(); i++)
                 UnityLoop.Step();
@@ -24,8 +24,8 @@ namespace Night.Tests
             Assert.True(fn());
         }
 
-        [Fact]
-        public void newGameThenHeroWalksRight()
+        // 從 MainCom 開始, 在標題選新遊戲與難度, 進到關卡裡
+        internal static Game startGame()
         {
             UnityLoop.Reset();
             AssetPrefabMan.ResourceType = AssetPrefabMan.RESOURCE_TYPE.RESOURCE_DIR;
@@ -42,15 +42,21 @@ namespace Night.Tests
             Game game = Game.theOne;
             Assert.NotNull(game);
             runUntil(() => game.gameUI.mainTitleWnd.bSelfShow && game.stage.hero.itemBag != null, 300);
-
             press(KeyCode.Z);   // 新遊戲
             press(KeyCode.Z);   // 難度
             runUntil(() => game.isModePlay(), 300);
             UnityLoop.RunFrames(30);
+            return game;
+        }
 
+        [Fact]
+        public void newGameThenHeroWalksRight()
+        {
+            Game game = startGame();
             Hero hero = game.stage.hero;
             Assert.Contains(hero, game.stage.getObjList());
             float x = hero.pos.x;
+
             UnityLoop.KeyDown(KeyCode.RightArrow);
             UnityLoop.RunFrames(40);
             UnityLoop.KeyUp(KeyCode.RightArrow);

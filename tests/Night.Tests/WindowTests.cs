@@ -26,7 +26,8 @@ namespace Night.Tests
             Assert.True(fn());
         }
 
-        static Game startGame()
+        // 跑到標題出現
+        static Game startTitle()
         {
             UnityLoop.Reset();
             AssetPrefabMan.ResourceType = AssetPrefabMan.RESOURCE_TYPE.RESOURCE_DIR;
@@ -41,6 +42,13 @@ namespace Night.Tests
             UnityLoop.Step();
             Game game = Game.theOne;
             runUntil(() => game.gameUI.mainTitleWnd.bSelfShow && game.stage.hero.itemBag != null, 300);
+            return game;
+        }
+
+        // 標題選新遊戲, 一般難度, 跑到完整介面建好
+        static Game startGame()
+        {
+            Game game = startTitle();
             press(KeyCode.Z);
             press(KeyCode.Z);
             runUntil(() => game.isModePlay() && game.gameUI.selectWnd != null && game.gameUI.systemWnd != null, 300);
@@ -64,17 +72,27 @@ namespace Night.Tests
         }
 
         [Fact]
-        public void titleNewGameSetsDifficultAndStartsPlay()
+        public void titleNewGameWithTheChosenDifficultStartsPlay()
         {
-            Game game = startGame();
-            Assert.False(game.gameUI.mainTitleWnd.bSelfShow);
-            Assert.Equal(Game.DIFFICULT.NORMAL, game.difficult);
+            Game game = startTitle();
+            MainTitleWnd title = game.gameUI.mainTitleWnd;
+            Assert.Equal(MainTitleWnd.MENU.NEW_GAME, title.curMenu);
+            press(KeyCode.Z);
+            Assert.Equal(MainTitleWnd.STATE.DIFFICULT, title.state);
+            press(KeyCode.X);                   // 取消回到選單
+            Assert.Equal(MainTitleWnd.STATE.MENU, title.state);
+            press(KeyCode.Z);
+            press(KeyCode.RightArrow);
+            Assert.Equal(Game.DIFFICULT.HARD, title.curDifficult);
+            press(KeyCode.Z);
+            runUntil(() => !title.bSelfShow && game.isModePlay(), 300);
+            Assert.Equal(Game.DIFFICULT.HARD, game.difficult);
         }
 
         [Fact]
         public void confirmAnswersTheChoiceMadeWithKeys()
         {
-            Game game = startGame();
+            Game game = startTitle();
             ConfirmWnd confirm = new ConfirmWnd(blankParent(), false);
 
             confirm.open("確定嗎？");
@@ -155,11 +173,7 @@ namespace Night.Tests
             Assert.True(SaveWnd.HasSlot(SLOT));
 
             float savedX = hero.pos.x;
-            UnityLoop.KeyDown(KeyCode.RightArrow);
-            UnityLoop.RunFrames(40);
-            UnityLoop.KeyUp(KeyCode.RightArrow);
-            UnityLoop.RunFrames(5);
-            Assert.True(hero.pos.x > savedX + 1);
+            hero.setPos(new Point(savedX + 5, hero.pos.y));
 
             LoadWnd loadWnd = new LoadWnd(goParent, null, false);
             loadWnd.curSlot = SLOT;
@@ -173,7 +187,7 @@ namespace Night.Tests
         [Fact]
         public void cancelLeavesSaveWithoutWriting()
         {
-            Game game = startGame();
+            Game game = startTitle();
             SaveWnd saveWnd = new SaveWnd(blankParent(), null, true);
             saveWnd.open(false, SaveGameInfo.TYPE.NORMAL);
             pressWork(KeyCode.X, () => saveWnd.work(game.keyMan));

@@ -26,6 +26,7 @@ namespace Night
         EQUIP_POS curPos;
         ItemListUI itemListUI;
         List<ItemSlot> vSlot = new List<ItemSlot>();
+        List<ItemSlot> vAll = new List<ItemSlot>();
         GameObject goSelect;
         float oriSelectY;
         TextMeshPro[] vtmPos = new TextMeshPro[(int)EQUIP_POS.COUNT];
@@ -62,15 +63,26 @@ namespace Night
             return pos >= EQUIP_POS.RING_0 && pos <= EQUIP_POS._RING_3;
         }
 
-        // 這個部位能穿的裝備
+        // 這個部位能穿的裝備: 武器位放武器, 戒指位放戒指, 其他放同部位的防具
         void getCandidates()
         {
-            if (IsWeaponPos(curPos))
-                hero.itemBag.getEquipPos(vSlot, EQUIP_POS.WEAPON_1, EQUIP_POS._WEAPON_2, EQUIP_POS._WEAPON_3);
-            else if (IsRingPos(curPos))
-                hero.itemBag.getItemRing(vSlot);
-            else
-                hero.itemBag.getEquipPos(vSlot, curPos, curPos, curPos);
+            hero.itemBag.getItemAll(vAll);
+            vSlot.Clear();
+            for (int i = 0; i < vAll.Count; i++)
+            {
+                ItemNight item = (ItemNight)vAll[i].baseItem;
+                if (item.sub != ItemNight.SUB.EQUIPMENT)
+                    continue;
+                bool bFit;
+                if (IsWeaponPos(curPos))
+                    bFit = item.isWeapon();
+                else if (IsRingPos(curPos))
+                    bFit = IsRingPos(item.equipPos);
+                else
+                    bFit = item.equipPos == curPos;
+                if (bFit)
+                    vSlot.Add(vAll[i]);
+            }
         }
 
         void update()

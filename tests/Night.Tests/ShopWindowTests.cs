@@ -1,0 +1,98 @@
+using System;
+using Talribex.Item;
+using UnityEngine;
+using Xunit;
+
+namespace Night.Tests
+{
+    // 商店: 確定後再確定, 付掉售價, 物品進背包; 錢不夠時買不了, 錢與背包都不動; 取消關掉商店.
+    public class ShopWindowTests
+    {
+        const int ITEM_ID = 112;
+
+        static void press(KeyCode key)
+        {
+            UnityLoop.KeyDown(key);
+            UnityLoop.Step();
+            UnityLoop.KeyUp(key);
+            UnityLoop.Step();
+        }
+
+        static void runUntil(Func<bool> fn, int maxFrames)
+        {
+            for (int i = 0; i < maxFrames && !fn(); i++)
+                UnityLoop.Step();
+            Assert.Empty(UnityLoop.Errors);
+            Assert.True(fn());
+        }
+
+        // 和 StartTests 一樣開始新遊戲, 進到關卡裡
+        static Game startGame()
+        {
+            UnityLoop.Reset();
+            GameObject go = new GameObject("Main Camera");
+            go.tag = "MainCamera";
+            go.AddComponent<Camera>();
+            GameObject goFade = new GameObject("FADE_SPRITE");
+            goFade.transform.SetParent(go.transform, false);
+            goFade.AddComponent<SpriteRenderer>();
+            go.AddComponent<MainCom2>();
+            go.AddComponent<MainCom>();
+            UnityLoop.Step();
+            Game game = Game.theOne;
+            runUntil(() => game.gameUI.mainTitleWnd.bSelfShow && game.stage.hero.itemBag != null, 300);
+            press(KeyCode.Z);
+            press(KeyCode.Z);
+            runUntil(() => game.isModePlay() && game.gameUI.shopWnd != null, 300);
+            UnityLoop.RunFrames(30);
+            return game;
+        }
+
+        [Fact]
+        public void buyingPaysThePriceAndWithoutMoneyNothingIsBought()
+        {
+            AssetPrefabMan.RESOURCE_TYPE oldType = AssetPrefabMan.ResourceType;
+            AssetPrefabMan.ResourceType = AssetPrefabMan.RESOURCE_TYPE.RESOURCE_DIR;   // 介面的 prefab 從 Resources 讀 (替身給空白的)
+            int oldPrice = 0;
+            ItemNight item = null;
+            try
+            {
+                Game game = startGame();
+                Hero hero = game.stage.hero;
+                item = (ItemNight)ItemTable.theOne.getBaseItem(ITEM_ID);
+                oldPrice = item.oriPrice;
+                item.oriPrice = 30;
+                Shop shop = new Shop();
+                shop.setExtItem(new int[] { ITEM_ID });
+                hero.unitAttr.money = 100;
+                int count = hero.itemBag.getItemCount(ITEM_ID, false);
+
+                ShopWnd shopWnd = game.gameUI.shopWnd;
+                shopWnd.open(shop, TalkMenuWnd.MODE.NULL);
+                Assert.True(shopWnd.bSelfShow);
+
+                press(KeyCode.Z);   // 要買嗎
+                press(KeyCode.Z);   // 是
+                Assert.Equal(70, hero.unitAttr.money);
+                Assert.Equal(count + 1, hero.itemBag.getItemCount(ITEM_ID, false));
+
+                hero.unitAttr.money = 10;
+                press(KeyCode.Z);
+                press(KeyCode.Z);
+                Assert.Equal(10, hero.unitAttr.money);
+                Assert.Equal(count + 1, hero.itemBag.getItemCount(ITEM_ID, false));
+
+                press(KeyCode.X);   // 取消: 放開按鍵後關掉
+                UnityLoop.RunFrames(5);
+                Assert.False(shopWnd.bSelfShow);
+                Assert.Empty(UnityLoop.Errors);
+            }
+            finally
+            {
+                if (item != null)
+                    item.oriPrice = oldPrice;
+                AssetPrefabMan.ResourceType = oldType;
+            }
+        }
+    }
+}
