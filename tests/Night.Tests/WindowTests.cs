@@ -90,6 +90,27 @@ namespace Night.Tests
         }
 
         [Fact]
+        public void titleLoadsTheChosenSlot()
+        {
+            Game game = startTitle();
+            MainTitleWnd title = game.gameUI.mainTitleWnd;
+            game.difficult = Game.DIFFICULT.HARD;
+            game.writeSlotGame(SaveWnd.SlotFileName(1));
+            game.difficult = Game.DIFFICULT.EASY;
+
+            press(KeyCode.DownArrow);
+            Assert.Equal(MainTitleWnd.MENU.LOAD_GAME, title.curMenu);
+            press(KeyCode.Z);
+            Assert.Equal(MainTitleWnd.STATE.LOAD, title.state);
+            press(KeyCode.DownArrow);   // 第二欄
+            press(KeyCode.Z);           // 問要不要讀, 預設是 否
+            press(KeyCode.RightArrow);
+            press(KeyCode.Z);
+            runUntil(() => !title.bSelfShow && game.isModePlay(), 300);
+            Assert.Equal(Game.DIFFICULT.HARD, game.difficult);
+        }
+
+        [Fact]
         public void confirmAnswersTheChoiceMadeWithKeys()
         {
             Game game = startTitle();
@@ -152,6 +173,22 @@ namespace Night.Tests
             press(KeyCode.X);
             runUntil(() => gameUI.sideMenuWnd.state == SideMenuWnd.STATE.END, 60);
             Assert.False(gameUI.isInSideMenu());
+        }
+
+        [Fact]
+        public void deathSkipsWithConfirmAfterASecondAndReturnsToTheSavePoint()
+        {
+            Game game = startGame();
+            DeathWnd deathWnd = game.gameUI.deathWnd;
+            game.gameUI.openDeathWnd();
+            Assert.True(deathWnd.bSelfShow);
+            press(KeyCode.Z);                   // 太早, 不能跳過
+            Assert.True(deathWnd.bSelfShow);
+            UnityLoop.RunFrames(70);
+            Assert.True(deathWnd.bSelfShow);
+            press(KeyCode.Z);
+            Assert.False(deathWnd.bSelfShow);
+            Assert.True(game.isInEnterWorld());
         }
 
         [Fact]

@@ -16,6 +16,7 @@ namespace Night
         protected GameObject goFocus;
         protected ConfirmWnd confirmWnd;
         protected bool bEnd;
+        protected bool bConfirmOpen;
         SaveGameInfo.TYPE type;
 
         public static string SlotFileName(int slot)
@@ -151,6 +152,5 @@ namespace Night
                     save();
             }
         }
-        protected bool bConfirmOpen;
     }
 }
