@@ -177,6 +177,59 @@ namespace Night
         public static int RED_DEATH_BAT = 292;
         public static int RED_CRAWLING_SKELETON = 293;
 
+        // Hero 的目標表 (vMonsterID, vAllUnitID, vBlockObjID) 所列的單位: 關卡裡還沒有它們
+        public static int WERE_RAT_CRY = 1000;
+        public static int WERE_RAT = 1001;
+        public static int SKELETON = 1002;
+        public static int SKELETON_ARCHER = 1003;
+        public static int DA_ROU = 1004;
+        public static int TERROR = 1005;
+        public static int ASSASSIN = 1006;
+        public static int GANG_MEMBER_A = 1007;
+        public static int GANG_MEMBER_B = 1008;
+        public static int NERVE_AGNT = 1009;
+        public static int GUN_AGNT = 1010;
+        public static int N_SOLDIER = 1011;
+        public static int SIRYON = 1012;
+        public static int ZOMBIE = 1013;
+        public static int BEAST_SCONDRARY = 1014;
+        public static int ZOMBIE_TINY = 1015;
+        public static int ZOMBIE_BIG = 1016;
+        public static int DARK_KNIGHT = 1017;
+        public static int SPIKE = 1018;
+        public static int A_ROU = 1019;
+        public static int M_ROU = 1020;
+        public static int M_ROU_WALLJUMPER = 1021;
+        public static int GHOST_SWORD = 1022;
+        public static int ARCHDUKE = 1023;
+        public static int CELESTIC = 1024;
+        public static int BITE_PLANT = 1025;
+        public static int SPIKE_PLANT = 1026;
+        public static int VENOM_PLANT = 1027;
+        public static int FALL_NET_PLANT = 1028;
+        public static int WUCO = 1029;
+        public static int BLOOD_BOMB_DOLL = 1030;
+        public static int STUN_DOLL = 1031;
+        public static int LAND_MINE = 1032;
+        public static int DESTROYED_ARCHDUKE = 1033;
+        public static int N_CHOPPER = 1034;
+        public static int BLOOD_SUCKER = 1035;
+        public static int BUTTERFLY = 1036;
+        public static int BLOOD_SUCK_GROUND = 1037;
+        public static int BLOOD_SUCK_HANG = 1038;
+        public static int BLOOD_SUCK_PILLAR = 1039;
+        public static int BOMB_PILLAR = 1040;
+        public static int BOMB_TIME = 1041;
+        public static int BOMB_STONE = 1042;
+        public static int META_NERVE_AGNT = 1043;
+        public static int BUNRY = 1044;
+        public static int D_ROU = 1045;
+        public static int ROU_VENUS_HORNBEAM = 1046;
+        public static int PUNISH_TYRANS_A = 1047;
+        public static int PUNISH_TYRANS_B = 1048;
+        public static int BLOCK_OBJ = 1049;
+        public static int UPDOWN_BLOCK = 1050;
+
         // queryPassiveOverlap 的群組位元: bit2 主角攻擊判定
         public static int OVERLAP_HERO = 4;
 

@@ -6,6 +6,7 @@ using Xunit;
 namespace Night.Tests
 {
     // 商店: 確定後再確定, 付掉售價, 物品進背包; 錢不夠時買不了, 錢與背包都不動; 取消關掉商店.
+    // 鐵匠的強化: 付強化表的費用, 裝備升一級; 錢不夠時不升.
     public class ShopWindowTests
     {
         const int ITEM_ID = 112;
@@ -91,6 +92,44 @@ namespace Night.Tests
             {
                 if (item != null)
                     item.oriPrice = oldPrice;
+                AssetPrefabMan.ResourceType = oldType;
+            }
+        }
+
+        [Fact]
+        public void forgingPaysTheCostOfTheNextLevel()
+        {
+            AssetPrefabMan.RESOURCE_TYPE oldType = AssetPrefabMan.ResourceType;
+            AssetPrefabMan.ResourceType = AssetPrefabMan.RESOURCE_TYPE.RESOURCE_DIR;
+            int[] vCost = FormulaTable.theOne.vWeaponUpgradeCost;
+            int[] vOldCost = (int[])vCost.Clone();
+            try
+            {
+                Game game = startGame();
+                Hero hero = game.stage.hero;
+                for (int i = 1; i < vCost.Length; i++)
+                    vCost[i] = 40;
+                hero.unitAttr.money = 50;
+                ItemSlot sword = hero.itemBag.getItemSlotID(50);    // 背包裡的第一件裝備
+                Assert.Equal(0, ((ItemExt)sword.itemExt).level);
+
+                game.gameUI.openForgeWnd(TalkMenuWnd.MODE.NULL, null);
+                press(KeyCode.Z);
+                Assert.Equal(1, ((ItemExt)sword.itemExt).level);
+                Assert.Equal(10, hero.unitAttr.money);
+
+                press(KeyCode.Z);
+                Assert.Equal(1, ((ItemExt)sword.itemExt).level);
+                Assert.Equal(10, hero.unitAttr.money);
+
+                press(KeyCode.X);
+                UnityLoop.RunFrames(5);
+                Assert.False(game.gameUI.forgeWnd.bSelfShow);
+                Assert.Empty(UnityLoop.Errors);
+            }
+            finally
+            {
+                Array.Copy(vOldCost, vCost, vCost.Length);
                 AssetPrefabMan.ResourceType = oldType;
             }
         }
