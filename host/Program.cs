@@ -40,6 +40,7 @@ static class Program
         if (p.down) UnityLoop.KeyDown(p.key); else UnityLoop.KeyUp(p.key);
       }
       UnityLoop.Step();
+      if (f % 10 == 0) Debug.Log("host: frame " + f + fightInfo()); // TEMP fight
       if (UnityLoop.QuitRequested) break;
     }
     Debug.Log("host: end" + heroInfo());
@@ -53,6 +54,20 @@ static class Program
     Night.Hero hero = Night.Game.theOne != null ? Night.Game.theOne.stage.hero : null;
     if (hero == null) return "";
     return ", hero at (" + hero.pos.x.ToString("0.00") + ", " + hero.pos.y.ToString("0.00") + ")" + (hero.actSys.curAct != null ? " " + hero.actSys.curAct.name : "");
+  }
+
+  // TEMP fight
+  static string fightInfo()
+  {
+    if (Night.Game.theOne == null || Night.Game.theOne.stage == null) return "";
+    string s = "";
+    foreach (Night.StageObj so in Night.Game.theOne.stage.getObjList())
+    {
+      var sa = so as Night.StageActObj;
+      if (sa == null || sa.unitAttr == null) continue;
+      s += " | " + so.GetType().Name + " (" + so.pos.x.ToString("0.00") + "," + so.pos.y.ToString("0.00") + ") HP " + sa.unitAttr.HP.cur + "/" + sa.unitAttr.HP.max + (sa.actSys != null && sa.actSys.curAct != null ? " " + sa.actSys.curAct.name : "");
+    }
+    return s;
   }
 
   static void add(List<(int, KeyCode, bool)> presses, string[] part)

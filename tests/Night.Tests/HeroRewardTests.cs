@@ -2,6 +2,7 @@ using System;
 using Talribex.UnitAttrib;
 using UnityEngine;
 using Xunit;
+using static Night.Tests.StartTests;
 
 namespace Night.Tests
 {
@@ -10,43 +11,8 @@ namespace Night.Tests
     [Collection("Start")]
     public class HeroRewardTests
     {
-        static void press(KeyCode key)
-        {
-            UnityLoop.KeyDown(key);
-            UnityLoop.Step();
-            UnityLoop.KeyUp(key);
-            UnityLoop.Step();
-        }
 
-        static void runUntil(Func<bool> fn, int maxFrames)
-        {
-            for (int i = 0; i < maxFrames && !fn(); i++)
-                UnityLoop.Step();
-            Assert.Empty(UnityLoop.Errors);
-            Assert.True(fn());
-        }
 
-        static Game startGame()
-        {
-            UnityLoop.Reset();
-            AssetPrefabMan.ResourceType = AssetPrefabMan.RESOURCE_TYPE.RESOURCE_DIR;
-            GameObject go = new GameObject("Main Camera");
-            go.tag = "MainCamera";
-            go.AddComponent<Camera>();
-            GameObject goFade = new GameObject("FADE_SPRITE");
-            goFade.transform.SetParent(go.transform, false);
-            goFade.AddComponent<SpriteRenderer>();
-            go.AddComponent<MainCom2>();
-            go.AddComponent<MainCom>();
-            UnityLoop.Step();
-            Game game = Game.theOne;
-            runUntil(() => game.gameUI.mainTitleWnd.bSelfShow && game.stage.hero.itemBag != null, 300);
-            press(KeyCode.Z);
-            press(KeyCode.Z);
-            runUntil(() => game.isModePlay(), 300);
-            UnityLoop.RunFrames(10);
-            return game;
-        }
 
         static BigRat theRat(Game game)
         {

@@ -2,6 +2,7 @@ using System;
 using Talribex.Item;
 using UnityEngine;
 using Xunit;
+using static Night.Tests.StartTests;
 
 namespace Night.Tests
 {
@@ -11,43 +12,8 @@ namespace Night.Tests
     {
         const int ITEM_ID = 112;
 
-        static void press(KeyCode key)
-        {
-            UnityLoop.KeyDown(key);
-            UnityLoop.Step();
-            UnityLoop.KeyUp(key);
-            UnityLoop.Step();
-        }
 
-        static void runUntil(Func<bool> fn, int maxFrames)
-        {
-            for (int i = 0; i < maxFrames && !fn(); i++)
-                UnityLoop.Step();
-            Assert.Empty(UnityLoop.Errors);
-            Assert.True(fn());
-        }
 
-        // 和 StartTests 一樣開始新遊戲, 進到關卡裡
-        static Game startGame()
-        {
-            UnityLoop.Reset();
-            GameObject go = new GameObject("Main Camera");
-            go.tag = "MainCamera";
-            go.AddComponent<Camera>();
-            GameObject goFade = new GameObject("FADE_SPRITE");
-            goFade.transform.SetParent(go.transform, false);
-            goFade.AddComponent<SpriteRenderer>();
-            go.AddComponent<MainCom2>();
-            go.AddComponent<MainCom>();
-            UnityLoop.Step();
-            Game game = Game.theOne;
-            runUntil(() => game.gameUI.mainTitleWnd.bSelfShow && game.stage.hero.itemBag != null, 300);
-            press(KeyCode.Z);
-            press(KeyCode.Z);
-            runUntil(() => game.isModePlay() && game.gameUI.shopWnd != null, 300);
-            UnityLoop.RunFrames(30);
-            return game;
-        }
 
         [Fact]
         public void buyingPaysThePriceAndWithoutMoneyNothingIsBought()

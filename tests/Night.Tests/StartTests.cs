@@ -24,8 +24,8 @@ namespace Night.Tests
             Assert.True(fn());
         }
 
-        // 從 MainCom 開始, 在標題選新遊戲與難度, 進到關卡裡
-        internal static Game startGame()
+        // 從 MainCom 開始, 跑到標題出現
+        internal static Game startTitle()
         {
             UnityLoop.Reset();
             AssetPrefabMan.ResourceType = AssetPrefabMan.RESOURCE_TYPE.RESOURCE_DIR;
@@ -42,9 +42,16 @@ namespace Night.Tests
             Game game = Game.theOne;
             Assert.NotNull(game);
             runUntil(() => game.gameUI.mainTitleWnd.bSelfShow && game.stage.hero.itemBag != null, 300);
+            return game;
+        }
+
+        // 從 MainCom 開始, 在標題選新遊戲與難度, 進到關卡裡, 跑到完整介面建好
+        internal static Game startGame()
+        {
+            Game game = startTitle();
             press(KeyCode.Z);   // 新遊戲
             press(KeyCode.Z);   // 難度
-            runUntil(() => game.isModePlay(), 300);
+            runUntil(() => game.isModePlay() && game.gameUI.selectWnd != null && game.gameUI.systemWnd != null && game.gameUI.shopWnd != null, 300);
             UnityLoop.RunFrames(30);
             return game;
         }

@@ -3,6 +3,7 @@ using Talribex.Geometry;
 using Talribex.Script;
 using UnityEngine;
 using Xunit;
+using static Night.Tests.StartTests;
 
 namespace Night.Tests
 {
@@ -10,51 +11,9 @@ namespace Night.Tests
     // 確認框回答按鍵選的, 選項框把選的寫進劇本變數, 側邊選單打開系統視窗時遊戲暫停, 存檔寫進存檔欄, 讀檔回到存的地方.
     public class WindowTests
     {
-        static void press(KeyCode key)
-        {
-            UnityLoop.KeyDown(key);
-            UnityLoop.Step();
-            UnityLoop.KeyUp(key);
-            UnityLoop.Step();
-        }
 
-        static void runUntil(Func<bool> fn, int maxFrames)
-        {
-            for (int i = 0; i < maxFrames && !fn(); i++)
-                UnityLoop.Step();
-            Assert.Empty(UnityLoop.Errors);
-            Assert.True(fn());
-        }
 
-        // 跑到標題出現
-        static Game startTitle()
-        {
-            UnityLoop.Reset();
-            AssetPrefabMan.ResourceType = AssetPrefabMan.RESOURCE_TYPE.RESOURCE_DIR;
-            GameObject go = new GameObject("Main Camera");
-            go.tag = "MainCamera";
-            go.AddComponent<Camera>();
-            GameObject goFade = new GameObject("FADE_SPRITE");
-            goFade.transform.SetParent(go.transform, false);
-            goFade.AddComponent<SpriteRenderer>();
-            go.AddComponent<MainCom2>();
-            go.AddComponent<MainCom>();
-            UnityLoop.Step();
-            Game game = Game.theOne;
-            runUntil(() => game.gameUI.mainTitleWnd.bSelfShow && game.stage.hero.itemBag != null, 300);
-            return game;
-        }
 
-        // 標題選新遊戲, 一般難度, 跑到完整介面建好
-        static Game startGame()
-        {
-            Game game = startTitle();
-            press(KeyCode.Z);
-            press(KeyCode.Z);
-            runUntil(() => game.isModePlay() && game.gameUI.selectWnd != null && game.gameUI.systemWnd != null, 300);
-            UnityLoop.RunFrames(10);
-            return game;
-        }
 
         // 介面的父物件: 找不到的 prefab 是空白替身, 子物件照名字生出來
         static GameObject blankParent()
