@@ -40,10 +40,11 @@ static class Program
         if (p.down) UnityLoop.KeyDown(p.key); else UnityLoop.KeyUp(p.key);
       }
       UnityLoop.Step();
-      if (f % 10 == 0) Debug.Log("host: frame " + f + fightInfo()); // TEMP fight
+      if (f % 30 == 0) Debug.Log("host: frame " + f + fightInfo()); // TEMP fight
       if (UnityLoop.QuitRequested) break;
     }
-    Debug.Log("host: end" + heroInfo());
+    Debug.Log("host: end" + heroInfo()); { var h = Night.Game.theOne.stage.hero; Debug.Log("host: TEMP atk " + h.getCurTotalATK() + " str " + h.unitAttr.STR.initial + " elem " + h.getCurWeaponElement()); }
+    { var hgo = Night.Game.theOne.stage.hero.aniObj.getUnityGO(); Debug.Log("host: hero go null " + (hgo == null) + " fp " + Night.Game.theOne.stage.hero.filePathName); if (hgo != null) Debug.Log("host: hero go " + hgo.name + " ph " + fld(hgo, "bPlaceholder") + tree(hgo.transform, "")); } // TEMP
     foreach (Exception e in UnityLoop.Errors) Console.Error.WriteLine(e);
     return UnityLoop.Errors.Count == 0 ? 0 : 1;
   }
@@ -65,10 +66,59 @@ static class Program
     {
       var sa = so as Night.StageActObj;
       if (sa == null || sa.unitAttr == null) continue;
-      s += " | " + so.GetType().Name + " (" + so.pos.x.ToString("0.00") + "," + so.pos.y.ToString("0.00") + ") HP " + sa.unitAttr.HP.cur + "/" + sa.unitAttr.HP.max + (sa.actSys != null && sa.actSys.curAct != null ? " " + sa.actSys.curAct.name : "");
+      if (so is Night.Hero hh) s += " exp " + hh.levelExp.curExp + " money " + hh.unitAttr.money;
+      s += " | " + so.GetType().Name + " (" + so.pos.x.ToString("0.00") + "," + so.pos.y.ToString("0.00") + ") HP " + sa.unitAttr.HP.cur + "/" + sa.unitAttr.HP.max + (sa.actSys != null && sa.actSys.curAct != null ? " " + sa.actSys.curAct.name : "") + (sa.aiGraph != null && sa.aiGraph.getCurAIWork() != null ? " ai " + sa.aiGraph.getCurAIWork().GetType().Name + " tgt " + (sa.aiData.targetObj != null) + " scout " + r(sa.aiData.scoutRect) : "") +   " rect " + r(so.rect) + overlapInfo(sa);
     }
     return s;
   }
+
+  static string aiDbg(Night.StageActObj sa)
+  {
+    var w = sa.aiGraph != null ? sa.aiGraph.getCurAIWork() : null;
+    if (w == null) return "";
+    var bf = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public;
+    string s = "";
+    for (var t = w.GetType(); t != null; t = t.BaseType)
+      foreach (var f in t.GetFields(bf | System.Reflection.BindingFlags.DeclaredOnly))
+        if (f.Name == "mode" || f.Name.EndsWith("Clock") || f.Name == "endAIName") { object v = f.GetValue(w); s += " " + f.Name + "=" + v + (v is Talribex.Time.Clock c ? "(" + c.bEnd + ")" : ""); }
+    return s + " bw " + sa.aiGraph.bStopWork + " en " + sa.aiGraph.bEnable;
+  }
+
+  static string tree(Transform t, string ind)
+  {
+    string s = "\n" + ind + t.name + " ph " + fld(t.gameObject, "bPlaceholder");
+    foreach (Transform c in t) s += tree(c, ind + "  ");
+    return s;
+  }
+
+  static object fld(object o, string n)
+  {
+    if (o == null) return null;
+    for (var t = o.GetType(); t != null; t = t.BaseType)
+    {
+      var f = t.GetField(n, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.DeclaredOnly);
+      if (f != null) return f.GetValue(o);
+    }
+    return "?";
+  }
+
+  static string ooInfo(Talribex.Overlap.OverlapObj oo)
+  {
+    if (oo == null) return "null";
+    var v = (System.Collections.IList)fld(oo, "vRect");
+    string s = "mask " + fld(oo, "mask") + " en " + oo.bEnable + " rects";
+    foreach (object rr in v) s += " " + r((Talribex.Geometry.Rect)fld(rr, "rect"));
+    return s;
+  }
+
+  static string overlapInfo(Night.StageActObj sa)
+  {
+    string s = " atkFlag " + sa.attackTargetFlag + " passive {" + ooInfo(sa.passiveOverlapObj) + "}";
+    if (sa.activeOverlapGroup != null) foreach (Talribex.Overlap.OverlapObj oo in (System.Collections.IList)fld(sa.activeOverlapGroup, "vActiveObj")) s += " active {" + ooInfo(oo) + "}";
+    return s;
+  }
+
+  static string r(Talribex.Geometry.Rect x) { return "[" + x.left.ToString("0.0") + "," + x.top.ToString("0.0") + "," + x.right.ToString("0.0") + "," + x.bottom.ToString("0.0") + "]"; }
 
   static void add(List<(int, KeyCode, bool)> presses, string[] part)
   {

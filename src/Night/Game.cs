@@ -67,6 +67,7 @@ namespace Night
         {
             AssetPrefabMan.InitMiniAssetBundle();
             StageObjTypes.register();
+            ScriptCmdTypes.register();
 
             Action.Init();
             Talribex.UnitAttrib.UnitAttrTable.Init();
@@ -82,6 +83,7 @@ namespace Night
             hero.bUseInput = true;
             hero.bNoWriteEditor = true;
             curStage.setMainObj(hero);
+            hero.reset();   // 主角不在關卡檔裡: 如關卡讀入的物件, reset 載入動畫與受傷框
 
             new EnvSoundMan().read();
             new TeleportTable().readTable();
@@ -152,6 +154,11 @@ namespace Night
             curStage.setCameraTarget(hero);
             curStage.applyCameraInfo();
             curStage.playMusic();
+
+            // 進入場景的腳本 (舊檔的 "初始化"): 關卡的與物件的 (NPC 都有這個事件)
+            curStage.scriptVM.beginScript("進入場景");
+            foreach (StageObj so in curStage.getObjList())
+                so.beginScript("進入場景");
         }
 
         void beginEnterWorld(string stageName, Point? pos, string doorName, bool bFade)
@@ -280,6 +287,10 @@ namespace Night
 
             wndInfo.init(timeInfo.timePass, keyMan);
             gameUI.work(wndInfo);
+
+            // 遊戲中按選單鍵打開側邊選單 (和 NPC 說完話後的幾個frame不開)
+            if (isPlay() && keyMan.isPressMenu() && !gameUI.isBlockInput() && !curStage.isInScript() && curStage.hero.stopSideMenuCounter == 0)
+                gameUI.openSideMenuWnd();
 
             // 標題時關卡停著 (主角的完整初始化在標題時分批完成)
             if (mode == MODE.PLAY && !gameUI.isPauseGame())

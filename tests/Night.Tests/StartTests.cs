@@ -29,6 +29,7 @@ namespace Night.Tests
         {
             UnityLoop.Reset();
             AssetPrefabMan.ResourceType = AssetPrefabMan.RESOURCE_TYPE.RESOURCE_DIR;
+            PlayMenuTests.setUpScene();
             GameObject go = new GameObject("Main Camera");
             go.tag = "MainCamera";
             go.AddComponent<Camera>();

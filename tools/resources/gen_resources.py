@@ -158,15 +158,32 @@ def unit_attr(name, hp, mp, sp, points, exp, money):
 W, H = 24.0, 13.5           # one screen (StageDataMan.CELL_SIZE)
 SID_BIG_RAT = 58
 SID_SAVE_POINT = 121
+SID_SHOP = 122
+CMD_SHOP = 54               # the script command type of CmdShop (src/Night/ScriptCmdTypes.cs: FIRST_ID + its place)
 
 
-def stage_obj(io, sid, x, y, name, guid, file_path, act_obj):
+# ScriptVM.read ver 0: short count, ScriptEvent (ver 2: short numCmd, the commands, name, short firstOffset);
+# a command: int type id, ScriptCmd ver 2 (topCenter, short nextCmdOffset, byte count, basic-type params), its own byte
+def script_vm(io, events):
+    io.byte(0).short(len(events))
+    for name, type_id, params in events:
+        io.byte(2).short(1)
+        io.int(type_id).byte(2).point(0, 0).short(-1).byte(len(params))
+        for p in params:
+            io.byte(2).string(p)            # BASIC_STRING
+        io.byte(0)                          # the command's reserve byte
+        io.string(name).short(0)
+
+
+def stage_obj(io, sid, x, y, name, guid, file_path, act_obj, events=None):
     io.int(sid)
     io.byte(0).point(x, y).point(0, 0).point(0, 0).float(1).float(-60).int(0)   # PhysicObj: pos, speed, extShift, gravityScale, minSpeedY, bit
     io.byte(4).int(0).point(x, y).string(name)                                  # StageObj: bit, defPos, name
     io.b += bytes([guid] * 16)                                                  # guid
     io.string("").int(3).bool(False)                                            # dialogName, bankMask (both banks), bInMemory
-    io.byte(1).string(file_path).byte(0)                                        # Night.StageObj: filePathName, recordMode
+    io.byte(1 if events is None else 2).string(file_path).byte(0)               # Night.StageObj: filePathName, recordMode (ver 2: scripts)
+    if events is not None:
+        script_vm(io, events)
     if act_obj:
         io.byte(0).byte(0).int(0)                                               # StageActObj: initIdleType NORMAL, param
 
@@ -179,9 +196,13 @@ def stage():
     io.int(2)
     io.point(0, 0).point(0, H)                             # walls: left, right
     io.point(W, 0).point(W, H)
-    io.int(2)
+    io.int(3)
     stage_obj(io, SID_SAVE_POINT, 8, 0, "存檔點", 1, "Obj/SavePoint", False)
     stage_obj(io, SID_BIG_RAT, 16, 0, "BigRat", 2, "Character/BigRat", True)
+    # a shop NPC left of the start: talking to it (up) runs 互動, which opens the shop of its list
+    stage_obj(io, SID_SHOP, 2, 0, "商人", 3, "NPC/Shop", True, [("互動", CMD_SHOP, ["商人"])])
+    io.byte(0).byte(0)                                     # NPC ver 0: sub TALK_FRONT
+    io.byte(0).int(2).int(20).int(112)                     # Shop ver 0: its items (arrows, gloves)
     io.save("Stage/" + STAGE + "/stage")
 
 

@@ -122,6 +122,8 @@ namespace Night
         void doClose()
         {
             show(false);
+            if (GameUI.theOne.sideMenuWnd.state == SideMenuWnd.STATE.SUB_UI)
+                GameUI.theOne.openSideMenuWnd();
             GameUI.theOne.showDefaultWnd(true);
         }
 

@@ -75,6 +75,7 @@ namespace Night
         void doClose()
         {
             show(false);
+            GameUI.theOne.openSideMenuWnd();
             GameUI.theOne.showDefaultWnd(true);
         }
 

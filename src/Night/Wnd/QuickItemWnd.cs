@@ -6,7 +6,7 @@ using Talribex.SideScroller;
 
 namespace Night
 {
-    // 快捷物品: 目前的物品與數量; 按切換換下一個, 按住時展開全部, 左右選
+    // 快捷物品: 目前的物品與數量; 按切換換下一個, 按住時展開全部, 左右選; 按使用鍵用目前的物品
     public class QuickItemWnd : PrefabWnd
     {
         public enum MODE
@@ -134,6 +134,8 @@ namespace Night
             KeyMan keyMan = info.keyMan as KeyMan;
             if (hero == null || keyMan == null || GameUI.theOne.isBlockInput())
                 return;
+            if (mode == MODE.FOLD && bCanUseItem && keyMan.isPress(KeyMan.CMD.USE_ITEM))
+                hero.beginUseItem(hero.itemBag.getCurQuickItem());
             if (hero.itemBag.bUpdateUI)
             {
                 hero.itemBag.bUpdateUI = false;

@@ -99,6 +99,7 @@ namespace Night
         void doClose()
         {
             show(false);
+            GameUI.theOne.openSideMenuWnd();
             GameUI.theOne.showDefaultWnd(true);
         }
 

@@ -164,6 +164,11 @@ namespace UnityEngine
         {
             List<T> found = new List<T>();
             collect(found, includeInactive, false);
+            // a blank prefab has the engine's component asked for (its colliders...), as in GetComponentInChildren
+            if (found.Count == 0 && bPlaceholder && typeof(T).Assembly == typeof(GameObject).Assembly && GetComponent(typeof(T)) is T t)
+            {
+                found.Add(t);
+            }
             return found.ToArray();
         }
 

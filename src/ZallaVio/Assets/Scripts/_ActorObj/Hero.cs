@@ -26,7 +26,7 @@ using Rect = Talribex.Geometry.Rect;
             doDebugToggle(keyMan);
 
 
-            if (GameUI.theOne.bForceCloseDefaultWnd && keyMan != null)
+            if (!GameUI.theOne.bForceCloseDefaultWnd && keyMan != null)
             {
                 if (keyMan.isPress(KeyMan.CMD.UP))
                 {
@@ -100,6 +100,7 @@ using Rect = Talribex.Geometry.Rect;
 
             if (doSavePoint(info))
                 return;
+            doPickItemBox(info);
 
             doSlopeGround(info);
 

@@ -1,0 +1,51 @@
+using UnityEngine;
+using Xunit;
+
+namespace Night.Tests
+{
+    // 戰鬥: 新遊戲後主角走到 BigRat 前面連續攻擊; 每一擊依公式 (攻擊力 * 動作傷害%, 至少 1) 扣老鼠的血,
+    // 打夠了老鼠死掉, 主角得到它的經驗值; 老鼠的 AI 看到主角後反擊, 主角的血也被扣.
+    public class FightTests
+    {
+        [Fact]
+        public void heroKillsBigRatAndRatHurtsHero()
+        {
+            Game game = StartTests.startGame();
+            Hero hero = game.stage.hero;
+            BigRat rat = null;
+            foreach (StageObj so in game.stage.getObjList())
+            {
+                if (so is BigRat)
+                    rat = (BigRat)so;
+            }
+            Assert.NotNull(rat);
+
+            // 走到老鼠前面 (攻擊框碰得到它的受傷框)
+            UnityLoop.KeyDown(KeyCode.RightArrow);
+            StartTests.runUntil(() => hero.pos.x >= rat.pos.x - 0.9f, 300);
+            UnityLoop.KeyUp(KeyCode.RightArrow);
+            UnityLoop.RunFrames(5);
+
+            int ratMaxHP = rat.unitAttr.HP.max;
+            int heroMaxHP = hero.unitAttr.HP.max;
+            long exp = hero.levelExp.curExp;
+            int dmg = Mathf.Max(1, (int)hero.getCurTotalATK());
+
+            StartTests.press(KeyCode.X);
+            StartTests.runUntil(() => rat.unitAttr.HP.cur < ratMaxHP, 60);
+            Assert.Equal(ratMaxHP - dmg, rat.unitAttr.HP.cur);
+
+            for (int i = 0; i < 200 && !rat.unitAttr.bDead; i++)
+            {
+                UnityLoop.RunFrames(30);
+                StartTests.press(KeyCode.X);
+            }
+            UnityLoop.RunFrames(10);
+
+            Assert.Empty(UnityLoop.Errors);
+            Assert.True(rat.unitAttr.bDead, "rat HP " + rat.unitAttr.HP.cur);
+            Assert.Equal(exp + rat.unitAttr.EXP, hero.levelExp.curExp);
+            Assert.True(hero.unitAttr.HP.cur < heroMaxHP, "hero HP " + hero.unitAttr.HP.cur);
+        }
+    }
+}

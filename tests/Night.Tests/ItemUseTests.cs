@@ -1,0 +1,220 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Talribex.IO;
+using Talribex.Item;
+using UnityEngine;
+using Xunit;
+using static Night.Tests.StartTests;
+using TFile = Talribex.IO.File;
+
+namespace Night.Tests
+{
+    // 使用道具: 快捷物品的藥水回復 HP 並用掉一瓶; 法術道具施法時付 MP 並有效果.
+    public class ItemUseTests
+    {
+        // 資料的道具表缺的道具: 以道具表自己的格式加進去 (ItemNight.write, ItemTable.read)
+        static ItemTable withItems(params ItemNight[] vExtra)
+        {
+            ItemTable oldTable = ItemTable.theOne;
+            string dir = Path.Combine(Path.GetTempPath(), "night-itemuse-" + Guid.NewGuid().ToString("N"));
+            System.IO.Directory.CreateDirectory(dir);
+            string path = Path.Combine(dir, "item_table.bytes");
+            List<int> vID = ItemTable.GetAllItem();
+            BinWriter w = TFile.OpenWriteSystemPath(path);
+            w.write((byte)0);
+            w.write(vID.Count + vExtra.Length);
+            foreach (int id in vID)
+                oldTable.getBaseItem(id).write(w);
+            foreach (ItemNight item in vExtra)
+                item.write(w);
+            w.release();
+            ItemTable table = new ItemTable();
+            BinReader r = TFile.OpenReadSystemPath(path);
+            table.read(r);
+            r.release();
+            ItemTable.theOne = table;
+            return oldTable;
+        }
+
+        static ItemNight makeItem(int id, string name, ItemNight.SUB sub, int maxStack)
+        {
+            ItemNight item = new ItemNight(id);
+            item.name = name;
+            item.sub = sub;
+            item.baseMaxStack = maxStack;
+            return item;
+        }
+
+        // 資料的主角動作缺 "物品/使用": 一個在第 3 幀通知 "物品/使用" 的動作, 結束後回到站立
+        static void addUseItemAct(Hero hero)
+        {
+            Talribex.ActSystem.Action act = hero.actSys.addAction();
+            act.name = "物品/使用";
+            act.aniName = "物品/使用";
+            act.frameEnd = 15;
+            act.endActName = "站立";
+            AE_Notify notify = new AE_Notify();
+            notify.info = "物品/使用";
+            notify.beginFrame = notify.endFrame = 3;
+            notify.frameToTime();
+            act.addEvent(notify);
+        }
+
+        static void pressUseItem(Game game)
+        {
+            UnityLoop.KeyDown(KeyCode.V);
+            UnityLoop.RunFrames(2);
+            UnityLoop.KeyUp(KeyCode.V);
+        }
+
+        // 新遊戲給的 7 瓶藥水放在快捷物品; 受傷後按使用鍵, 主角做使用的動作, 回復 HP, 少一瓶;
+        // 學了心法 14 的等級後, 一瓶回復得更多
+        [Fact]
+        public void aPotionFromTheQuickItemRestoresHPAndIsUsedUp()
+        {
+            ItemTable oldTable = withItems(makeItem(Hero.ITEM_ID_HEAL_POTION, "回復藥水", ItemNight.SUB.COMSUME, 99));
+            float[] oldMisc14 = FormulaTable.theOne.vMisc14;
+            try
+            {
+                Game game = startGame();
+                Hero hero = game.stage.hero;
+                addUseItemAct(hero);
+                Assert.Equal(7, hero.itemBag.getItemCount(Hero.ITEM_ID_HEAL_POTION, false));
+                hero.itemBag.setQuickItem(0, Hero.ITEM_ID_HEAL_POTION);
+                hero.itemBag.curFocusQuickItemOffset = 0;
+
+                hero.unitAttr.HP.cur = 10;
+                int heal = (int)(hero.unitAttr.HP.max * hero.getTotalPotionHealRate(hero.curWeaponOffset, hero.equipments));
+                Assert.True(heal > 0);
+                pressUseItem(game);
+                runUntil(() => hero.itemBag.getItemCount(Hero.ITEM_ID_HEAL_POTION, false) == 6, 60);
+                Assert.Equal(10 + heal, hero.unitAttr.HP.cur);
+                runUntil(() => hero.actSys.curAct.name == "站立", 60);
+
+                // 心法 14 升一級: 表格的第 1 格
+                FormulaTable.theOne.vMisc14 = new float[] { 0.2f, 0.5f, 0.6f, 0.7f };
+                hero.unitAttr.HP.cur = 10;
+                hero.skillTree.getSkill(SkillTree.GROUP.MISC, 14).upgrade();
+                pressUseItem(game);
+                runUntil(() => hero.itemBag.getItemCount(Hero.ITEM_ID_HEAL_POTION, false) == 5, 60);
+                Assert.Equal(10 + hero.unitAttr.HP.max / 2, hero.unitAttr.HP.cur);
+            }
+            finally
+            {
+                ItemTable.theOne = oldTable;
+                FormulaTable.theOne.vMisc14 = oldMisc14;
+            }
+        }
+
+        // 法術記著第一個主角 (ItemSpell.hero, 遊戲裡只有一個); 每個測試開新遊戲有新的主角, 開始前先忘掉舊的
+        abstract class ForgetSpellHero : ItemSpell
+        {
+            ForgetSpellHero() : base(0) { }
+
+            public static void forget()
+            {
+                hero = null;
+            }
+        }
+
+        // 法術 402 (魅惑) 放在快捷物品; 走到大老鼠前按使用鍵: 立刻施法, 付奧術表的 MP, 前方的老鼠被魅惑;
+        // MP 不夠時再按不施法
+        [Fact]
+        public void aSpellCastCostsItsMPAndCharmsTheMonsterInFront()
+        {
+            ItemTable oldTable = withItems(makeItem(402, "魅惑", ItemNight.SUB.SPELL, 1));
+            int[] vOldMonsterID = Hero.vMonsterID;
+            try
+            {
+                // 關卡裡唯一的怪物大老鼠不在主角的怪物表 (法術的目標) 裡: 測試時把它加進去
+                Hero.vMonsterID = new List<int>(vOldMonsterID) { SID.BIG_RAT }.ToArray();
+                ForgetSpellHero.forget();
+                Game game = startGame();
+                Hero hero = game.stage.hero;
+                BigRat rat = (BigRat)game.stage.getObjList().Find(so => so is BigRat);
+                hero.addItem(402);
+                hero.itemBag.setQuickItem(0, 402);
+                hero.itemBag.curFocusQuickItemOffset = 0;
+
+                UnityLoop.KeyDown(KeyCode.RightArrow);
+                runUntil(() => rat.pos.x - hero.pos.x < 4, 200);
+                UnityLoop.KeyUp(KeyCode.RightArrow);
+                runUntil(() => hero.actSys.curAct.name == "站立", 30);
+                Assert.True(hero.bFaceRight);
+                Assert.False(rat.aiGraph.isInCharm());
+
+                int cost = FormulaTable.theOne.spell402_CostMP;
+                Assert.True(cost > 0);
+                int mp = hero.unitAttr.MP.cur;
+                pressUseItem(game);
+                Assert.InRange(hero.unitAttr.MP.cur, mp - cost, mp - cost + 2);    // 這兩幀的 MP 回復
+                Assert.True(rat.aiGraph.isInCharm());
+
+                // MP 不夠時不施法
+                hero.unitAttr.MP.cur = cost - 1;
+                pressUseItem(game);
+                Assert.True(hero.unitAttr.MP.cur >= cost - 1);
+                Assert.Empty(UnityLoop.Errors);
+            }
+            finally
+            {
+                ItemTable.theOne = oldTable;
+                Hero.vMonsterID = vOldMonsterID;
+            }
+        }
+
+        // 大老鼠倒下, 掉出金錢的道具盒; 主角走過去碰到就撿起, 錢加上掉的數目, 盒子消失.
+        // 關卡裡的寶箱 (放著道具 112) 要站在上面按上才打開, 道具進背包
+        [Fact]
+        public void theHeroPicksUpTheItemBoxesItTouches()
+        {
+            ItemTable oldTable = withItems(makeItem(StageActObj.MONEY_ITEM_ID, "金錢", ItemNight.SUB.QUEST, 999999));
+            try
+            {
+                Game game = startGame();
+                Hero hero = game.stage.hero;
+                BigRat rat = (BigRat)game.stage.getObjList().Find(so => so is BigRat);
+                int money = hero.unitAttr.money;
+                int drop = (int)(rat.unitAttr.money * hero.getTotalDropMoneyRate());
+                Assert.True(drop > 0);
+
+                rat.unitAttr.HP.cur = 0;
+                runUntil(() => findBox(game, StageActObj.MONEY_ITEM_ID) != null, 120);
+                ItemBox moneyBox = findBox(game, StageActObj.MONEY_ITEM_ID);
+                Assert.Equal(ItemBox.SUB.DROP_ITEM, moneyBox.sub);
+
+                UnityLoop.KeyDown(KeyCode.RightArrow);
+                runUntil(() => hero.unitAttr.money != money, 300);
+                UnityLoop.KeyUp(KeyCode.RightArrow);
+                Assert.Equal(money + drop, hero.unitAttr.money);
+                Assert.True(moneyBox.isOpened());
+                UnityLoop.RunFrames(3);
+                Assert.DoesNotContain(moneyBox, game.stage.getObjList());
+
+                ItemBox chest = (ItemBox)game.stage.createObj(SID.ITEM_BOX);
+                chest.setTreasureBox(112);
+                chest.setPos(new Talribex.Geometry.Point(hero.pos.x - 3, hero.pos.y));
+                int count = hero.itemBag.getItemCount(112, false);
+                UnityLoop.KeyDown(KeyCode.LeftArrow);
+                runUntil(() => chest.rect.isOverlap(hero.rect), 100);
+                UnityLoop.KeyUp(KeyCode.LeftArrow);
+                UnityLoop.RunFrames(10);
+                Assert.False(chest.isOpened());
+                press(KeyCode.UpArrow);
+                Assert.True(chest.isOpened());
+                Assert.Equal(count + 1, hero.itemBag.getItemCount(112, false));
+                Assert.Empty(UnityLoop.Errors);
+            }
+            finally
+            {
+                ItemTable.theOne = oldTable;
+            }
+        }
+
+        static ItemBox findBox(Game game, int itemID)
+        {
+            return (ItemBox)game.stage.getObjList().Find(so => so is ItemBox && ((ItemBox)so).itemSlot.baseItem != null && ((ItemBox)so).itemSlot.baseItem.ID == itemID);
+        }
+    }
+}

@@ -1,0 +1,167 @@
+using System;
+using System.Reflection;
+using Talribex.GUI;
+using UnityEngine;
+using Xunit;
+
+namespace Night.Tests
+{
+    // 遊戲中的選單: 選單鍵打開側邊選單, 從它打開物品, 裝備, 技能, 地圖, 系統介面, 取消鍵關掉回到側邊選單;
+    // 存檔點: 站在存檔點按上存檔, 寫進存檔欄; 從標題讀檔回到存的地方.
+    public class PlayMenuTests
+    {
+        static void press(KeyCode key) { StartTests.press(key); }
+
+        static void runUntil(Func<bool> fn, int maxFrames) { StartTests.runUntil(fn, maxFrames); }
+
+        // 每個測試像新開的程式: 主角共用的提示 (static) 重新建立, 新主角的 tmAniDialog 等才會接上
+        // 空白的 prefab 沒有編輯器裡設好的欄位: 存檔點選單 (儲存, 讀取, 傳送, 倉庫, 關閉) 的 MenuCom 給五個選項
+        internal static void setUpScene()
+        {
+            foreach (string name in new[] { "goUIGroup", "aniGotoStage", "aniDialog", "aniSave", "aniInspect" })
+                typeof(Hero).GetField(name, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+
+            GameObject goTalkMenu = (GameObject)Resources.Load("UI/UI_FULL/UI_TALK_MENU");
+            GameObject goMenu = new GameObject("MENU");
+            goMenu.transform.SetParent(goTalkMenu.transform, false);
+            MenuCom menuCom = goMenu.AddComponent<MenuCom>();
+            menuCom.vItem = new GameObject[5];
+            for (int i = 0; i < menuCom.vItem.Length; i++)
+            {
+                menuCom.vItem[i] = new GameObject("ITEM" + i, typeof(TMPro.TextMeshPro));
+                menuCom.vItem[i].transform.SetParent(goMenu.transform, false);
+            }
+        }
+
+        static Game startGame()
+        {
+            Game game = StartTests.startGame();
+            runUntil(() => game.gameUI.systemWnd != null && game.gameUI.sideMenuWnd != null, 300);
+            UnityLoop.RunFrames(10);
+            return game;
+        }
+
+        [Fact]
+        public void menuKeyOpensTheSideMenuAndItsWindows()
+        {
+            Game game = startGame();
+            GameUI gameUI = game.gameUI;
+            SideMenuWnd sideMenu = gameUI.sideMenuWnd;
+            Assert.Equal(SideMenuWnd.STATE.END, sideMenu.state);
+
+            press(KeyCode.Escape);
+            Assert.Equal(SideMenuWnd.STATE.NORMAL, sideMenu.state);
+            Assert.True(gameUI.isInSideMenu());
+
+            Wnd[] vSub = new Wnd[] { gameUI.itemSetupWnd, gameUI.equipmentWnd, gameUI.skillWnd, gameUI.mapWnd };
+            for (int i = 0; i < vSub.Length; i++)
+            {
+                Assert.Equal((SideMenuWnd.MENU)i, sideMenu.curMenu);
+                Wnd sub = vSub[i];
+                press(KeyCode.Z);
+                runUntil(() => sub.bSelfShow, 60);
+                Assert.Equal(SideMenuWnd.STATE.SUB_UI, sideMenu.state);
+                press(KeyCode.X);
+                runUntil(() => sideMenu.state == SideMenuWnd.STATE.NORMAL, 60);
+                Assert.False(sub.bSelfShow);
+                press(KeyCode.DownArrow);
+            }
+
+            press(KeyCode.DownArrow);   // 跳過筆記, 到系統
+            Assert.Equal(SideMenuWnd.MENU.SYSTEM, sideMenu.curMenu);
+            press(KeyCode.Z);
+            runUntil(() => gameUI.systemWnd.bSelfShow, 60);
+            Assert.True(gameUI.isPauseGame());
+            press(KeyCode.Escape);
+            runUntil(() => sideMenu.state == SideMenuWnd.STATE.NORMAL, 60);
+
+            press(KeyCode.Escape);      // 選單鍵再關掉
+            runUntil(() => sideMenu.state == SideMenuWnd.STATE.END, 60);
+            Assert.False(gameUI.isInSideMenu());
+        }
+
+        [Fact]
+        public void savePointSavesTheSlotAndTheTitleLoadsIt()
+        {
+            string file = System.IO.Path.Combine(Application.persistentDataPath, SaveWnd.SlotFileName(0));
+            System.IO.File.Delete(file);
+            Game game = startGame();
+            Hero hero = game.stage.hero;
+            GameUI gameUI = game.gameUI;
+
+            // 走到存檔點 (x=8), 按上
+            UnityLoop.KeyDown(KeyCode.RightArrow);
+            runUntil(() => hero.pos.x > 7.5f, 120);
+            UnityLoop.KeyUp(KeyCode.RightArrow);
+            UnityLoop.RunFrames(5);
+            press(KeyCode.UpArrow);
+            runUntil(() => gameUI.talkMenuWnd.bSelfShow, 120);
+            UnityLoop.RunFrames(10);
+            press(KeyCode.Z);           // 儲存
+            Assert.True(gameUI.talkMenuWnd.isInSaveLoadUI());
+            press(KeyCode.Z);           // 第一欄
+            runUntil(() => !gameUI.talkMenuWnd.isInSaveLoadUI(), 60);
+            Assert.True(System.IO.File.Exists(file));
+            float savedX = hero.pos.x;
+            int savedMoney = hero.unitAttr.money;
+
+            press(KeyCode.X);           // 關掉存檔點選單
+            runUntil(() => !gameUI.talkMenuWnd.bSelfShow, 60);
+
+            // 走開, 錢也變了; 從系統回到標題
+            hero.unitAttr.money = savedMoney + 50;
+            UnityLoop.KeyDown(KeyCode.LeftArrow);
+            runUntil(() => hero.pos.x < savedX - 2, 120);
+            UnityLoop.KeyUp(KeyCode.LeftArrow);
+            press(KeyCode.Escape);
+            press(KeyCode.UpArrow);     // 系統
+            press(KeyCode.Z);
+            runUntil(() => gameUI.systemWnd.bSelfShow, 60);
+            press(KeyCode.UpArrow);     // 回主選單
+            press(KeyCode.Z);
+            press(KeyCode.RightArrow);  // 是
+            press(KeyCode.Z);
+            runUntil(() => gameUI.mainTitleWnd.bSelfShow && !game.isModePlay(), 60);
+
+            // 標題讀第一欄
+            MainTitleWnd title = gameUI.mainTitleWnd;
+            press(KeyCode.DownArrow);
+            Assert.Equal(MainTitleWnd.MENU.LOAD_GAME, title.curMenu);
+            press(KeyCode.Z);
+            press(KeyCode.Z);
+            press(KeyCode.RightArrow);
+            press(KeyCode.Z);
+            runUntil(() => !title.bSelfShow && game.isModePlay() && !game.isInEnterWorld(), 300);
+            Hero heroLoaded = game.stage.hero;
+            Assert.True(Math.Abs(heroLoaded.pos.x - savedX) < 0.5f, "hero x " + heroLoaded.pos.x + " saved " + savedX);
+            Assert.Equal(savedMoney, heroLoaded.unitAttr.money);
+        }
+
+        [Fact]
+        public void theShopNPCSellsItsItemsForMoney()
+        {
+            Game game = startGame();
+            Hero hero = game.stage.hero;
+            GameUI gameUI = game.gameUI;
+            hero.unitAttr.money = 10;
+            int count = hero.itemBag.getItemCount(20, false);
+
+            // 面向左邊的商人 (x=2), 按上和他說話
+            UnityLoop.KeyDown(KeyCode.LeftArrow);
+            UnityLoop.RunFrames(3);
+            UnityLoop.KeyUp(KeyCode.LeftArrow);
+            UnityLoop.RunFrames(10);
+            Assert.False(hero.bFaceRight);
+            press(KeyCode.UpArrow);
+            runUntil(() => gameUI.shopWnd.bSelfShow, 60);
+
+            press(KeyCode.Z);           // 第一個: 箭, 要買嗎
+            press(KeyCode.Z);           // 是
+            Assert.Equal(10 - 1, hero.unitAttr.money);
+            Assert.Equal(count + 1, hero.itemBag.getItemCount(20, false));
+
+            press(KeyCode.X);
+            runUntil(() => !gameUI.shopWnd.bSelfShow && !game.stage.isInScript(), 60);
+        }
+}
+}

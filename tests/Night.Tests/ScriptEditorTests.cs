@@ -1,0 +1,170 @@
+using System;
+using System.IO;
+using Talribex.Geometry;
+using Talribex.IO;
+using Talribex.Script;
+using UnityEngine;
+using Xunit;
+
+namespace Night.Tests
+{
+    // 事件腳本與地圖編輯: 腳本以 ScriptVM.read 讀的格式在記憶體裡寫成, 由開始好的遊戲跑
+    public class ScriptEditorTests
+    {
+        // ScriptCmd.write 的格式: 型別編號, ver 2, topCenter, 下一個指令的 offset, 參數; CmdSetVar 與 CmdDialog 各自再一個 ver byte
+        static void writeCmd(BinWriter io, ScriptCmd type, short nextOffset, params string[] vParam)
+        {
+            io.write(ScriptCmd.typeMan.findTypeID(type));
+            io.write((byte)2);
+            new Point(100, 100).write(io);
+            io.write(nextOffset);
+            io.write((byte)vParam.Length);
+            foreach (string param in vParam)
+                io.writeBasicType(param);
+            io.write((byte)0);
+        }
+
+        // 一個事件: 設變數 -> 對話; 局部變數表帶著那個變數
+        static BinReader makeScript(string eventName, string varName, string dialogID)
+        {
+            MemoryStream ms = new MemoryStream();
+            BinWriter io = new BinWriter(ms, new BinaryWriter(ms), true);
+            io.write((byte)1);
+            io.write((short)1);
+            io.write((byte)2);
+            io.write((short)2);
+            writeCmd(io, new CmdSetVar(), 1, varName, "yes");
+            writeCmd(io, new CmdDialog(), -1, dialogID);
+            io.write(eventName);
+            io.write((short)0);
+            VarTable vt = new VarTable();
+            vt.addVar(varName, "no", "no");
+            vt.write(io);
+            io.release();
+            MemoryStream msIn = new MemoryStream(ms.ToArray(), false);
+            return new BinReader(msIn, new BinaryReader(msIn), false);
+        }
+
+        static string dialogLine(string id)
+        {
+            return DialogWnd.dialogTable.find(id).vCell[0].infoText;
+        }
+
+        [Fact]
+        public void heroWalkingIntoAnEventAreaRunsItsScript()
+        {
+            Game game = StartTests.startGame();
+            EventArea area = (EventArea)game.stage.createObjNextFrame(SID.EVENT_AREA, new Point(11, 1), true, true);
+            BinReader io = makeScript(EventArea.EVENT_ENTER, "門", "存檔點");
+            area.scriptVM.read(io);
+            io.release();
+            UnityLoop.RunFrames(2);
+            Assert.Contains(area, game.stage.getObjList());
+            Assert.Equal("no", area.scriptVM.getVarTable().getVarString("門"));
+            Assert.False(game.gameUI.movieTextWnd.bSelfShow);
+
+            UnityLoop.KeyDown(KeyCode.RightArrow);
+            StartTests.runUntil(() => area.scriptVM.getVarTable().getVarString("門") == "yes", 300);
+            UnityLoop.KeyUp(KeyCode.RightArrow);
+
+            // CmdDialog 打開劇情字幕, 一字一字出現對話表的那一句
+            string line = dialogLine("存檔點");
+            StartTests.runUntil(() => game.gameUI.movieTextWnd.curStepText == line, 300);
+            Assert.True(game.gameUI.movieTextWnd.bSelfShow);
+            Assert.True(game.stage.isInScript());
+        }
+
+        [Fact]
+        public void theStageScriptRunsADelayedEvent()
+        {
+            Game game = StartTests.startGame();
+            BinReader io = makeScript("BOSS死掉", "寶箱", "存檔點");
+            game.stage.scriptVM.read(io);
+            io.release();
+
+            game.stage.runDelayScript(Talribex.SideScroller.Stage.DELAY_SCRIPT.BOSS_DEATH, "BOSS死掉");
+            UnityLoop.RunFrames(10);
+            Assert.Equal("no", game.stage.scriptVM.getVarTable().getVarString("寶箱"));
+            StartTests.runUntil(() => game.stage.scriptVM.getVarTable().getVarString("寶箱") == "yes", 300);
+            StartTests.runUntil(() => game.gameUI.movieTextWnd.bSelfShow, 10);
+        }
+
+        // 對話窗: 依對話表的編號打開, 等一下後一字一字出現那一句; 讀完按確定關掉
+        [Fact]
+        public void dialogWndShowsALineOfTheDialogTable()
+        {
+            Game game = StartTests.startGame();
+            DialogWnd dialogWnd = game.gameUI.dialogWnd;
+            TMPro.TextMeshPro tmText = dialogWnd.getChild("Text").GetComponent<TMPro.TextMeshPro>();
+            game.gameUI.openDialogSelect("存檔點");
+            Assert.True(dialogWnd.bSelfShow);
+
+            string line = dialogLine("存檔點");
+            StartTests.runUntil(() => tmText.text == line, 300);
+            Assert.True(game.gameUI.isBlockInput());
+            StartTests.press(KeyCode.Return);
+            StartTests.runUntil(() => !dialogWnd.bSelfShow, 60);
+        }
+
+        // 地圖編輯: EditorMan 與物件編輯窗在開始好的遊戲裡建立; 像物件編輯窗的 Insert 那樣放一個事件區 (帶腳本),
+        // 再像 Ctrl+左鍵那樣移到新位置; 按 Save (writeEditor) 寫出關卡, 換進寫出的關卡後事件區在新位置, 主角走進去腳本就跑
+        [Fact]
+        public void editorPlacesAnEventAreaAndSavesTheStage()
+        {
+            Game game = StartTests.startGame();
+            EditorMan editorMan = new EditorMan();
+            editorMan.init(game.stage);
+            ObjListEdWnd objListEdWnd = new ObjListEdWnd();
+            objListEdWnd.init(editorMan, game.stage);
+            editorMan.addWnd(objListEdWnd);
+
+            EventArea area = (EventArea)game.stage.createObj(SID.EVENT_AREA);
+            area.name = "門口";
+            area.defPos = new Point(14, 1);
+            area.reset();
+            area.resetToDefPos();
+            area.onEnterStage(game.stage);
+            BinReader io = makeScript(EventArea.EVENT_ENTER, "門", "存檔點");
+            area.scriptVM.read(io);
+            io.release();
+            area.defPos = new Point(12, 1);
+            area.resetToDefPos();
+
+            // 寫到自己的關卡資料夾, 不動 FT00reD 的檔
+            string stageID = "ScriptEditorTests_" + Guid.NewGuid().ToString("N");
+            string folder = Application.dataPath + "/Resources/Stage/" + stageID;
+            try
+            {
+                game.stage.baseData.stageID = stageID;
+                BinReader ioStage = makeScript("BOSS死掉", "寶箱", "存檔點");
+                game.stage.scriptVM.read(ioStage);
+                ioStage.release();
+                objListEdWnd.onSave(null);
+                Assert.True(System.IO.File.Exists(folder + "/stage.bytes"));
+                Assert.True(System.IO.File.Exists(folder + "/script.bytes"));
+
+                game.beginJumpStage(new Point(4, 1), stageID, false);
+                UnityLoop.RunFrames(2);
+                Assert.Empty(UnityLoop.Errors);
+                Assert.Equal(stageID, game.stage.baseData.stageID);
+                Assert.DoesNotContain(area, game.stage.getObjList());
+                EventArea loaded = (EventArea)game.stage.getObjInName(SID.EVENT_AREA, "門口");
+                Assert.NotNull(loaded);
+                Assert.Equal(12f, loaded.pos.x);
+                Assert.Equal(2, game.stage.getObjList(SID.SAVE_POINT).Count + game.stage.getObjList(SID.BIG_RAT).Count);
+                Assert.Equal("no", loaded.scriptVM.getVarTable().getVarString("門"));
+                Assert.True(game.stage.scriptVM.hasEvent("BOSS死掉"));
+
+                UnityLoop.KeyDown(KeyCode.RightArrow);
+                StartTests.runUntil(() => loaded.scriptVM.getVarTable().getVarString("門") == "yes", 300);
+                UnityLoop.KeyUp(KeyCode.RightArrow);
+                StartTests.runUntil(() => game.gameUI.movieTextWnd.bSelfShow, 10);
+            }
+            finally
+            {
+                if (System.IO.Directory.Exists(folder))
+                    System.IO.Directory.Delete(folder, true);
+            }
+        }
+    }
+}
