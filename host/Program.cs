@@ -22,6 +22,19 @@ static class Program
 
     // no asset bundles are built here: the prefabs and sounds come from Assets/Resources, as in the editor
     AssetPrefabMan.ResourceType = AssetPrefabMan.RESOURCE_TYPE.RESOURCE_DIR;
+    // the blank prefabs lack what the editor sets: the item info's INFO (findComponentR looks only at children
+    // that exist), the save point menu's MenuCom with its five items
+    var info = new GameObject("INFO", typeof(TMPro.TextMeshPro));
+    info.transform.SetParent(((GameObject)Resources.Load("UI/UI_FULL/ITEM_INFO")).transform, false);
+    var menu = new GameObject("MENU");
+    menu.transform.SetParent(((GameObject)Resources.Load("UI/UI_FULL/UI_TALK_MENU")).transform, false);
+    var menuCom = menu.AddComponent<MenuCom>();
+    menuCom.vItem = new GameObject[5];
+    for (int i = 0; i < menuCom.vItem.Length; i++)
+    {
+      menuCom.vItem[i] = new GameObject("ITEM" + i, typeof(TMPro.TextMeshPro));
+      menuCom.vItem[i].transform.SetParent(menu.transform, false);
+    }
     var go = new GameObject("Main Camera");
     go.tag = "MainCamera";
     go.AddComponent<Camera>();
@@ -40,11 +53,9 @@ static class Program
         if (p.down) UnityLoop.KeyDown(p.key); else UnityLoop.KeyUp(p.key);
       }
       UnityLoop.Step();
-      if (f % 30 == 0) Debug.Log("host: frame " + f + fightInfo()); // TEMP fight
       if (UnityLoop.QuitRequested) break;
     }
-    Debug.Log("host: end" + heroInfo()); { var h = Night.Game.theOne.stage.hero; Debug.Log("host: TEMP atk " + h.getCurTotalATK() + " str " + h.unitAttr.STR.initial + " elem " + h.getCurWeaponElement()); }
-    { var hgo = Night.Game.theOne.stage.hero.aniObj.getUnityGO(); Debug.Log("host: hero go null " + (hgo == null) + " fp " + Night.Game.theOne.stage.hero.filePathName); if (hgo != null) Debug.Log("host: hero go " + hgo.name + " ph " + fld(hgo, "bPlaceholder") + tree(hgo.transform, "")); } // TEMP
+    Debug.Log("host: end" + heroInfo());
     foreach (Exception e in UnityLoop.Errors) Console.Error.WriteLine(e);
     return UnityLoop.Errors.Count == 0 ? 0 : 1;
   }
@@ -56,69 +67,6 @@ static class Program
     if (hero == null) return "";
     return ", hero at (" + hero.pos.x.ToString("0.00") + ", " + hero.pos.y.ToString("0.00") + ")" + (hero.actSys.curAct != null ? " " + hero.actSys.curAct.name : "");
   }
-
-  // TEMP fight
-  static string fightInfo()
-  {
-    if (Night.Game.theOne == null || Night.Game.theOne.stage == null) return "";
-    string s = "";
-    foreach (Night.StageObj so in Night.Game.theOne.stage.getObjList())
-    {
-      var sa = so as Night.StageActObj;
-      if (sa == null || sa.unitAttr == null) continue;
-      if (so is Night.Hero hh) s += " exp " + hh.levelExp.curExp + " money " + hh.unitAttr.money;
-      s += " | " + so.GetType().Name + " (" + so.pos.x.ToString("0.00") + "," + so.pos.y.ToString("0.00") + ") HP " + sa.unitAttr.HP.cur + "/" + sa.unitAttr.HP.max + (sa.actSys != null && sa.actSys.curAct != null ? " " + sa.actSys.curAct.name : "") + (sa.aiGraph != null && sa.aiGraph.getCurAIWork() != null ? " ai " + sa.aiGraph.getCurAIWork().GetType().Name + " tgt " + (sa.aiData.targetObj != null) + " scout " + r(sa.aiData.scoutRect) : "") +   " rect " + r(so.rect) + overlapInfo(sa);
-    }
-    return s;
-  }
-
-  static string aiDbg(Night.StageActObj sa)
-  {
-    var w = sa.aiGraph != null ? sa.aiGraph.getCurAIWork() : null;
-    if (w == null) return "";
-    var bf = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public;
-    string s = "";
-    for (var t = w.GetType(); t != null; t = t.BaseType)
-      foreach (var f in t.GetFields(bf | System.Reflection.BindingFlags.DeclaredOnly))
-        if (f.Name == "mode" || f.Name.EndsWith("Clock") || f.Name == "endAIName") { object v = f.GetValue(w); s += " " + f.Name + "=" + v + (v is Talribex.Time.Clock c ? "(" + c.bEnd + ")" : ""); }
-    return s + " bw " + sa.aiGraph.bStopWork + " en " + sa.aiGraph.bEnable;
-  }
-
-  static string tree(Transform t, string ind)
-  {
-    string s = "\n" + ind + t.name + " ph " + fld(t.gameObject, "bPlaceholder");
-    foreach (Transform c in t) s += tree(c, ind + "  ");
-    return s;
-  }
-
-  static object fld(object o, string n)
-  {
-    if (o == null) return null;
-    for (var t = o.GetType(); t != null; t = t.BaseType)
-    {
-      var f = t.GetField(n, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.DeclaredOnly);
-      if (f != null) return f.GetValue(o);
-    }
-    return "?";
-  }
-
-  static string ooInfo(Talribex.Overlap.OverlapObj oo)
-  {
-    if (oo == null) return "null";
-    var v = (System.Collections.IList)fld(oo, "vRect");
-    string s = "mask " + fld(oo, "mask") + " en " + oo.bEnable + " rects";
-    foreach (object rr in v) s += " " + r((Talribex.Geometry.Rect)fld(rr, "rect"));
-    return s;
-  }
-
-  static string overlapInfo(Night.StageActObj sa)
-  {
-    string s = " atkFlag " + sa.attackTargetFlag + " passive {" + ooInfo(sa.passiveOverlapObj) + "}";
-    if (sa.activeOverlapGroup != null) foreach (Talribex.Overlap.OverlapObj oo in (System.Collections.IList)fld(sa.activeOverlapGroup, "vActiveObj")) s += " active {" + ooInfo(oo) + "}";
-    return s;
-  }
-
-  static string r(Talribex.Geometry.Rect x) { return "[" + x.left.ToString("0.0") + "," + x.top.ToString("0.0") + "," + x.right.ToString("0.0") + "," + x.bottom.ToString("0.0") + "]"; }
 
   static void add(List<(int, KeyCode, bool)> presses, string[] part)
   {

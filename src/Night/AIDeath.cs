@@ -16,7 +16,7 @@ namespace Night
 
 		public AIDeath(string deathActName)
 		{
-			vDeathActName = deathActName != null ? new string[] { deathActName } : null;
+			vDeathActName = new string[] { deathActName != null ? deathActName : "死亡" };
 			name = "死亡";
 		}
 

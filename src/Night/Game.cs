@@ -180,6 +180,14 @@ namespace Night
 
         void onFadeOutEnterWorld()
         {
+            // 死後回到存檔點: 主角復活 (reset 重載動畫與受傷框, 血滿), 裝備重新掛上
+            Hero hero = curStage.hero;
+            if (hero.unitAttr.bDead)
+            {
+                hero.reset();
+                hero.actSys.startAct("站立");
+                hero.updateEquipMeshActSys(true, true, true);
+            }
             enterStage(nextStageName, nextPos, nextDoorName);
             curStage.layerCover.beginFadeIn(FADE_TIME, true, 2);
             bFadeInStage = true;

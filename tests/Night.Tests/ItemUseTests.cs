@@ -10,7 +10,8 @@ using TFile = Talribex.IO.File;
 
 namespace Night.Tests
 {
-    // 使用道具: 快捷物品的藥水回復 HP 並用掉一瓶; 法術道具施法時付 MP 並有效果.
+    // 使用道具: 快捷物品的藥水回復 HP 並用掉一瓶 (心法等級決定回復多少); 法術道具施法時付 MP 並有效果;
+    // 主角撿起碰到的道具盒.
     public class ItemUseTests
     {
         // 資料的道具表缺的道具: 以道具表自己的格式加進去 (ItemNight.write, ItemTable.read)
@@ -61,7 +62,7 @@ namespace Night.Tests
             act.addEvent(notify);
         }
 
-        static void pressUseItem(Game game)
+        static void pressUseItem()
         {
             UnityLoop.KeyDown(KeyCode.V);
             UnityLoop.RunFrames(2);
@@ -87,7 +88,7 @@ namespace Night.Tests
                 hero.unitAttr.HP.cur = 10;
                 int heal = (int)(hero.unitAttr.HP.max * hero.getTotalPotionHealRate(hero.curWeaponOffset, hero.equipments));
                 Assert.True(heal > 0);
-                pressUseItem(game);
+                pressUseItem();
                 runUntil(() => hero.itemBag.getItemCount(Hero.ITEM_ID_HEAL_POTION, false) == 6, 60);
                 Assert.Equal(10 + heal, hero.unitAttr.HP.cur);
                 runUntil(() => hero.actSys.curAct.name == "站立", 60);
@@ -96,7 +97,7 @@ namespace Night.Tests
                 FormulaTable.theOne.vMisc14 = new float[] { 0.2f, 0.5f, 0.6f, 0.7f };
                 hero.unitAttr.HP.cur = 10;
                 hero.skillTree.getSkill(SkillTree.GROUP.MISC, 14).upgrade();
-                pressUseItem(game);
+                pressUseItem();
                 runUntil(() => hero.itemBag.getItemCount(Hero.ITEM_ID_HEAL_POTION, false) == 5, 60);
                 Assert.Equal(10 + hero.unitAttr.HP.max / 2, hero.unitAttr.HP.cur);
             }
@@ -147,13 +148,13 @@ namespace Night.Tests
                 int cost = FormulaTable.theOne.spell402_CostMP;
                 Assert.True(cost > 0);
                 int mp = hero.unitAttr.MP.cur;
-                pressUseItem(game);
+                pressUseItem();
                 Assert.InRange(hero.unitAttr.MP.cur, mp - cost, mp - cost + 2);    // 這兩幀的 MP 回復
                 Assert.True(rat.aiGraph.isInCharm());
 
                 // MP 不夠時不施法
                 hero.unitAttr.MP.cur = cost - 1;
-                pressUseItem(game);
+                pressUseItem();
                 Assert.True(hero.unitAttr.MP.cur >= cost - 1);
                 Assert.Empty(UnityLoop.Errors);
             }

@@ -7,7 +7,7 @@ using Xunit;
 namespace Night.Tests
 {
     // 遊戲中的選單: 選單鍵打開側邊選單, 從它打開物品, 裝備, 技能, 地圖, 系統介面, 取消鍵關掉回到側邊選單;
-    // 存檔點: 站在存檔點按上存檔, 寫進存檔欄; 從標題讀檔回到存的地方.
+    // 存檔點: 站在存檔點按上存檔, 寫進存檔欄; 從標題讀檔回到存的地方. 商人: 按上說話打開商店, 用錢買他的物品.
     public class PlayMenuTests
     {
         static void press(KeyCode key) { StartTests.press(key); }
@@ -21,6 +21,10 @@ namespace Night.Tests
             foreach (string name in new[] { "goUIGroup", "aniGotoStage", "aniDialog", "aniSave", "aniInspect" })
                 typeof(Hero).GetField(name, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 
+            // 物品資訊 (倉庫) 的 INFO: findComponentR 只在已有的子物件裡找
+            GameObject goInfo = new GameObject("INFO", typeof(TMPro.TextMeshPro));
+            goInfo.transform.SetParent(((GameObject)Resources.Load("UI/UI_FULL/ITEM_INFO")).transform, false);
+
             GameObject goTalkMenu = (GameObject)Resources.Load("UI/UI_FULL/UI_TALK_MENU");
             GameObject goMenu = new GameObject("MENU");
             goMenu.transform.SetParent(goTalkMenu.transform, false);
@@ -33,18 +37,10 @@ namespace Night.Tests
             }
         }
 
-        static Game startGame()
-        {
-            Game game = StartTests.startGame();
-            runUntil(() => game.gameUI.systemWnd != null && game.gameUI.sideMenuWnd != null, 300);
-            UnityLoop.RunFrames(10);
-            return game;
-        }
-
         [Fact]
         public void menuKeyOpensTheSideMenuAndItsWindows()
         {
-            Game game = startGame();
+            Game game = StartTests.startGame();
             GameUI gameUI = game.gameUI;
             SideMenuWnd sideMenu = gameUI.sideMenuWnd;
             Assert.Equal(SideMenuWnd.STATE.END, sideMenu.state);
@@ -85,7 +81,7 @@ namespace Night.Tests
         {
             string file = System.IO.Path.Combine(Application.persistentDataPath, SaveWnd.SlotFileName(0));
             System.IO.File.Delete(file);
-            Game game = startGame();
+            Game game = StartTests.startGame();
             Hero hero = game.stage.hero;
             GameUI gameUI = game.gameUI;
 
@@ -140,7 +136,7 @@ namespace Night.Tests
         [Fact]
         public void theShopNPCSellsItsItemsForMoney()
         {
-            Game game = startGame();
+            Game game = StartTests.startGame();
             Hero hero = game.stage.hero;
             GameUI gameUI = game.gameUI;
             hero.unitAttr.money = 10;
@@ -163,5 +159,5 @@ namespace Night.Tests
             press(KeyCode.X);
             runUntil(() => !gameUI.shopWnd.bSelfShow && !game.stage.isInScript(), 60);
         }
-}
+    }
 }

@@ -82,6 +82,10 @@ ITEMS = [
     (112, "可愛兔子的服飾", "Bunny Gloves", "手套", 6, 6, 0, 1, (2, 2)),
     (152, "梯子", "Ladder Boots", "靴子", 6, 7, 0, 1, (2, 2)),
     (162, "蕾拉的服飾", "Leila's Dress", "衣服", 6, 5, 0, 1, (2, 5)),
+    # actName "": a potion plays the hero's 物品/使用 act, a spell is cast at once (Hero's use of the quick item)
+    (200, "回復藥水", "Heal Potion", "回復 HP", 0, 0, 0, 99, None),      # Hero.ITEM_ID_HEAL_POTION, 7 at the start
+    (402, "魅惑", "Charm", "魅惑前方的怪物", 7, 0, 0, 1, None),
+    (9999, "金錢", "Money", "金錢", 5, 0, 0, 999999, None),          # StageActObj.MONEY_ITEM_ID: a money box
 ]
 
 
@@ -208,7 +212,7 @@ def stage():
 
 # ActionSys.read: byte ver, short count, Action.TYPE_MAN objects (int type id 0 = Night.Action)
 # Action ver 4: name, aniName, frameBegin, frameEnd, endActName, events, height, bit; Night.Action ver 0
-AE_KEY, AE_FACE, AE_CONTROL, AE_OVERLAP = 0, 1, 2, 8
+AE_KEY, AE_FACE, AE_CONTROL, AE_NOTIFY, AE_OVERLAP = 0, 1, 2, 6, 8
 ATTACK, MOVE_LEFT, MOVE_RIGHT, MOVE_X = 1, 8, 9, 12
 KS_DOWN, KS_UP, KS_PRESS = 0, 1, 2
 SUB_MOVE = 3
@@ -238,6 +242,12 @@ def ae_control(io, speed):
     io.byte(0).float(speed)
 
 
+def ae_notify(io, frame, info):
+    ev_base(io, AE_NOTIFY, frame, frame)
+    io.byte(0).string(info)                       # Talribex AE_Notify ver 0: info
+    io.byte(0)                                    # Night AE_Notify ver 0
+
+
 def ae_overlap(io, begin, end, box):
     ev_base(io, AE_OVERLAP, begin, end)
     io.byte(2).string(box).int(0).point(3, 0)    # Talribex AE_Overlap ver 2: box, hurt NORMAL, force
@@ -253,7 +263,7 @@ def action(io, name, frames, end_act, events):
     io.byte(0)                                    # Night.Action ver 0
 
 
-def actions(file_name, box, walk_speed):
+def actions(file_name, box, walk_speed, extra=()):
     stand = [lambda io: ae_key(io, MOVE_X, KS_DOWN, "走路"),
              lambda io: ae_key(io, ATTACK, KS_PRESS, "攻擊/第一段")]
     walk = [lambda io: ae_face(io),
@@ -264,7 +274,7 @@ def actions(file_name, box, walk_speed):
             ("走路", 30, "", walk),
             ("攻擊/第一段", 15, "站立", [lambda io: ae_overlap(io, 3, 8, box)]),
             ("受傷/正面", 10, "站立", []),
-            ("死亡", 30, "", [])]
+            ("死亡", 30, "", [])] + list(extra)
     io = Bin().byte(0).short(len(acts))
     for name, frames, end_act, events in acts:
         action(io, name, frames, end_act, events)
@@ -281,5 +291,6 @@ if __name__ == "__main__":
     unit_attr("hero", 100, 200, 200, [10, 10, 10, 10, 10, 10], 0, 0)
     unit_attr("BigRat", 30, 0, 0, [5, 5, 0, 0, 0, 5], 10, 5)
     stage()
-    actions("hero", "劍攻擊範圍", 6)
+    # 物品/使用 (Hero.useItem): its notify at frame 3 makes the item work (Hero.doNotifyUseItem)
+    actions("hero", "劍攻擊範圍", 6, [("物品/使用", 15, "站立", [lambda io: ae_notify(io, 3, "物品/使用")])])
     actions("BigRat", "攻擊範圍", 2)
