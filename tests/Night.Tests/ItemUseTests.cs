@@ -1,67 +1,14 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
-using Talribex.IO;
-using Talribex.Item;
 using UnityEngine;
 using Xunit;
 using static Night.Tests.StartTests;
-using TFile = Talribex.IO.File;
 
 namespace Night.Tests
 {
     // 使用道具: 快捷物品的藥水回復 HP 並用掉一瓶 (心法等級決定回復多少); 法術道具施法時付 MP 並有效果;
-    // 主角撿起碰到的道具盒.
+    // 主角撿起碰到的道具盒. 藥水 200, 法術 402, 金錢 9999 與主角的 "物品/使用" 動作都來自資料 (Assets/Resources).
     public class ItemUseTests
     {
-        // 資料的道具表缺的道具: 以道具表自己的格式加進去 (ItemNight.write, ItemTable.read)
-        static ItemTable withItems(params ItemNight[] vExtra)
-        {
-            ItemTable oldTable = ItemTable.theOne;
-            string dir = Path.Combine(Path.GetTempPath(), "night-itemuse-" + Guid.NewGuid().ToString("N"));
-            System.IO.Directory.CreateDirectory(dir);
-            string path = Path.Combine(dir, "item_table.bytes");
-            List<int> vID = ItemTable.GetAllItem();
-            BinWriter w = TFile.OpenWriteSystemPath(path);
-            w.write((byte)0);
-            w.write(vID.Count + vExtra.Length);
-            foreach (int id in vID)
-                oldTable.getBaseItem(id).write(w);
-            foreach (ItemNight item in vExtra)
-                item.write(w);
-            w.release();
-            ItemTable table = new ItemTable();
-            BinReader r = TFile.OpenReadSystemPath(path);
-            table.read(r);
-            r.release();
-            ItemTable.theOne = table;
-            return oldTable;
-        }
-
-        static ItemNight makeItem(int id, string name, ItemNight.SUB sub, int maxStack)
-        {
-            ItemNight item = new ItemNight(id);
-            item.name = name;
-            item.sub = sub;
-            item.baseMaxStack = maxStack;
-            return item;
-        }
-
-        // 資料的主角動作缺 "物品/使用": 一個在第 3 幀通知 "物品/使用" 的動作, 結束後回到站立
-        static void addUseItemAct(Hero hero)
-        {
-            Talribex.ActSystem.Action act = hero.actSys.addAction();
-            act.name = "物品/使用";
-            act.aniName = "物品/使用";
-            act.frameEnd = 15;
-            act.endActName = "站立";
-            AE_Notify notify = new AE_Notify();
-            notify.info = "物品/使用";
-            notify.beginFrame = notify.endFrame = 3;
-            notify.frameToTime();
-            act.addEvent(notify);
-        }
-
         static void pressUseItem()
         {
             UnityLoop.KeyDown(KeyCode.V);
@@ -74,13 +21,11 @@ namespace Night.Tests
         [Fact]
         public void aPotionFromTheQuickItemRestoresHPAndIsUsedUp()
         {
-            ItemTable oldTable = withItems(makeItem(Hero.ITEM_ID_HEAL_POTION, "回復藥水", ItemNight.SUB.COMSUME, 99));
             float[] oldMisc14 = FormulaTable.theOne.vMisc14;
             try
             {
                 Game game = startGame();
                 Hero hero = game.stage.hero;
-                addUseItemAct(hero);
                 Assert.Equal(7, hero.itemBag.getItemCount(Hero.ITEM_ID_HEAL_POTION, false));
                 hero.itemBag.setQuickItem(0, Hero.ITEM_ID_HEAL_POTION);
                 hero.itemBag.curFocusQuickItemOffset = 0;
@@ -103,7 +48,6 @@ namespace Night.Tests
             }
             finally
             {
-                ItemTable.theOne = oldTable;
                 FormulaTable.theOne.vMisc14 = oldMisc14;
             }
         }
@@ -124,7 +68,6 @@ namespace Night.Tests
         [Fact]
         public void aSpellCastCostsItsMPAndCharmsTheMonsterInFront()
         {
-            ItemTable oldTable = withItems(makeItem(402, "魅惑", ItemNight.SUB.SPELL, 1));
             int[] vOldMonsterID = Hero.vMonsterID;
             try
             {
@@ -160,7 +103,6 @@ namespace Night.Tests
             }
             finally
             {
-                ItemTable.theOne = oldTable;
                 Hero.vMonsterID = vOldMonsterID;
             }
         }
@@ -170,47 +112,39 @@ namespace Night.Tests
         [Fact]
         public void theHeroPicksUpTheItemBoxesItTouches()
         {
-            ItemTable oldTable = withItems(makeItem(StageActObj.MONEY_ITEM_ID, "金錢", ItemNight.SUB.QUEST, 999999));
-            try
-            {
-                Game game = startGame();
-                Hero hero = game.stage.hero;
-                BigRat rat = (BigRat)game.stage.getObjList().Find(so => so is BigRat);
-                int money = hero.unitAttr.money;
-                int drop = (int)(rat.unitAttr.money * hero.getTotalDropMoneyRate());
-                Assert.True(drop > 0);
+            Game game = startGame();
+            Hero hero = game.stage.hero;
+            BigRat rat = (BigRat)game.stage.getObjList().Find(so => so is BigRat);
+            int money = hero.unitAttr.money;
+            int drop = (int)(rat.unitAttr.money * hero.getTotalDropMoneyRate());
+            Assert.True(drop > 0);
 
-                rat.unitAttr.HP.cur = 0;
-                runUntil(() => findBox(game, StageActObj.MONEY_ITEM_ID) != null, 120);
-                ItemBox moneyBox = findBox(game, StageActObj.MONEY_ITEM_ID);
-                Assert.Equal(ItemBox.SUB.DROP_ITEM, moneyBox.sub);
+            rat.unitAttr.HP.cur = 0;
+            runUntil(() => findBox(game, StageActObj.MONEY_ITEM_ID) != null, 120);
+            ItemBox moneyBox = findBox(game, StageActObj.MONEY_ITEM_ID);
+            Assert.Equal(ItemBox.SUB.DROP_ITEM, moneyBox.sub);
 
-                UnityLoop.KeyDown(KeyCode.RightArrow);
-                runUntil(() => hero.unitAttr.money != money, 300);
-                UnityLoop.KeyUp(KeyCode.RightArrow);
-                Assert.Equal(money + drop, hero.unitAttr.money);
-                Assert.True(moneyBox.isOpened());
-                UnityLoop.RunFrames(3);
-                Assert.DoesNotContain(moneyBox, game.stage.getObjList());
+            UnityLoop.KeyDown(KeyCode.RightArrow);
+            runUntil(() => hero.unitAttr.money != money, 300);
+            UnityLoop.KeyUp(KeyCode.RightArrow);
+            Assert.Equal(money + drop, hero.unitAttr.money);
+            Assert.True(moneyBox.isOpened());
+            UnityLoop.RunFrames(3);
+            Assert.DoesNotContain(moneyBox, game.stage.getObjList());
 
-                ItemBox chest = (ItemBox)game.stage.createObj(SID.ITEM_BOX);
-                chest.setTreasureBox(112);
-                chest.setPos(new Talribex.Geometry.Point(hero.pos.x - 3, hero.pos.y));
-                int count = hero.itemBag.getItemCount(112, false);
-                UnityLoop.KeyDown(KeyCode.LeftArrow);
-                runUntil(() => chest.rect.isOverlap(hero.rect), 100);
-                UnityLoop.KeyUp(KeyCode.LeftArrow);
-                UnityLoop.RunFrames(10);
-                Assert.False(chest.isOpened());
-                press(KeyCode.UpArrow);
-                Assert.True(chest.isOpened());
-                Assert.Equal(count + 1, hero.itemBag.getItemCount(112, false));
-                Assert.Empty(UnityLoop.Errors);
-            }
-            finally
-            {
-                ItemTable.theOne = oldTable;
-            }
+            ItemBox chest = (ItemBox)game.stage.createObj(SID.ITEM_BOX);
+            chest.setTreasureBox(112);
+            chest.setPos(new Talribex.Geometry.Point(hero.pos.x - 3, hero.pos.y));
+            int count = hero.itemBag.getItemCount(112, false);
+            UnityLoop.KeyDown(KeyCode.LeftArrow);
+            runUntil(() => chest.rect.isOverlap(hero.rect), 100);
+            UnityLoop.KeyUp(KeyCode.LeftArrow);
+            UnityLoop.RunFrames(10);
+            Assert.False(chest.isOpened());
+            press(KeyCode.UpArrow);
+            Assert.True(chest.isOpened());
+            Assert.Equal(count + 1, hero.itemBag.getItemCount(112, false));
+            Assert.Empty(UnityLoop.Errors);
         }
 
         static ItemBox findBox(Game game, int itemID)
