@@ -39,7 +39,7 @@ class Bin:
 
 # StageDataMan.readTable: byte ver, int count, the stage folders
 def stage_table():
-    Bin().byte(0).int(1).string("Stage/" + STAGE).save("Config/stage_table")
+    Bin().byte(0).int(1).string("./Assets/Resources/Stage/" + STAGE).save("Config/stage_table")   # as StageDataMan.scanDirectory writes it back
 
 
 # Talribex.SideScroller.StageBaseData.read (ver 9: up to initPos) + Night.StageBaseData.read (ver 2)
