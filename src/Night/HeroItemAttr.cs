@@ -66,6 +66,12 @@ namespace Night
             return (int)getTotalEqupmentAttrValue(bWithWeapon ? curWeaponOffset : -1, equipments, sub);
         }
 
+        // 主角的攻擊力: 目前的武器與裝備上 ATK 屬性的總和 (怪物的是 unitAttr 的 STR)
+        public override float getCurTotalATK()
+        {
+            return getTotalEqupmentAttr(true, AttrEffect.SUB.ATK);
+        }
+
         public float _getTotalEqupmentAttrRate(bool bWithWeapon, AttrEffect.SUB sub)
         {
             return getTotalEqupmentAttrRate(bWithWeapon ? curWeaponOffset : -1, equipments, sub);

@@ -191,9 +191,10 @@ namespace Night
             }
         }
 
-        // 死亡動作結束
+        // 死亡動作結束: 怪物離開關卡 (主角的由死亡視窗帶回存檔點)
         public virtual void onDeadFinish()
         {
+            bNeedDelete = !unitAttr.bHero;
         }
 
         public override bool isDeadFinish()

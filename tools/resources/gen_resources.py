@@ -263,18 +263,22 @@ def action(io, name, frames, end_act, events):
     io.byte(0)                                    # Night.Action ver 0
 
 
-def actions(file_name, box, walk_speed, extra=()):
+# bKeys False: a monster's 走路 without the hero's key events (with no keys KS_UP fires at once);
+# its AI keeps the act and AE_Control moves it the way it faces (bAIControlMove)
+# death_end: the act after 死亡; a monster's death (AIDeath) is over when its 死亡 act is left, then it leaves the stage
+def actions(file_name, box, walk_speed, extra=(), bKeys=True, death_end=""):
     stand = [lambda io: ae_key(io, MOVE_X, KS_DOWN, "走路"),
              lambda io: ae_key(io, ATTACK, KS_PRESS, "攻擊/第一段")]
     walk = [lambda io: ae_face(io),
-            lambda io: ae_control(io, walk_speed),
-            lambda io: ae_key(io, ATTACK, KS_PRESS, "攻擊/第一段"),
-            lambda io: ae_key(io, MOVE_X, KS_UP, "站立")]
+            lambda io: ae_control(io, walk_speed)]
+    if bKeys:
+        walk += [lambda io: ae_key(io, ATTACK, KS_PRESS, "攻擊/第一段"),
+                 lambda io: ae_key(io, MOVE_X, KS_UP, "站立")]
     acts = [("站立", 30, "", stand),
             ("走路", 30, "", walk),
             ("攻擊/第一段", 15, "站立", [lambda io: ae_overlap(io, 3, 8, box)]),
             ("受傷/正面", 10, "站立", []),
-            ("死亡", 30, "", [])] + list(extra)
+            ("死亡", 30, death_end, [])] + list(extra)
     io = Bin().byte(0).short(len(acts))
     for name, frames, end_act, events in acts:
         action(io, name, frames, end_act, events)
@@ -293,4 +297,6 @@ if __name__ == "__main__":
     stage()
     # 物品/使用 (Hero.useItem): its notify at frame 3 makes the item work (Hero.doNotifyUseItem)
     actions("hero", "劍攻擊範圍", 6, [("物品/使用", 15, "站立", [lambda io: ae_notify(io, 3, "物品/使用")])])
-    actions("BigRat", "攻擊範圍", 2)
+    # 跑步: the act the chase AI (Night.AIGroundChase2) keeps while it runs to its target
+    actions("BigRat", "攻擊範圍", 2, [("跑步", 30, "", [lambda io: ae_face(io), lambda io: ae_control(io, 4)])],
+            bKeys=False, death_end="站立")
