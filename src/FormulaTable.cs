@@ -599,7 +599,7 @@ public class FormulaTable
     }
 
 
-    void readRoundMonsterTSV()
+    public void readRoundMonsterTSV()
     {
         BinReader io = copyDownLoadFileToConfigAndRead(this.roundMonsterTSV);
         if (io != null)
@@ -1210,7 +1210,7 @@ public class FormulaTable
         }
     }
 
-    void readMonsterTSV()
+    public void readMonsterTSV()
     {
         BinReader io = copyDownLoadFileToConfigAndRead(this.monsterTSVFileName);
         if (io != null)

@@ -86,8 +86,10 @@ namespace Night
             hero.reset();   // 主角不在關卡檔裡: 如關卡讀入的物件, reset 載入動畫與受傷框
 
             new EnvSoundMan().read();
+            new DamageSound().read();
             new TeleportTable().readTable();
             itemInfoTable.read(ITEM_INFO_PATH);
+            Talribex.Text.TextTrans.ReadTable("Config/text_table");
             ScriptVM.readResource();
 
             for (int i = 0; i < vSndDoor.Length; i++)
@@ -100,6 +102,9 @@ namespace Night
 
             gameUI.initMini(curStage);
 
+            // 關卡的怪物 (數值的周目加成) 與進入場景的怪物群要用的表, 在進入關卡之前讀
+            FormulaTable.theOne.readRoundMonsterTSV();
+            FormulaTable.theOne.readMonsterTSV();
             enterStage(gameConfig.initStage, null, null);
 
             // 標題顯示時, 完整介面與主角 (物品, 裝備, 數值表) 在之後的frame分批建立
@@ -107,6 +112,7 @@ namespace Night
             gameUI.openWnd(typeof(MainTitleWnd));
             gameUI.mainTitleWnd.open(MainTitleWnd.TO_MAIN_TITLE.NORMAL);
             TDebug.Log("Game.initMini main title");
+            frameWorker.addWork(SoundLine.INIT, "SoundLine.INIT");
             frameWorker.addWork(gameUI.initFull, "GameUI.initFull");
             frameWorker.addWork(hero.initFull, "Hero.initFull");
         }
@@ -320,6 +326,7 @@ namespace Night
             curStage.baseData.bloomParam.work(timeInfo.timePass);
             Talribex.Light.LightMaskMan.theOne.work(timeInfo.timePass);
             MusicMan.theOne.work();
+            SoundClipR.CheckEnding();
         }
 
         public override void release()

@@ -74,5 +74,41 @@ namespace Night.Tests
             Assert.Same(hero, game.stage.getMainObj());
             Assert.True(hero.pos.x > x + 1, "hero x " + x + " -> " + hero.pos.x);
         }
+
+        // 周目加成: 怪物提升表格的第 0 周目 HP 加 500 時, 開始就在關卡裡的老鼠 (表裡 HP 30) 有 530
+        [Fact]
+        public void stageMonstersTakeTheRoundBonusOfTheTable()
+        {
+            string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "night-res-" + Guid.NewGuid().ToString("N"));
+            string src = System.IO.Path.GetFullPath("../../../../../Assets/Resources");
+            foreach (string f in System.IO.Directory.GetFiles(src, "*", System.IO.SearchOption.AllDirectories))
+            {
+                string to = System.IO.Path.Combine(dir, System.IO.Path.GetRelativePath(src, f));
+                System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(to));
+                System.IO.File.Copy(f, to);
+            }
+            string table = System.IO.Path.Combine(dir, "Config", "怪物提升表格.tsv");
+            string[] vLine = System.IO.File.ReadAllText(table).Split('\n');
+            string[] vCell = vLine[1].Split('\t');
+            vCell[2] = "500";
+            vLine[1] = string.Join("\t", vCell);
+            System.IO.File.WriteAllText(table, string.Join("\n", vLine));
+            Environment.SetEnvironmentVariable("NIGHT_RESOURCES", dir);
+            try
+            {
+                Game game = startTitle();
+                BigRat rat = null;
+                foreach (Talribex.SideScroller.StageObj so in game.stage.getObjList())
+                    if (so is BigRat)
+                        rat = (BigRat)so;
+                Assert.Equal(530, rat.unitAttr.HP.max);
+                Assert.Equal(530, rat.unitAttr.HP.cur);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("NIGHT_RESOURCES", null);
+                UnityLoop.Reset();
+            }
+        }
     }
 }

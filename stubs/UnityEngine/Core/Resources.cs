@@ -105,6 +105,7 @@ namespace UnityEngine
         public static AsyncOperation UnloadUnusedAssets()
         {
             vLoaded.Clear();
+            curRoot = null;
             return new AsyncOperation();
         }
     }
