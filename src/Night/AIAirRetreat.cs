@@ -39,7 +39,7 @@ namespace Night
 			info.selfObj.faceTo(info.targetObj);
 			Point away = new Point(info.targetObj.centerPos, info.selfObj.centerPos);
 			away.y = System.Math.Abs(away.x);
-			away.normalize(retreatSpeed * info.timeInfo.timePass);
+			away.normalize(retreatSpeed);
 			info.selfObj.addExtShift(away);
 		}
 	}

@@ -111,7 +111,7 @@ namespace Night
 
 		void rush(AIData info, float timePass)
 		{
-			info.selfObj.addExtShift(rushDir.x * rushSpeed * timePass, rushDir.y * rushSpeed * timePass);
+			info.selfObj.addExtShift(rushDir.x * rushSpeed, rushDir.y * rushSpeed);
 		}
 	}
 }

@@ -30,7 +30,7 @@ namespace Night
 			info.selfObj.faceTo(info.targetObj);
 			Talribex.Geometry.Point p = info.targetObj.topPos;
 			p.y += TRACE_HEIGHT;
-			info.selfObj.addExtShift(p, traceSpeed * info.timeInfo.timePass);
+			info.selfObj.addExtShift(p, traceSpeed);
 			if (endAIName != null && info.selfObj.centerPos.getDistance(p) < 0.5f)
 			{
 				info.aiGraph.start(endAIName, info);

@@ -20,7 +20,9 @@ namespace Night
             "SmallToad", "SnakeMan", "SnowBall", "Spider", "SpiderCocoon", "SpiderHard", "SquidCrab",
             "StingBug", "TentacleMan", "TheForgotten", "TheKeeper", "ToadBody", "ToadCannon", "ToadEggs",
             "TrapMan", "TreeNodules", "TwigMantis", "Villager03", "WhitePawCat", "YellowBeliever",
-            "YellowWitch", "ZombieBall", "hero"
+            "YellowWitch", "ZombieBall", "hero",
+            "Slime", "Miner", "CorpseSlave", "TheTombA", "TheTombB", "MineTumor", "Dephil", "Toad", "MinerExplode",
+            "PlagueDoctor"
         };
         public static readonly string[] vUnitNameA = vUnitNameB;
 

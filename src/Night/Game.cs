@@ -73,6 +73,7 @@ namespace Night
             Talribex.UnitAttrib.UnitAttrTable.Init();
             keyMan = new KeyMan();
             new Talribex.Light.LightMaskMan();
+            new ExtObjMan();
 
             gameUI = new GameUI();
             curStage = new Stage();
@@ -311,6 +312,7 @@ namespace Night
             {
                 curStage.setKeyMan(gameUI.isBlockInput() || bEnterWorld ? null : keyMan);
                 curStage.work(timeInfo);
+                ExtObjMan.theOne.work(timeInfo.timePass);
             }
 
             if (bFadeInStage && curStage.layerCover.isFadeOff())

@@ -756,6 +756,11 @@ namespace Night
 
         public override void onEnterStage(Talribex.SideScroller.Stage stage)
         {
+            // 途中建立的 (createObjNextFrame) 沒經過 reset: 進入關卡時讀入動畫, 受傷框與 AI 的框才找得到
+            if (aniObj.getUnityGO() == null && !string.IsNullOrEmpty(filePathName))
+            {
+                loadAniFile(filePathName);
+            }
             base.onEnterStage(stage);
             if (unitAttr != null)
             {

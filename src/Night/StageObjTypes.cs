@@ -27,7 +27,7 @@ namespace Night
             reg(typeof(Sickle), SID.SICKLE);
             reg(typeof(MarkDagger), SID.MARK_DAGGER);
             reg(typeof(Dagger), SID.DAGGER);
-            reg(typeof(FlyObj), SID._FLY_OBJ);
+            reg(typeof(OilBottle), SID.OIL_BOTTLE);
             reg(typeof(ItemBox), SID.ITEM_BOX);
             reg(typeof(Bomb), SID.BOMB);
             reg(typeof(BreakableA), SID.BREAKABLE_A);
@@ -136,6 +136,23 @@ namespace Night
             reg(typeof(RedSkeletonShield), SID.RED_SKELETON_SHIELD);
             reg(typeof(RedDeathBat), SID.RED_DEATH_BAT);
             reg(typeof(RedCrawlingSkeleton), SID.RED_CRAWLING_SKELETON);
+            reg(typeof(FallArrow), SID.FALL_ARROW);
+            reg(typeof(ToadEgg), SID.TOAD_EGG);
+            reg(typeof(MultiDagger), SID.MULTI_DAGGER);
+            reg(typeof(Slime), SID.SLIME);
+            reg(typeof(Miner), SID.MINER);
+            reg(typeof(CorpseSlave), SID.CORPSE_SLAVE);
+            reg(typeof(TheTombA), SID.THE_TOMB_A);
+            reg(typeof(TheTombB), SID.THE_TOMB_B);
+            reg(typeof(MineTumor), SID.MINE_TUMOR);
+            reg(typeof(Dephil), SID.DEPHIL);
+            reg(typeof(Toad), SID.TOAD);
+            reg(typeof(MinerExplode), SID.MINER_EXPLODE);
+            reg(typeof(PlagueDoctor), SID.PLAGUE_DOCTOR);
+            reg(typeof(Lice_Big), SID.LICE_BIG);
+            reg(typeof(Militia_Spear), SID.MILITIA_SPEAR);
+            reg(typeof(HangingCorpse), SID.HAING_CORPSE);
+            reg(typeof(Nun_Leila), SID.NUN_LEILA);
         }
     }
 }

@@ -86,6 +86,8 @@ ITEMS = [
     (200, "回復藥水", "Heal Potion", "回復 HP", 0, 0, 0, 99, None),      # Hero.ITEM_ID_HEAL_POTION, 7 at the start
     (402, "魅惑", "Charm", "魅惑前方的怪物", 7, 0, 0, 1, None),
     (9999, "金錢", "Money", "金錢", 5, 0, 0, 999999, None),          # StageActObj.MONEY_ITEM_ID: a money box
+    (262, "裂嘴獸的牙", "Gaping Mouth's Fang", "打倒裂嘴獸的證明", 5, 0, 0, 1, None),   # GapingMouth.onDeadNow gives it
+    (295, "水鬼的鬃毛", "Kelpie's Mane", "打倒水鬼的證明", 5, 0, 0, 1, None),         # Kelpie.onDeadNow gives it
 ]
 
 
@@ -285,6 +287,167 @@ def actions(file_name, box, walk_speed, extra=(), bKeys=True, death_end=""):
     io.save("Action/" + file_name)
 
 
+# 怪物與頭目 (issue 16): 檔名 (Action/<名>, unit_attr/<名>_attr), SID, AI 表的樣式 (None: AI 在程式裡建立),
+# 其他動作 ("名稱" 或 "名稱:提示", 提示在第 5 frame 由 AE_Notify 發出, 給程式射擊、投擲); 射擊的樣式以第一個其他動作攻擊
+MONSTERS = [
+    ("Villager03", 53, None, ""),
+    ("Pikemen", 54, None, ""),
+    ("CrossbowMan", 55, None, "射擊:射擊 投擲:投擲"),
+    ("HeavyKnight", 56, None, ""),
+    ("Princess", 57, "boss", ""),
+    ("Bat", 59, None, ""),
+    ("DeathBat", 60, None, ""),
+    ("StingBug", 61, None, ""),
+    ("Maggot", 62, "ground", ""),
+    ("NailDog", 63, None, ""),
+    ("Slime", 64, None, ""),
+    ("BossA", 70, None, ""),
+    ("TentacleMan", 71, "boss", ""),
+    ("Bearwolf", 72, None, ""),
+    ("GapingMouth", 74, None, ""),
+    ("GroundTentacle", 100, None, ""),
+    ("Miner", 130, None, ""),
+    ("ZombieBall", 133, "ground", ""),
+    ("Licer", 138, "ground", ""),
+    ("CorpseSlave", 141, None, ""),
+    ("TrapMan", 151, None, ""),
+    ("Crow", 180, None, ""),
+    ("MaggotEgg", 181, None, ""),
+    ("SnowBall", 191, "ground", ""),
+    ("CrawlingSkeleton", 193, "ground", ""),
+    ("FreshwaterFishman", 194, "ground", ""),
+    ("TheKeeper", 195, "boss", ""),
+    ("TheTombA", 196, "boss", ""),
+    ("TheTombB", 197, "boss", ""),
+    ("Spider", 198, "ground", ""),
+    ("CultMage", 201, "shoot", "彈指火花:彈指火花"),
+    ("SnakeMan", 202, "ground", ""),
+    ("SaltWaterFishman", 203, "ground", ""),
+    ("Siren", 204, "air", ""),
+    ("MudWomen", 205, "ground", ""),
+    ("MudTentacle", 206, "ground", ""),
+    ("Nest", 207, "shoot", "噴射:噴射"),
+    ("Dummy", 208, "ground", ""),
+    ("GreatGolem", 209, "boss", ""),
+    ("MineTumor", 210, "boss", "火球:火球"),
+    ("Kelpie", 211, "boss", ""),
+    ("CrolingskullPlus", 212, "boss", ""),
+    ("Dephil", 213, "boss", ""),
+    ("Toad", 218, "boss", ""),
+    ("YellowBeliever", 221, "ground", ""),
+    ("MinerExplode", 224, None, ""),
+    ("Iceman", 225, "ground", ""),
+    ("YellowWitch", 227, "air", ""),
+    ("PlagueDoctor", 229, "shoot", "飛刀:飛刀"),
+    ("Lice_Big", 232, "ground", ""),
+    ("Shadow", 236, "ground", ""),
+    ("BabyFly", 237, None, ""),
+    ("Militia_Spear", 238, "ground", ""),
+    ("Mice", 242, "ground", ""),
+    ("SmallToad", 243, "ground", ""),
+    ("BatPlus", 244, None, ""),
+    ("Assassin", 245, "ground", ""),
+    ("Crutchman", 246, "ground", ""),
+    ("ToadCannon", 247, "shoot", "發射A:發射A"),
+    ("ToadBody", 248, "boss", ""),
+    ("TwigMantis", 249, None, "待機/1 待機/2 待機/3 站立/警戒 戰鬥準備 攻擊 向上爬 向下爬 受傷"),
+    ("MothPoison", 250, None, ""),
+    ("ToadEggs", 251, None, ""),
+    ("MouseNest", 252, "shoot", "生怪:生怪"),
+    ("Crowking", 253, None, "飛行 羽毛噴射 光點爆炸 大風吹"),
+    ("LightningKing", 254, "boss", ""),
+    ("FinalBoss", 256, "boss", ""),
+    ("HeavyKnightAxe", 265, None, ""),
+    ("SpiderHard", 266, "ground", ""),
+    ("ShadowLightening", 268, "ground", ""),
+    ("SquidCrab", 269, "ground", ""),
+    ("Ogre", 270, "ground", ""),
+    ("Alien", 271, "ground", ""),
+    ("BloodBag", 272, "ground", ""),
+    ("IceSkeleton", 273, "ground", ""),
+    ("SpiderCocoon", 274, "ground", ""),
+    ("HangingCorpse", 275, "ground", ""),
+    ("LightSpike", 276, "ground", ""),
+    ("Nun_Leila", 278, "ground", ""),
+    ("BlackDitch", 280, None, ""),
+    ("GraveyardBird", 281, None, ""),
+    ("WhitePawCat", 282, "ground", ""),
+    ("BlueZombie", 283, "ground", ""),
+    ("RedBat", 284, None, ""),
+    ("TheForgotten", 285, "ground", ""),
+    ("BlueSoldier", 286, "ground", ""),
+    ("ArrowTower", 287, "ground", ""),
+    ("TreeNodules", 288, "ground", ""),
+    ("RedSkeletonBow", 289, None, ""),
+    ("RedSkeletonSword", 290, None, ""),
+    ("RedSkeletonShield", 291, None, ""),
+    ("RedDeathBat", 292, None, ""),
+    ("RedCrawlingSkeleton", 293, "ground", ""),
+]
+
+# 第二關 (issue 15 的關卡) 要放的飛行怪、射擊怪與頭目: SID, x, 名稱, 檔案路徑 (由 lead 合併兩個分支後放進第二關)
+SECOND_STAGE_MONSTERS = [
+    (59, 10, "Bat", "Character/Bat"),
+    (55, 16, "CrossbowMan", "Character/CrossbowMan"),
+    (210, 21, "MineTumor", "Character/MineTumor"),
+]
+
+# AI 表 (AIGraph.reloadFromTable) 的樣式, 都是第一次提交的 AI 工作; {shot}: 射擊的動作
+AI_STYLES = {
+    "ground": ["work\tAIGroundPatrol\t地面追擊", "work\tAIHurt\t地面追擊", "work\tAIGroundChase2\ttrue",
+               "box\t攻擊\t攻擊/第一段\t-\t攻擊/第一段\t0\t1\t2.5\tSERIAL", "work\tAIDeath"],
+    "shoot": ["work\tAIGroundPatrol\t地面追擊", "work\tAIHurt\t地面追擊", "work\tAIGroundChase2\ttrue",
+              "box\t射擊\t攻擊/第一段\t-\t{shot}\t0\t1\t2.5\tSERIAL", "work\tAIDeath"],
+    "air": ["work\tAIAirChase\t空中衝撞", "work\tAIAirRush\t攻擊/第一段\t空中追擊\t空中撤退", "work\tAIHurt\t空中追擊",
+            "work\tAIAirRetreat\t空中追擊", "work\tAIDeath", "init\t空中追擊"],
+    # 頭目: 埋伏後追擊 (TentacleMan 的第二種追擊與處決也在這)
+    "boss": ["work\tAIHideGround\t站立\t走路\t地面追擊", "work\tAIHurt\t地面追擊", "work\tAIGroundChase2\ttrue",
+             "box\t攻擊\t攻擊/第一段\t-\t攻擊/第一段\t0\t1\t2.5\tSERIAL", "work\tAIGroundChase2\ttrue",
+             "box\t攻擊\t攻擊/第一段\t-\t{shot}\t0\t1\t2.5\tSERIAL", "work\tAIExecution\t地面追擊", "work\tAIDeath",
+             "init\t地面追擊"],
+}
+
+
+def ai_table(sid, style, shot):
+    path = os.path.join(ROOT, "AI", str(sid) + ".txt")
+    os.makedirs(os.path.dirname(path), exist_ok=True)
+    with open(path, "w", encoding="utf-8", newline="\n") as f:
+        f.write("\n".join(AI_STYLES[style]).replace("{shot}", shot) + "\n")
+
+
+# ScriptVM.readResource → QuestTable.read: byte ver, short count; Quest (byte ver, name, VarTable: byte ver, byte count,
+# ParamPair: byte ver, name, default and current value as BASIC_STRING); the quests the bosses set when they die
+QUESTS = [
+    ("BOSS", ["Princess", "TentacleMan", "TheKeeper", "BoneKing", "CrowKing", "BlackDitch", "DaisyBoss"]),
+    ("裂嘴獸", ["任務"]),
+    ("第三章", ["真結局"]),
+]
+
+
+def quests():
+    io = Bin().byte(0).short(len(QUESTS))
+    for name, names in QUESTS:
+        io.byte(0).string(name).byte(0).byte(len(names))
+        for v in names:
+            io.byte(0).string(v).byte(2).string("").byte(2).string("")
+    io.save("Quest/quest")
+
+
+def monsters():
+    for name, sid, style, extra in MONSTERS:
+        acts = [("跑步", 30, "", [lambda io: ae_face(io), lambda io: ae_control(io, 4)])]
+        shot = "攻擊/第一段"
+        for e in extra.split():
+            act, _, notify = e.partition(":")
+            shot = shot if shot != "攻擊/第一段" else act
+            acts.append((act, 15, "站立", [lambda io, n=notify: ae_notify(io, 5, n)] if notify else []))
+        actions(name, "攻擊範圍", 2, acts, bKeys=False, death_end="站立")
+        boss = style == "boss" or name in ("BossA", "Crowking")
+        unit_attr(name, 90 if boss else 30, 0, 0, [5, 5, 0, 0, 0, 5], 30 if boss else 10, 5)
+        if style:
+            ai_table(sid, style, shot)
+
+
 if __name__ == "__main__":
     stage_table()
     stage_base()
@@ -300,3 +463,5 @@ if __name__ == "__main__":
     # 跑步: the act the chase AI (Night.AIGroundChase2) keeps while it runs to its target
     actions("BigRat", "攻擊範圍", 2, [("跑步", 30, "", [lambda io: ae_face(io), lambda io: ae_control(io, 4)])],
             bKeys=False, death_end="站立")
+    monsters()
+    quests()

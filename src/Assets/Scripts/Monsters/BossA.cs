@@ -55,6 +55,7 @@ namespace Night
             queryActiveOverlapGroup();
 
             queryPassiveOverlap(4);
+            addAIGraph(new BossAAI());
         }
 
         public override void preWork(StageInfo info)

@@ -1,0 +1,72 @@
+using System.Collections.Generic;
+using System.Reflection;
+using Talribex.Geometry;
+using UnityEngine;
+using Xunit;
+using Stage = Talribex.SideScroller.Stage;
+
+namespace Night.Tests
+{
+    // 每一種登錄的怪物與頭目 (登錄表裡的 StageActObj, 主角與 NPC 以外) 一個接一個放到主角前面, 如關卡腳本開戰:
+    // 牠移動或出手 (做站立以外的動作, 或射出東西), 主角貼著牠攻擊, 牠的血被扣, 打到死, 沒有例外
+    public class MonsterTests
+    {
+        // 不自己作戰的: 別的頭目的一部分 (觸手, 蟾蜍卵, 烏鴉瓶, ToadInside 的砲台與身體), 風景的烏鴉, 每個frame補滿血的練習假人,
+        // 場地在 x 150~235 的最終頭目 (FinalBoss.afterWork)
+        static readonly string[] vNotAlone = { "GroundTentacle", "ToadEggs", "CrowBottle", "ToadCannon", "ToadBody", "Crow", "Dummy", "FinalBoss" };
+
+        [Fact]
+        public void everyMonsterActsIsHurtAndDies()
+        {
+            Game game = StartTests.startGame();
+            Hero hero = game.stage.hero;
+            int count = 0;
+            foreach (FieldInfo fi in typeof(SID).GetFields())
+            {
+                int sid = (int)fi.GetValue(null);
+                System.Type type = typeof(Game).Assembly.GetType("Night." + Stage.typeMan.findTypeName(sid));
+                if (type == null || !typeof(StageActObj).IsAssignableFrom(type) || typeof(Hero).IsAssignableFrom(type) || typeof(Player).IsAssignableFrom(type) || typeof(NPC).IsAssignableFrom(type) || System.Array.IndexOf(vNotAlone, type.Name) >= 0)
+                    continue;
+
+                hero.setPos(new Point(6, 0));
+                hero.unitAttr.full();
+                UnityLoop.RunFrames(5);
+                List<StageObj> vBefore = new List<StageObj>(game.stage.getObjList());
+                Point at = new Point(hero.pos.x - 3, hero.pos.y);
+                StageActObj mon = (StageActObj)game.stage.createObjNextFrame(sid, at);
+                count++;
+                UnityLoop.RunFrames(2);
+                mon.beginBattle();
+                int maxHP = mon.unitAttr.HP.max;
+                Assert.True(maxHP > 0 && !mon.unitAttr.bDead, type.Name + " HP " + maxHP);
+                System.Func<bool> acts = () => Mathf.Abs(mon.pos.x - at.x) + Mathf.Abs(mon.pos.y - at.y) > 0.5f || mon.actSys.curAct.name != "站立" || game.stage.getObjList().Count > vBefore.Count + 1;
+                for (int i = 0; i < 600 && !acts(); i++)
+                    UnityLoop.Step();
+                Assert.True(acts(), type.Name + " stays at " + mon.pos.x + ", " + mon.pos.y);
+
+                for (int i = 0; i < 100 && !mon.unitAttr.bDead; i++)
+                {
+                    UnityLoop.KeyDown(KeyCode.X);
+                    for (int f = 0; f < 20; f++)
+                    {
+                        hero.setPos(new Point(mon.pos.x + 0.5f, mon.pos.y));
+                        hero.bFaceRight = false;
+                        UnityLoop.Step();
+                        UnityLoop.KeyUp(KeyCode.X);
+                    }
+                }
+                Assert.True(mon.unitAttr.bDead, type.Name + " HP " + mon.unitAttr.HP.cur + "/" + maxHP);
+                UnityLoop.RunFrames(120);
+                Assert.Empty(UnityLoop.Errors);
+
+                // 清掉牠與牠留下的
+                foreach (StageObj so in game.stage.getObjList().ToArray())
+                {
+                    if (!vBefore.Contains(so))
+                        game.stage.delObj(so);
+                }
+            }
+            Assert.True(count > 80, count + " kinds");
+        }
+    }
+}
