@@ -385,12 +385,15 @@ MONSTERS = [
     ("RedCrawlingSkeleton", 293, "ground", ""),
 ]
 
-# 第二關 (issue 15 的關卡) 要放的飛行怪、射擊怪與頭目: SID, x, 名稱, 檔案路徑 (由 lead 合併兩個分支後放進第二關)
+# 第二關 (issue 15 的關卡) 要放的飛行怪、射擊怪與頭目: SID, x, 名稱, 檔案路徑 (由 lead 合併兩個分支後放進第二關);
+# 頭目帶著進入場景的腳本 (stage_obj 的 events): CmdSetBattle 開戰, 頭目的血條 (BossWnd) 出現
+CMD_SET_BATTLE = 50         # src/Night/ScriptCmdTypes.cs: FIRST_ID + the place of CmdSetBattle
 SECOND_STAGE_MONSTERS = [
     (59, 10, "Bat", "Character/Bat"),
     (55, 16, "CrossbowMan", "Character/CrossbowMan"),
     (210, 21, "MineTumor", "Character/MineTumor"),
 ]
+SECOND_STAGE_BOSS_EVENTS = [("進入場景", CMD_SET_BATTLE, ["MineTumor", "yes"])]
 
 # AI 表 (AIGraph.reloadFromTable) 的樣式, 都是第一次提交的 AI 工作; {shot}: 射擊的動作
 AI_STYLES = {
@@ -402,9 +405,9 @@ AI_STYLES = {
             "work\tAIAirRetreat\t空中追擊", "work\tAIDeath", "init\t空中追擊"],
     # 頭目: 埋伏後追擊 (TentacleMan 的第二種追擊與處決也在這)
     "boss": ["work\tAIHideGround\t站立\t走路\t地面追擊", "work\tAIHurt\t地面追擊", "work\tAIGroundChase2\ttrue",
-             "box\t攻擊\t攻擊/第一段\t-\t攻擊/第一段\t0\t1\t2.5\tSERIAL", "work\tAIGroundChase2\ttrue",
-             "box\t攻擊\t攻擊/第一段\t-\t{shot}\t0\t1\t2.5\tSERIAL", "work\tAIExecution\t地面追擊", "work\tAIDeath",
-             "init\t地面追擊"],
+             "box\t攻擊\t攻擊/第一段\t-\t攻擊/第一段\t0\t1\t2.5\tSERIAL", "box\t射擊\t攻擊/第一段\t-\t{shot}\t0\t1\t2.5\tSERIAL",
+             "work\tAIGroundChase2\ttrue", "box\t攻擊\t攻擊/第一段\t-\t{shot}\t0\t1\t2.5\tSERIAL",
+             "work\tAIExecution\t地面追擊", "work\tAIDeath", "init\t地面追擊"],
 }
 
 
