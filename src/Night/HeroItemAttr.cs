@@ -180,10 +180,10 @@ namespace Night
             criticalRate = UnitAttrib.BASIC_CRITICAL_HIT_RATE + getTotalDEX() * UnitAttrib.DEX_2_CRITICAL_HIT_RATE;
         }
 
-        // 還沒分配的屬性點: 每升一級一點
+        // 還沒分配的屬性點: 每升一級一點 (新遊戲從 0 級開始)
         public int getRemainSkillPoint()
         {
-            int remain = levelExp.curLevel - 1 - unitAttr.totalAttribPlus;
+            int remain = levelExp.curLevel - unitAttr.totalAttribPlus;
             return remain < 0 ? 0 : remain;
         }
 

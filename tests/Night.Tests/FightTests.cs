@@ -4,7 +4,7 @@ using Xunit;
 namespace Night.Tests
 {
     // 戰鬥: 新遊戲後主角走到 BigRat 前面連續攻擊; 每一擊依公式 (攻擊力 * 動作傷害%, 至少 1) 扣老鼠的血,
-    // 打夠了老鼠死掉 (做死亡動作, 做完離開關卡), 主角得到它的經驗值; 老鼠的 AI 看到主角後反擊, 主角的血也被扣.
+    // 打夠了老鼠死掉 (做死亡動作, 做完離開關卡), 主角得到它的經驗值而升級; 老鼠的 AI 看到主角後反擊, 主角的血也被扣.
     public class FightTests
     {
         [Fact]
@@ -28,7 +28,7 @@ namespace Night.Tests
 
             int ratMaxHP = rat.unitAttr.HP.max;
             int heroMaxHP = hero.unitAttr.HP.max;
-            long exp = hero.levelExp.curExp;
+            int level = hero.levelExp.curLevel;
             int dmg = Mathf.Max(1, (int)hero.getCurTotalATK());
 
             Assert.True(dmg > 1, "hero ATK " + dmg);   // 武器的攻擊力, 不是最低的 1
@@ -46,7 +46,7 @@ namespace Night.Tests
             Assert.Empty(UnityLoop.Errors);
             Assert.True(rat.unitAttr.bDead, "rat HP " + rat.unitAttr.HP.cur);
             Assert.Equal("死亡", rat.actSys.curAct.name);
-            Assert.Equal(exp + rat.unitAttr.EXP, hero.levelExp.curExp);
+            Assert.True(hero.levelExp.curLevel > level, "level " + hero.levelExp.curLevel);   // 老鼠的經驗值夠升級
             Assert.True(hero.unitAttr.HP.cur < heroMaxHP, "hero HP " + hero.unitAttr.HP.cur);
             // 死亡動作做完, 老鼠離開關卡
             StartTests.runUntil(() => !game.stage.getObjList().Contains(rat), 120);

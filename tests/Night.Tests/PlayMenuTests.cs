@@ -90,6 +90,10 @@ namespace Night.Tests
             runUntil(() => hero.pos.x > 7.5f, 120);
             UnityLoop.KeyUp(KeyCode.RightArrow);
             UnityLoop.RunFrames(5);
+            hero.levelExp.curLevel = 2;
+            hero.skillTree.getSkill(SkillTree.GROUP.SWORD, 0).upgrade();
+            hero.addItem(500);
+            game.stage.objRecordMan.addRecord("開關").bOn = true;   // 記錄 (如 CmdToggleSwtch)
             press(KeyCode.UpArrow);
             runUntil(() => gameUI.talkMenuWnd.bSelfShow, 120);
             UnityLoop.RunFrames(10);
@@ -104,8 +108,12 @@ namespace Night.Tests
             press(KeyCode.X);           // 關掉存檔點選單
             runUntil(() => !gameUI.talkMenuWnd.bSelfShow, 60);
 
-            // 走開, 錢也變了; 從系統回到標題
+            // 走開, 錢, 等級, 技能, 背包與記錄也變了; 從系統回到標題
             hero.unitAttr.money = savedMoney + 50;
+            hero.levelExp.curLevel = 0;
+            hero.skillTree.reset();
+            hero.itemBag.clear();
+            game.stage.objRecordMan.reset();
             UnityLoop.KeyDown(KeyCode.LeftArrow);
             runUntil(() => hero.pos.x < savedX - 2, 120);
             UnityLoop.KeyUp(KeyCode.LeftArrow);
@@ -131,6 +139,53 @@ namespace Night.Tests
             Hero heroLoaded = game.stage.hero;
             Assert.True(Math.Abs(heroLoaded.pos.x - savedX) < 0.5f, "hero x " + heroLoaded.pos.x + " saved " + savedX);
             Assert.Equal(savedMoney, heroLoaded.unitAttr.money);
+            Assert.Equal(2, heroLoaded.levelExp.curLevel);
+            Assert.Equal(1, heroLoaded.skillTree.usedPoint);
+            Assert.Equal(1, heroLoaded.itemBag.getItemCount(500, false));
+            Assert.True(game.stage.objRecordMan.getRecord("開關").bOn);
+        }
+
+        // 導師 (x=14) 的互動腳本打開加點視窗: 每升一級一點, 新遊戲從 0 級開始
+        [Fact]
+        public void theTeacherSpendsOnePointPerLevel()
+        {
+            Game game = StartTests.startGame();
+            Hero hero = game.stage.hero;
+            hero.levelExp.curLevel = 1;
+            UnityLoop.KeyDown(KeyCode.RightArrow);
+            runUntil(() => hero.pos.x > 12.3f, 200);
+            UnityLoop.KeyUp(KeyCode.RightArrow);
+            UnityLoop.RunFrames(5);
+            press(KeyCode.UpArrow);
+            runUntil(() => game.gameUI.attribPlusWnd.bSelfShow, 60);
+
+            press(KeyCode.RightArrow);  // 加一點
+            press(KeyCode.RightArrow);  // 沒有第二點
+            press(KeyCode.Z);
+            press(KeyCode.RightArrow);  // 是
+            press(KeyCode.Z);
+            runUntil(() => !game.gameUI.attribPlusWnd.bSelfShow, 60);
+            Assert.Equal(1, hero.unitAttr.totalAttribPlus);
+        }
+
+        // 技能視窗: 技能點每兩級一點 (Hero.canUpgradeSkill); 技能名字從道具說明表來
+        [Fact]
+        public void aSkillTakesThePointOfTwoLevels()
+        {
+            Game game = StartTests.startGame();
+            Hero hero = game.stage.hero;
+            Skill skill = hero.skillTree.getSkill(SkillTree.GROUP.SWORD, 0);
+            Assert.NotEqual("SW0_NAME", skill.getName(SkillTree.GROUP.SWORD));
+            hero.levelExp.curLevel = 1;
+            game.gameUI.openSkillWnd();
+            press(KeyCode.Z);
+            Assert.Equal(0, skill.curLevel);
+            hero.levelExp.curLevel = 2;
+            hero.unitAttr.vAttribPlus[(int)AttribPlus.ATTACK] = 2;  // 屬性點花完了, 技能點另算
+            press(KeyCode.Z);
+            Assert.Equal(1, skill.curLevel);
+            press(KeyCode.Z);
+            Assert.Equal(1, skill.curLevel);
         }
 
         [Fact]

@@ -7,7 +7,7 @@ using static Night.Tests.StartTests;
 namespace Night.Tests
 {
     // 商店: 確定後再確定, 付掉售價, 物品進背包; 錢不夠時買不了, 錢與背包都不動; 取消關掉商店.
-    // 鐵匠的強化: 付強化表的費用, 裝備升一級; 錢不夠時不升.
+    // 鐵匠的強化: 付強化表的費用, 裝備升一級; 錢不夠時不升. 鐵匠的選單: 交易賣法術與寶石, 鑲嵌用掉寶石.
     public class ShopWindowTests
     {
         const int ITEM_ID = 112;
@@ -98,6 +98,47 @@ namespace Night.Tests
                 Array.Copy(vOldCost, vCost, vCost.Length);
                 AssetPrefabMan.ResourceType = oldType;
             }
+        }
+
+        [Fact]
+        public void theBlacksmithSellsTheSpellAndTheGemForEnchanting()
+        {
+            Game game = startGame();
+            Hero hero = game.stage.hero;
+            GameUI gameUI = game.gameUI;
+            game.gameConfig.bTutorialEnchant = false;   // 鑲嵌教學已看過
+            hero.unitAttr.money = 10;
+
+            // 走到鐵匠 (x=11) 前面, 按上: 交易, 強化, 鑲嵌, 關閉
+            UnityLoop.KeyDown(KeyCode.RightArrow);
+            runUntil(() => hero.pos.x > 9f, 120);
+            UnityLoop.KeyUp(KeyCode.RightArrow);
+            UnityLoop.RunFrames(5);
+            press(KeyCode.UpArrow);
+            runUntil(() => gameUI.talkMenuWnd.bSelfShow, 60);
+            UnityLoop.RunFrames(10);
+            press(KeyCode.Z);
+            runUntil(() => gameUI.shopWnd.bSelfShow, 60);
+            press(KeyCode.Z);           // 法術 402
+            press(KeyCode.Z);
+            press(KeyCode.RightArrow);  // 寶石 500
+            press(KeyCode.Z);
+            press(KeyCode.Z);
+            Assert.Equal(1, hero.itemBag.getItemCount(402, false));
+            Assert.Equal(1, hero.itemBag.getItemCount(500, false));
+
+            press(KeyCode.X);
+            runUntil(() => gameUI.talkMenuWnd.bSelfShow && !gameUI.shopWnd.bSelfShow, 60);
+            UnityLoop.RunFrames(10);
+            press(KeyCode.DownArrow);
+            press(KeyCode.DownArrow);
+            press(KeyCode.Z);           // 鑲嵌
+            runUntil(() => gameUI.enchantWnd.bSelfShow, 60);
+            press(KeyCode.Z);           // 第一件裝備 (劍)
+            press(KeyCode.Z);           // 寶石
+            press(KeyCode.Z);           // 第一種附魔
+            Assert.Equal(0, hero.itemBag.getItemCount(500, false));
+            Assert.NotEqual("", hero.itemBag.getItemSlotID(50).getPreName());
         }
     }
 }

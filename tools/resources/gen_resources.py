@@ -87,6 +87,9 @@ ITEMS = [
     (402, "魅惑", "Charm", "魅惑前方的怪物", 7, 0, 0, 1, None),
     (9999, "金錢", "Money", "金錢", 5, 0, 0, 999999, None),          # StageActObj.MONEY_ITEM_ID: a money box
 ]
+ITEMS += [
+    (500, "火焰寶石", "Fire Gem", "鑲嵌後帶有燃燒", 2, 0, 0, 99, None),   # a GEM: ItemSlot.getGemElement 500 = FIRE
+]
 
 
 def item_text():
@@ -94,14 +97,14 @@ def item_text():
     for id, name, eng, info, *_ in ITEMS:
         rows.append((str(id) + "A", langs(name, eng, str(id) + "A")))
         rows.append((str(id) + "B", langs(info, info, str(id) + "B")))
-    text_table("Config/item_text", rows)
+    text_table("Config/item_text", rows + skill_texts())
 
 
 # TextTrans.table (TextTrans.ReadTable): key is the traditional Chinese text, 8 languages
 def string_table():
     rows = [("存檔完成", ["存檔完成", "Saved", "Saved", "Saved", "Saved", "Saved", "Saved", "存档完成"]),
             ("攻擊", ["攻擊", "Attack", "Attack", "Attack", "Attack", "Attack", "Attack", "攻击"])]
-    text_table("Config/text_table", rows)
+    text_table("Config/text_table", rows + WND_TEXTS)
 
 
 # ItemTable.read: byte ver, int count; BaseItem.read + ItemNight.read (ver 15)
@@ -200,13 +203,14 @@ def stage():
     io.int(2)
     io.point(0, 0).point(0, H)                             # walls: left, right
     io.point(W, 0).point(W, H)
-    io.int(3)
+    io.int(3 + len(PROGRESS_NPCS))
     stage_obj(io, SID_SAVE_POINT, 8, 0, "存檔點", 1, "Obj/SavePoint", False)
     stage_obj(io, SID_BIG_RAT, 16, 0, "BigRat", 2, "Character/BigRat", True)
     # a shop NPC left of the start: talking to it (up) runs 互動, which opens the shop of its list
     stage_obj(io, SID_SHOP, 2, 0, "商人", 3, "NPC/Shop", True, [("互動", CMD_SHOP, ["商人"])])
     io.byte(0).byte(0)                                     # NPC ver 0: sub TALK_FRONT
     io.byte(0).int(2).int(20).int(112)                     # Shop ver 0: its items (arrows, gloves)
+    progress_npcs(io)
     io.save("Stage/" + STAGE + "/stage")
 
 
@@ -285,6 +289,50 @@ def actions(file_name, box, walk_speed, extra=(), bKeys=True, death_end=""):
     io.save("Action/" + file_name)
 
 
+# 進度: 鐵匠 (交易/強化/鑲嵌) 與加點的導師, 右邊 x 11, 14 (主角 4, 商人 2, 存檔點 8, 老鼠 16); 相隔三格, 對話時只找到一個
+SID_NPC = 120
+CMD_ATTRIB_PLUS = 9          # CmdAttirbPlus
+CMD_TALK_MENU = 61           # CmdTalkMenu
+PROGRESS_NPCS = [
+    # sid, x, name, guid, its 互動 command and params, its items when a shop
+    (SID_SHOP, 11, "鐵匠", 4, CMD_TALK_MENU, ["武器店", "鐵匠"], [402, 500]),
+    (SID_NPC, 14, "導師", 5, CMD_ATTRIB_PLUS, ["保留"], None),
+]
+
+
+def progress_npcs(io):
+    for sid, x, name, guid, cmd, params, items in PROGRESS_NPCS:
+        stage_obj(io, sid, x, 0, name, guid, "NPC/" + name, True, [("互動", cmd, params)])
+        io.byte(0).byte(0)                                 # NPC ver 0: sub TALK_FRONT
+        if items is not None:
+            io.byte(0).int(len(items))                     # Shop ver 0: its items
+            for id in items:
+                io.int(id)
+
+
+# 技能視窗的名字與說明 (Skill.getName: Game.itemInfoTable, 鍵 SW0_NAME...), 依 SkillTree 各組的技能數
+SKILL_GROUPS = [("SW", "劍", "Sword", 12), ("AX", "斧", "Axe", 12), ("DG", "短刀", "Dagger", 12),
+                ("BW", "弓", "Bow", 10), ("MS", "其他", "Misc", 19)]
+
+
+def skill_texts():
+    rows = []
+    for prefix, trad, eng, count in SKILL_GROUPS:
+        for i in range(count):
+            key = prefix + str(i)
+            rows.append((key + "_NAME", langs(trad + "技" + str(i + 1), eng + " skill " + str(i + 1), key + "_NAME")))
+            rows.append((key + "_INFO", langs(trad + "的第 " + str(i + 1) + " 個技能", eng + " skill " + str(i + 1),
+                                              key + "_INFO")))
+    return rows
+
+
+# 視窗用 TextTrans.Find 查的字: 說話選單 (TalkMenuWnd), 加點 (AttribPlusWnd)
+WND_TEXTS = [(t, [t] + [e] * 6 + [t]) for t, e in [
+    ("交易", "Trade"), ("強化", "Forge"), ("鑲嵌", "Enchant"), ("關閉", "Close"),
+    ("儲存", "Save"), ("讀取", "Load"), ("傳送", "Teleport"), ("倉庫", "Warehouse"),
+    ("技能點", "points"), ("確定儲存技能點配置嗎？", "Keep these points?")]]
+
+
 if __name__ == "__main__":
     stage_table()
     stage_base()
@@ -293,7 +341,7 @@ if __name__ == "__main__":
     item_table()
     dialog_tables()
     unit_attr("hero", 100, 200, 200, [10, 10, 10, 10, 10, 10], 0, 0)
-    unit_attr("BigRat", 30, 0, 0, [5, 5, 0, 0, 0, 5], 10, 5)
+    unit_attr("BigRat", 30, 0, 0, [5, 5, 0, 0, 0, 5], 350, 150)   # two levels (經驗值表 100 + 250), a forge (強化表 100)
     stage()
     # 物品/使用 (Hero.useItem): its notify at frame 3 makes the item work (Hero.doNotifyUseItem)
     actions("hero", "劍攻擊範圍", 6, [("物品/使用", 15, "站立", [lambda io: ae_notify(io, 3, "物品/使用")])])

@@ -64,10 +64,10 @@ namespace Night
             }
         }
 
-        // 技能點與屬性加點共用主角升級得到的點數
+        // 技能點每兩級一點 (Hero.canUpgradeSkill), 與屬性點 (getRemainSkillPoint) 分開
         int remainPoint
         {
-            get { return hero.getRemainSkillPoint() - hero.skillTree.usedPoint; }
+            get { return hero.levelExp.curLevel / 2 - hero.skillTree.usedPoint; }
         }
 
         Skill curSkill
@@ -81,7 +81,7 @@ namespace Night
                 return false;
             if (skill.preSkillID >= 0 && hero.skillTree.getSkill(curGroup, skill.preSkillID).curLevel == 0)
                 return false;
-            return remainPoint >= skill.getNextLeveExpPoint();
+            return hero.canUpgradeSkill() && remainPoint >= skill.getNextLeveExpPoint();
         }
 
         void update()
