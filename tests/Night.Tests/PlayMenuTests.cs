@@ -214,5 +214,37 @@ namespace Night.Tests
             press(KeyCode.X);
             runUntil(() => !gameUI.shopWnd.bSelfShow && !game.stage.isInScript(), 60);
         }
+
+        // 學者 (x=20) 的互動腳本: 說話 (MovieTextWnd), 寫下筆記, 看書, 回答問題 (選的第幾項寫進同名變數)
+        [Fact]
+        public void theScholarTalksWritesANoteShowsABookAndAsks()
+        {
+            Game game = StartTests.startGame();
+            GameUI gameUI = game.gameUI;
+            Hero hero = game.stage.hero;
+            hero.setPos(new Talribex.Geometry.Point(17.5f, 0));
+            UnityLoop.KeyDown(KeyCode.RightArrow);
+            runUntil(() => hero.pos.x > 18f, 60);
+            UnityLoop.KeyUp(KeyCode.RightArrow);
+            UnityLoop.RunFrames(5);
+            press(KeyCode.UpArrow);
+            runUntil(() => gameUI.movieTextWnd.bSelfShow, 60);
+            for (int i = 0; i < 5 && !gameUI.bookWnd.bSelfShow; i++)
+                press(KeyCode.Z);
+            runUntil(() => gameUI.bookWnd.bSelfShow, 60);
+            object notes = typeof(NoteWnd).GetField("noteTree", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(gameUI.noteWnd);
+            Assert.Single(((NoteTree)notes).vTagMission);
+
+            for (int i = 0; i < 5 && !gameUI.quizWnd.bSelfShow; i++)
+            {
+                press(KeyCode.Z);
+                UnityLoop.RunFrames(10);
+            }
+            runUntil(() => gameUI.quizWnd.bSelfShow, 60);
+            press(KeyCode.DownArrow);
+            press(KeyCode.Z);           // 右邊
+            runUntil(() => !gameUI.quizWnd.bSelfShow, 60);
+            Assert.Equal(2, Talribex.Script.ScriptVM.shareVT.getVarInt("學者的問題"));
+        }
     }
 }

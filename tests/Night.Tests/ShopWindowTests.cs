@@ -7,7 +7,7 @@ using static Night.Tests.StartTests;
 namespace Night.Tests
 {
     // 商店: 確定後再確定, 付掉售價, 物品進背包; 錢不夠時買不了, 錢與背包都不動; 取消關掉商店.
-    // 鐵匠的強化: 付強化表的費用, 裝備升一級; 錢不夠時不升. 鐵匠的選單: 交易賣法術與寶石, 鑲嵌用掉寶石.
+    // 鐵匠的強化: 付強化表的費用, 裝備升一級; 錢不夠時不升. 鐵匠的選單: 交易賣法術與寶石, 鑲嵌用掉寶石, 離開時說一句.
     public class ShopWindowTests
     {
         const int ITEM_ID = 112;
@@ -139,6 +139,12 @@ namespace Night.Tests
             press(KeyCode.Z);           // 第一種附魔
             Assert.Equal(0, hero.itemBag.getItemCount(500, false));
             Assert.NotEqual("", hero.itemBag.getItemSlotID(50).getPreName());
+
+            press(KeyCode.X);           // 回到選單
+            runUntil(() => gameUI.talkMenuWnd.bSelfShow && !gameUI.enchantWnd.bSelfShow, 60);
+            UnityLoop.RunFrames(10);
+            press(KeyCode.X);           // 離開: 鐵匠說一句 (讀任務表的 第三章, BOSS)
+            runUntil(() => gameUI.movieTextWnd.bSelfShow && !gameUI.talkMenuWnd.bSelfShow, 60);
         }
     }
 }

@@ -131,8 +131,12 @@ def item_table():
 def dialog_tables():
     for lang in range(LANGUAGES):
         text = "光芒守護著這裡。" if lang in (0, 7) else "The light guards this place."
-        io = Bin().short(0).short(1).string("存檔點")
-        io.short(0).short(1).short(0).string("").string(text)
+        entries = [("存檔點", [("", text)])] + progress_dialogs(lang)
+        io = Bin().short(0).short(len(entries))
+        for key, cells in entries:
+            io.string(key).short(0).short(len(cells))
+            for name, t in cells:
+                io.short(0).string(name).string(t)
         io.save("Config/dialog.tbl" + str(lang))
 
 
@@ -182,7 +186,7 @@ def script_vm(io, events):
         io.string(name).short(0)
 
 
-def stage_obj(io, sid, x, y, name, guid, file_path, act_obj, events=None):
+def stage_obj(io, sid, x, y, name, guid, file_path, act_obj, events=None, vm=script_vm):
     io.int(sid)
     io.byte(0).point(x, y).point(0, 0).point(0, 0).float(1).float(-60).int(0)   # PhysicObj: pos, speed, extShift, gravityScale, minSpeedY, bit
     io.byte(4).int(0).point(x, y).string(name)                                  # StageObj: bit, defPos, name
@@ -190,7 +194,7 @@ def stage_obj(io, sid, x, y, name, guid, file_path, act_obj, events=None):
     io.string("").int(3).bool(False)                                            # dialogName, bankMask (both banks), bInMemory
     io.byte(1 if events is None else 2).string(file_path).byte(0)               # Night.StageObj: filePathName, recordMode (ver 2: scripts)
     if events is not None:
-        script_vm(io, events)
+        vm(io, events)
     if act_obj:
         io.byte(0).byte(0).int(0)                                               # StageActObj: initIdleType NORMAL, param
 
@@ -292,22 +296,64 @@ def actions(file_name, box, walk_speed, extra=(), bKeys=True, death_end=""):
 # 進度: 鐵匠 (交易/強化/鑲嵌) 與加點的導師, 右邊 x 11, 14 (主角 4, 商人 2, 存檔點 8, 老鼠 16); 相隔三格, 對話時只找到一個
 SID_NPC = 120
 CMD_ATTRIB_PLUS = 9          # CmdAttirbPlus
+CMD_BOOK = 12                # CmdBook
+CMD_DIALOG = 20              # CmdDialog (MovieTextWnd)
+CMD_NOTE = 35                # CmdNote
+CMD_QUIZ = 44                # CmdQuiz
 CMD_TALK_MENU = 61           # CmdTalkMenu
 PROGRESS_NPCS = [
-    # sid, x, name, guid, its 互動 command and params, its items when a shop
-    (SID_SHOP, 11, "鐵匠", 4, CMD_TALK_MENU, ["武器店", "鐵匠"], [402, 500]),
-    (SID_NPC, 14, "導師", 5, CMD_ATTRIB_PLUS, ["保留"], None),
+    # sid, x, name, guid, its 互動 commands (type id, params), its items when a shop
+    (SID_SHOP, 11, "鐵匠", 4, [(CMD_TALK_MENU, ["武器店", "鐵匠"])], [402, 500]),
+    (SID_NPC, 14, "導師", 5, [(CMD_ATTRIB_PLUS, ["保留"])], None),
+    # 學者 (x=20): 說話, 記下筆記, 給你看書, 再問一題
+    (SID_NPC, 20, "學者", 6, [(CMD_DIALOG, ["學者"]), (CMD_NOTE, ["學者筆記"]), (CMD_BOOK, ["學者之書"]),
+                            (CMD_QUIZ, ["學者的問題"])], None),
 ]
 
 
+# ScriptVM ver 0 as script_vm, but an event is a chain of commands: each one's nextCmdOffset is the next
+def chain_vm(io, events):
+    io.byte(0).short(len(events))
+    for name, cmds in events:
+        io.byte(2).short(len(cmds))
+        for i, (type_id, params) in enumerate(cmds):
+            io.int(type_id).byte(2).point(0, 0).short(i + 1 if i + 1 < len(cmds) else -1).byte(len(params))
+            for p in params:
+                io.byte(2).string(p)
+            io.byte(0)
+        io.string(name).short(0)
+
+
 def progress_npcs(io):
-    for sid, x, name, guid, cmd, params, items in PROGRESS_NPCS:
-        stage_obj(io, sid, x, 0, name, guid, "NPC/" + name, True, [("互動", cmd, params)])
+    for sid, x, name, guid, cmds, items in PROGRESS_NPCS:
+        stage_obj(io, sid, x, 0, name, guid, "NPC/" + name, True, [("互動", cmds)], chain_vm)
         io.byte(0).byte(0)                                 # NPC ver 0: sub TALK_FRONT
         if items is not None:
             io.byte(0).int(len(items))                     # Shop ver 0: its items
             for id in items:
                 io.int(id)
+
+
+# 學者的對話 (MovieTextWnd), 筆記 (NoteWnd: 名字 "筆記:(編號)任務/(編號)步驟") 與書 (BookWnd), 依語言
+def progress_dialogs(lang):
+    chinese = lang in (0, 7)
+    return [("學者", [("學者", "鐵匠在左邊, 導師在右邊。" if chinese else "The smith is left, the teacher right.")]),
+            ("學者筆記", [("筆記:(1)學者/(1)鐵匠與導師", "鐵匠強化與鑲嵌, 導師分配升級的點數" if chinese
+                           else "The smith forges and enchants, the teacher spends level points")]),
+            ("學者之書", [("學者之書", "夜裡的怪物怕光。" if chinese else "The monsters of the night fear the light.")]),
+            # 離開鐵匠的選單時 (TalkMenuWnd.onBlackSmithQuit) 隨機說一句
+            ("武器店對話_離開1", [("鐵匠", "慢走。" if chinese else "Take care.")]),
+            ("武器店對話_離開2", [("鐵匠", "再來啊。" if chinese else "Come again.")])]
+
+
+# ScriptVM.readResource → QuestTable.read: byte ver, short count; Quest ver 0: name, VarTable (byte ver, byte count 0).
+# 離開鐵匠時讀的兩個任務 (第三章 的 有套裝, BOSS 的 TentacleMan), 變數還沒設
+def quest_table():
+    names = ["第三章", "BOSS"]
+    io = Bin().byte(0).short(len(names))
+    for name in names:
+        io.byte(0).string(name).byte(0).byte(0)
+    io.save("Quest/quest")
 
 
 # 技能視窗的名字與說明 (Skill.getName: Game.itemInfoTable, 鍵 SW0_NAME...), 依 SkillTree 各組的技能數
@@ -326,11 +372,14 @@ def skill_texts():
     return rows
 
 
-# 視窗用 TextTrans.Find 查的字: 說話選單 (TalkMenuWnd), 加點 (AttribPlusWnd)
+# 視窗用 TextTrans.Find 查的字: 說話選單 (TalkMenuWnd), 加點 (AttribPlusWnd), 學者的對話與書的名字, 問題 (QuizWnd)
 WND_TEXTS = [(t, [t] + [e] * 6 + [t]) for t, e in [
     ("交易", "Trade"), ("強化", "Forge"), ("鑲嵌", "Enchant"), ("關閉", "Close"),
     ("儲存", "Save"), ("讀取", "Load"), ("傳送", "Teleport"), ("倉庫", "Warehouse"),
-    ("技能點", "points"), ("確定儲存技能點配置嗎？", "Keep these points?")]]
+    ("技能點", "points"), ("確定儲存技能點配置嗎？", "Keep these points?"),
+    ("學者", "Scholar"), ("學者之書", "The Scholar's Book")]]
+QUIZ = "鐵匠在哪裡?\\n左邊\\n右邊"     # QuizWnd: 題目, 其後每行一個選項
+WND_TEXTS += [("學者的問題", [QUIZ] + ["Where is the smith?\\nLeft\\nRight"] * 6 + [QUIZ])]
 
 
 if __name__ == "__main__":
@@ -343,6 +392,7 @@ if __name__ == "__main__":
     unit_attr("hero", 100, 200, 200, [10, 10, 10, 10, 10, 10], 0, 0)
     unit_attr("BigRat", 30, 0, 0, [5, 5, 0, 0, 0, 5], 350, 150)   # two levels (經驗值表 100 + 250), a forge (強化表 100)
     stage()
+    quest_table()
     # 物品/使用 (Hero.useItem): its notify at frame 3 makes the item work (Hero.doNotifyUseItem)
     actions("hero", "劍攻擊範圍", 6, [("物品/使用", 15, "站立", [lambda io: ae_notify(io, 3, "物品/使用")])])
     # 跑步: the act the chase AI (Night.AIGroundChase2) keeps while it runs to its target
