@@ -372,11 +372,13 @@ def skill_texts():
     return rows
 
 
-# 視窗用 TextTrans.Find 查的字: 說話選單 (TalkMenuWnd), 加點 (AttribPlusWnd), 學者的對話與書的名字, 問題 (QuizWnd)
+# 視窗用 TextTrans.Find 查的字: 說話選單 (TalkMenuWnd), 加點 (AttribPlusWnd), 撿到/失去道具的提示 (PickItemListWnd),
+# 學者的對話與書的名字, 問題 (QuizWnd)
 WND_TEXTS = [(t, [t] + [e] * 6 + [t]) for t, e in [
     ("交易", "Trade"), ("強化", "Forge"), ("鑲嵌", "Enchant"), ("關閉", "Close"),
     ("儲存", "Save"), ("讀取", "Load"), ("傳送", "Teleport"), ("倉庫", "Warehouse"),
     ("技能點", "points"), ("確定儲存技能點配置嗎？", "Keep these points?"),
+    ("失去", "Lost"), ("金錢", "Money"), ("筆記已更新", "Note updated"),
     ("學者", "Scholar"), ("學者之書", "The Scholar's Book")]]
 QUIZ = "鐵匠在哪裡?\\n左邊\\n右邊"     # QuizWnd: 題目, 其後每行一個選項
 WND_TEXTS += [("學者的問題", [QUIZ] + ["Where is the smith?\\nLeft\\nRight"] * 6 + [QUIZ])]
