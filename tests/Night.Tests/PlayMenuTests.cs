@@ -246,5 +246,37 @@ namespace Night.Tests
             runUntil(() => !gameUI.quizWnd.bSelfShow, 60);
             Assert.Equal(2, Talribex.Script.ScriptVM.shareVT.getVarInt("學者的問題"));
         }
+
+        // 存檔點選單的倉庫: 背包裡的藥水 (第五格, 前四件穿在身上) 存進倉庫一個, 再從倉庫拿回來
+        [Fact]
+        public void theSavePointWarehouseKeepsAnItemAndGivesItBack()
+        {
+            Game game = StartTests.startGame();
+            Hero hero = game.stage.hero;
+            int count = hero.itemBag.getItemCount(200, false);
+            UnityLoop.KeyDown(KeyCode.RightArrow);
+            runUntil(() => hero.pos.x > 7.5f, 120);
+            UnityLoop.KeyUp(KeyCode.RightArrow);
+            UnityLoop.RunFrames(5);
+            press(KeyCode.UpArrow);
+            runUntil(() => game.gameUI.talkMenuWnd.bSelfShow, 120);
+            UnityLoop.RunFrames(10);
+            for (int i = 0; i < 3; i++)
+                press(KeyCode.DownArrow);
+            press(KeyCode.Z);           // 倉庫
+            runUntil(() => game.gameUI.wareHouseWnd.bSelfShow, 60);
+
+            for (int i = 0; i < 4; i++)
+                press(KeyCode.RightArrow);
+            press(KeyCode.Z);           // 存一個
+            press(KeyCode.Z);
+            Assert.Equal(count - 1, hero.itemBag.getItemCount(200, false));
+            Assert.Equal(1, hero.wareHouse.getItemCount(200, false));
+            press(KeyCode.RightArrow);  // 到倉庫那邊, 拿回來
+            press(KeyCode.Z);
+            press(KeyCode.Z);
+            Assert.Equal(count, hero.itemBag.getItemCount(200, false));
+            Assert.Equal(0, hero.wareHouse.getItemCount(200, false));
+        }
     }
 }
