@@ -177,7 +177,27 @@ namespace Night
 
         public void calcCriticalRate()
         {
-            criticalRate = UnitAttrib.BASIC_CRITICAL_HIT_RATE + getTotalDEX() * UnitAttrib.DEX_2_CRITICAL_HIT_RATE;
+            criticalRate = UnitAttrib.BASIC_CRITICAL_HIT_RATE + getTotalDEX() * UnitAttrib.DEX_2_CRITICAL_HIT_RATE
+                + getTotalEqupmentAttr(true, AttrEffect.SUB.CRITICAL);
+        }
+
+        // 依爆擊率擲骰 (如 HeroSpine)
+        public bool checkCritical()
+        {
+            calcCriticalRate();
+            hitRate.setRate(criticalRate / 100f);
+            return hitRate.check();
+        }
+
+        // 武器在道具表上的攻擊屬性 (燃燒, 冰凍, 雷擊, 猛毒, 出血, 詛咒), 沒有附魔時用
+        ItemNight.ELEMENT getWeaponAtkElement(ItemNight weapon)
+        {
+            for (AttrEffect.SUB sub = AttrEffect.SUB.ATK_BURN; sub <= AttrEffect.SUB.ATK_CURSE; sub++)
+            {
+                if (weapon.hasAttrib(sub))
+                    return (ItemNight.ELEMENT)(sub - AttrEffect.SUB.ATK_BURN + 1);
+            }
+            return ItemNight.ELEMENT.NULL;
         }
 
         // 還沒分配的屬性點: 每升一級一點

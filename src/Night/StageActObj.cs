@@ -292,7 +292,7 @@ namespace Night
             {
                 if (aiw is AIHurt)
                 {
-                    ((AIHurt)aiw).setHurtInfo(force.x * dir, force.y, activeObj, hurtTime, hurtType, bHurtFront);
+                    ((AIHurt)aiw).setHurtInfo(force.x, force.y, activeObj, hurtTime, hurtType, bHurtFront);
                 }
                 aiGraph.start("受傷", aiData);
             }
@@ -378,6 +378,12 @@ namespace Night
 
             float atk = activeObj != null ? activeObj.getCurTotalATK() : 0;
             int dmg = (int)(atk * attackAeop.atkRate * hitBoxdmgRate);
+            // 爆擊: 主角依爆擊率擲骰, 中了傷害乘上爆擊傷害%
+            Hero hero = activeObj as Hero;
+            if (hero != null && hero.checkCritical())
+            {
+                dmg = dmg * hero.getCriticalDmgRate() / 100;
+            }
             dmg = resistDmg(dmg, attackAeop.element);
             if (dmg < 1)
             {
@@ -393,6 +399,8 @@ namespace Night
 
             dmgHP_Monster(dmg, LOST_HP.HIT, hurtGate);
             showDamageInfo(dmg);
+            addElementEffect(activeObj, attackAeop.element, dmg);
+            DamageSound.theOne.play(attackAeop.atkSound, DamageSound.DEF_HUMAN_BLODY);
 
             bool bHurtFront = activeObj == null || isFaceTarget(activeObj);
             if (unitAttr.bDead)
@@ -405,6 +413,35 @@ namespace Night
             }
             bShowBlood = true;
             return true;
+        }
+
+        // 攻擊的屬性在目標身上加上它的效果 (如 HurtObj)
+        void addElementEffect(StageObj activeObj, ItemNight.ELEMENT element, int dmg)
+        {
+            if (activeObj == null || unitAttr.bDead)
+            {
+                return;
+            }
+            if (element == ItemNight.ELEMENT.FIRE)
+            {
+                addBurnEffect(activeObj);
+            }
+            else if (element == ItemNight.ELEMENT.BLEED)
+            {
+                addBleedEffect(activeObj);
+            }
+            else if (element == ItemNight.ELEMENT.THUNDER)
+            {
+                addThunderEffect(dmg);
+            }
+            else if (element == ItemNight.ELEMENT.POISON)
+            {
+                addAccuPoison((int)activeObj.getCurTotalATK(), 0);
+            }
+            else if (element == ItemNight.ELEMENT.ICE)
+            {
+                buffEffectman.addIceSlow(this);
+            }
         }
 
         // 飛行物 (箭、法術) 造成的傷害: bHurtGateBreak 回傳韌性是否剛被打破
@@ -489,6 +526,7 @@ namespace Night
             bool bHurtFront = activeObj == null || isFaceTarget(activeObj);
             dmgHP_Hero(dmg, LOST_HP.HIT, hurtGate, bHurtFront);
             showDamageInfo(dmg);
+            DamageSound.theOne.play(aeop.atkSound, DamageSound.DEF_HUMAN_BLODY);
             if (!unitAttr.bDead)
             {
                 _beHitHero(activeObj, aeop.pauseTime, aeop.hurt, aeop.force, aeop.hurtTime, hurtGate, bHurtFront);
@@ -524,9 +562,16 @@ namespace Night
                     actName = "受傷";
                 }
             }
-            actSys.startAct(actName);
+            Action act = actSys.startAct(actName) as Action;
             limitAct(actName, hurtTime);
 
+            // 擊退: 物理每幀清掉 X 速度, 由受傷動作的位移事件往面向的反方向推
+            AE_Shift shift = act != null ? act.getAE_Shift() : null;
+            if (shift != null)
+            {
+                shift.speedFrontXA = -fx;
+                shift.speedFrontXB = 0;
+            }
             clearForce();
             addForce(bFaceRight ? -fx : fx, fy);
         }

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Night.Tests
 {
-    // 戰鬥: 新遊戲後主角走到 BigRat 前面連續攻擊; 每一擊依公式 (攻擊力 * 動作傷害%, 至少 1) 扣老鼠的血,
+    // 戰鬥: 新遊戲後主角走到 BigRat 前面連續攻擊; 每一擊依公式 (攻擊力 * 動作傷害% * 抗性, 至少 1) 扣老鼠的血,
     // 打夠了老鼠死掉 (做死亡動作, 做完離開關卡), 主角得到它的經驗值; 老鼠的 AI 看到主角後反擊, 主角的血也被扣.
     public class FightTests
     {
@@ -29,9 +29,10 @@ namespace Night.Tests
             int ratMaxHP = rat.unitAttr.HP.max;
             int heroMaxHP = hero.unitAttr.HP.max;
             long exp = hero.levelExp.curExp;
-            int dmg = Mathf.Max(1, (int)hero.getCurTotalATK());
+            // 武器的攻擊力, 不是最低的 1; 老鼠對武器的屬性 (火) 有抗性
+            int dmg = (int)(hero.getCurTotalATK() * rat.getResistDmgRate(hero.getCurWeaponElement()));
 
-            Assert.True(dmg > 1, "hero ATK " + dmg);   // 武器的攻擊力, 不是最低的 1
+            Assert.True(dmg > 1, "hero dmg " + dmg);
             StartTests.press(KeyCode.X);
             StartTests.runUntil(() => rat.unitAttr.HP.cur < ratMaxHP, 60);
             Assert.Equal(ratMaxHP - dmg, rat.unitAttr.HP.cur);
@@ -50,6 +51,75 @@ namespace Night.Tests
             Assert.True(hero.unitAttr.HP.cur < heroMaxHP, "hero HP " + hero.unitAttr.HP.cur);
             // 死亡動作做完, 老鼠離開關卡
             StartTests.runUntil(() => !game.stage.getObjList().Contains(rat), 120);
+        }
+
+        static BigRat walkToRat(Game game)
+        {
+            Hero hero = game.stage.hero;
+            BigRat rat = null;
+            foreach (StageObj so in game.stage.getObjList())
+            {
+                if (so is BigRat)
+                    rat = (BigRat)so;
+            }
+            UnityLoop.KeyDown(KeyCode.RightArrow);
+            StartTests.runUntil(() => hero.pos.x >= rat.pos.x - 0.9f, 300);
+            UnityLoop.KeyUp(KeyCode.RightArrow);
+            return rat;
+        }
+
+        // 傷害規則: 武器 (天網) 的屬性火在老鼠身上燒 (燃燒每跳扣血), 老鼠的火抗性減半傷害,
+        // 武器的爆擊率 50% 每兩擊一次爆擊, 爆擊傷害% (規則表) 乘上去
+        [Fact]
+        public void weaponElementCriticalAndResistFollowTheFormula()
+        {
+            Game game = StartTests.startGame();
+            Hero hero = game.stage.hero;
+            BigRat rat = walkToRat(game);
+            float resist = rat.getResistDmgRate(ItemNight.ELEMENT.FIRE);
+            int atk = (int)hero.getCurTotalATK();
+            Assert.Equal(ItemNight.ELEMENT.FIRE, hero.getCurWeaponElement());
+            Assert.True(resist < 1, "resist " + resist);
+
+            int hp = rat.unitAttr.HP.cur;
+            StartTests.press(KeyCode.X);
+            StartTests.runUntil(() => rat.unitAttr.HP.cur < hp, 60);
+            Assert.Equal(hp - (int)(atk * resist), rat.unitAttr.HP.cur);
+            Assert.True(rat.buffEffectman.hasBuff(BuffEffectMan.BUFF.BURN));
+
+            // 燃燒: 沒有再打, 每跳扣血
+            hp = rat.unitAttr.HP.cur;
+            StartTests.runUntil(() => rat.unitAttr.HP.cur < hp, 30);
+            StartTests.runUntil(() => rat.unitAttr.HP.cur < hp - 1, 30);
+
+            // 第二擊 (燃燒每跳只扣 1)
+            int drop = 0;
+            for (int i = 0; i < 300 && drop <= 1; i++)
+            {
+                if (i % 30 == 0)
+                    UnityLoop.KeyDown(KeyCode.X);
+                hp = rat.unitAttr.HP.cur;
+                UnityLoop.Step();
+                UnityLoop.KeyUp(KeyCode.X);
+                drop = hp - rat.unitAttr.HP.cur;
+            }
+            Assert.Equal((int)(atk * hero.getCriticalDmgRate() / 100 * resist), drop);
+            Assert.Empty(UnityLoop.Errors);
+        }
+
+        // 老鼠打中主角: 主角做受傷動作, 被推離老鼠
+        [Fact]
+        public void ratsHitPlaysTheHurtActAndPushesTheHeroBack()
+        {
+            Game game = StartTests.startGame();
+            Hero hero = game.stage.hero;
+            BigRat rat = walkToRat(game);
+            int hp = hero.unitAttr.HP.cur;
+            StartTests.runUntil(() => hero.unitAttr.HP.cur < hp, 600);
+            Assert.StartsWith("受傷/", hero.actSys.curAct.name);
+            float dist = Mathf.Abs(hero.pos.x - rat.pos.x);
+            UnityLoop.RunFrames(20);
+            Assert.True(Mathf.Abs(hero.pos.x - rat.pos.x) > dist + 0.2f, "hero " + hero.pos.x + " rat " + rat.pos.x);
         }
 
         // 老鼠沒看到主角時來回巡邏; 看到後追向主角

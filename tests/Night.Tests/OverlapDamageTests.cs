@@ -14,11 +14,12 @@ namespace Night.Tests
         const string ATTACK_BOX = "攻擊框";
         const float FRAME = 1f / 30f;
 
-        // 傷害數字的樣板: 如 host 從 Resources 讀, 如 Hero.initFull 載入
+        // 傷害數字的樣板: 如 host 從 Resources 讀, 如 Hero.initFull 載入; 打中的聲音表如 Game.initMini
         public OverlapDamageTests()
         {
             AssetPrefabMan.ResourceType = AssetPrefabMan.RESOURCE_TYPE.RESOURCE_DIR;
             DamageInfo.INIT();
+            new DamageSound();
         }
 
         class Fighter : StageActObj

@@ -89,6 +89,19 @@ ITEMS = [
 ]
 
 
+# combat fields per item id (optional): the weapon's attack element as its AttrEffect (ATK_BURN 16, ATK_ICE,
+# ATK_THUNDER, ATK_POISON, ATK_BLEED, ATK_CURSE 21; Hero.getCurWeaponElement) and its critical % (AttrEffect CRITICAL 36)
+ATK_BURN, ATK_ICE, ATK_THUNDER, ATK_POISON, ATK_BLEED, ATK_CURSE, CRITICAL = 16, 17, 18, 19, 20, 21, 36
+ITEM_COMBAT = {
+    50: {"element": ATK_BURN, "critical": 50},
+}
+
+
+def combat_attrs(id):
+    c = ITEM_COMBAT.get(id, {})
+    return ([(c["element"], 0)] if "element" in c else []) + ([(CRITICAL, c["critical"])] if "critical" in c else [])
+
+
 def item_text():
     rows = []
     for id, name, eng, info, *_ in ITEMS:
@@ -116,10 +129,10 @@ def item_table():
         io.int(0).string("").int(1)           # DEF, actName, oriPrice
         io.int(0).byte(0).int(0).int(0)       # DamageGate, resistElement, elementValue, ShieldDmg
         io.byte(0).byte(0).float(0).float(0)  # useItem, helmType, blockDamageRate, maxCoolDown
-        if attr:
-            io.short(1).byte(0).byte(attr[0]).float(attr[1]).byte(1)   # AttrEffect, disp VALUE
-        else:
-            io.short(0)
+        effects = ([attr] if attr else []) + combat_attrs(id)
+        io.short(len(effects))
+        for sub, value in effects:
+            io.byte(0).byte(sub).float(value).byte(1)   # AttrEffect, disp VALUE
         io.bool(False).float(0)               # bQuestSell, enchantRate
     io.save("Config/item_table")
 
@@ -131,6 +144,21 @@ def dialog_tables():
         io = Bin().short(0).short(1).string("存檔點")
         io.short(0).short(1).short(0).string("").string(text)
         io.save("Config/dialog.tbl" + str(lang))
+
+
+# UnitAttrTable.Init → UnitAttrib.readRule (ver 2): CON→HP, INT→MP, STR→SP, DEX→SP, critical rate, DEX→critical rate,
+# critical damage %, LUCK→critical damage, FAITH→resist; only the critical damage is set (a critical does 150%)
+def unit_rule():
+    io = Bin().byte(2)
+    for v in (0, 0, 0, 0, 0, 0, 150, 0, 0):
+        io.int(v)
+    io.save("CharacterExt/unit_attr/rule")
+
+
+# the units' resists (optional): element → % (vElementResist[element - 1]; fire 1, ice, thunder, poison, bleed, curse 6)
+UNIT_RESIST = {
+    "BigRat": {1: 50},
+}
 
 
 # UnitAttrTable.Init: Night UnitAttrib.read (BaseUnitAttrib ver 0, then ver 11)
@@ -148,8 +176,8 @@ def unit_attr(name, hp, mp, sp, points, exp, money):
     io.byte(0).int(0).byte(0)          # bodyType, defHurtRate, hurtGateType
     io.int(100)                        # maxDefHurtGate
     io.byte(0).int(0)                  # natureResist, value
-    for _ in range(7):
-        io.int(0)                      # vElementResist
+    for e in range(1, 8):
+        io.int(UNIT_RESIST.get(name, {}).get(e, 0))   # vElementResist
     io.int(40).bool(False)             # baseATKHurtGate, bUnDead
     io.byte(9)
     for _ in range(9):
@@ -212,7 +240,7 @@ def stage():
 
 # ActionSys.read: byte ver, short count, Action.TYPE_MAN objects (int type id 0 = Night.Action)
 # Action ver 4: name, aniName, frameBegin, frameEnd, endActName, events, height, bit; Night.Action ver 0
-AE_KEY, AE_FACE, AE_CONTROL, AE_NOTIFY, AE_OVERLAP = 0, 1, 2, 6, 8
+AE_KEY, AE_FACE, AE_CONTROL, AE_SHIFT, AE_NOTIFY, AE_OVERLAP = 0, 1, 2, 3, 6, 8
 ATTACK, MOVE_LEFT, MOVE_RIGHT, MOVE_X = 1, 8, 9, 12
 KS_DOWN, KS_UP, KS_PRESS = 0, 1, 2
 SUB_MOVE = 3
@@ -240,6 +268,12 @@ def ae_face(io):
 def ae_control(io, speed):
     ev_base(io, AE_CONTROL)
     io.byte(0).float(speed)
+
+
+# the hurt acts' knockback: StageActObj.startActHurt sets its speeds
+def ae_shift(io):
+    ev_base(io, AE_SHIFT)
+    io.byte(2).float(0).float(0).float(0).float(0)   # AE_Shift ver 2: speed front X A, B, Y A, B
 
 
 def ae_notify(io, frame, info):
@@ -277,7 +311,8 @@ def actions(file_name, box, walk_speed, extra=(), bKeys=True, death_end=""):
     acts = [("站立", 30, "", stand),
             ("走路", 30, "", walk),
             ("攻擊/第一段", 15, "站立", [lambda io: ae_overlap(io, 3, 8, box)]),
-            ("受傷/正面", 10, "站立", []),
+            ("受傷/正面", 10, "站立", [lambda io: ae_shift(io)]),
+            ("受傷/背面", 10, "站立", [lambda io: ae_shift(io)]),
             ("死亡", 30, death_end, [])] + list(extra)
     io = Bin().byte(0).short(len(acts))
     for name, frames, end_act, events in acts:
@@ -292,6 +327,7 @@ if __name__ == "__main__":
     string_table()
     item_table()
     dialog_tables()
+    unit_rule()
     unit_attr("hero", 100, 200, 200, [10, 10, 10, 10, 10, 10], 0, 0)
     unit_attr("BigRat", 30, 0, 0, [5, 5, 0, 0, 0, 5], 10, 5)
     stage()

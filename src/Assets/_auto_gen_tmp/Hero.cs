@@ -987,7 +987,7 @@ namespace Night
 				return ItemNight.ELEMENT.NULL;
 			}
 			ItemExt itemExt = curWeapon.itemExt as ItemExt;
-			return itemExt.element;
+			return itemExt.element != ItemNight.ELEMENT.NULL ? itemExt.element : getWeaponAtkElement((ItemNight)curWeapon.baseItem);
 		}
 
 		public ItemNight.WEAPON getCurWeaponType()

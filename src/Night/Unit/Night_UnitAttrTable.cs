@@ -131,6 +131,13 @@ public class UnitAttrTable {
 				reader.release();
 			}
 		}
+
+		// 換算的規則 (爆擊率, 爆擊傷害%, FAITH 轉抗性): UnitAttrib.readRule
+		BinReader ruleReader = IO.File.OpenReadResource(RESOURCE_PATH + "rule");
+		if (ruleReader != null) {
+			UnitAttrib.readRule(ruleReader);
+			ruleReader.release();
+		}
 	}
 	
 	public static void write()
