@@ -1,7 +1,7 @@
 // The short example that plays Unity's part: it makes the GameObject that holds MainCom (with the
 // MainCom2 and Camera that MainCom looks up), runs the stand-in's frames and presses the keys it is
-// given. Usage: dotnet run --project host -- [frames] [frame:KeyCode:down|up ...] [--keys file]
-// (a keys file holds one "frame key down|up" a line).
+// given. Usage: dotnet run --project host -- [frames] [frame:KeyCode:down|up ...] [--keys file] [--sheets frame]
+// (a keys file holds one "frame key down|up" a line; --sheets presses the editor's download buttons at that frame).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -13,9 +13,11 @@ static class Program
   {
     int frames = 600;
     var presses = new List<(int frame, KeyCode key, bool down)>();
+    int sheetsFrame = -1;
     for (int i = 0; i < args.Length; i++)
     {
       if (args[i] == "--keys") foreach (string line in File.ReadAllLines(args[++i])) add(presses, line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries));
+      else if (args[i] == "--sheets") sheetsFrame = int.Parse(args[++i]);
       else if (args[i].Contains(":")) add(presses, args[i].Split(':'));
       else frames = int.Parse(args[i]);
     }
@@ -51,6 +53,14 @@ static class Program
         if (p.frame != f) continue;
         Debug.Log("host: frame " + f + " key " + p.key + (p.down ? " down" : " up") + heroInfo());
         if (p.down) UnityLoop.KeyDown(p.key); else UnityLoop.KeyUp(p.key);
+      }
+      if (f == sheetsFrame)
+      {
+        // the editor's buttons on the running MainCom: download the formula, text and serial number sheets
+        Debug.Log("host: frame " + f + " download sheets");
+        MainCom.theOne.readFromulaGooleSheet();
+        MainCom.theOne.readTextGoogleSheet();
+        MainCom.theOne.readSerialNumberGooleSheet();
       }
       UnityLoop.Step();
       if (UnityLoop.QuitRequested) break;

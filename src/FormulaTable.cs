@@ -577,6 +577,8 @@ public class FormulaTable
 
     public static BinReader copyDownLoadFileToConfigAndRead(string fileName)
     {
+        string downloadPathName = KnownFolders.GetPath(KnownFolder.Downloads) + "/" + fileName;
+        if (System.IO.File.Exists(downloadPathName)) System.IO.File.Copy(downloadPathName, Application.dataPath + "/Resources/Config/" + fileName + ".bytes", true);
         return File.OpenReadResource("Config/" + fileName);
     }
 

@@ -12,17 +12,18 @@ namespace UnityEngine
         static readonly Dictionary<string, Object> vLoaded = new Dictionary<string, Object>();
         static string curRoot;
 
-        // NIGHT_RESOURCES, else the Assets/Resources found walking up from the current folder (then from the program's folder)
+        // NIGHT_RESOURCES (read each time: a test may point it at a copy), else the Assets/Resources found walking up
+        // from the current folder (then from the program's folder)
         internal static string root()
         {
-            if (curRoot != null)
-            {
-                return curRoot;
-            }
             string env = Environment.GetEnvironmentVariable("NIGHT_RESOURCES");
             if (!string.IsNullOrEmpty(env))
             {
-                return curRoot = Path.GetFullPath(env);
+                return Path.GetFullPath(env);
+            }
+            if (curRoot != null)
+            {
+                return curRoot;
             }
             foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
             {

@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.WWW and WWWForm: a file:// address is read from disk at once; the stand-in has no network, so any other address ends with an error
+// Stand-in for UnityEngine.WWW and WWWForm: a file:// address is read from disk at once, a Google Sheets export is
+// answered by its stand-in (stubs/GoogleSheets); the stand-in has no network, so any other address ends with an error
 using System;
 using System.IO;
 
@@ -19,6 +20,12 @@ namespace UnityEngine
         {
             this.url = url;
             const string FILE = "file:///";
+            if (url.StartsWith(GoogleSheets.SheetExport.URL))
+            {
+                text = GoogleSheets.SheetExport.export(url, out string sheetError) ?? "";
+                error = sheetError;
+                return;
+            }
             if (!url.StartsWith(FILE))
             {
                 error = "no network in the stand-in: " + url;
