@@ -106,7 +106,6 @@ namespace UnityEngine
         public static AsyncOperation UnloadUnusedAssets()
         {
             vLoaded.Clear();
-            curRoot = null;
             return new AsyncOperation();
         }
     }
