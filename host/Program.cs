@@ -46,6 +46,12 @@ static class Program
 
     for (int f = 0; f < frames; f++)
     {
+      foreach (var m in moves)
+      {
+        if (m.frame != f) continue;
+        Debug.Log("host: frame " + f + " mouse (" + m.pos.x + ", " + m.pos.y + ")");
+        UnityLoop.SetMousePosition(m.pos);
+      }
       foreach (var p in presses)
       {
         if (p.frame != f) continue;
@@ -68,9 +74,14 @@ static class Program
     return ", hero at (" + hero.pos.x.ToString("0.00") + ", " + hero.pos.y.ToString("0.00") + ")" + (hero.actSys.curAct != null ? " " + hero.actSys.curAct.name : "");
   }
 
+  // the mouse moves: frame:mouse:x:y (a keys file: "frame mouse x y"), x and y in screen pixels as
+  // Input.mousePosition; its buttons are the keys Mouse0, Mouse1
+  static readonly List<(int frame, Vector3 pos)> moves = new List<(int, Vector3)>();
+
   static void add(List<(int, KeyCode, bool)> presses, string[] part)
   {
     if (part.Length < 3) return;
-    presses.Add((int.Parse(part[0]), Enum.Parse<KeyCode>(part[1]), part[2] == "down"));
+    if (part[1] == "mouse") moves.Add((int.Parse(part[0]), new Vector3(float.Parse(part[2]), float.Parse(part[3]), 0)));
+    else presses.Add((int.Parse(part[0]), Enum.Parse<KeyCode>(part[1]), part[2] == "down"));
   }
 }

@@ -121,6 +121,15 @@ public class BloomParam {
 	}
 
 	public void write( BinWriter io ) {
+		byte ver = 3;
+		io.write( ver );
+		io.write( flashBloomIntense );
+		io.write( baseBloomIntense );
+		io.write( baseThreshold );
+		io.write( lutTextureName );
+		io.write( blurIteration );
+		io.write( sampleDistance );
+		io.write( lutBlendAmount );
 	}
 
 

@@ -38,6 +38,8 @@ namespace Night
         public GameUI gameUI;
         public KeyMan keyMan;
         public Stage stage { get { return curStage; } }
+        public static bool bMapEditor;
+        public EditorMan editorMan;
 
         public SoundClipR[] vSndDoor = new SoundClipR[3];
         public SoundClipR doorSoundWalk;
@@ -109,6 +111,23 @@ namespace Night
             TDebug.Log("Game.initMini main title");
             frameWorker.addWork(gameUI.initFull, "GameUI.initFull");
             frameWorker.addWork(hero.initFull, "Hero.initFull");
+            if (bMapEditor)
+                initEditor();
+        }
+
+        // 地圖編輯 (debug_options.txt 的 "MAP EDITOR"): 編輯器與它的視窗, 物件清單窗打開
+        void initEditor()
+        {
+            editorMan = new EditorMan();
+            editorMan.init(curStage);
+            ObjListEdWnd objListEdWnd = new ObjListEdWnd();
+            objListEdWnd.init(editorMan, curStage);
+            editorMan.addWnd(objListEdWnd);
+            TimeWnd timeWnd = new TimeWnd();
+            timeWnd.init(editorMan, curStage);
+            editorMan.addWnd(timeWnd);
+            objListEdWnd.show(true);
+            TDebug.Log("Game.initEditor");
         }
 
         // 標題視窗關掉就進入遊戲; 沒有讀檔就是新遊戲
@@ -295,6 +314,8 @@ namespace Night
 
             wndInfo.init(timeInfo.timePass, keyMan);
             gameUI.work(wndInfo);
+            if (editorMan != null)
+                editorMan.work(wndInfo);
 
             // 遊戲中按選單鍵打開側邊選單 (和 NPC 說完話後的幾個frame不開)
             if (isPlay() && keyMan.isPressMenu() && !gameUI.isBlockInput() && !curStage.isInScript() && curStage.hero.stopSideMenuCounter == 0)

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using Talribex.Geometry;
+using Talribex.GUI;
 using Talribex.IO;
 using Talribex.Script;
 using UnityEngine;
@@ -106,29 +107,59 @@ namespace Night.Tests
             StartTests.runUntil(() => !dialogWnd.bSelfShow, 60);
         }
 
-        // 地圖編輯: EditorMan 與物件編輯窗在開始好的遊戲裡建立; 像物件編輯窗的 Insert 那樣放一個事件區 (帶腳本),
-        // 再像 Ctrl+左鍵那樣移到新位置; 按 Save (writeEditor) 寫出關卡, 換進寫出的關卡後事件區在新位置, 主角走進去腳本就跑
-        [Fact]
-        public void editorPlacesAnEventAreaAndSavesTheStage()
+        // 滑鼠移到介面 (視窗座標) 或關卡 (世界座標) 的一點, 按一下左鍵
+        static void click(Vector3 pos, bool bUI)
         {
-            Game game = StartTests.startGame();
-            EditorMan editorMan = new EditorMan();
-            editorMan.init(game.stage);
-            ObjListEdWnd objListEdWnd = new ObjListEdWnd();
-            objListEdWnd.init(editorMan, game.stage);
-            editorMan.addWnd(objListEdWnd);
+            Vector3 o = WndMan.ScreenToWorldPoint(Vector3.zero);
+            Vector3 one = WndMan.ScreenToWorldPoint(Vector3.one) - o;
+            UnityLoop.SetMousePosition(bUI ? new Vector3((pos.x - o.x) / one.x, (pos.y - o.y) / one.y, 0) : Camera.main.WorldToScreenPoint(pos));
+            StartTests.press(KeyCode.Mouse0);
+        }
+
+        // 地圖編輯: debug_options.txt 有 "MAP EDITOR" 時, 開始就建立 EditorMan 與它的視窗. 沒選型別時 Insert 不加物件;
+        // 用滑鼠在清單選 BigRat, Insert 放在滑鼠處, Ctrl+左鍵移走, 時間鈕選 "藍色"; 手放一個帶腳本的事件區. 按 Save 寫出關卡,
+        // 寫出的 base 讀得回來; 換進寫出的關卡後 BigRat 與事件區在新位置, 主角走進事件區腳本就跑
+        [Fact]
+        public void editorPlacesObjectsAndSavesTheStage()
+        {
+            System.IO.File.WriteAllText("debug_options.txt", "MAP EDITOR");
+            Game game;
+            try
+            {
+                game = StartTests.startGame();
+            }
+            finally
+            {
+                System.IO.File.Delete("debug_options.txt");
+                Game.bMapEditor = false;
+            }
+            int ratCount = game.stage.getObjList(SID.BIG_RAT).Count;
+            StartTests.press(KeyCode.Insert);
+            Assert.Equal(ratCount, game.stage.getObjList(SID.BIG_RAT).Count);
+
+            click(new Vector3(6, -2.8f, 0), true);      // 清單的 BigRat
+            click(new Vector3(10, 1, 0), false);
+            StartTests.press(KeyCode.Insert);
+            Assert.Equal(ratCount + 1, game.stage.getObjList(SID.BIG_RAT).Count);
+            Night.StageObj rat = (Night.StageObj)game.stage.getObjList(SID.BIG_RAT)[ratCount];
+            Assert.Equal(10f, rat.defPos.x);
+            UnityLoop.KeyDown(KeyCode.LeftControl);
+            click(new Vector3(6, 1, 0), false);
+            UnityLoop.KeyUp(KeyCode.LeftControl);
+            Assert.Equal(6f, rat.defPos.x);
+            click(new Vector3(14, -3.8f, 0), true);     // 時間
+            click(new Vector3(1.7f, -1.3f, 0), true);   // 對話框的第二行 "藍色"
+            Assert.Equal(StageObj.RecordMode.BLUE, rat.mRecordMode);
 
             EventArea area = (EventArea)game.stage.createObj(SID.EVENT_AREA);
             area.name = "門口";
-            area.defPos = new Point(14, 1);
+            area.defPos = new Point(12, 1);
             area.reset();
             area.resetToDefPos();
             area.onEnterStage(game.stage);
             BinReader io = makeScript(EventArea.EVENT_ENTER, "門", "存檔點");
             area.scriptVM.read(io);
             io.release();
-            area.defPos = new Point(12, 1);
-            area.resetToDefPos();
 
             // 寫到自己的關卡資料夾, 不動 FT00reD 的檔
             string stageID = "ScriptEditorTests_" + Guid.NewGuid().ToString("N");
@@ -139,9 +170,10 @@ namespace Night.Tests
                 BinReader ioStage = makeScript("BOSS死掉", "寶箱", "存檔點");
                 game.stage.scriptVM.read(ioStage);
                 ioStage.release();
-                objListEdWnd.onSave(null);
+                click(new Vector3(16, -0.8f, 0), true);   // Save
                 Assert.True(System.IO.File.Exists(folder + "/stage.bytes"));
                 Assert.True(System.IO.File.Exists(folder + "/script.bytes"));
+                Assert.Equal(game.stage.baseData.initPos, game.readStageBaseData(stageID).initPos);
 
                 game.beginJumpStage(new Point(4, 1), stageID, false);
                 UnityLoop.RunFrames(2);
@@ -151,7 +183,10 @@ namespace Night.Tests
                 EventArea loaded = (EventArea)game.stage.getObjInName(SID.EVENT_AREA, "門口");
                 Assert.NotNull(loaded);
                 Assert.Equal(12f, loaded.pos.x);
-                Assert.Equal(2, game.stage.getObjList(SID.SAVE_POINT).Count + game.stage.getObjList(SID.BIG_RAT).Count);
+                Assert.Single(game.stage.getObjList(SID.SAVE_POINT));
+                Night.StageObj loadedRat = (Night.StageObj)game.stage.getObjList(SID.BIG_RAT)[ratCount];
+                Assert.Equal(new Point(6, 1), loadedRat.defPos);
+                Assert.Equal(StageObj.RecordMode.BLUE, loadedRat.mRecordMode);
                 Assert.Equal("no", loaded.scriptVM.getVarTable().getVarString("門"));
                 Assert.True(game.stage.scriptVM.hasEvent("BOSS死掉"));
 

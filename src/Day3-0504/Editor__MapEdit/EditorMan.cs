@@ -14,6 +14,7 @@ namespace Night
         public void init( Stage stage )
         {
             init( "EditorMan", -50 );
+            initDialog();
         }
         void initDialog()
         {

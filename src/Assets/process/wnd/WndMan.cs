@@ -329,6 +329,8 @@ namespace Talribex.GUI {
 				mousePos = mMouseWorlldPos;
 				mousePos = info.keyMan.mouseUIPos;
 			}
+			makeShowState ();
+			doButtonColor (info.timePass);
 
 			if (inputWnd != null) {
 				if (inputWnd.onInput (UnityEngine.Input.inputString) == false) {
@@ -338,6 +340,7 @@ namespace Talribex.GUI {
 				if (vDialogInfo.Count > 0) {
 					doPopDlg (vDialogInfo [vDialogInfo.Count - 1], info);
 				} else {
+					doClickWnd (info);
 					Wnd wndFocus = null;
 					for (int i = 0; i < vWnd.Count ; i++) {
 						Wnd wnd = vWnd [i];

@@ -27,6 +27,7 @@ public class MainCom : MonoBehaviour
         Talribex.Sound.MusicMan.bNoMusic=options.IndexOf("NO LOAD MUSIC") >= 0;
         AssetPrefabMan.bNoSound=options.IndexOf("NO LOAD SOUND") >= 0;
         Night.Hero.bAllTeleport=options.IndexOf("ALL TELEPORT") >= 0;
+        Night.Game.bMapEditor=options.IndexOf("MAP EDITOR") >= 0;
         bForceRunInBackGround = options.IndexOf("BACKGROUND WORK") >= 0;
         Night.Hero.bNoLoadObj=options.IndexOf("NO LOAD OBJ") >= 0;
         Talribex.Input.JoystickMan.bDisableSteamInput=options.IndexOf("NO STEAM INPUT")>=0;
