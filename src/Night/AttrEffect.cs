@@ -44,7 +44,6 @@ namespace Night
             REGEN_SP_RATE,
             MONEY_RATE,
             COST_SP_RATE,
-            CRITICAL,
             COUNT
         };
         public enum DISP { NO, VALUE, RATE };
@@ -55,7 +54,7 @@ namespace Night
             "火抗", "冰抗", "雷抗", "毒抗", "出血抗", "詛咒抗",
             "燃燒", "冰凍", "雷擊", "猛毒", "出血", "詛咒",
             "道具攻擊力", "魔力", "反彈傷害", "最大生命攻擊", "空手攻擊", "低血攻擊", "低體力攻擊", "攻擊",
-            "藥水掉落", "法術時間", "法術冷卻", "體力回復", "金錢", "體力消耗", "爆擊%"
+            "藥水掉落", "法術時間", "法術冷卻", "體力回復", "金錢", "體力消耗"
         };
 
         public static DISP[] vBasicDispType =
@@ -64,7 +63,7 @@ namespace Night
             DISP.VALUE, DISP.VALUE, DISP.VALUE, DISP.VALUE, DISP.VALUE, DISP.VALUE,
             DISP.NO, DISP.NO, DISP.NO, DISP.NO, DISP.NO, DISP.NO,
             DISP.VALUE, DISP.VALUE, DISP.VALUE, DISP.RATE, DISP.VALUE, DISP.VALUE, DISP.VALUE, DISP.RATE,
-            DISP.RATE, DISP.RATE, DISP.RATE, DISP.RATE, DISP.RATE, DISP.RATE, DISP.VALUE
+            DISP.RATE, DISP.RATE, DISP.RATE, DISP.RATE, DISP.RATE, DISP.RATE
         };
 
         public SUB sub = SUB.NULL;

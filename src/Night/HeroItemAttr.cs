@@ -177,8 +177,7 @@ namespace Night
 
         public void calcCriticalRate()
         {
-            criticalRate = UnitAttrib.BASIC_CRITICAL_HIT_RATE + getTotalDEX() * UnitAttrib.DEX_2_CRITICAL_HIT_RATE
-                + getTotalEqupmentAttr(true, AttrEffect.SUB.CRITICAL);
+            criticalRate = UnitAttrib.BASIC_CRITICAL_HIT_RATE + getTotalDEX() * UnitAttrib.DEX_2_CRITICAL_HIT_RATE;
         }
 
         // 依爆擊率擲骰 (如 HeroSpine)

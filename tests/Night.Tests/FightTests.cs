@@ -69,7 +69,7 @@ namespace Night.Tests
         }
 
         // 傷害規則: 武器 (天網) 的屬性火在老鼠身上燒 (燃燒每跳扣血), 老鼠的火抗性減半傷害,
-        // 武器的爆擊率 50% 每兩擊一次爆擊, 爆擊傷害% (規則表) 乘上去
+        // 主角的爆擊率 50% (規則表) 每兩擊一次爆擊, 爆擊傷害% (規則表) 乘上去
         [Fact]
         public void weaponElementCriticalAndResistFollowTheFormula()
         {

@@ -89,17 +89,16 @@ ITEMS = [
 ]
 
 
-# combat fields per item id (optional): the weapon's attack element as its AttrEffect (ATK_BURN 16, ATK_ICE,
-# ATK_THUNDER, ATK_POISON, ATK_BLEED, ATK_CURSE 21; Hero.getCurWeaponElement) and its critical % (AttrEffect CRITICAL 36)
-ATK_BURN, ATK_ICE, ATK_THUNDER, ATK_POISON, ATK_BLEED, ATK_CURSE, CRITICAL = 16, 17, 18, 19, 20, 21, 36
-ITEM_COMBAT = {
-    50: {"element": ATK_BURN, "critical": 50},
+# the weapons' attack element (optional) as its AttrEffect (ATK_BURN 16, ATK_ICE, ATK_THUNDER, ATK_POISON, ATK_BLEED,
+# ATK_CURSE 21; Hero.getCurWeaponElement); the critical rate is the hero's (unit_rule)
+ATK_BURN, ATK_ICE, ATK_THUNDER, ATK_POISON, ATK_BLEED, ATK_CURSE = 16, 17, 18, 19, 20, 21
+ITEM_ELEMENT = {
+    50: ATK_BURN,
 }
 
 
 def combat_attrs(id):
-    c = ITEM_COMBAT.get(id, {})
-    return ([(c["element"], 0)] if "element" in c else []) + ([(CRITICAL, c["critical"])] if "critical" in c else [])
+    return [(ITEM_ELEMENT[id], 0)] if id in ITEM_ELEMENT else []
 
 
 def item_text():
@@ -147,10 +146,10 @@ def dialog_tables():
 
 
 # UnitAttrTable.Init → UnitAttrib.readRule (ver 2): CON→HP, INT→MP, STR→SP, DEX→SP, critical rate, DEX→critical rate,
-# critical damage %, LUCK→critical damage, FAITH→resist; only the critical damage is set (a critical does 150%)
+# critical damage %, LUCK→critical damage, FAITH→resist; half the hero's hits are critical and do 150%
 def unit_rule():
     io = Bin().byte(2)
-    for v in (0, 0, 0, 0, 0, 0, 150, 0, 0):
+    for v in (0, 0, 0, 0, 50, 0, 150, 0, 0):
         io.int(v)
     io.save("CharacterExt/unit_attr/rule")
 
