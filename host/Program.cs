@@ -42,6 +42,9 @@ static class Program
     fade.transform.SetParent(go.transform, false);
     fade.AddComponent<SpriteRenderer>();
     go.AddComponent<MainCom2>();
+    // the image effects that BloomParam looks up on the Main Camera
+    go.AddComponent<UnityStandardAssets.ImageEffects.Bloom>();
+    go.AddComponent<AmplifyColorEffect>();
     go.AddComponent<MainCom>();
 
     for (int f = 0; f < frames; f++)

@@ -110,7 +110,7 @@ namespace Night
 
         public string getInfo(float v, DISP dispType)
         {
-            string name = vSubName[(int)sub];
+            string name = Talribex.Text.TextTrans.Find(vSubName[(int)sub]);
             if (dispType == DISP.NO)
                 return name;
             if (dispType == DISP.RATE)

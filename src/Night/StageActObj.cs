@@ -710,6 +710,7 @@ namespace Night
 
             bThisActHitTarget = true;
             setHitPause(aeop.pauseTime);
+            DamageSound.theOne.play(aeop.atkSound, DamageSound.DEF_HUMAN_BLODY);
             if (!doHurtEffect(activeOO, passiveOO, passiveObj))
             {
                 showHitEffect(aeop.effect, aeop.element, target.centerPos, bFaceRight);

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Night.Tests
 {
-    // 開始: 場景 (Main Camera 上的 Camera, MainCom2, MainCom, 如 host/Program.cs) 一frame一frame跑, MainCom.Start 建立遊戲,
+    // 開始: 場景 (Main Camera 上的 Camera, MainCom2, Bloom, AmplifyColorEffect, MainCom, 如 host/Program.cs) 一frame一frame跑, MainCom.Start 建立遊戲,
     // 標題出現; 選新遊戲與難度後標題關掉, 進入關卡; 按住右鍵後, 關卡裡的主角走到了右邊的新位置.
     public class StartTests
     {
@@ -37,6 +37,8 @@ namespace Night.Tests
             goFade.transform.SetParent(go.transform, false);
             goFade.AddComponent<SpriteRenderer>();
             go.AddComponent<MainCom2>();
+            go.AddComponent<UnityStandardAssets.ImageEffects.Bloom>();
+            go.AddComponent<AmplifyColorEffect>();
             go.AddComponent<MainCom>();
 
             UnityLoop.Step();

@@ -42,12 +42,12 @@ def stage_table():
     Bin().byte(0).int(1).string("./Assets/Resources/Stage/" + STAGE).save("Config/stage_table")   # as StageDataMan.scanDirectory writes it back
 
 
-# Talribex.SideScroller.StageBaseData.read (ver 9: up to initPos) + Night.StageBaseData.read (ver 2)
+# Talribex.SideScroller.StageBaseData.read (ver 14: up to musicMode) + Night.StageBaseData.read (ver 2)
 def stage_base():
-    io = Bin().byte(9).string(STAGE)
+    io = Bin().byte(14).string(STAGE)
     io.point(0, 0)                  # worldPos
     io.point(1, 1)                  # sizeScreen
-    io.string("")                   # music
+    io.string(STAGE_MUSIC)          # music
     io.float(0).float(0).float(0)   # backColor
     io.float(0).float(0)            # (not used)
     io.byte(0).float(3.5).float(1.31).float(0.12)   # BloomParam ver 0
@@ -55,6 +55,7 @@ def stage_base():
     io.float(11.5).float(2.5)       # cameraXGapA, B
     io.float(0)                     # overlapMusicTime
     io.point(4, 1)                  # initPos: the hero's start, just above the floor
+    stage_base_sound(io)            # bit .. musicMode
     io.byte(2).byte(0).byte(0)      # Night: ver, space NO_MAP, disp ABOVE
     io.save("Stage/" + STAGE + "/base")
 
@@ -93,15 +94,19 @@ def item_text():
     rows = []
     for id, name, eng, info, *_ in ITEMS:
         rows.append((str(id) + "A", langs(name, eng, str(id) + "A")))
-        rows.append((str(id) + "B", langs(info, info, str(id) + "B")))
+        eng_info, simp_info = ITEM_INFO_LANG.get(id, (info, info))
+        rows.append((str(id) + "B", lang8(info, eng_info, simp_info) + [str(id) + "B"]))
     text_table("Config/item_text", rows)
 
 
-# TextTrans.table (TextTrans.ReadTable): key is the traditional Chinese text, 8 languages
+# TextTrans.table (TextTrans.ReadTable): key is the traditional Chinese text (else the traditional text is the 4th
+# field), 8 languages: traditional, English (also for Japanese, Korean, Portuguese, German, Russian), simplified
 def string_table():
-    rows = [("存檔完成", ["存檔完成", "Saved", "Saved", "Saved", "Saved", "Saved", "Saved", "存档完成"]),
-            ("攻擊", ["攻擊", "Attack", "Attack", "Attack", "Attack", "Attack", "Attack", "攻击"])]
-    text_table("Config/text_table", rows)
+    rows = {}
+    for key, eng, simp, *trad in TEXTS:
+        assert key not in rows, key
+        rows[key] = lang8(trad[0] if trad else key, eng, simp)
+    text_table("Config/text_table", list(rows.items()))
 
 
 # ItemTable.read: byte ver, int count; BaseItem.read + ItemNight.read (ver 15)
@@ -112,7 +117,7 @@ def item_table():
         io.byte(15).byte(sub).byte(pos).int(0)
         io.byte(5).byte(5).byte(5).byte(5)    # atkRate STR DEX INT FTH: NULL
         io.int(10)                            # price
-        io.byte(weapon).byte(0).string("")    # weapon, act, meshA
+        io.byte(weapon).byte(0).string(WEAPON_MESH.get(id, ""))    # weapon, act, meshA
         io.int(0).string("").int(1)           # DEF, actName, oriPrice
         io.int(0).byte(0).int(0).int(0)       # DamageGate, resistElement, elementValue, ShieldDmg
         io.byte(0).byte(0).float(0).float(0)  # useItem, helmType, blockDamageRate, maxCoolDown
@@ -271,18 +276,188 @@ def actions(file_name, box, walk_speed, extra=(), bKeys=True, death_end=""):
              lambda io: ae_key(io, ATTACK, KS_PRESS, "攻擊/第一段")]
     walk = [lambda io: ae_face(io),
             lambda io: ae_control(io, walk_speed)]
+    attack = [lambda io: ae_overlap(io, 3, 8, box)]
     if bKeys:
         walk += [lambda io: ae_key(io, ATTACK, KS_PRESS, "攻擊/第一段"),
                  lambda io: ae_key(io, MOVE_X, KS_UP, "站立")]
+        walk += hero_steps()
+        attack += hero_attack_effects()
     acts = [("站立", 30, "", stand),
             ("走路", 30, "", walk),
-            ("攻擊/第一段", 15, "站立", [lambda io: ae_overlap(io, 3, 8, box)]),
+            ("攻擊/第一段", 15, "站立", attack),
             ("受傷/正面", 10, "站立", []),
             ("死亡", 30, death_end, [])] + list(extra)
     io = Bin().byte(0).short(len(acts))
     for name, frames, end_act, events in acts:
         action(io, name, frames, end_act, events)
     io.save("Action/" + file_name)
+
+
+# --- texts (issue 18): the 8 languages of a text
+def lang8(trad, eng, simp):
+    return [trad] + [eng] * 6 + [simp]
+
+
+# item_text's B cells (the item's info): English, simplified Chinese
+ITEM_INFO_LANG = {
+    20: ("Ordinary arrows", "普通的箭"),
+    25: ("Ordinary bullets", "普通的子弹"),
+    50: ("The first sword", "初始的剑"),
+    112: ("Gloves", "手套"),
+    152: ("Boots", "靴子"),
+    162: ("Clothes", "衣服"),
+    200: ("Restores HP", "回复 HP"),
+    402: ("Charms the monster in front", "魅惑前方的怪物"),
+    9999: ("Money", "金钱"),
+}
+
+# the keys the code looks up through TextTrans.Find (directly, or through MenuCom, ConfirmWnd, DamageInfoMgr,
+# MainTitleWnd, EnchantCategoryUI, ItemExt.getPreName, AttrEffect.getInfo): key, English, simplified Chinese
+TEXTS = [
+    ("存檔完成", "Saved", "存档完成"),
+    ("攻擊", "Attack", "攻击"),
+    ("重攻擊", "Heavy Attack", "重攻击"),
+    ("前往", "Go to", "前往"),
+    ("失去", "Lost", "失去"),
+    ("金錢", "Money", "金钱"),
+    ("筆記已更新", "Notes updated", "笔记已更新"),
+    ("技能點", "Skill Points", "技能点"),
+    ("閃避", "Dodge", "闪避"),
+    ("蕾拉", "Leila", "蕾拉"),
+    # the save point's and the blacksmith's menus, the save slots
+    ("儲存", "Save", "储存"),
+    ("讀取", "Load", "读取"),
+    ("傳送", "Teleport", "传送"),
+    ("倉庫", "Storage", "仓库"),
+    ("關閉", "Close", "关闭"),
+    ("交易", "Trade", "交易"),
+    ("強化", "Upgrade", "强化"),
+    ("鑲嵌", "Inlay", "镶嵌"),
+    ("存檔", "Saved Game", "存档"),
+    ("空白", "Empty", "空白"),
+    # the difficulty (Game.DIFFICULT's names): key, English, simplified, traditional
+    ("EASY", "Easy", "简单", "簡單"),
+    ("NORMAL", "Normal", "普通", "普通"),
+    ("HARD", "Hard", "困难", "困難"),
+    # the confirm texts
+    ("確定回主選單嗎？", "Return to the main menu?", "确定回主菜单吗？"),
+    ("確定儲存技能點配置嗎？", "Save the skill points?", "确定储存技能点配置吗？"),
+    ("確定覆蓋存檔嗎？", "Overwrite this save?", "确定覆盖存档吗？"),
+    ("確定離開遊戲嗎？", "Quit the game?", "确定离开游戏吗？"),
+    ("確定讀取存檔嗎？", "Load this save?", "确定读取存档吗？"),
+    # the enchant categories and the enchanted items' prefixes
+    ("武器", "Weapons", "武器"),
+    ("防具", "Armor", "防具"),
+    ("炙熱", "Scorching", "炙热"), ("縱火", "Arson", "纵火"), ("隔熱", "Heatproof", "隔热"), ("熔岩", "Lava", "熔岩"),
+    ("嗜血", "Bloodthirsty", "嗜血"), ("巨人", "Giant", "巨人"), ("止血", "Staunching", "止血"), ("長壽", "Longevity", "长寿"),
+    ("麻痺", "Paralyzing", "麻痹"), ("突襲", "Raiding", "突袭"), ("絕緣", "Insulated", "绝缘"), ("昇華", "Sublime", "升华"),
+    ("腐敗", "Rotting", "腐败"), ("侵蝕", "Eroding", "侵蚀"), ("不朽", "Undying", "不朽"), ("調節", "Balanced", "调节"),
+    ("結霜", "Frosty", "结霜"), ("凝聚", "Gathering", "凝聚"), ("禦寒", "Warm", "御寒"), ("刺骨", "Biting", "刺骨"),
+    ("不幸", "Unlucky", "不幸"), ("災禍", "Calamity", "灾祸"), ("狂信", "Fanatic", "狂信"), ("苦行", "Ascetic", "苦行"),
+    # the attribute names (AttrEffect.vSubName; 攻擊 and 金錢 above)
+    ("無", "None", "无"), ("防禦", "Defense", "防御"), ("韌性", "Poise", "韧性"), ("削韌", "Poise Damage", "削韧"),
+    ("格擋減傷", "Block Reduction", "格挡减伤"), ("生命", "HP", "生命"), ("背刺傷害", "Backstab Damage", "背刺伤害"),
+    ("藥水回復", "Potion Healing", "药水回复"), ("負面效果減少", "Debuff Reduction", "负面效果减少"),
+    ("火抗", "Fire Resist", "火抗"), ("冰抗", "Ice Resist", "冰抗"), ("雷抗", "Thunder Resist", "雷抗"),
+    ("毒抗", "Poison Resist", "毒抗"), ("出血抗", "Bleed Resist", "出血抗"), ("詛咒抗", "Curse Resist", "诅咒抗"),
+    ("燃燒", "Burn", "燃烧"), ("冰凍", "Freeze", "冰冻"), ("雷擊", "Shock", "雷击"), ("猛毒", "Venom", "猛毒"),
+    ("出血", "Bleed", "出血"), ("詛咒", "Curse", "诅咒"), ("道具攻擊力", "Item Attack", "道具攻击力"), ("魔力", "Magic", "魔力"),
+    ("反彈傷害", "Reflect Damage", "反弹伤害"), ("最大生命攻擊", "Max HP Attack", "最大生命攻击"),
+    ("空手攻擊", "Unarmed Attack", "空手攻击"), ("低血攻擊", "Low HP Attack", "低血攻击"),
+    ("低體力攻擊", "Low Stamina Attack", "低体力攻击"), ("藥水掉落", "Potion Drops", "药水掉落"),
+    ("法術時間", "Spell Duration", "法术时间"), ("法術冷卻", "Spell Cooldown", "法术冷却"),
+    ("體力回復", "Stamina Regen", "体力回复"), ("體力消耗", "Stamina Cost", "体力消耗"),
+]
+
+
+# --- sound and effects (issue 18): the stage's music, Config/env_sound, damage_sound, line_sound,
+# the hero's step, swing and shake events, the weapon's mesh
+STAGE_MUSIC = "Music/FT00reD"
+SOUND_ENV = "Sound/Env/Wind"
+SOUND_STEP = "Sound/Step/Boot Wood"
+SOUND_SWING = "Sound/Hero/Sword Swing"
+SOUND_HIT = "Sound/Hit/Sword Flesh"
+WEAPON_MESH = {50: "Sword"}     # item id: meshA, the prefab under Character/Hero/Weapon/ (WeaponGroup)
+AE_SOUND, AE_SHAKE, AE_SOUND_LINE = 9, 17, 20
+SHAKE_SMALL = 2
+
+
+# StageBaseData ver 10-14 after initPos: bit, stageInfo, envSoundGroup 0, musicExtVolume, musicMode FULL_LOOP
+def stage_base_sound(io):
+    io.int(0).string("").int(0).float(1).byte(0)
+
+
+# SoundClipR.read: byte ver 2, path, volume
+def sound_clip(io, path):
+    io.byte(2).string(path).float(1)
+
+
+# SoundGroup.read: byte ver, byte count, the SoundClipRs
+def sound_group(io, paths):
+    io.byte(0).byte(len(paths))
+    for path in paths:
+        sound_clip(io, path)
+
+
+# EnvSoundMan.read: byte ver, short count, EnvSoundGroup (byte ver, info, short count, EnvSound: byte ver 1,
+# RangeClock (byte ver, min, max, cur), SoundClipR, bInitPlay): group 0, the stage's, sounds every 3-5 s
+def env_sound():
+    io = Bin().byte(0).short(1).byte(0).string("森林").short(1)
+    io.byte(1).byte(0).float(3).float(5).float(3)
+    sound_clip(io, SOUND_ENV)
+    io.bool(False)
+    io.save("Config/env_sound")
+
+
+# DamageSound.read ver 0: int atk count, int def count, a SoundGroup for each (DamageSound.vAtkName x vDefName):
+# 長劍/揮砍 (AE_Overlap.atkSound 0) on 人體 (DamageSound.DEF_HUMAN_BLODY)
+def damage_sound():
+    io = Bin().byte(0).int(20).int(15)
+    for atk in range(20):
+        for df in range(15):
+            sound_group(io, [SOUND_HIT] if (atk, df) == (0, 1) else [])
+    io.save("Config/damage_sound")
+
+
+# SoundLine.READ ver 0: 10 ground colours, a SoundGroup for each foot x ground x touch (10 each):
+# HUMAN_BOOT on WOOD (a floor with no sound line), RUN
+def line_sound():
+    io = Bin().byte(0)
+    for _ in range(10):
+        io.float(1).float(1).float(1).float(1)
+    for i in range(1000):
+        sound_group(io, [SOUND_STEP] if i == 0 else [])
+    io.save("Config/line_sound")
+
+
+def ae_sound(io, frame, path):
+    ev_base(io, AE_SOUND, frame, frame)
+    io.byte(2)
+    sound_group(io, [path])
+    io.bool(False)                                # Talribex AE_Sound ver 2: soundGroup, bNoUseRange
+    io.byte(2)                                    # Night AE_Sound ver 2
+
+
+def ae_sound_line(io, frame):
+    ev_base(io, AE_SOUND_LINE, frame, frame)
+    io.byte(1).byte(0).byte(0).float(1)           # Talribex AE_SoundLine ver 1: foot HUMAN_BOOT, touch RUN, volume
+    io.byte(2)                                    # Night AE_SoundLine ver 2
+
+
+def ae_shake(io, frame, shake, time):
+    ev_base(io, AE_SHAKE, frame, frame)
+    io.byte(0)                                    # Talribex AE_Shake ver 0
+    io.byte(1).byte(shake).float(time)            # Night AE_Shake ver 1: shake, maxShakeTime
+
+
+# the hero's two steps in a walk cycle
+def hero_steps():
+    return [lambda io: ae_sound_line(io, 8), lambda io: ae_sound_line(io, 23)]
+
+
+# the swing's sound, and the camera's shake when the blade lands
+def hero_attack_effects():
+    return [lambda io: ae_sound(io, 2, SOUND_SWING), lambda io: ae_shake(io, 4, SHAKE_SMALL, 0.2)]
 
 
 if __name__ == "__main__":
@@ -292,6 +467,9 @@ if __name__ == "__main__":
     string_table()
     item_table()
     dialog_tables()
+    env_sound()
+    damage_sound()
+    line_sound()
     unit_attr("hero", 100, 200, 200, [10, 10, 10, 10, 10, 10], 0, 0)
     unit_attr("BigRat", 30, 0, 0, [5, 5, 0, 0, 0, 5], 10, 5)
     stage()

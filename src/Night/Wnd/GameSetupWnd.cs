@@ -59,6 +59,13 @@ namespace Night
                 oriFocusY - curFocus * FOCUS_DY, goFocus.transform.localPosition.z);
         }
 
+        // 換了語言: 對話表重讀, 已建立的文字換成新語言
+        void reloadLanguage()
+        {
+            GameUI.theOne.dialogWnd.reloadDialog();
+            LanguageText.UpdateLanguage();
+        }
+
         public void work(KeyMan keyMan)
         {
             if (bEnd || keyMan == null)
@@ -85,11 +92,13 @@ namespace Night
             {
                 GameUI.PlaySound(GameUI.SOUND.MOVE_LEFT);
                 config.preLanguage();
+                reloadLanguage();
             }
             else if (curFocus == (int)ITEM.LANGUAGE && (keyMan.isBufferMenuRight() || keyMan.isPressConfirm()))
             {
                 GameUI.PlaySound(GameUI.SOUND.MOVE_RIGHT);
                 config.nextLanguage();
+                reloadLanguage();
             }
             else if (keyMan.isPressConfirm() || keyMan.isPressMenuLeft() || keyMan.isPressMenuRight())
             {

@@ -60,8 +60,8 @@ namespace Night
             quickListUI.setCurSelect(curQuick);
             quickListUI.update(mode == MODE.QUICK);
             ItemSlot slot = itemListUI.getCurSlot();
-            tmName.text = slot != null ? slot.baseItem.name : "";
-            tmInfo.text = slot != null ? slot.baseItem.info : "";
+            tmName.text = slot != null ? ItemInfoUI.TransItemName(slot.baseItem) : "";
+            tmInfo.text = slot != null ? ItemInfoUI.TransItemInfo(slot.baseItem) : "";
         }
 
         // 同一個物品只放一格

@@ -53,12 +53,12 @@ namespace Night
 
         public void addPickItemInfo(ItemSlot slot)
         {
-            addInfo(slot.baseItem.name + " x " + slot.curStack, slot.getIconPathName());
+            addInfo(ItemInfoUI.TransItemName(slot.baseItem) + " x " + slot.curStack, slot.getIconPathName());
         }
 
         public void addReturnItemInfo(ItemSlot slot)
         {
-            addInfo(TextTrans.Find("失去") + " " + slot.baseItem.name + " x " + (-slot.curStack), slot.getIconPathName());
+            addInfo(TextTrans.Find("失去") + " " + ItemInfoUI.TransItemName(slot.baseItem) + " x " + (-slot.curStack), slot.getIconPathName());
         }
 
         public void addPickMoneyInfo(int money)

@@ -107,8 +107,8 @@ namespace Night
             tmMoney.text = hero.unitAttr.money.ToString();
 
             ItemSlot slot = shopItemListUI.getCurSlot();
-            tmItemName.text = slot != null ? slot.baseItem.name : "";
-            tmItemInfo.text = slot != null ? slot.baseItem.info : "";
+            tmItemName.text = slot != null ? ItemInfoUI.TransItemName(slot.baseItem) : "";
+            tmItemInfo.text = slot != null ? ItemInfoUI.TransItemInfo(slot.baseItem) : "";
             tmItemPrice.text = slot != null ? GetPrice(slot).ToString() : "";
             goYes.SetActive(bYes);
             goNo.SetActive(!bYes);

@@ -152,6 +152,9 @@ namespace Talribex.SideScroller
 		{
 			if (cameraCom != null)
 				cameraCom.orthographicSize = curCameraSize / getAspect();
+			// 背景層依攝影機左下角與震動位移捲動 (LayerScroller._update)
+			LayerScroller.CameraLeftBottom = new Point(rect.left, rect.bottom);
+			LayerScroller.shakeOffset = shakeOffset;
 		}
 
 		Point clampPos(Point pos)
