@@ -343,6 +343,7 @@ ITEM_INFO_LANG = {
     200: ("Restores HP", "回复 HP"),
     402: ("Charms the monster in front", "魅惑前方的怪物"),
     9999: ("Money", "金钱"),
+    500: ("Gives burning when inlaid", "镶嵌后带有燃烧"),      # the gem of issue 17's blacksmith
 }
 
 # the keys the code looks up through TextTrans.Find (directly, or through MenuCom, ConfirmWnd, DamageInfoMgr,

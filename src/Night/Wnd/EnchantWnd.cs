@@ -68,7 +68,7 @@ namespace Night
             gemListUI.update(mode == MODE.GEM);
 
             ItemSlot slot = itemListUI.getCurSlot();
-            tmName.text = slot != null ? slot.getPreName() + slot.baseItem.name : "";
+            tmName.text = slot != null ? slot.getPreName() + ItemInfoUI.TransItemName(slot.baseItem) : "";
             tmEnchant.text = mode == MODE.ENCHANT ? previewName() : "";
         }
 

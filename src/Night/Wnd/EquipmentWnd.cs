@@ -90,7 +90,7 @@ namespace Night
             for (int i = 0; i < vtmPos.Length; i++)
             {
                 ItemSlot slot = hero.equipments.get((EQUIP_POS)i, true);
-                vtmPos[i].text = slot != null ? slot.getPreName() + slot.baseItem.name : "";
+                vtmPos[i].text = slot != null ? slot.getPreName() + ItemInfoUI.TransItemName(slot.baseItem) : "";
             }
             goSelect.transform.localPosition = new Vector3(goSelect.transform.localPosition.x,
                 oriSelectY - (int)curPos * SELECT_DY, goSelect.transform.localPosition.z);

@@ -72,7 +72,7 @@ namespace Night
             slider.update(itemListUI.getScrollYRate());
             tmMoney.text = hero.unitAttr.money.ToString();
             ItemSlot slot = itemListUI.getCurSlot();
-            tmName.text = slot != null ? slot.baseItem.name : "";
+            tmName.text = slot != null ? ItemInfoUI.TransItemName(slot.baseItem) : "";
             tmLevel.text = slot != null ? "+" + GetLevel(slot) : "";
             int cost = slot != null ? GetCost(slot) : -1;
             tmCost.text = cost >= 0 ? cost.ToString() : "";

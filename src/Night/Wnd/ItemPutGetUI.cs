@@ -45,7 +45,7 @@ namespace Night
         {
             tmAmount.text = amount + "/" + maxAmount;
             if (tmItemName != null)
-                tmItemName.text = slot.baseItem.name;
+                tmItemName.text = ItemInfoUI.TransItemName(slot.baseItem);
             ItemNight item = slot.baseItem as ItemNight;
             tmPrice.text = bShowPrice && item != null ? (item.oriPrice * amount).ToString() : "";
         }
