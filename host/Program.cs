@@ -60,12 +60,14 @@ static class Program
     return UnityLoop.Errors.Count == 0 ? 0 : 1;
   }
 
-  // what the scene view would show of the hero: where it stands and its action
+  // what the scene view would show of the hero: where it stands, its action, the weapon in its hand and its money
   static string heroInfo()
   {
     Night.Hero hero = Night.Game.theOne != null ? Night.Game.theOne.stage.hero : null;
     if (hero == null) return "";
-    return ", hero at (" + hero.pos.x.ToString("0.00") + ", " + hero.pos.y.ToString("0.00") + ")" + (hero.actSys.curAct != null ? " " + hero.actSys.curAct.name : "");
+    Talribex.Item.ItemSlot weapon = hero.getCurWeapon();
+    return ", hero at (" + hero.pos.x.ToString("0.00") + ", " + hero.pos.y.ToString("0.00") + ")" + (hero.actSys.curAct != null ? " " + hero.actSys.curAct.name : "")
+      + (weapon != null && weapon.baseItem != null ? " with " + weapon.baseItem.name : "") + ", money " + hero.unitAttr.money;
   }
 
   static void add(List<(int, KeyCode, bool)> presses, string[] part)

@@ -9,9 +9,9 @@ namespace Night
         public enum CMD : short
         {
             NULL = 0,
-            ATTACK,
-            JUMP,
             UP,
+            JUMP,
+            ATTACK,
             SPECIAL_ATTACK,
             ROLL,
             USE_ITEM,
@@ -51,9 +51,9 @@ namespace Night
         public KeyMan()
         {
             reg(CMD.NULL, KeyCode.None, KeyCode.None, JKEY.NULL);
-            reg(CMD.ATTACK, KeyCode.None, KeyCode.X, JKEY.X_SQUARE);
-            reg(CMD.JUMP, KeyCode.Space, KeyCode.Z, JKEY.A_CROSS);
             reg(CMD.UP, KeyCode.UpArrow, KeyCode.W, JKEY.UP_1);
+            reg(CMD.JUMP, KeyCode.Space, KeyCode.Z, JKEY.A_CROSS);
+            reg(CMD.ATTACK, KeyCode.None, KeyCode.X, JKEY.X_SQUARE);
             reg(CMD.SPECIAL_ATTACK, KeyCode.None, KeyCode.C, JKEY.Y_TRIANBLE);
             reg(CMD.ROLL, KeyCode.None, KeyCode.LeftShift, JKEY.R_BUTTON);
             reg(CMD.USE_ITEM, KeyCode.None, KeyCode.V, JKEY.B_CIRCLE);

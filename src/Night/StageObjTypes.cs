@@ -32,6 +32,7 @@ namespace Night
             reg(typeof(Bomb), SID.BOMB);
             reg(typeof(BreakableA), SID.BREAKABLE_A);
             reg(typeof(BreakableB), SID.BREAKABLE_B);
+            reg(typeof(FallArrow), SID.FALL_ARROW);
             reg(typeof(FlySting), SID.FLY_STING);
             reg(typeof(Villager03), SID.VILLAGER_03);
             reg(typeof(Pikemen), SID.PIKEMEN);

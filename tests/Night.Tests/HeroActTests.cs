@@ -39,11 +39,11 @@ namespace Night.Tests
         public void aVetoedActStartsOnlyWhenForced()
         {
             ActionSys sys = heroActs();
-            sys.startAct("走路");
+            sys.startAct("跑步");
             sys.fnCheckChangeAct = (newAct, oriAct) => false;
 
             Assert.Null(sys.startAct("站立"));
-            Assert.Equal("走路", sys.curAct.name);
+            Assert.Equal("跑步", sys.curAct.name);
             Assert.NotNull(sys.startAct("站立", false));
             Assert.Equal("站立", sys.curAct.name);
         }

@@ -38,5 +38,30 @@ namespace Night.Tests
             UnityLoop.Step();
             Assert.Null(lm.getTouchLadder(new Rect(9.5f, 4, 10.5f, 2)));
         }
+
+        // 關卡的圖層 prefab 放的梯子 (Ladder 與它的 BoxCollider2D) 在主角右邊: 按住上, 主角走到梯子前, 上梯, 往上爬
+        [Fact]
+        public void heroClimbsALadderOfTheStage()
+        {
+            Game game = StartTests.startGame();
+            Hero hero = game.stage.hero;
+            GameObject go = new GameObject("ladder");
+            go.transform.position = new Vector3(hero.pos.x + 2, 5, 0);
+            go.AddComponent<BoxCollider2D>().size = new Vector2(2, 10); // y 0~10
+            go.AddComponent<Ladder>();
+            UnityLoop.Step();
+            float y = hero.pos.y;
+
+            UnityLoop.KeyDown(KeyCode.RightArrow);  // 面向梯子 (背對左邊的商人)
+            UnityLoop.RunFrames(2);
+            UnityLoop.KeyUp(KeyCode.RightArrow);
+            UnityLoop.KeyDown(KeyCode.UpArrow);
+            StartTests.runUntil(() => hero.actSys.curAct.name == "爬梯/向上", 120);
+            StartTests.runUntil(() => hero.pos.y > y + 2, 120);
+            UnityLoop.KeyUp(KeyCode.UpArrow);
+            UnityLoop.RunFrames(5);
+            Assert.Equal("爬梯/停留", hero.actSys.curAct.name);
+            Object.Destroy(go);
+        }
     }
 }

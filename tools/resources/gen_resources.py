@@ -87,6 +87,13 @@ ITEMS = [
     (402, "魅惑", "Charm", "魅惑前方的怪物", 7, 0, 0, 1, None),
     (9999, "金錢", "Money", "金錢", 5, 0, 0, 999999, None),          # StageActObj.MONEY_ITEM_ID: a money box
 ]
+# one weapon of each other kind (ItemNight.WEAPON AXE, DAGGER, BOW), sold in the first stage's shop
+WEAPON_ITEMS = [
+    (61, "斧", "Axe", "沉重的斧", 6, 0, 2, 1, (1, 24)),
+    (71, "短刀", "Dagger", "輕快的短刀", 6, 0, 3, 1, (1, 14)),
+    (131, "弓", "Bow", "射箭的弓", 6, 0, 4, 1, (1, 12)),
+]
+ITEMS += WEAPON_ITEMS
 
 
 def item_text():
@@ -206,14 +213,18 @@ def stage():
     # a shop NPC left of the start: talking to it (up) runs 互動, which opens the shop of its list
     stage_obj(io, SID_SHOP, 2, 0, "商人", 3, "NPC/Shop", True, [("互動", CMD_SHOP, ["商人"])])
     io.byte(0).byte(0)                                     # NPC ver 0: sub TALK_FRONT
-    io.byte(0).int(2).int(20).int(112)                     # Shop ver 0: its items (arrows, gloves)
+    shop_items = [20, 112] + [item[0] for item in WEAPON_ITEMS]
+    io.byte(0).int(len(shop_items))                        # Shop ver 0: its items (arrows, gloves, the weapons)
+    for id in shop_items:
+        io.int(id)
     io.save("Stage/" + STAGE + "/stage")
 
 
 # ActionSys.read: byte ver, short count, Action.TYPE_MAN objects (int type id 0 = Night.Action)
 # Action ver 4: name, aniName, frameBegin, frameEnd, endActName, events, height, bit; Night.Action ver 0
 AE_KEY, AE_FACE, AE_CONTROL, AE_NOTIFY, AE_OVERLAP = 0, 1, 2, 6, 8
-ATTACK, MOVE_LEFT, MOVE_RIGHT, MOVE_X = 1, 8, 9, 12
+AE_SHIFT, AE_FORCE, AE_MOVE_OBJ, AE_FIGHT_BACK = 3, 4, 5, 14
+UP, JUMP, ATTACK, ROLL, DOWN, MOVE_LEFT, MOVE_RIGHT, MOVE_X, PARRY = 1, 2, 3, 5, 7, 8, 9, 12, 17   # Night.KeyMan.CMD
 KS_DOWN, KS_UP, KS_PRESS = 0, 1, 2
 SUB_MOVE = 3
 
@@ -226,8 +237,8 @@ def ev_base(io, type_id, begin=-1, end=-1, sub=None):
         io.byte(2).int(begin).int(end).byte(sub)
 
 
-def ae_key(io, cmd, state, act):
-    ev_base(io, AE_KEY)
+def ae_key(io, cmd, state, act, begin=-1, end=-1):
+    ev_base(io, AE_KEY, begin, end)
     io.byte(0).short(0).short(cmd).short(state)   # Talribex AE_Key ver 0: cmdA, cmdB, stateB
     io.byte(0).string(act)                        # Night AE_Key ver 0: actName
 
@@ -285,6 +296,118 @@ def actions(file_name, box, walk_speed, extra=(), bKeys=True, death_end=""):
     io.save("Action/" + file_name)
 
 
+def ae_shift(io, speed):
+    ev_base(io, AE_SHIFT)
+    io.byte(0).float(speed)                       # AE_Shift ver 0: speedFrontX
+
+
+def ae_force(io, speed):
+    ev_base(io, AE_FORCE, 0, 0)                   # frame 0: when the act starts
+    io.byte(0).float(speed)                       # AE_Force ver 0: speedY
+
+
+def ae_move_obj(io, ground, fall):
+    ev_base(io, AE_MOVE_OBJ)
+    io.byte(0).string(ground).string(fall)        # AE_MoveObj ver 0: the act on the ground, the act when falling
+
+
+def ae_fight_back(io, begin, end, act):
+    ev_base(io, AE_FIGHT_BACK, begin, end)
+    io.byte(0).string(act)                        # Talribex AE_FightBack ver 0: the act when hit in the range
+    io.byte(0)                                    # Night AE_FightBack ver 0
+
+
+def key(cmd, state, act, begin=-1, end=-1):
+    return lambda io: ae_key(io, cmd, state, act, begin, end)
+
+
+# the acts that the hero's code (the Hero partial files, AE_Key) starts, keeps or lists by name, without events:
+# kept by the code until it starts another (loops), the rest play once and end in 站立, those in the air in 跳躍/往下
+# (the hurt, knock-back and death acts are the hurt's part)
+HERO_RUN_ACTS = ["對話/跑步", "劇情/跑步", "爬梯/靠近"]   # the code keeps them till the hero gets to the NPC or the ladder
+HERO_LOOP_ACTS = ["發呆", "站立/警戒", "泥淖", "上坡跑步", "下坡跑步", "爬梯/停留", "爬梯/向上",
+                  "爬梯/向下", "滑坡/循環", "滑壘/循環", "旋風斬/循環", "施法/循環", "風壓/循環", "攀爬"]
+HERO_ACTS = ["站立接發呆", "跳躍", "點燈", "喘氣", "墊步", "後跳", "翻滾2", "閃避", "閃避/後跳閃避", "閃避/衝撞", "衝撞",
+             "標靶衝撞", "標靶格擋", "格擋", "暫時無敵/放電", "暫時無敵/閃避/拉棍", "戰技/閃避攻擊", "攻擊/第一段2",
+             "攻擊/第一段強", "攻擊/第二段強", "攻擊/第二段突進", "攻擊/第四段", "攻擊/第四段連技", "攻擊/第五段",
+             "攻擊/第一段/循環", "攻擊/第二段/循環", "攻擊/第三段/循環", "攻擊/第一段/貫穿", "攻擊/第二段/貫穿",
+             "攻擊/第三段/貫穿", "重攻擊/第一段", "重攻擊/第二段", "橫掃/第一段", "橫掃/第二段", "蓄力/左", "蓄力/右",
+             "蓄力/上劈左", "蓄力/上劈右", "蓄力/下劈斬", "旋風斬/起始", "旋風斬/起始位移", "旋風斬/結束", "旋風斬/煞車",
+             "連刺/起始", "連刺/循環1", "連刺/循環2", "連刺/循環3", "連刺/結束", "一閃預備", "一閃", "一閃2", "拉弓/起始",
+             "拉弓/射出", "集中射擊/34前", "集中射擊/34後", "集中射擊/64", "集中射擊/射出/無集氣", "集中射擊/射出/一階",
+             "集中射擊/射出/二階", "亂射", "亂射S/後", "瞬發低位射擊/後", "閃避射擊", "弓墊步/往前", "弓墊步/往後",
+             "弓墊步2/往前", "弓墊步2/往後", "弓墊2步/往前", "施法", "施法/起始", "地面施法/起始", "地面施法/結束",
+             "投擲/飛刀", "投擲/炸藥", "通知/物品", "通知/藥水", "滑壘/起始", "滑壘/結束", "滑坡/落下", "攀爬/平台",
+             "攀爬中/抓住", "攀爬低/抓住", "爬梯結束", "爬梯結束/向上", "爬梯結束/向下",
+             "格擋/處決"]
+HERO_AIR_ACTS = ["跳躍/小跳", "跳躍/高點", "跳躍/落地重", "二段跳/高點", "衝跳", "衝跳/往上", "衝跳/高點", "衝跳/往下",
+                 "空中閃避", "空中/閃避", "空中/散射", "空中迴避射擊", "空中施法", "空中攻擊/起始", "空中攻擊/循環",
+                 "空中攻擊/結束", "翻滾慣性", "後跳慣性", "滑坡/掉落", "滑坡/掉落重", "滑坡/跳躍", "爬梯/跳躍", "爬梯/向上跳躍"]
+
+
+# the hero's action set of one weapon kind (Hero.vActSys): the moves on their keys (Night.KeyMan.CMD); in the air the
+# attack key (ATTACK = 3) plays the weapon's air attacks (Night.AE_Key); hit(begin, end) is the weapon's blow
+def hero_actions(file_name, hit):
+    ground = [key(ATTACK, KS_PRESS, "攻擊/第一段"), key(JUMP, KS_PRESS, "跳躍/起跳"), key(ROLL, KS_PRESS, "翻滾"),
+              key(DOWN, KS_DOWN, "蹲下"), key(PARRY, KS_PRESS, "格擋/起始"),
+              lambda io: ae_move_obj(io, "", "跳躍/往下")]
+    air = [lambda io: ae_face(io), lambda io: ae_control(io, 6), key(ATTACK, KS_PRESS, "空中/攻擊/第一段")]
+    land = lambda io: ae_move_obj(io, "跳躍/落地", "")
+    acts = [("站立", 30, "", [key(MOVE_X, KS_DOWN, "跑步")] + ground),
+            ("跑步", 30, "", [lambda io: ae_face(io), lambda io: ae_control(io, 6)] + ground +
+             [key(MOVE_X, KS_UP, "站立")]),
+            ("物品/使用", 15, "站立", [lambda io: ae_notify(io, 3, "物品/使用")]),   # Hero.doNotifyUseItem
+            ("受傷/正面", 10, "站立", []),
+            ("死亡", 30, "", []),
+            # the jump: the lift, then falling when it goes down, landing on the ground; a second jump in the air
+            ("跳躍/起跳", 3, "跳躍/往上", [lambda io: ae_force(io, 22)]),
+            ("跳躍/往上", 30, "", air + [key(JUMP, KS_PRESS, "二段跳/往上"), lambda io: ae_move_obj(io, "", "跳躍/往下")]),
+            ("跳躍/往下", 30, "", air + [key(JUMP, KS_PRESS, "二段跳/往上"), land]),
+            ("跳躍/落地", 5, "站立", [key(MOVE_X, KS_DOWN, "跑步")] + ground),
+            ("二段跳/往上", 30, "", [lambda io: ae_force(io, 18)] + air + [lambda io: ae_move_obj(io, "", "二段跳/往下")]),
+            ("二段跳/往下", 30, "", air + [land]),
+            # the combo: the attack key leads on to the next blow
+            ("攻擊/第一段", 15, "站立", [hit(3, 8), key(ATTACK, KS_PRESS, "攻擊/第二段", 5, 15)]),
+            ("攻擊/第二段", 15, "站立", [hit(3, 8), key(ATTACK, KS_PRESS, "攻擊/第三段", 5, 15)]),
+            ("攻擊/第三段", 20, "站立", [hit(4, 10)]),
+            ("空中/攻擊/第一段", 12, "跳躍/往下", [hit(2, 8), key(ATTACK, KS_PRESS, "空中/攻擊/第一段", 5, 12), land]),
+            ("空中/攻擊/第二段", 12, "跳躍/往下", [hit(2, 8), key(ATTACK, KS_PRESS, "空中/攻擊/第一段", 5, 12), land]),
+            ("空中/攻擊/第三段/起始", 6, "空中/攻擊/第三段/循環", [hit(0, 6)]),
+            ("空中/攻擊/第三段/循環", 30, "", [hit(0, 30), lambda io: ae_move_obj(io, "空中/攻擊/第三段/落地", "")]),
+            ("空中/攻擊/第三段/落地", 12, "站立", [hit(0, 4)]),
+            ("空中/攻擊/第三段/落地攻擊", 12, "站立", [hit(0, 4)]),
+            ("翻滾", 15, "站立", [lambda io: ae_shift(io, 12)]),
+            ("蹲下", 3, "蹲下/待機", []),
+            ("蹲下/待機", 30, "", [key(DOWN, KS_UP, "站立")]),
+            # the guard: hit while its first frames run, the hero parries (格擋/攻擊, the fight-back range set by his skill)
+            ("格擋/起始", 20, "站立", [lambda io: ae_fight_back(io, 0, 10, "格擋/攻擊")]),
+            ("格擋/攻擊", 20, "站立", [hit(3, 8), lambda io: ae_fight_back(io, 0, 0, "")])]
+    acts += [(name, 30, "", [lambda io: ae_shift(io, 6)]) for name in HERO_RUN_ACTS]
+    acts += [(name, 30, "", []) for name in HERO_LOOP_ACTS]
+    acts += [(name, 20, "站立", []) for name in HERO_ACTS]
+    acts += [(name, 20, "跳躍/往下", []) for name in HERO_AIR_ACTS]
+    acts += [(name, 20, "爬梯/停留", []) for name in ("爬梯起始/向上", "爬梯起始/向下")]   # onto the ladder
+    io = Bin().byte(0).short(len(acts))
+    for name, frames, end_act, events in acts:
+        action(io, name, frames, end_act, events)
+    io.save("Action/" + file_name)
+
+
+# Hero.vActSys: the sword's set, the other weapon kinds' (Hero.updateActSys: the box each uses), bare hands;
+# the bow's blow shoots an arrow (the notify 弓箭射出, Hero.doNotifyShoot) instead of a box
+HERO_ACTION_SETS = [("hero", "劍攻擊範圍"), ("hero_axe", "斧攻擊範圍"), ("hero_dagger", "小刀攻擊範圍"),
+                    ("hero_bow", None), ("hero_kung_fu", "拳頭攻擊範圍")]
+
+
+def hero_action_sets():
+    for file_name, box in HERO_ACTION_SETS:
+        if box is None:
+            hit = lambda begin, end: lambda io: ae_notify(io, begin, "弓箭射出")
+        else:
+            hit = lambda begin, end, box=box: lambda io: ae_overlap(io, begin, end, box)
+        hero_actions(file_name, hit)
+
+
 if __name__ == "__main__":
     stage_table()
     stage_base()
@@ -295,8 +418,7 @@ if __name__ == "__main__":
     unit_attr("hero", 100, 200, 200, [10, 10, 10, 10, 10, 10], 0, 0)
     unit_attr("BigRat", 30, 0, 0, [5, 5, 0, 0, 0, 5], 10, 5)
     stage()
-    # 物品/使用 (Hero.useItem): its notify at frame 3 makes the item work (Hero.doNotifyUseItem)
-    actions("hero", "劍攻擊範圍", 6, [("物品/使用", 15, "站立", [lambda io: ae_notify(io, 3, "物品/使用")])])
+    hero_action_sets()
     # 跑步: the act the chase AI (Night.AIGroundChase2) keeps while it runs to its target
     actions("BigRat", "攻擊範圍", 2, [("跑步", 30, "", [lambda io: ae_face(io), lambda io: ae_control(io, 4)])],
             bKeys=False, death_end="站立")

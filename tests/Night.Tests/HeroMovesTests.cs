@@ -1,0 +1,84 @@
+using Talribex.UnitAttrib;
+using UnityEngine;
+using Xunit;
+using static Night.Tests.StartTests;
+
+namespace Night.Tests
+{
+    // 主角的招式在它們的鍵上: Z 跳起又落地, 空中的 X 是空中攻擊; X 連按接第二、第三段; 左 Shift 翻滾; 按住下蹲下;
+    // F 格擋. 向商人買斧頭, 裝在第二個武器欄, E 換成斧頭, X 用斧頭的攻擊範圍攻擊; 再換成弓, X 射出箭.
+    public class HeroMovesTests
+    {
+        [Fact]
+        public void theHerosMovesAreOnTheirKeys()
+        {
+            Game game = startGame();
+            Hero hero = game.stage.hero;
+            // 面向左邊的商人 (x=2) 說話, 買第三樣 (斧頭)
+            hero.unitAttr.money = 10;
+            UnityLoop.KeyDown(KeyCode.LeftArrow);
+            UnityLoop.RunFrames(3);
+            UnityLoop.KeyUp(KeyCode.LeftArrow);
+            UnityLoop.RunFrames(10);
+            press(KeyCode.UpArrow);
+            runUntil(() => game.gameUI.shopWnd.bSelfShow, 60);
+            press(KeyCode.RightArrow);
+            press(KeyCode.RightArrow);
+            press(KeyCode.Z);
+            press(KeyCode.Z);
+            press(KeyCode.X);
+            runUntil(() => !game.gameUI.shopWnd.bSelfShow && !game.stage.isInScript(), 60);
+            UnityLoop.RunFrames(10);
+
+            float y = hero.pos.y;
+
+            press(KeyCode.Z);
+            runUntil(() => hero.pos.y > y + 2, 30);
+            press(KeyCode.X);
+            Assert.Equal("空中/攻擊/第一段", hero.actSys.curAct.name);
+            runUntil(() => hero.actSys.curAct.name == "站立", 120);
+            Assert.Equal(y, hero.pos.y, 2);
+
+            press(KeyCode.X);
+            UnityLoop.RunFrames(10);
+            press(KeyCode.X);
+            Assert.Equal("攻擊/第二段", hero.actSys.curAct.name);
+            UnityLoop.RunFrames(10);
+            press(KeyCode.X);
+            Assert.Equal("攻擊/第三段", hero.actSys.curAct.name);
+            runUntil(() => hero.actSys.curAct.name == "站立", 60);
+
+            float x = hero.pos.x;
+            press(KeyCode.LeftShift);
+            Assert.Equal("翻滾", hero.actSys.curAct.name);
+            runUntil(() => hero.actSys.curAct.name == "站立", 60);
+            Assert.True(Mathf.Abs(hero.pos.x - x) > 1, "roll " + x + " -> " + hero.pos.x);
+
+            UnityLoop.KeyDown(KeyCode.DownArrow);
+            UnityLoop.RunFrames(10);
+            Assert.Equal("蹲下/待機", hero.actSys.curAct.name);
+            UnityLoop.KeyUp(KeyCode.DownArrow);
+            UnityLoop.RunFrames(2);
+            Assert.Equal("站立", hero.actSys.curAct.name);
+
+            press(KeyCode.F);
+            Assert.Equal("格擋/起始", hero.actSys.curAct.name);
+            runUntil(() => hero.actSys.curAct.name == "站立", 60);
+
+            hero.equipments.equip(EQUIP_POS._WEAPON_2, hero.itemBag.getItemSlotID(61), true);
+            press(KeyCode.E);
+            Assert.Equal(61, hero.getCurWeapon().baseItem.ID);
+            press(KeyCode.X);
+            Assert.Equal("攻擊/第一段", hero.actSys.curAct.name);
+            Assert.Equal("斧攻擊範圍", hero.actSys.curAct.getAE_Overlap().goBoxName);
+            runUntil(() => hero.actSys.curAct.name == "站立", 60);
+
+            hero.itemBag.addItem(131, hero.wareHouse);
+            hero.equipments.equip(EQUIP_POS._WEAPON_3, hero.itemBag.getItemSlotID(131), true);
+            press(KeyCode.E);
+            Assert.Equal(131, hero.getCurWeapon().baseItem.ID);
+            press(KeyCode.X);
+            runUntil(() => game.stage.getObjList().Exists(so => so is FallArrow), 30);
+        }
+    }
+}
