@@ -6,7 +6,7 @@ using static Night.Tests.StartTests;
 namespace Night.Tests
 {
     // 主角的招式在它們的鍵上: Z 跳起又落地, 空中的 X 是空中攻擊; X 連按接第二、第三段; 左 Shift 翻滾; 按住下蹲下;
-    // F 格擋. 向商人買斧頭, 裝在第二個武器欄, E 換成斧頭, X 用斧頭的攻擊範圍攻擊; 再換成弓, X 射出箭.
+    // F 格擋 (被打中時反擊). 向商人買斧頭, 裝在第二個武器欄, E 換成斧頭, X 用斧頭的攻擊範圍攻擊; 再換成弓, X 射出箭.
     public class HeroMovesTests
     {
         [Fact]
@@ -79,6 +79,22 @@ namespace Night.Tests
             Assert.Equal(131, hero.getCurWeapon().baseItem.ID);
             press(KeyCode.X);
             runUntil(() => game.stage.getObjList().Exists(so => so is FallArrow), 30);
+        }
+
+        // 格擋的前幾格裡被老鼠打中: 反擊 (格擋/攻擊), 不受傷
+        [Fact]
+        public void aHitWhileGuardingIsParried()
+        {
+            Game game = startGame();
+            Hero hero = game.stage.hero;
+            BigRat rat = (BigRat)game.stage.getObjList().Find(so => so is BigRat);
+            UnityLoop.KeyDown(KeyCode.RightArrow);
+            runUntil(() => hero.pos.x >= rat.pos.x - 1.5f, 300);
+            UnityLoop.KeyUp(KeyCode.RightArrow);
+            runUntil(() => rat.actSys.curAct.name == "攻擊/第一段", 300);
+            press(KeyCode.F);
+            runUntil(() => hero.actSys.curAct.name == "格擋/攻擊", 30);
+            Assert.Equal(hero.unitAttr.HP.max, hero.unitAttr.HP.cur);
         }
     }
 }
