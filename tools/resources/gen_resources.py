@@ -96,6 +96,18 @@ WEAPON_ITEMS = [
 ITEMS += WEAPON_ITEMS
 
 
+# the weapons' attack element (optional) as its AttrEffect (ATK_BURN 16, ATK_ICE, ATK_THUNDER, ATK_POISON, ATK_BLEED,
+# ATK_CURSE 21; Hero.getCurWeaponElement); the critical rate is the hero's (unit_rule)
+ATK_BURN, ATK_ICE, ATK_THUNDER, ATK_POISON, ATK_BLEED, ATK_CURSE = 16, 17, 18, 19, 20, 21
+ITEM_ELEMENT = {
+    50: ATK_BURN,
+}
+
+
+def combat_attrs(id):
+    return [(ITEM_ELEMENT[id], 0)] if id in ITEM_ELEMENT else []
+
+
 def item_text():
     rows = []
     for id, name, eng, info, *_ in ITEMS:
@@ -123,10 +135,10 @@ def item_table():
         io.int(0).string("").int(1)           # DEF, actName, oriPrice
         io.int(0).byte(0).int(0).int(0)       # DamageGate, resistElement, elementValue, ShieldDmg
         io.byte(0).byte(0).float(0).float(0)  # useItem, helmType, blockDamageRate, maxCoolDown
-        if attr:
-            io.short(1).byte(0).byte(attr[0]).float(attr[1]).byte(1)   # AttrEffect, disp VALUE
-        else:
-            io.short(0)
+        effects = ([attr] if attr else []) + combat_attrs(id)
+        io.short(len(effects))
+        for sub, value in effects:
+            io.byte(0).byte(sub).float(value).byte(1)   # AttrEffect, disp VALUE
         io.bool(False).float(0)               # bQuestSell, enchantRate
     io.save("Config/item_table")
 
@@ -138,6 +150,21 @@ def dialog_tables():
         io = Bin().short(0).short(1).string("存檔點")
         io.short(0).short(1).short(0).string("").string(text)
         io.save("Config/dialog.tbl" + str(lang))
+
+
+# UnitAttrTable.Init → UnitAttrib.readRule (ver 2): CON→HP, INT→MP, STR→SP, DEX→SP, critical rate, DEX→critical rate,
+# critical damage %, LUCK→critical damage, FAITH→resist; half the hero's hits are critical and do 150%
+def unit_rule():
+    io = Bin().byte(2)
+    for v in (0, 0, 0, 0, 50, 0, 150, 0, 0):
+        io.int(v)
+    io.save("CharacterExt/unit_attr/rule")
+
+
+# the units' resists (optional): element → % (vElementResist[element - 1]; fire 1, ice, thunder, poison, bleed, curse 6)
+UNIT_RESIST = {
+    "BigRat": {1: 50},
+}
 
 
 # UnitAttrTable.Init: Night UnitAttrib.read (BaseUnitAttrib ver 0, then ver 11)
@@ -155,8 +182,8 @@ def unit_attr(name, hp, mp, sp, points, exp, money):
     io.byte(0).int(0).byte(0)          # bodyType, defHurtRate, hurtGateType
     io.int(100)                        # maxDefHurtGate
     io.byte(0).int(0)                  # natureResist, value
-    for _ in range(7):
-        io.int(0)                      # vElementResist
+    for e in range(1, 8):
+        io.int(UNIT_RESIST.get(name, {}).get(e, 0))   # vElementResist
     io.int(40).bool(False)             # baseATKHurtGate, bUnDead
     io.byte(9)
     for _ in range(9):
@@ -222,8 +249,8 @@ def stage():
 
 # ActionSys.read: byte ver, short count, Action.TYPE_MAN objects (int type id 0 = Night.Action)
 # Action ver 4: name, aniName, frameBegin, frameEnd, endActName, events, height, bit; Night.Action ver 0
-AE_KEY, AE_FACE, AE_CONTROL, AE_NOTIFY, AE_OVERLAP = 0, 1, 2, 6, 8
-AE_SHIFT, AE_FORCE, AE_MOVE_OBJ, AE_FIGHT_BACK = 3, 4, 5, 14
+AE_KEY, AE_FACE, AE_CONTROL, AE_SHIFT, AE_NOTIFY, AE_OVERLAP = 0, 1, 2, 3, 6, 8
+AE_FORCE, AE_MOVE_OBJ, AE_FIGHT_BACK = 4, 5, 14
 UP, JUMP, ATTACK, ROLL, DOWN, MOVE_LEFT, MOVE_RIGHT, MOVE_X, PARRY = 1, 2, 3, 5, 7, 8, 9, 12, 17   # Night.KeyMan.CMD
 KS_DOWN, KS_UP, KS_PRESS = 0, 1, 2
 SUB_MOVE = 3
@@ -251,6 +278,12 @@ def ae_face(io):
 def ae_control(io, speed):
     ev_base(io, AE_CONTROL)
     io.byte(0).float(speed)
+
+
+# the hurt acts' knockback: StageActObj.startActHurt sets its speeds; the hero's roll and walks on: speed forward
+def ae_shift(io, speed=0):
+    ev_base(io, AE_SHIFT)
+    io.byte(2).float(speed).float(speed).float(0).float(0)   # AE_Shift ver 2: speed front X A, B, Y A, B
 
 
 def ae_notify(io, frame, info):
@@ -288,17 +321,13 @@ def actions(file_name, box, walk_speed, extra=(), bKeys=True, death_end=""):
     acts = [("站立", 30, "", stand),
             ("走路", 30, "", walk),
             ("攻擊/第一段", 15, "站立", [lambda io: ae_overlap(io, 3, 8, box)]),
-            ("受傷/正面", 10, "站立", []),
+            ("受傷/正面", 10, "站立", [lambda io: ae_shift(io)]),
+            ("受傷/背面", 10, "站立", [lambda io: ae_shift(io)]),
             ("死亡", 30, death_end, [])] + list(extra)
     io = Bin().byte(0).short(len(acts))
     for name, frames, end_act, events in acts:
         action(io, name, frames, end_act, events)
     io.save("Action/" + file_name)
-
-
-def ae_shift(io, speed):
-    ev_base(io, AE_SHIFT)
-    io.byte(0).float(speed)                       # AE_Shift ver 0: speedFrontX
 
 
 def ae_force(io, speed):
@@ -357,7 +386,8 @@ def hero_actions(file_name, hit):
             ("跑步", 30, "", [lambda io: ae_face(io), lambda io: ae_control(io, 6)] + ground +
              [key(MOVE_X, KS_UP, "站立")]),
             ("物品/使用", 15, "站立", [lambda io: ae_notify(io, 3, "物品/使用")]),   # Hero.doNotifyUseItem
-            ("受傷/正面", 10, "站立", []),
+            ("受傷/正面", 10, "站立", [lambda io: ae_shift(io)]),
+            ("受傷/背面", 10, "站立", [lambda io: ae_shift(io)]),
             ("死亡", 30, "", []),
             # the jump: the lift, then falling when it goes down, landing on the ground; a second jump in the air
             ("跳躍/起跳", 3, "跳躍/往上", [lambda io: ae_force(io, 22)]),
@@ -415,6 +445,7 @@ if __name__ == "__main__":
     string_table()
     item_table()
     dialog_tables()
+    unit_rule()
     unit_attr("hero", 100, 200, 200, [10, 10, 10, 10, 10, 10], 0, 0)
     unit_attr("BigRat", 30, 0, 0, [5, 5, 0, 0, 0, 5], 10, 5)
     stage()
