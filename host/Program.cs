@@ -1,7 +1,7 @@
 // The short example that plays Unity's part: it makes the GameObject that holds MainCom (with the
 // MainCom2 and Camera that MainCom looks up), runs the stand-in's frames and presses the keys it is
-// given. Usage: dotnet run --project host -- [frames] [frame:KeyCode:down|up ...] [--keys file]
-// (a keys file holds one "frame key down|up" a line).
+// given. Usage: dotnet run --project host -- [frames] [frame:KeyCode:down|up ...] [--keys file] [--sheets frame]
+// (a keys file holds one "frame key down|up" a line; --sheets presses the editor's download buttons at that frame).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -13,9 +13,11 @@ static class Program
   {
     int frames = 600;
     var presses = new List<(int frame, KeyCode key, bool down)>();
+    int sheetsFrame = -1;
     for (int i = 0; i < args.Length; i++)
     {
       if (args[i] == "--keys") foreach (string line in File.ReadAllLines(args[++i])) add(presses, line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries));
+      else if (args[i] == "--sheets") sheetsFrame = int.Parse(args[++i]);
       else if (args[i].Contains(":")) add(presses, args[i].Split(':'));
       else frames = int.Parse(args[i]);
     }
@@ -42,15 +44,32 @@ static class Program
     fade.transform.SetParent(go.transform, false);
     fade.AddComponent<SpriteRenderer>();
     go.AddComponent<MainCom2>();
+    // the image effects that BloomParam looks up on the Main Camera
+    go.AddComponent<UnityStandardAssets.ImageEffects.Bloom>();
+    go.AddComponent<AmplifyColorEffect>();
     go.AddComponent<MainCom>();
 
     for (int f = 0; f < frames; f++)
     {
+      foreach (var m in moves)
+      {
+        if (m.frame != f) continue;
+        Debug.Log("host: frame " + f + " mouse (" + m.pos.x + ", " + m.pos.y + ")");
+        UnityLoop.SetMousePosition(m.pos);
+      }
       foreach (var p in presses)
       {
         if (p.frame != f) continue;
         Debug.Log("host: frame " + f + " key " + p.key + (p.down ? " down" : " up") + heroInfo());
         if (p.down) UnityLoop.KeyDown(p.key); else UnityLoop.KeyUp(p.key);
+      }
+      if (f == sheetsFrame)
+      {
+        // the editor's buttons on the running MainCom: download the formula, text and serial number sheets
+        Debug.Log("host: frame " + f + " download sheets");
+        MainCom.theOne.readFromulaGooleSheet();
+        MainCom.theOne.readTextGoogleSheet();
+        MainCom.theOne.readSerialNumberGooleSheet();
       }
       UnityLoop.Step();
       if (UnityLoop.QuitRequested) break;
@@ -60,17 +79,24 @@ static class Program
     return UnityLoop.Errors.Count == 0 ? 0 : 1;
   }
 
-  // what the scene view would show of the hero: where it stands and its action
+  // what the scene view would show of the hero: where it stands, its action, the weapon in its hand and its money
   static string heroInfo()
   {
     Night.Hero hero = Night.Game.theOne != null ? Night.Game.theOne.stage.hero : null;
     if (hero == null) return "";
-    return ", hero at (" + hero.pos.x.ToString("0.00") + ", " + hero.pos.y.ToString("0.00") + ")" + (hero.actSys.curAct != null ? " " + hero.actSys.curAct.name : "");
+    Talribex.Item.ItemSlot weapon = hero.getCurWeapon();
+    return ", hero at (" + hero.pos.x.ToString("0.00") + ", " + hero.pos.y.ToString("0.00") + ")" + (hero.actSys.curAct != null ? " " + hero.actSys.curAct.name : "")
+      + (weapon != null && weapon.baseItem != null ? " with " + weapon.baseItem.name : "") + ", money " + hero.unitAttr.money;
   }
+
+  // the mouse moves: frame:mouse:x:y (a keys file: "frame mouse x y"), x and y in screen pixels as
+  // Input.mousePosition; its buttons are the keys Mouse0, Mouse1
+  static readonly List<(int frame, Vector3 pos)> moves = new List<(int, Vector3)>();
 
   static void add(List<(int, KeyCode, bool)> presses, string[] part)
   {
     if (part.Length < 3) return;
-    presses.Add((int.Parse(part[0]), Enum.Parse<KeyCode>(part[1]), part[2] == "down"));
+    if (part[1] == "mouse") moves.Add((int.Parse(part[0]), new Vector3(float.Parse(part[2]), float.Parse(part[3]), 0)));
+    else presses.Add((int.Parse(part[0]), Enum.Parse<KeyCode>(part[1]), part[2] == "down"));
   }
 }
