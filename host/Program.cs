@@ -86,7 +86,18 @@ static class Program
     if (hero == null) return "";
     Talribex.Item.ItemSlot weapon = hero.getCurWeapon();
     return ", hero at (" + hero.pos.x.ToString("0.00") + ", " + hero.pos.y.ToString("0.00") + ")" + (hero.actSys.curAct != null ? " " + hero.actSys.curAct.name : "")
-      + (weapon != null && weapon.baseItem != null ? " with " + weapon.baseItem.name : "") + ", money " + hero.unitAttr.money;
+      + (weapon != null && weapon.baseItem != null ? " with " + weapon.baseItem.name : "") + ", money " + hero.unitAttr.money
+      + ", HP " + hero.unitAttr.HP.cur + bossInfo();
+  }
+
+  // the boss bar (BossWnd) while it shows: the HP of the boss in battle
+  static string bossInfo()
+  {
+    Night.GameUI ui = Night.Game.theOne.gameUI;
+    if (ui == null || ui.bossWnd == null || !ui.bossWnd.bSelfShow) return "";
+    foreach (Night.StageObj so in Night.Game.theOne.stage.getObjList())
+      if (so.bBoss && so.bBeginBattle && so.unitAttr != null) return ", boss bar " + so.name + " HP " + so.unitAttr.HP.cur + "/" + so.unitAttr.HP.max;
+    return ", boss bar";
   }
 
   // the mouse moves: frame:mouse:x:y (a keys file: "frame mouse x y"), x and y in screen pixels as

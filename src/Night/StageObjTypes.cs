@@ -137,7 +137,6 @@ namespace Night
             reg(typeof(RedSkeletonShield), SID.RED_SKELETON_SHIELD);
             reg(typeof(RedDeathBat), SID.RED_DEATH_BAT);
             reg(typeof(RedCrawlingSkeleton), SID.RED_CRAWLING_SKELETON);
-            reg(typeof(FallArrow), SID.FALL_ARROW);
             reg(typeof(ToadEgg), SID.TOAD_EGG);
             reg(typeof(MultiDagger), SID.MULTI_DAGGER);
             reg(typeof(Slime), SID.SLIME);

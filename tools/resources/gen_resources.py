@@ -448,15 +448,16 @@ MONSTERS = [
     ("RedCrawlingSkeleton", 293, "ground", ""),
 ]
 
-# 第二關 (issue 15 的關卡) 要放的飛行怪、射擊怪與頭目: SID, x, 名稱, 檔案路徑 (由 lead 合併兩個分支後放進第二關);
-# 頭目帶著進入場景的腳本 (stage_obj 的 events): CmdSetBattle 開戰, 頭目的血條 (BossWnd) 出現
+# 第二關 (issue 15 的 FT01reD: 四個畫面, x 50~90 空著) 要放的飛行怪、射擊怪與頭目: SID, x, 名稱, 檔案路徑;
+# lead 合併兩個分支後放進第二關的物件 (stage_obj(io, sid, x, 0, 名稱, guid, 路徑, True)). 頭目前的區域 (EventArea: x, 名稱,
+# 事件) 在主角進入時以 CmdSetBattle 開戰: 頭目的血條 (BossWnd) 出現, 主角打到頭目時血條減少
 CMD_SET_BATTLE = 50         # src/Night/ScriptCmdTypes.cs: FIRST_ID + the place of CmdSetBattle
 SECOND_STAGE_MONSTERS = [
-    (59, 10, "Bat", "Character/Bat"),
-    (55, 16, "CrossbowMan", "Character/CrossbowMan"),
-    (210, 21, "MineTumor", "Character/MineTumor"),
+    (59, 55, "Bat", "Character/Bat"),
+    (55, 65, "CrossbowMan", "Character/CrossbowMan"),
+    (210, 80, "MineTumor", "Character/MineTumor"),
 ]
-SECOND_STAGE_BOSS_EVENTS = [("進入場景", CMD_SET_BATTLE, ["MineTumor", "yes"])]
+SECOND_STAGE_BOSS_AREA = (74, "頭目區", [("進入", CMD_SET_BATTLE, ["MineTumor", "yes"])])
 
 # AI 表 (AIGraph.reloadFromTable) 的樣式, 都是第一次提交的 AI 工作; {shot}: 射擊的動作
 AI_STYLES = {
