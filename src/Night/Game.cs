@@ -161,6 +161,7 @@ namespace Night
         // pos 為 null 時放在關卡的起始位置
         void enterStage(string stageName, Point? pos, string doorName)
         {
+            ExtObjMan.ReleaseAll();     // 前一關的火球、能量球...
             _refreshBank();
             Talribex.SideScroller.StageBaseData data = curStageDataMan.getStageBaseData(stageName);
             if (data == null)
