@@ -493,10 +493,9 @@ QUESTS = [
 def monsters():
     for name, sid, style, extra in MONSTERS:
         acts = [("跑步", 30, "", [lambda io: ae_face(io), lambda io: ae_control(io, 4)])]
-        shot = "攻擊/第一段"
-        for e in extra.split():
-            act, _, notify = e.partition(":")
-            shot = shot if shot != "攻擊/第一段" else act
+        extras = [e.partition(":") for e in extra.split()]
+        shot = extras[0][0] if extras else "攻擊/第一段"
+        for act, _, notify in extras:
             acts.append((act, 15, "站立", [lambda io, n=notify: ae_notify(io, 5, n)] if notify else []))
         actions(name, "攻擊範圍", 2, acts, bKeys=False, death_end="站立")
         boss = style == "boss" or name in ("BossA", "Crowking")
