@@ -37,6 +37,13 @@ static class Program
       menuCom.vItem[i] = new GameObject("ITEM" + i, typeof(TMPro.TextMeshPro));
       menuCom.vItem[i].transform.SetParent(menu.transform, false);
     }
+    // the brick wall's (the pot's prefab too): a box taller than the 2 the hero's soft block leaves out at his feet,
+    // a hurt box wide enough for his attack where he stops
+    var wall = (GameObject)Resources.Load("GameScene/Cellar/BreakableItems/Pots/BrickWall");
+    wall.AddComponent<BoxCollider2D>().size = new Vector2(1, 4);
+    var hurt = new GameObject("HurtBox");
+    hurt.transform.SetParent(wall.transform, false);
+    hurt.AddComponent<BoxCollider2D>().size = new Vector2(3, 4);
     var go = new GameObject("Main Camera");
     go.tag = "MainCamera";
     go.AddComponent<Camera>();
@@ -76,12 +83,12 @@ static class Program
     return UnityLoop.Errors.Count == 0 ? 0 : 1;
   }
 
-  // what the scene view would show of the hero: where it stands and its action
+  // what the scene view would show of the hero: where it stands, its action and its HP bar
   static string heroInfo()
   {
     Night.Hero hero = Night.Game.theOne != null ? Night.Game.theOne.stage.hero : null;
     if (hero == null) return "";
-    return ", hero at (" + hero.pos.x.ToString("0.00") + ", " + hero.pos.y.ToString("0.00") + ")" + (hero.actSys.curAct != null ? " " + hero.actSys.curAct.name : "");
+    return ", hero at (" + hero.pos.x.ToString("0.00") + ", " + hero.pos.y.ToString("0.00") + ")" + (hero.actSys.curAct != null ? " " + hero.actSys.curAct.name : "") + " HP " + hero.unitAttr.HP.cur;
   }
 
   // the mouse moves: frame:mouse:x:y (a keys file: "frame mouse x y"), x and y in screen pixels as

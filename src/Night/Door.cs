@@ -62,6 +62,7 @@ namespace Night
             io.read(out linkDoorName);
             io.read(out bNoEnter);
             size.read(io);
+            defSize = size;     // reset (loadAniFile) 設回 defSize: 保留檔案裡的大小
         }
     }
 }

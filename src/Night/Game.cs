@@ -283,6 +283,7 @@ namespace Night
             ScriptVM.shareVT.writeSave(io);
             curStage.objRecordMan.write(io);
             curStage.objDisplayMan.write(io);
+            curStage.componentRWMan.write(io);
             io.release();
         }
 
@@ -301,6 +302,7 @@ namespace Night
             ScriptVM.shareVT.readSave(io);
             curStage.objRecordMan.read(io);
             curStage.objDisplayMan.read(io);
+            curStage.componentRWMan.read(io);
             io.release();
             bLoadGame = true;
             beginEnterWorld(saveStageName, savePos, null, true);

@@ -227,8 +227,8 @@ namespace Night
         public static int ROU_VENUS_HORNBEAM = 1046;
         public static int PUNISH_TYRANS_A = 1047;
         public static int PUNISH_TYRANS_B = 1048;
-        public static int BLOCK_OBJ = 1049;
-        public static int UPDOWN_BLOCK = 1050;
+        public static int BLOCK_OBJ = 241;      // 擋住主角的物件: 磚牆 (BrickWall, BRICK_WALL)
+        public static int UPDOWN_BLOCK = 10;    // 上下移動的閘門 (Block, BLOCK_GATE)
 
         // queryPassiveOverlap 的群組位元: bit2 主角攻擊判定
         public static int OVERLAP_HERO = 4;

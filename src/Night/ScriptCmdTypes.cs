@@ -68,6 +68,7 @@ namespace Night
             typeof(Night.CmdTradeMagic),
             typeof(Night.CmdTutorial),
             typeof(Night.CmdWareHouse),
+            typeof(Night.CmdExtSpineAni),
         };
 
         public const int FIRST_ID = 5;

@@ -17,6 +17,7 @@ namespace Night
             bRegistered = true;
             reg(typeof(Player), SID.PLAYER);
             reg(typeof(Hero), SID.HERO);
+            reg(typeof(Block), SID.BLOCK_GATE);
             reg(typeof(SwitchGround), SID.SWTICH_GROUND);
             reg(typeof(Hook), SID.HOOK);
             reg(typeof(SwitchLever), SID.SWTICH_LEVER);

@@ -50,6 +50,7 @@ namespace Night
             byte ver;
             io.read(out ver);
             size.read(io);
+            defSize = size;     // reset (loadAniFile) 設回 defSize: 保留檔案裡的大小
         }
     }
 }

@@ -25,6 +25,13 @@ namespace Night.Tests
             GameObject goInfo = new GameObject("INFO", typeof(TMPro.TextMeshPro));
             goInfo.transform.SetParent(((GameObject)Resources.Load("UI/UI_FULL/ITEM_INFO")).transform, false);
 
+            // 磚牆 (與壺同一個 prefab): 碰撞框比主角軟阻擋不看的腳下 2 高, 受傷框寬到主角停下時打得到
+            GameObject goWall = (GameObject)Resources.Load("GameScene/Cellar/BreakableItems/Pots/BrickWall");
+            goWall.AddComponent<BoxCollider2D>().size = new Vector2(1, 4);
+            GameObject goHurt = new GameObject("HurtBox");
+            goHurt.transform.SetParent(goWall.transform, false);
+            goHurt.AddComponent<BoxCollider2D>().size = new Vector2(3, 4);
+
             GameObject goTalkMenu = (GameObject)Resources.Load("UI/UI_FULL/UI_TALK_MENU");
             GameObject goMenu = new GameObject("MENU");
             goMenu.transform.SetParent(goTalkMenu.transform, false);

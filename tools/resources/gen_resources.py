@@ -39,24 +39,31 @@ class Bin:
 
 # StageDataMan.readTable: byte ver, int count, the stage folders
 def stage_table():
-    Bin().byte(0).int(1).string("./Assets/Resources/Stage/" + STAGE).save("Config/stage_table")   # as StageDataMan.scanDirectory writes it back
+    io = Bin().byte(0).int(len(STAGES))
+    for stage_id in sorted(STAGES):
+        io.string("./Assets/Resources/Stage/" + stage_id)  # as StageDataMan.scanDirectory writes it back
+    io.save("Config/stage_table")
 
 
-# Talribex.SideScroller.StageBaseData.read (ver 9: up to initPos) + Night.StageBaseData.read (ver 2)
-def stage_base():
-    io = Bin().byte(9).string(STAGE)
-    io.point(0, 0)                  # worldPos
-    io.point(1, 1)                  # sizeScreen
+# Talribex.SideScroller.StageBaseData.read (ver 14, as StageBaseData.write writes it back: the map editor's Save
+# rewrites every stage's base) + Night.StageBaseData.read (ver 2)
+def stage_base(stage_id=STAGE, screens=1, world_x=0):
+    io = Bin().byte(14).string(stage_id)
+    io.point(world_x, 0)            # worldPos
+    io.point(screens, 1)            # sizeScreen
     io.string("")                   # music
     io.float(0).float(0).float(0)   # backColor
     io.float(0).float(0)            # (not used)
-    io.byte(0).float(3.5).float(1.31).float(0.12)   # BloomParam ver 0
+    io.byte(3).float(3.5).float(1.31).float(0.12)   # BloomParam ver 3: intensities, threshold,
+    io.string("").int(2).float(2.5).float(0)        # lut texture, blur iterations, sample distance, lut blend
     io.float(12)                    # cameraSize
     io.float(11.5).float(2.5)       # cameraXGapA, B
     io.float(0)                     # overlapMusicTime
     io.point(4, 1)                  # initPos: the hero's start, just above the floor
+    io.int(0).string("").int(0)     # bit, stageInfo, envSoundGroup
+    io.float(1).byte(0)             # musicExtVolume, musicMode
     io.byte(2).byte(0).byte(0)      # Night: ver, space NO_MAP, disp ABOVE
-    io.save("Stage/" + STAGE + "/base")
+    io.save("Stage/" + stage_id + "/base")
 
 
 # TextTable.read(string): byte ver, int count; key, TextInfo (short ver 1, byte n, n texts)
@@ -125,11 +132,19 @@ def item_table():
 
 
 # DialogTable.read(BinReader): short ver, short count; key, DialogInfo (short ver, short count, cells: short ver, name, text)
+DIALOGS = [
+    # key, traditional Chinese, English (one cell each)
+    ("存檔點", "光芒守護著這裡。", "The light guards this place."),
+    ("FT01reD第一次", "門後是一條長長的地道。", "Behind the door lies a long tunnel."),      # FT01reD's 進入場景, the first time
+    ("FT01reD又來了", "又回到了地道。", "Back in the tunnel."),                          # and later
+]
+
+
 def dialog_tables():
     for lang in range(LANGUAGES):
-        text = "光芒守護著這裡。" if lang in (0, 7) else "The light guards this place."
-        io = Bin().short(0).short(1).string("存檔點")
-        io.short(0).short(1).short(0).string("").string(text)
+        io = Bin().short(0).short(len(DIALOGS))
+        for key, trad, eng in DIALOGS:
+            io.string(key).short(0).short(1).short(0).string("").string(trad if lang in (0, 7) else eng)
         io.save("Config/dialog.tbl" + str(lang))
 
 
@@ -164,24 +179,40 @@ SID_BIG_RAT = 58
 SID_SAVE_POINT = 121
 SID_SHOP = 122
 CMD_SHOP = 54               # the script command type of CmdShop (src/Night/ScriptCmdTypes.cs: FIRST_ID + its place)
+CMD_IF, CMD_SET_VAR = 0, 1  # ScriptCmd.RegisterCmd
+CMD_DIALOG, CMD_MONSTER_WAVE = 20, 30
+STAGE2 = "FT01reD"          # the second stage, through the door 門A of FT00reD
+STAGE2_SCREENS = 4
+SID_BLOCK_GATE, SID_SWTICH_GROUND, SID_SWTICH_LEVER, SID_HURT_LINE, SID_EVENT_AREA, SID_DOOR = 10, 11, 13, 14, 20, 21
+SID_BREAKABLE_A, SID_BREAKABLE_B, SID_CRATE_BOX, SID_BRICK_WALL, SID_FIRE_BLOCK = 45, 46, 80, 241, 262
 
 
 # ScriptVM.read ver 0: short count, ScriptEvent (ver 2: short numCmd, the commands, name, short firstOffset);
 # a command: int type id, ScriptCmd ver 2 (topCenter, short nextCmdOffset, byte count, basic-type params), its own byte
+# (CmdIf: ver 1, short elseCmdOffset). An event is (name, type id, params) for one command, or (name, commands),
+# a command (type id, params, next, else): next/else are offsets in the event's list, -1 for none
 def script_vm(io, events):
     io.byte(0).short(len(events))
-    for name, type_id, params in events:
-        io.byte(2).short(1)
-        io.int(type_id).byte(2).point(0, 0).short(-1).byte(len(params))
-        for p in params:
-            io.byte(2).string(p)            # BASIC_STRING
-        io.byte(0)                          # the command's reserve byte
-        io.string(name).short(0)
+    for ev in events:
+        cmds = ev[1] if len(ev) == 2 else [(ev[1], ev[2], -1)]
+        io.byte(2).short(len(cmds))
+        for type_id, params, nxt, *other in cmds:
+            io.int(type_id).byte(2).point(0, 0).short(nxt).byte(len(params))
+            for p in params:
+                if isinstance(p, int):
+                    io.byte(0).int(p)               # BASIC_INT
+                else:
+                    io.byte(2).string(p)            # BASIC_STRING
+            if type_id == CMD_IF:
+                io.byte(1).short(other[0])
+            else:
+                io.byte(0)                          # the command's reserve byte
+        io.string(ev[0]).short(0)
 
 
-def stage_obj(io, sid, x, y, name, guid, file_path, act_obj, events=None):
+def stage_obj(io, sid, x, y, name, guid, file_path, act_obj, events=None, gravity=1):
     io.int(sid)
-    io.byte(0).point(x, y).point(0, 0).point(0, 0).float(1).float(-60).int(0)   # PhysicObj: pos, speed, extShift, gravityScale, minSpeedY, bit
+    io.byte(0).point(x, y).point(0, 0).point(0, 0).float(gravity).float(-60).int(0)   # PhysicObj: pos, speed, extShift, gravityScale, minSpeedY, bit
     io.byte(4).int(0).point(x, y).string(name)                                  # StageObj: bit, defPos, name
     io.b += bytes([guid] * 16)                                                  # guid
     io.string("").int(3).bool(False)                                            # dialogName, bankMask (both banks), bInMemory
@@ -190,24 +221,112 @@ def stage_obj(io, sid, x, y, name, guid, file_path, act_obj, events=None):
         script_vm(io, events)
     if act_obj:
         io.byte(0).byte(0).int(0)                                               # StageActObj: initIdleType NORMAL, param
+    return io
 
 
-def stage():
+# A stage: byte ver, PhysicMan (a floor over the whole width, a wall at each end), then its objects.
+# Each object of a stage's list is a function (io, guid) that writes its SID and record; add one to a list to place it.
+def stage(stage_id, screens, objs):
+    w = W * screens
     io = Bin().byte(0)
     io.byte(0).float(-65)
     io.byte(0).int(1)
-    io.byte(0).point(0, 0).point(W, 0).byte(0).int(0)      # Floor ver 0: line, GROUND, bit
+    io.byte(0).point(0, 0).point(w, 0).byte(0).int(0)      # Floor ver 0: line, GROUND, bit
     io.int(2)
     io.point(0, 0).point(0, H)                             # walls: left, right
-    io.point(W, 0).point(W, H)
-    io.int(3)
-    stage_obj(io, SID_SAVE_POINT, 8, 0, "存檔點", 1, "Obj/SavePoint", False)
-    stage_obj(io, SID_BIG_RAT, 16, 0, "BigRat", 2, "Character/BigRat", True)
-    # a shop NPC left of the start: talking to it (up) runs 互動, which opens the shop of its list
-    stage_obj(io, SID_SHOP, 2, 0, "商人", 3, "NPC/Shop", True, [("互動", CMD_SHOP, ["商人"])])
+    io.point(w, 0).point(w, H)
+    io.int(len(objs))
+    for i, obj in enumerate(objs):
+        obj(io, STAGES.index(stage_id) * 64 + i + 1)
+    io.save("Stage/" + stage_id + "/stage")
+
+
+def shop_npc(io, g):
+    # a shop NPC: talking to it (up) runs 互動, which opens the shop of its list
+    stage_obj(io, SID_SHOP, 2, 0, "商人", g, "NPC/Shop", True, [("互動", CMD_SHOP, ["商人"])])
     io.byte(0).byte(0)                                     # NPC ver 0: sub TALK_FRONT
     io.byte(0).int(2).int(20).int(112)                     # Shop ver 0: its items (arrows, gloves)
-    io.save("Stage/" + STAGE + "/stage")
+
+
+# Door ver 0: sub TALK (up in front of it), sound, the linked stage and door, bNoEnter, size
+def door(x, name, link_stage, link_door):
+    def write(io, g):
+        stage_obj(io, SID_DOOR, x, 0, name, g, "", False, gravity=0)
+        io.byte(0).byte(0).byte(0).string(link_stage).string(link_door).bool(False).point(2, 3)
+    return write
+
+
+# SwitchLever ver 0: maxRestoreTime (0: stays on), its art gives the box the hero's attack hits; Block ver 0: MoveControl (ver 0, from/to relative to its place,
+# mode BACKWARD, index, speed), the name of the lever or floor switch that opens it
+def lever(x, name):
+    return lambda io, g: stage_obj(io, SID_SWTICH_LEVER, x, 0, name, g, "Obj/Lever", False, gravity=0).byte(0).float(0)
+
+
+def gate(x, link):
+    def write(io, g):
+        stage_obj(io, SID_BLOCK_GATE, x, 0, "閘門", g, "", False, gravity=0)
+        io.byte(0).byte(0).short(2).point(0, 0).point(0, 4).byte(0).byte(0).float(4).string(link)
+    return write
+
+
+# SwitchGround / EventArea ver 0: size; the area's 進入 / 離開 events run when the hero walks in / out
+def floor_switch(x, name):
+    return lambda io, g: stage_obj(io, SID_SWTICH_GROUND, x, 0, name, g, "", False, gravity=0).byte(0).point(2, 0.5)
+
+
+def event_area(x, name, events):
+    return lambda io, g: stage_obj(io, SID_EVENT_AREA, x, 0, name, g, "", False, events, 0).byte(0).point(4, 4)
+
+
+# the breakables (BreakableA: a wall broken by any hit; BreakableB: a pot that drops its item; BrickWall: broken only
+# by the weapon of its item): ver 3, (A: sub), fall range minX maxX minY maxY, SoundClipR ver 1, (B, wall: ItemSlot)
+def breakable(sid, x, name, file_path, item=None):
+    def write(io, g):
+        stage_obj(io, sid, x, 0, name, g, file_path, False, gravity=0)
+        io.byte(3)
+        if item is None:
+            io.byte(0)
+        io.float(-400).float(400).float(500).float(1400).byte(1).string("")
+        if item is not None:
+            io.byte(0).int(item).byte(0).short(0).int(1)   # ItemSlot ver 0: id, ItemExt ver 0 (count), stack
+    return write
+
+
+# CrateBox, FireBlock: a version byte; HurtLine: a version byte and its line (the spikes)
+def plain(sid, x, name, file_path):
+    return lambda io, g: stage_obj(io, sid, x, 0, name, g, file_path, False, gravity=0).byte(0)
+
+
+def spikes(x0, x1):
+    return lambda io, g: stage_obj(io, SID_HURT_LINE, x0, 0, "尖刺", g, "", False, gravity=0).byte(0).point(x0, 0.3).point(x1, 0.3)
+
+
+# 進入場景 of FT01reD: the first time (the stage script's own variable 第一次) a dialog, then 第一次 = no; later another
+STAGE2_SCRIPT = [("進入場景", [(CMD_IF, ["第一次", "=", "yes"], 1, 3),
+                                (CMD_DIALOG, ["FT01reD第一次"], 2),
+                                (CMD_SET_VAR, ["第一次", "no"], -1),
+                                (CMD_DIALOG, ["FT01reD又來了"], -1)])]
+
+STAGES = [STAGE, STAGE2]
+STAGE_OBJS = {
+    STAGE: [lambda io, g: stage_obj(io, SID_SAVE_POINT, 8, 0, "存檔點", g, "Obj/SavePoint", False),
+            lambda io, g: stage_obj(io, SID_BIG_RAT, 16, 0, "BigRat", g, "Character/BigRat", True),
+            shop_npc,
+            door(22, "門A", STAGE2, "門B")],
+    # four screens: 0-35 the switches and breakables, the area at 40 starts a wave of rats (怪物配置.tsv row 2),
+    # 50-84 left free, spikes, a fire block (spell 408 breaks it) and a wall at the end
+    STAGE2: [door(3, "門B", STAGE, "門A"),
+             lever(8, "拉桿"),
+             gate(12, "拉桿"),
+             floor_switch(15, "地板開關"),
+             breakable(SID_BREAKABLE_B, 19, "壺", "GameScene/Cellar/BreakableItems/Pots/BrickWall", 200),
+             plain(SID_CRATE_BOX, 23, "木桶", "Obj/Barrel"),
+             breakable(SID_BRICK_WALL, 31, "磚牆", "GameScene/Cellar/BreakableItems/Pots/BrickWall", 50),
+             event_area(40, "戰鬥區", [("進入", CMD_MONSTER_WAVE, ["啟動", 2])]),
+             spikes(86, 88),
+             plain(SID_FIRE_BLOCK, 92, "火牆", "Obj/FIRE BLOCK"),
+             breakable(SID_BREAKABLE_A, 94, "破牆", "Obj/test/BreakableWall")],     # only a bomb breaks it
+}
 
 
 # ActionSys.read: byte ver, short count, Action.TYPE_MAN objects (int type id 0 = Night.Action)
@@ -294,7 +413,12 @@ if __name__ == "__main__":
     dialog_tables()
     unit_attr("hero", 100, 200, 200, [10, 10, 10, 10, 10, 10], 0, 0)
     unit_attr("BigRat", 30, 0, 0, [5, 5, 0, 0, 0, 5], 10, 5)
-    stage()
+    stage_base(STAGE2, STAGE2_SCREENS, 1)
+    for stage_id in STAGES:
+        stage(stage_id, STAGE2_SCREENS if stage_id == STAGE2 else 1, STAGE_OBJS[stage_id])
+    io = Bin()
+    script_vm(io, STAGE2_SCRIPT)                           # the stage's own script (Stage.load: Stage/<id>/script)
+    io.save("Stage/" + STAGE2 + "/script")
     # 物品/使用 (Hero.useItem): its notify at frame 3 makes the item work (Hero.doNotifyUseItem)
     actions("hero", "劍攻擊範圍", 6, [("物品/使用", 15, "站立", [lambda io: ae_notify(io, 3, "物品/使用")])])
     # 跑步: the act the chase AI (Night.AIGroundChase2) keeps while it runs to its target

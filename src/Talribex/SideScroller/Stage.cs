@@ -135,6 +135,7 @@ namespace Talribex.SideScroller
 				vBaseObjInType.Add(sid, vBase);
 			}
 			vBase.Add(so);
+			physicMan.addPhysic(so);	// 物件彼此的碰撞 (閘門擋住主角): PhysicMan 依 collide bit 檢查
 			so.displayInfo = objDisplayMan.getDisplayInfo(so.name);
 			so.onEnterStage(this);
 		}
@@ -194,6 +195,7 @@ namespace Talribex.SideScroller
 			List<StageObj> vBase;
 			if (vBaseObjInType.TryGetValue(sid, out vBase))
 				vBase.Remove(so);
+			physicMan.delPhysic(so);
 			so.onLeaveStage(this);
 			if (so == mainObj)
 				mainObj = null;
