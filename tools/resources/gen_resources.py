@@ -313,19 +313,20 @@ STAGE_OBJS = {
             lambda io, g: stage_obj(io, SID_BIG_RAT, 16, 0, "BigRat", g, "Character/BigRat", True),
             shop_npc,
             door(22, "門A", STAGE2, "門B")],
-    # four screens: 0-35 the switches and breakables, the area at 40 starts a wave of rats (怪物配置.tsv row 2),
-    # 50-84 left free, spikes, a fire block (spell 408 breaks it) and a wall at the end
-    STAGE2: [door(3, "門B", STAGE, "門A"),
-             lever(8, "拉桿"),
-             gate(12, "拉桿"),
-             floor_switch(15, "地板開關"),
-             breakable(SID_BREAKABLE_B, 19, "壺", "GameScene/Cellar/BreakableItems/Pots/BrickWall", 200),
-             plain(SID_CRATE_BOX, 23, "木桶", "Obj/Barrel"),
-             breakable(SID_BRICK_WALL, 31, "磚牆", "GameScene/Cellar/BreakableItems/Pots/BrickWall", 50),
-             event_area(40, "戰鬥區", [("進入", CMD_MONSTER_WAVE, ["啟動", 2])]),
-             spikes(86, 88),
-             plain(SID_FIRE_BLOCK, 92, "火牆", "Obj/FIRE BLOCK"),
-             breakable(SID_BREAKABLE_A, 94, "破牆", "Obj/test/BreakableWall")],     # only a bomb breaks it
+    # four screens: left of the door (where the hero comes in) the spikes and a fire block (spell 408 breaks it);
+    # right of it the breakables, the lever with its gate, the floor switch, the area at 40 that starts a wave of rats
+    # (怪物配置.tsv row 2); 50-90 left free
+    STAGE2: [breakable(SID_BREAKABLE_A, 1, "破牆", "Obj/test/BreakableWall"),     # only a bomb breaks it
+             plain(SID_FIRE_BLOCK, 3, "火牆", "Obj/FIRE BLOCK"),
+             spikes(4.5, 5.5),
+             door(8, "門B", STAGE, "門A"),
+             breakable(SID_BREAKABLE_B, 11, "壺", "GameScene/Cellar/BreakableItems/Pots/BrickWall", 200),
+             plain(SID_CRATE_BOX, 14, "木桶", "Obj/Barrel"),
+             breakable(SID_BRICK_WALL, 17, "磚牆", "GameScene/Cellar/BreakableItems/Pots/BrickWall", 50),
+             lever(23.5, "拉桿"),
+             gate(25, "拉桿"),
+             floor_switch(28, "地板開關"),
+             event_area(40, "戰鬥區", [("進入", CMD_MONSTER_WAVE, ["啟動", 2])])],
 }
 
 

@@ -170,6 +170,7 @@ namespace Talribex.SideScroller
 			so.bNoWriteEditor = true;
 			so.defPos = pos;
 			so.setPos(pos);
+			so.reset();	// 如關卡讀入的物件: 載入動畫與受傷框
 			vNextFrameObj.Add(so);
 			return so;
 		}
