@@ -47,11 +47,11 @@ namespace Night.Tests
             return game;
         }
 
-        // 讀完對話 (一次顯示全句, 一次關掉)
+        // 讀完對話 (還在一字一字出現時先顯示全句, 再一次關掉)
         static void closeDialog(Game game)
         {
-            press(KeyCode.Z);
-            press(KeyCode.Z);
+            for (int i = 0; i < 2 && game.gameUI.movieTextWnd.bSelfShow; i++)
+                press(KeyCode.Z);
             StartTests.runUntil(() => !game.gameUI.movieTextWnd.bSelfShow && !game.stage.isInScript(), 60);
         }
 

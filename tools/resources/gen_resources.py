@@ -225,7 +225,7 @@ def stage_obj(io, sid, x, y, name, guid, file_path, act_obj, events=None, gravit
 
 
 # A stage: byte ver, PhysicMan (a floor over the whole width, a wall at each end), then its objects.
-# Each object of a stage's list is a function (io, guid) that writes its SID and record; add one to a list to place it.
+# Each object of a stage's list (STAGE_OBJS) is a function (io, guid) that writes its SID and record: add one to place it.
 def stage(stage_id, screens, objs):
     w = W * screens
     io = Bin().byte(0)
@@ -256,8 +256,9 @@ def door(x, name, link_stage, link_door):
     return write
 
 
-# SwitchLever ver 0: maxRestoreTime (0: stays on), its art gives the box the hero's attack hits; Block ver 0: MoveControl (ver 0, from/to relative to its place,
-# mode BACKWARD, index, speed), the name of the lever or floor switch that opens it
+# SwitchLever ver 0: maxRestoreTime (0: stays on); its art gives the box the hero's attack hits.
+# Block ver 0: MoveControl (ver 0, from/to relative to its place, mode BACKWARD, index, speed), the name of the lever
+# or floor switch that opens it
 def lever(x, name):
     return lambda io, g: stage_obj(io, SID_SWTICH_LEVER, x, 0, name, g, "Obj/Lever", False, gravity=0).byte(0).float(0)
 
@@ -275,10 +276,10 @@ def floor_switch(x, name):
 
 
 def event_area(x, name, events):
-    return lambda io, g: stage_obj(io, SID_EVENT_AREA, x, 0, name, g, "", False, events, 0).byte(0).point(4, 4)
+    return lambda io, g: stage_obj(io, SID_EVENT_AREA, x, 0, name, g, "", False, events, gravity=0).byte(0).point(4, 4)
 
 
-# the breakables (BreakableA: a wall broken by any hit; BreakableB: a pot that drops its item; BrickWall: broken only
+# the breakables (BreakableA: a wall only a bomb breaks; BreakableB: a pot that drops its item; BrickWall: broken only
 # by the weapon of its item): ver 3, (A: sub), fall range minX maxX minY maxY, SoundClipR ver 1, (B, wall: ItemSlot)
 def breakable(sid, x, name, file_path, item=None):
     def write(io, g):
