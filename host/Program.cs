@@ -51,6 +51,9 @@ static class Program
     fade.transform.SetParent(go.transform, false);
     fade.AddComponent<SpriteRenderer>();
     go.AddComponent<MainCom2>();
+    // the image effects that BloomParam looks up on the Main Camera
+    go.AddComponent<UnityStandardAssets.ImageEffects.Bloom>();
+    go.AddComponent<AmplifyColorEffect>();
     go.AddComponent<MainCom>();
 
     for (int f = 0; f < frames; f++)
@@ -83,12 +86,14 @@ static class Program
     return UnityLoop.Errors.Count == 0 ? 0 : 1;
   }
 
-  // what the scene view would show of the hero: where it stands, its action and its HP bar
+  // what the scene view would show of the hero: where it stands, its action, the weapon in its hand, its money and HP bar
   static string heroInfo()
   {
     Night.Hero hero = Night.Game.theOne != null ? Night.Game.theOne.stage.hero : null;
     if (hero == null) return "";
-    return ", hero at (" + hero.pos.x.ToString("0.00") + ", " + hero.pos.y.ToString("0.00") + ")" + (hero.actSys.curAct != null ? " " + hero.actSys.curAct.name : "") + " HP " + hero.unitAttr.HP.cur;
+    Talribex.Item.ItemSlot weapon = hero.getCurWeapon();
+    return ", hero at (" + hero.pos.x.ToString("0.00") + ", " + hero.pos.y.ToString("0.00") + ")" + (hero.actSys.curAct != null ? " " + hero.actSys.curAct.name : "")
+      + (weapon != null && weapon.baseItem != null ? " with " + weapon.baseItem.name : "") + ", money " + hero.unitAttr.money + ", HP " + hero.unitAttr.HP.cur;
   }
 
   // the mouse moves: frame:mouse:x:y (a keys file: "frame mouse x y"), x and y in screen pixels as

@@ -97,6 +97,10 @@ namespace Night.Tests
             runUntil(() => hero.pos.x > 7.5f, 120);
             UnityLoop.KeyUp(KeyCode.RightArrow);
             UnityLoop.RunFrames(5);
+            hero.levelExp.curLevel = 2;
+            hero.skillTree.getSkill(SkillTree.GROUP.SWORD, 0).upgrade();
+            hero.addItem(500);
+            game.stage.objRecordMan.addRecord("開關").bOn = true;   // 記錄 (如 CmdToggleSwtch)
             press(KeyCode.UpArrow);
             runUntil(() => gameUI.talkMenuWnd.bSelfShow, 120);
             UnityLoop.RunFrames(10);
@@ -111,8 +115,12 @@ namespace Night.Tests
             press(KeyCode.X);           // 關掉存檔點選單
             runUntil(() => !gameUI.talkMenuWnd.bSelfShow, 60);
 
-            // 走開, 錢也變了; 從系統回到標題
+            // 走開, 錢, 等級, 技能, 背包與記錄也變了; 從系統回到標題
             hero.unitAttr.money = savedMoney + 50;
+            hero.levelExp.curLevel = 0;
+            hero.skillTree.reset();
+            hero.itemBag.clear();
+            game.stage.objRecordMan.reset();
             UnityLoop.KeyDown(KeyCode.LeftArrow);
             runUntil(() => hero.pos.x < savedX - 2, 120);
             UnityLoop.KeyUp(KeyCode.LeftArrow);
@@ -138,6 +146,53 @@ namespace Night.Tests
             Hero heroLoaded = game.stage.hero;
             Assert.True(Math.Abs(heroLoaded.pos.x - savedX) < 0.5f, "hero x " + heroLoaded.pos.x + " saved " + savedX);
             Assert.Equal(savedMoney, heroLoaded.unitAttr.money);
+            Assert.Equal(2, heroLoaded.levelExp.curLevel);
+            Assert.Equal(1, heroLoaded.skillTree.usedPoint);
+            Assert.Equal(1, heroLoaded.itemBag.getItemCount(500, false));
+            Assert.True(game.stage.objRecordMan.getRecord("開關").bOn);
+        }
+
+        // 導師 (x=14) 的互動腳本打開加點視窗: 每升一級一點, 新遊戲從 0 級開始
+        [Fact]
+        public void theTeacherSpendsOnePointPerLevel()
+        {
+            Game game = StartTests.startGame();
+            Hero hero = game.stage.hero;
+            hero.levelExp.curLevel = 1;
+            UnityLoop.KeyDown(KeyCode.RightArrow);
+            runUntil(() => hero.pos.x > 12.3f, 200);
+            UnityLoop.KeyUp(KeyCode.RightArrow);
+            UnityLoop.RunFrames(5);
+            press(KeyCode.UpArrow);
+            runUntil(() => game.gameUI.attribPlusWnd.bSelfShow, 60);
+
+            press(KeyCode.RightArrow);  // 加一點
+            press(KeyCode.RightArrow);  // 沒有第二點
+            press(KeyCode.Z);
+            press(KeyCode.RightArrow);  // 是
+            press(KeyCode.Z);
+            runUntil(() => !game.gameUI.attribPlusWnd.bSelfShow, 60);
+            Assert.Equal(1, hero.unitAttr.totalAttribPlus);
+        }
+
+        // 技能視窗: 技能點每兩級一點 (Hero.canUpgradeSkill); 技能名字從道具說明表來
+        [Fact]
+        public void aSkillTakesThePointOfTwoLevels()
+        {
+            Game game = StartTests.startGame();
+            Hero hero = game.stage.hero;
+            Skill skill = hero.skillTree.getSkill(SkillTree.GROUP.SWORD, 0);
+            Assert.NotEqual("SW0_NAME", skill.getName(SkillTree.GROUP.SWORD));
+            hero.levelExp.curLevel = 1;
+            game.gameUI.openSkillWnd();
+            press(KeyCode.Z);
+            Assert.Equal(0, skill.curLevel);
+            hero.levelExp.curLevel = 2;
+            hero.unitAttr.vAttribPlus[(int)AttribPlus.ATTACK] = 2;  // 屬性點花完了, 技能點另算
+            press(KeyCode.Z);
+            Assert.Equal(1, skill.curLevel);
+            press(KeyCode.Z);
+            Assert.Equal(1, skill.curLevel);
         }
 
         [Fact]
@@ -165,6 +220,70 @@ namespace Night.Tests
 
             press(KeyCode.X);
             runUntil(() => !gameUI.shopWnd.bSelfShow && !game.stage.isInScript(), 60);
+        }
+
+        // 學者 (x=20) 的互動腳本: 說話 (MovieTextWnd), 寫下筆記, 看書, 回答問題 (選的第幾項寫進同名變數)
+        [Fact]
+        public void theScholarTalksWritesANoteShowsABookAndAsks()
+        {
+            Game game = StartTests.startGame();
+            GameUI gameUI = game.gameUI;
+            Hero hero = game.stage.hero;
+            hero.setPos(new Talribex.Geometry.Point(17.5f, 0));
+            UnityLoop.KeyDown(KeyCode.RightArrow);
+            runUntil(() => hero.pos.x > 18f, 60);
+            UnityLoop.KeyUp(KeyCode.RightArrow);
+            UnityLoop.RunFrames(5);
+            press(KeyCode.UpArrow);
+            runUntil(() => gameUI.movieTextWnd.bSelfShow, 60);
+            for (int i = 0; i < 5 && !gameUI.bookWnd.bSelfShow; i++)
+                press(KeyCode.Z);
+            runUntil(() => gameUI.bookWnd.bSelfShow, 60);
+            object notes = typeof(NoteWnd).GetField("noteTree", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(gameUI.noteWnd);
+            Assert.Single(((NoteTree)notes).vTagMission);
+
+            for (int i = 0; i < 5 && !gameUI.quizWnd.bSelfShow; i++)
+            {
+                press(KeyCode.Z);
+                UnityLoop.RunFrames(10);
+            }
+            runUntil(() => gameUI.quizWnd.bSelfShow, 60);
+            press(KeyCode.DownArrow);
+            press(KeyCode.Z);           // 右邊
+            runUntil(() => !gameUI.quizWnd.bSelfShow, 60);
+            Assert.Equal(2, Talribex.Script.ScriptVM.shareVT.getVarInt("學者的問題"));
+        }
+
+        // 存檔點選單的倉庫: 背包裡的藥水 (第五格, 前四件穿在身上) 存進倉庫一個, 再從倉庫拿回來
+        [Fact]
+        public void theSavePointWarehouseKeepsAnItemAndGivesItBack()
+        {
+            Game game = StartTests.startGame();
+            Hero hero = game.stage.hero;
+            int count = hero.itemBag.getItemCount(200, false);
+            UnityLoop.KeyDown(KeyCode.RightArrow);
+            runUntil(() => hero.pos.x > 7.5f, 120);
+            UnityLoop.KeyUp(KeyCode.RightArrow);
+            UnityLoop.RunFrames(5);
+            press(KeyCode.UpArrow);
+            runUntil(() => game.gameUI.talkMenuWnd.bSelfShow, 120);
+            UnityLoop.RunFrames(10);
+            for (int i = 0; i < 3; i++)
+                press(KeyCode.DownArrow);
+            press(KeyCode.Z);           // 倉庫
+            runUntil(() => game.gameUI.wareHouseWnd.bSelfShow, 60);
+
+            for (int i = 0; i < 4; i++)
+                press(KeyCode.RightArrow);
+            press(KeyCode.Z);           // 存一個
+            press(KeyCode.Z);
+            Assert.Equal(count - 1, hero.itemBag.getItemCount(200, false));
+            Assert.Equal(1, hero.wareHouse.getItemCount(200, false));
+            press(KeyCode.RightArrow);  // 到倉庫那邊, 拿回來
+            press(KeyCode.Z);
+            press(KeyCode.Z);
+            Assert.Equal(count, hero.itemBag.getItemCount(200, false));
+            Assert.Equal(0, hero.wareHouse.getItemCount(200, false));
         }
     }
 }

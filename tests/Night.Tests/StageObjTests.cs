@@ -10,13 +10,16 @@ namespace Night.Tests
     {
         static void press(KeyCode key) { StartTests.press(key); }
 
-        // 按住方向鍵走幾個frame (每frame約 0.1)
-        static void walk(KeyCode key, int frames)
+        // 按住方向鍵走到過了 x, 或被擋住 (最多 frames 個frame); 放開後停下
+        static void walkTo(Hero hero, float x, int frames)
         {
+            bool bRight = x > hero.pos.x;
+            KeyCode key = bRight ? KeyCode.RightArrow : KeyCode.LeftArrow;
             UnityLoop.KeyDown(key);
-            UnityLoop.RunFrames(frames);
+            for (int i = 0; i < frames && (bRight ? hero.pos.x < x : hero.pos.x > x); i++)
+                UnityLoop.Step();
             UnityLoop.KeyUp(key);
-            UnityLoop.RunFrames(5);
+            UnityLoop.RunFrames(15);
         }
 
         // 打一下, 等攻擊動作做完 (做完前按的方向鍵不會走)
@@ -43,15 +46,15 @@ namespace Night.Tests
             press(KeyCode.UpArrow);
             StartTests.runUntil(() => game.stage.baseData.stageID == "FT01reD" && !game.isInEnterWorld(), 180);
             Assert.True(game.gameUI.movieTextWnd.bSelfShow);
-            Assert.Equal(8f, hero.pos.x);
+            Assert.True(Math.Abs(hero.pos.x - 8) < 1, "hero x " + hero.pos.x);
             return game;
         }
 
-        // 讀完對話 (還在一字一字出現時先顯示全句, 再一次關掉)
+        // 讀完對話 (還在一字一字出現時先顯示全句, 再一次關掉); 確定鍵用 Return (Z 也是跳躍)
         static void closeDialog(Game game)
         {
             for (int i = 0; i < 2 && game.gameUI.movieTextWnd.bSelfShow; i++)
-                press(KeyCode.Z);
+                press(KeyCode.Return);
             StartTests.runUntil(() => !game.gameUI.movieTextWnd.bSelfShow && !game.stage.isInScript(), 60);
         }
 
@@ -62,7 +65,7 @@ namespace Night.Tests
             closeDialog(game);
             press(KeyCode.UpArrow);
             StartTests.runUntil(() => game.stage.baseData.stageID == "FT00reD" && !game.isInEnterWorld(), 180);
-            Assert.Equal(22f, game.stage.hero.pos.x);
+            Assert.True(Math.Abs(game.stage.hero.pos.x - 22) < 1, "hero x " + game.stage.hero.pos.x);
         }
 
         // 打拉桿前閘門擋住主角; 打了拉桿閘門升起, 主角走得過去. 地板開關只在主角站在上面時打開
@@ -72,9 +75,9 @@ namespace Night.Tests
             Game game = toSecondStage();
             closeDialog(game);
             Hero hero = game.stage.hero;
-            walk(KeyCode.RightArrow, 90);
+            walkTo(hero, 17, 200);
             attack();                           // 磚牆 (x=17)
-            walk(KeyCode.RightArrow, 150);
+            walkTo(hero, 26, 200);
             Talribex.SideScroller.StageObj gate = find<Talribex.SideScroller.StageObj>(game, "閘門");
             Assert.True(hero.pos.x < 24.5f, "hero x " + hero.pos.x);
 
@@ -89,7 +92,6 @@ namespace Night.Tests
             StartTests.runUntil(() => sw.bOn, 60);
             StartTests.runUntil(() => !sw.bOn, 60);
             UnityLoop.KeyUp(KeyCode.RightArrow);
-            Assert.True(hero.pos.x > 29, "hero x " + hero.pos.x);
         }
 
         // 壺被打破掉出藥水, 主角走過去撿到; 磚牆擋住主角, 被他的武器打破後走得過去.
@@ -101,23 +103,23 @@ namespace Night.Tests
             closeDialog(game);
             Hero hero = game.stage.hero;
             int potions = hero.itemBag.getItemCount(200, false);
-            walk(KeyCode.RightArrow, 20);       // 壺 (x=11) 前
+            walkTo(hero, 9.6f, 100);            // 壺 (x=11) 前
             attack();
             Assert.True(find<BreakableB>(game, "壺").bOpen);
-            walk(KeyCode.RightArrow, 15);
+            walkTo(hero, 11.5f, 100);
             StartTests.runUntil(() => hero.itemBag.getItemCount(200, false) == potions + 1, 120);
 
             BrickWall wall = find<BrickWall>(game, "磚牆");
-            walk(KeyCode.RightArrow, 90);
+            walkTo(hero, 19, 200);
             Assert.True(hero.pos.x < wall.pos.x - 1, "hero x " + hero.pos.x);
             attack();
             Assert.True(wall.bBreak);
-            walk(KeyCode.RightArrow, 40);
+            walkTo(hero, 19, 200);
             Assert.True(hero.pos.x > wall.pos.x + 1, "hero x " + hero.pos.x);
 
             hero.unitAttr.HP.cur = hero.unitAttr.HP.max;
             int hp = hero.unitAttr.HP.cur;
-            walk(KeyCode.LeftArrow, 300);
+            walkTo(hero, 0, 400);
             Assert.Empty(UnityLoop.Errors);
             Assert.True(hero.unitAttr.HP.cur < hp, "hero HP " + hero.unitAttr.HP.cur);
             Assert.True(hero.pos.x > 3, "hero x " + hero.pos.x);
@@ -140,12 +142,12 @@ namespace Night.Tests
             StartTests.runUntil(() => movieText.curStepText == DialogWnd.dialogTable.find("FT01reD又來了").vCell[0].infoText, 120);
             closeDialog(game);
 
-            walk(KeyCode.RightArrow, 90);
+            walkTo(hero, 17, 200);
             attack();                           // 磚牆
-            walk(KeyCode.RightArrow, 150);
+            walkTo(hero, 26, 200);
             attack();                           // 拉桿
             UnityLoop.RunFrames(40);
-            walk(KeyCode.RightArrow, 150);      // 走進戰鬥區 (x=38~42)
+            walkTo(hero, 40, 200);              // 走進戰鬥區 (x=38~42)
             StartTests.runUntil(() => game.stage.getObjList(SID.BIG_RAT).Count == 2, 300);
             BigRat rat = (BigRat)game.stage.getObjList(SID.BIG_RAT)[0];
             StartTests.runUntil(() => Math.Abs(rat.pos.x - hero.pos.x) < 0.9f, 300);

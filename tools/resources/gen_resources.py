@@ -45,13 +45,13 @@ def stage_table():
     io.save("Config/stage_table")
 
 
-# Talribex.SideScroller.StageBaseData.read (ver 14, as StageBaseData.write writes it back: the map editor's Save
-# rewrites every stage's base) + Night.StageBaseData.read (ver 2)
+# Talribex.SideScroller.StageBaseData.read (ver 14: up to musicMode, as StageBaseData.write writes it back: the map
+# editor's Save rewrites every stage's base) + Night.StageBaseData.read (ver 2)
 def stage_base(stage_id=STAGE, screens=1, world_x=0):
     io = Bin().byte(14).string(stage_id)
     io.point(world_x, 0)            # worldPos
     io.point(screens, 1)            # sizeScreen
-    io.string("")                   # music
+    io.string(STAGE_MUSIC if stage_id == STAGE else "")   # music
     io.float(0).float(0).float(0)   # backColor
     io.float(0).float(0)            # (not used)
     io.byte(3).float(3.5).float(1.31).float(0.12)   # BloomParam ver 3: intensities, threshold,
@@ -60,8 +60,7 @@ def stage_base(stage_id=STAGE, screens=1, world_x=0):
     io.float(11.5).float(2.5)       # cameraXGapA, B
     io.float(0)                     # overlapMusicTime
     io.point(4, 1)                  # initPos: the hero's start, just above the floor
-    io.int(0).string("").int(0)     # bit, stageInfo, envSoundGroup
-    io.float(1).byte(0)             # musicExtVolume, musicMode
+    stage_base_sound(io)            # bit .. musicMode
     io.byte(2).byte(0).byte(0)      # Night: ver, space NO_MAP, disp ABOVE
     io.save("Stage/" + stage_id + "/base")
 
@@ -94,21 +93,49 @@ ITEMS = [
     (402, "魅惑", "Charm", "魅惑前方的怪物", 7, 0, 0, 1, None),
     (9999, "金錢", "Money", "金錢", 5, 0, 0, 999999, None),          # StageActObj.MONEY_ITEM_ID: a money box
 ]
+ITEMS += [
+    (500, "火焰寶石", "Fire Gem", "鑲嵌後帶有燃燒", 2, 0, 0, 99, None),   # a GEM: ItemSlot.getGemElement 500 = FIRE
+]
+# one weapon of each other kind (ItemNight.WEAPON AXE, DAGGER, BOW), sold in the first stage's shop
+WEAPON_ITEMS = [
+    (61, "斧", "Axe", "沉重的斧", 6, 0, 2, 1, (1, 24)),
+    (71, "短刀", "Dagger", "輕快的短刀", 6, 0, 3, 1, (1, 14)),
+    (131, "弓", "Bow", "射箭的弓", 6, 0, 4, 1, (1, 12)),
+]
+ITEMS += WEAPON_ITEMS
+
+
+# the weapons' attack element (optional) as its AttrEffect (ATK_BURN 16, ATK_ICE, ATK_THUNDER, ATK_POISON, ATK_BLEED,
+# ATK_CURSE 21; Hero.getCurWeaponElement); the critical rate is the hero's (unit_rule)
+ATK_BURN, ATK_ICE, ATK_THUNDER, ATK_POISON, ATK_BLEED, ATK_CURSE = 16, 17, 18, 19, 20, 21
+ITEM_ELEMENT = {
+    50: ATK_BURN,
+    61: ATK_BLEED,
+    71: ATK_POISON,
+}
+
+
+def combat_attrs(id):
+    return [(ITEM_ELEMENT[id], 0)] if id in ITEM_ELEMENT else []
 
 
 def item_text():
     rows = []
     for id, name, eng, info, *_ in ITEMS:
         rows.append((str(id) + "A", langs(name, eng, str(id) + "A")))
-        rows.append((str(id) + "B", langs(info, info, str(id) + "B")))
-    text_table("Config/item_text", rows)
+        eng_info, simp_info = ITEM_INFO_LANG.get(id, (info, info))
+        rows.append((str(id) + "B", lang8(info, eng_info, simp_info) + [str(id) + "B"]))
+    text_table("Config/item_text", rows + skill_texts())
 
 
-# TextTrans.table (TextTrans.ReadTable): key is the traditional Chinese text, 8 languages
+# TextTrans.table (TextTrans.ReadTable): key is the traditional Chinese text (else the traditional text is the 4th
+# field), 8 languages: traditional, English (also for Japanese, Korean, Portuguese, German, Russian), simplified
 def string_table():
-    rows = [("存檔完成", ["存檔完成", "Saved", "Saved", "Saved", "Saved", "Saved", "Saved", "存档完成"]),
-            ("攻擊", ["攻擊", "Attack", "Attack", "Attack", "Attack", "Attack", "Attack", "攻击"])]
-    text_table("Config/text_table", rows)
+    rows = {}
+    for key, eng, simp, *trad in TEXTS + WND_TEXTS:
+        assert key not in rows, key
+        rows[key] = lang8(trad[0] if trad else key, eng, simp)
+    text_table("Config/text_table", list(rows.items()))
 
 
 # ItemTable.read: byte ver, int count; BaseItem.read + ItemNight.read (ver 15)
@@ -119,14 +146,14 @@ def item_table():
         io.byte(15).byte(sub).byte(pos).int(0)
         io.byte(5).byte(5).byte(5).byte(5)    # atkRate STR DEX INT FTH: NULL
         io.int(10)                            # price
-        io.byte(weapon).byte(0).string("")    # weapon, act, meshA
+        io.byte(weapon).byte(0).string(WEAPON_MESH.get(id, ""))    # weapon, act, meshA
         io.int(0).string("").int(1)           # DEF, actName, oriPrice
         io.int(0).byte(0).int(0).int(0)       # DamageGate, resistElement, elementValue, ShieldDmg
         io.byte(0).byte(0).float(0).float(0)  # useItem, helmType, blockDamageRate, maxCoolDown
-        if attr:
-            io.short(1).byte(0).byte(attr[0]).float(attr[1]).byte(1)   # AttrEffect, disp VALUE
-        else:
-            io.short(0)
+        effects = ([attr] if attr else []) + combat_attrs(id)
+        io.short(len(effects))
+        for sub, value in effects:
+            io.byte(0).byte(sub).float(value).byte(1)   # AttrEffect, disp VALUE
         io.bool(False).float(0)               # bQuestSell, enchantRate
     io.save("Config/item_table")
 
@@ -142,10 +169,28 @@ DIALOGS = [
 
 def dialog_tables():
     for lang in range(LANGUAGES):
-        io = Bin().short(0).short(len(DIALOGS))
-        for key, trad, eng in DIALOGS:
-            io.string(key).short(0).short(1).short(0).string("").string(trad if lang in (0, 7) else eng)
+        entries = [(key, [("", trad if lang in (0, 7) else eng)]) for key, trad, eng in DIALOGS] + progress_dialogs(lang)
+        io = Bin().short(0).short(len(entries))
+        for key, cells in entries:
+            io.string(key).short(0).short(len(cells))
+            for name, t in cells:
+                io.short(0).string(name).string(t)
         io.save("Config/dialog.tbl" + str(lang))
+
+
+# UnitAttrTable.Init → UnitAttrib.readRule (ver 2): CON→HP, INT→MP, STR→SP, DEX→SP, critical rate, DEX→critical rate,
+# critical damage %, LUCK→critical damage, FAITH→resist; half the hero's hits are critical and do 150%
+def unit_rule():
+    io = Bin().byte(2)
+    for v in (0, 0, 0, 0, 50, 0, 150, 0, 0):
+        io.int(v)
+    io.save("CharacterExt/unit_attr/rule")
+
+
+# the units' resists (optional): element → % (vElementResist[element - 1]; fire 1, ice, thunder, poison, bleed, curse 6)
+UNIT_RESIST = {
+    "BigRat": {1: 50},
+}
 
 
 # UnitAttrTable.Init: Night UnitAttrib.read (BaseUnitAttrib ver 0, then ver 11)
@@ -163,8 +208,8 @@ def unit_attr(name, hp, mp, sp, points, exp, money):
     io.byte(0).int(0).byte(0)          # bodyType, defHurtRate, hurtGateType
     io.int(100)                        # maxDefHurtGate
     io.byte(0).int(0)                  # natureResist, value
-    for _ in range(7):
-        io.int(0)                      # vElementResist
+    for e in range(1, 8):
+        io.int(UNIT_RESIST.get(name, {}).get(e, 0))   # vElementResist
     io.int(40).bool(False)             # baseATKHurtGate, bUnDead
     io.byte(9)
     for _ in range(9):
@@ -180,7 +225,8 @@ SID_SAVE_POINT = 121
 SID_SHOP = 122
 CMD_SHOP = 54               # the script command type of CmdShop (src/Night/ScriptCmdTypes.cs: FIRST_ID + its place)
 CMD_IF, CMD_SET_VAR = 0, 1  # ScriptCmd.RegisterCmd
-CMD_DIALOG, CMD_MONSTER_WAVE = 20, 30
+CMD_DIALOG = 20              # CmdDialog (MovieTextWnd)
+CMD_MONSTER_WAVE = 30
 STAGE2 = "FT01reD"          # the second stage, through the door 門A of FT00reD
 STAGE2_SCREENS = 4
 SID_BLOCK_GATE, SID_SWTICH_GROUND, SID_SWTICH_LEVER, SID_HURT_LINE, SID_EVENT_AREA, SID_DOOR = 10, 11, 13, 14, 20, 21
@@ -210,7 +256,7 @@ def script_vm(io, events):
         io.string(ev[0]).short(0)
 
 
-def stage_obj(io, sid, x, y, name, guid, file_path, act_obj, events=None, gravity=1):
+def stage_obj(io, sid, x, y, name, guid, file_path, act_obj, events=None, vm=script_vm, gravity=1):
     io.int(sid)
     io.byte(0).point(x, y).point(0, 0).point(0, 0).float(gravity).float(-60).int(0)   # PhysicObj: pos, speed, extShift, gravityScale, minSpeedY, bit
     io.byte(4).int(0).point(x, y).string(name)                                  # StageObj: bit, defPos, name
@@ -218,7 +264,7 @@ def stage_obj(io, sid, x, y, name, guid, file_path, act_obj, events=None, gravit
     io.string("").int(3).bool(False)                                            # dialogName, bankMask (both banks), bInMemory
     io.byte(1 if events is None else 2).string(file_path).byte(0)               # Night.StageObj: filePathName, recordMode (ver 2: scripts)
     if events is not None:
-        script_vm(io, events)
+        vm(io, events)
     if act_obj:
         io.byte(0).byte(0).int(0)                                               # StageActObj: initIdleType NORMAL, param
     return io
@@ -245,7 +291,10 @@ def shop_npc(io, g):
     # a shop NPC: talking to it (up) runs 互動, which opens the shop of its list
     stage_obj(io, SID_SHOP, 2, 0, "商人", g, "NPC/Shop", True, [("互動", CMD_SHOP, ["商人"])])
     io.byte(0).byte(0)                                     # NPC ver 0: sub TALK_FRONT
-    io.byte(0).int(2).int(20).int(112)                     # Shop ver 0: its items (arrows, gloves)
+    shop_items = [20, 112] + [item[0] for item in WEAPON_ITEMS]
+    io.byte(0).int(len(shop_items))                        # Shop ver 0: its items (arrows, gloves, the weapons)
+    for id in shop_items:
+        io.int(id)
 
 
 # Door ver 0: sub TALK (up in front of it), sound, the linked stage and door, bNoEnter, size
@@ -333,8 +382,9 @@ STAGE_OBJS = {
 
 # ActionSys.read: byte ver, short count, Action.TYPE_MAN objects (int type id 0 = Night.Action)
 # Action ver 4: name, aniName, frameBegin, frameEnd, endActName, events, height, bit; Night.Action ver 0
-AE_KEY, AE_FACE, AE_CONTROL, AE_NOTIFY, AE_OVERLAP = 0, 1, 2, 6, 8
-ATTACK, MOVE_LEFT, MOVE_RIGHT, MOVE_X = 1, 8, 9, 12
+AE_KEY, AE_FACE, AE_CONTROL, AE_SHIFT, AE_NOTIFY, AE_OVERLAP = 0, 1, 2, 3, 6, 8
+AE_FORCE, AE_MOVE_OBJ, AE_FIGHT_BACK = 4, 5, 14
+UP, JUMP, ATTACK, ROLL, DOWN, MOVE_LEFT, MOVE_RIGHT, MOVE_X, PARRY = 1, 2, 3, 5, 7, 8, 9, 12, 17   # Night.KeyMan.CMD
 KS_DOWN, KS_UP, KS_PRESS = 0, 1, 2
 SUB_MOVE = 3
 
@@ -347,8 +397,8 @@ def ev_base(io, type_id, begin=-1, end=-1, sub=None):
         io.byte(2).int(begin).int(end).byte(sub)
 
 
-def ae_key(io, cmd, state, act):
-    ev_base(io, AE_KEY)
+def ae_key(io, cmd, state, act, begin=-1, end=-1):
+    ev_base(io, AE_KEY, begin, end)
     io.byte(0).short(0).short(cmd).short(state)   # Talribex AE_Key ver 0: cmdA, cmdB, stateB
     io.byte(0).string(act)                        # Night AE_Key ver 0: actName
 
@@ -361,6 +411,12 @@ def ae_face(io):
 def ae_control(io, speed):
     ev_base(io, AE_CONTROL)
     io.byte(0).float(speed)
+
+
+# the hurt acts' knockback: StageActObj.startActHurt sets its speeds; the hero's roll and walks on: speed forward
+def ae_shift(io, speed=0):
+    ev_base(io, AE_SHIFT)
+    io.byte(2).float(speed).float(speed).float(0).float(0)   # AE_Shift ver 2: speed front X A, B, Y A, B
 
 
 def ae_notify(io, frame, info):
@@ -392,18 +448,392 @@ def actions(file_name, box, walk_speed, extra=(), bKeys=True, death_end=""):
              lambda io: ae_key(io, ATTACK, KS_PRESS, "攻擊/第一段")]
     walk = [lambda io: ae_face(io),
             lambda io: ae_control(io, walk_speed)]
+    attack = [lambda io: ae_overlap(io, 3, 8, box)]
     if bKeys:
         walk += [lambda io: ae_key(io, ATTACK, KS_PRESS, "攻擊/第一段"),
                  lambda io: ae_key(io, MOVE_X, KS_UP, "站立")]
+        walk += hero_steps()
+        attack += hero_attack_effects()
     acts = [("站立", 30, "", stand),
             ("走路", 30, "", walk),
-            ("攻擊/第一段", 15, "站立", [lambda io: ae_overlap(io, 3, 8, box)]),
-            ("受傷/正面", 10, "站立", []),
+            ("攻擊/第一段", 15, "站立", attack),
+            ("受傷/正面", 10, "站立", [lambda io: ae_shift(io)]),
+            ("受傷/背面", 10, "站立", [lambda io: ae_shift(io)]),
             ("死亡", 30, death_end, [])] + list(extra)
     io = Bin().byte(0).short(len(acts))
     for name, frames, end_act, events in acts:
         action(io, name, frames, end_act, events)
     io.save("Action/" + file_name)
+
+
+# 進度: 鐵匠 (交易/強化/鑲嵌) 與加點的導師, 右邊 x 11, 14 (主角 4, 商人 2, 存檔點 8, 老鼠 16); 相隔三格, 對話時只找到一個
+SID_NPC = 120
+CMD_ATTRIB_PLUS = 9          # CmdAttirbPlus
+CMD_BOOK = 12                # CmdBook
+CMD_NOTE = 35                # CmdNote
+CMD_QUIZ = 44                # CmdQuiz
+CMD_TALK_MENU = 61           # CmdTalkMenu
+PROGRESS_NPCS = [
+    # sid, x, name, guid, its 互動 commands (type id, params), its items when a shop
+    (SID_SHOP, 11, "鐵匠", 4, [(CMD_TALK_MENU, ["武器店", "鐵匠"])], [402, 500]),
+    (SID_NPC, 14, "導師", 5, [(CMD_ATTRIB_PLUS, ["保留"])], None),
+    # 學者 (x=20): 說話, 記下筆記, 給你看書, 再問一題
+    (SID_NPC, 20, "學者", 6, [(CMD_DIALOG, ["學者"]), (CMD_NOTE, ["學者筆記"]), (CMD_BOOK, ["學者之書"]),
+                            (CMD_QUIZ, ["學者的問題"])], None),
+]
+
+
+# ScriptVM ver 0 as script_vm, but an event is a chain of commands: each one's nextCmdOffset is the next
+def chain_vm(io, events):
+    io.byte(0).short(len(events))
+    for name, cmds in events:
+        io.byte(2).short(len(cmds))
+        for i, (type_id, params) in enumerate(cmds):
+            io.int(type_id).byte(2).point(0, 0).short(i + 1 if i + 1 < len(cmds) else -1).byte(len(params))
+            for p in params:
+                io.byte(2).string(p)
+            io.byte(0)
+        io.string(name).short(0)
+
+
+def progress_npc(io, npc):
+    sid, x, name, guid, cmds, items = npc
+    stage_obj(io, sid, x, 0, name, guid, "NPC/" + name, True, [("互動", cmds)], chain_vm)
+    io.byte(0).byte(0)                                     # NPC ver 0: sub TALK_FRONT
+    if items is not None:
+        io.byte(0).int(len(items))                         # Shop ver 0: its items
+        for id in items:
+            io.int(id)
+
+
+STAGE_OBJS[STAGE][3:3] = [lambda io, g, npc=npc: progress_npc(io, npc) for npc in PROGRESS_NPCS]   # after the shop
+
+
+# 學者的對話 (MovieTextWnd), 筆記 (NoteWnd: 名字 "筆記:(編號)任務/(編號)步驟") 與書 (BookWnd), 依語言
+def progress_dialogs(lang):
+    chinese = lang in (0, 7)
+    return [("學者", [("學者", "鐵匠在左邊, 導師在右邊。" if chinese else "The smith is left, the teacher right.")]),
+            ("學者筆記", [("筆記:(1)學者/(1)鐵匠與導師", "鐵匠強化與鑲嵌, 導師分配升級的點數" if chinese
+                           else "The smith forges and enchants, the teacher spends level points")]),
+            ("學者之書", [("學者之書", "夜裡的怪物怕光。" if chinese else "The monsters of the night fear the light.")]),
+            # 離開鐵匠的選單時 (TalkMenuWnd.onBlackSmithQuit) 隨機說一句
+            ("武器店對話_離開1", [("鐵匠", "慢走。" if chinese else "Take care.")]),
+            ("武器店對話_離開2", [("鐵匠", "再來啊。" if chinese else "Come again.")])]
+
+
+# ScriptVM.readResource → QuestTable.read: byte ver, short count; Quest ver 0: name, VarTable (byte ver, byte count 0).
+# 離開鐵匠時讀的兩個任務 (第三章 的 有套裝, BOSS 的 TentacleMan), 變數還沒設
+def quest_table():
+    names = ["第三章", "BOSS"]
+    io = Bin().byte(0).short(len(names))
+    for name in names:
+        io.byte(0).string(name).byte(0).byte(0)
+    io.save("Quest/quest")
+
+
+# 技能視窗的名字與說明 (Skill.getName: Game.itemInfoTable, 鍵 SW0_NAME...), 依 SkillTree 各組的技能數
+SKILL_GROUPS = [("SW", "劍", "Sword", 12), ("AX", "斧", "Axe", 12), ("DG", "短刀", "Dagger", 12),
+                ("BW", "弓", "Bow", 10), ("MS", "其他", "Misc", 19)]
+
+
+def skill_texts():
+    rows = []
+    for prefix, trad, eng, count in SKILL_GROUPS:
+        for i in range(count):
+            key = prefix + str(i)
+            rows.append((key + "_NAME", langs(trad + "技" + str(i + 1), eng + " skill " + str(i + 1), key + "_NAME")))
+            rows.append((key + "_INFO", langs(trad + "的第 " + str(i + 1) + " 個技能", eng + " skill " + str(i + 1),
+                                              key + "_INFO")))
+    return rows
+
+
+# 學者的視窗用 TextTrans.Find 查的字 (其他視窗的字在 TEXTS): 對話與書的名字, 問題 (QuizWnd: 題目, 其後每行一個選項);
+# key, English, simplified Chinese, traditional Chinese
+QUIZ = "鐵匠在哪裡?\\n左邊\\n右邊"
+WND_TEXTS = [
+    ("學者", "Scholar", "学者"),
+    ("學者之書", "The Scholar's Book", "学者之书"),
+    ("學者的問題", "Where is the smith?\\nLeft\\nRight", "铁匠在哪里?\\n左边\\n右边", QUIZ),
+]
+
+
+def ae_force(io, speed):
+    ev_base(io, AE_FORCE, 0, 0)                   # frame 0: when the act starts
+    io.byte(0).float(speed)                       # AE_Force ver 0: speedY
+
+
+def ae_move_obj(io, ground, fall):
+    ev_base(io, AE_MOVE_OBJ)
+    io.byte(0).string(ground).string(fall)        # AE_MoveObj ver 0: the act on the ground, the act when falling
+
+
+def ae_fight_back(io, begin, end, act):
+    ev_base(io, AE_FIGHT_BACK, begin, end)
+    io.byte(0).string(act)                        # Talribex AE_FightBack ver 0: the act when hit in the range
+    io.byte(0)                                    # Night AE_FightBack ver 0
+
+
+def key(cmd, state, act, begin=-1, end=-1):
+    return lambda io: ae_key(io, cmd, state, act, begin, end)
+
+
+# the acts that the hero's code (the Hero partial files, AE_Key) starts, keeps or lists by name, without events:
+# kept by the code until it starts another (loops), the rest play once and end in 站立, those in the air in 跳躍/往下
+# (the hurt, knock-back and death acts are the hurt's part)
+HERO_RUN_ACTS = ["對話/跑步", "劇情/跑步", "爬梯/靠近"]   # the code keeps them till the hero gets to the NPC or the ladder
+HERO_LOOP_ACTS = ["發呆", "站立/警戒", "泥淖", "上坡跑步", "下坡跑步", "爬梯/停留", "爬梯/向上",
+                  "爬梯/向下", "滑坡/循環", "滑壘/循環", "旋風斬/循環", "施法/循環", "風壓/循環", "攀爬"]
+HERO_ACTS = ["站立接發呆", "跳躍", "點燈", "喘氣", "墊步", "後跳", "翻滾2", "閃避", "閃避/後跳閃避", "閃避/衝撞", "衝撞",
+             "標靶衝撞", "標靶格擋", "格擋", "暫時無敵/放電", "暫時無敵/閃避/拉棍", "戰技/閃避攻擊", "攻擊/第一段2",
+             "攻擊/第一段強", "攻擊/第二段強", "攻擊/第二段突進", "攻擊/第四段", "攻擊/第四段連技", "攻擊/第五段",
+             "攻擊/第一段/循環", "攻擊/第二段/循環", "攻擊/第三段/循環", "攻擊/第一段/貫穿", "攻擊/第二段/貫穿",
+             "攻擊/第三段/貫穿", "重攻擊/第一段", "重攻擊/第二段", "橫掃/第一段", "橫掃/第二段", "蓄力/左", "蓄力/右",
+             "蓄力/上劈左", "蓄力/上劈右", "蓄力/下劈斬", "旋風斬/起始", "旋風斬/起始位移", "旋風斬/結束", "旋風斬/煞車",
+             "連刺/起始", "連刺/循環1", "連刺/循環2", "連刺/循環3", "連刺/結束", "一閃預備", "一閃", "一閃2", "拉弓/起始",
+             "拉弓/射出", "集中射擊/34前", "集中射擊/34後", "集中射擊/64", "集中射擊/射出/無集氣", "集中射擊/射出/一階",
+             "集中射擊/射出/二階", "亂射", "亂射S/後", "瞬發低位射擊/後", "閃避射擊", "弓墊步/往前", "弓墊步/往後",
+             "弓墊步2/往前", "弓墊步2/往後", "弓墊2步/往前", "施法", "施法/起始", "地面施法/起始", "地面施法/結束",
+             "投擲/飛刀", "投擲/炸藥", "通知/物品", "通知/藥水", "滑壘/起始", "滑壘/結束", "滑坡/落下", "攀爬/平台",
+             "攀爬中/抓住", "攀爬低/抓住", "爬梯結束", "爬梯結束/向上", "爬梯結束/向下",
+             "格擋/處決"]
+HERO_AIR_ACTS = ["跳躍/小跳", "跳躍/高點", "跳躍/落地重", "二段跳/高點", "衝跳", "衝跳/往上", "衝跳/高點", "衝跳/往下",
+                 "空中閃避", "空中/閃避", "空中/散射", "空中迴避射擊", "空中施法", "空中攻擊/起始", "空中攻擊/循環",
+                 "空中攻擊/結束", "翻滾慣性", "後跳慣性", "滑坡/掉落", "滑坡/掉落重", "滑坡/跳躍", "爬梯/跳躍", "爬梯/向上跳躍"]
+
+
+# the hero's action set of one weapon kind (Hero.vActSys): the moves on their keys (Night.KeyMan.CMD); in the air the
+# attack key (ATTACK = 3) plays the weapon's air attacks (Night.AE_Key); hit(begin, end) is the weapon's blow
+def hero_actions(file_name, hit):
+    ground = [key(ATTACK, KS_PRESS, "攻擊/第一段"), key(JUMP, KS_PRESS, "跳躍/起跳"), key(ROLL, KS_PRESS, "翻滾"),
+              key(DOWN, KS_DOWN, "蹲下"), key(PARRY, KS_PRESS, "格擋/起始"),
+              lambda io: ae_move_obj(io, "", "跳躍/往下")]
+    air = [lambda io: ae_face(io), lambda io: ae_control(io, 6), key(ATTACK, KS_PRESS, "空中/攻擊/第一段")]
+    land = lambda io: ae_move_obj(io, "跳躍/落地", "")
+    acts = [("站立", 30, "", [key(MOVE_X, KS_DOWN, "跑步")] + ground),
+            ("跑步", 30, "", [lambda io: ae_face(io), lambda io: ae_control(io, 6)] + ground +
+             [key(MOVE_X, KS_UP, "站立")] + hero_steps()),
+            ("物品/使用", 15, "站立", [lambda io: ae_notify(io, 3, "物品/使用")]),   # Hero.doNotifyUseItem
+            ("受傷/正面", 10, "站立", [lambda io: ae_shift(io)]),
+            ("受傷/背面", 10, "站立", [lambda io: ae_shift(io)]),
+            ("死亡", 30, "", []),
+            # the jump: the lift, then falling when it goes down, landing on the ground; a second jump in the air
+            ("跳躍/起跳", 3, "跳躍/往上", [lambda io: ae_force(io, 22)]),
+            ("跳躍/往上", 30, "", air + [key(JUMP, KS_PRESS, "二段跳/往上"), lambda io: ae_move_obj(io, "", "跳躍/往下")]),
+            ("跳躍/往下", 30, "", air + [key(JUMP, KS_PRESS, "二段跳/往上"), land]),
+            ("跳躍/落地", 5, "站立", [key(MOVE_X, KS_DOWN, "跑步")] + ground),
+            ("二段跳/往上", 30, "", [lambda io: ae_force(io, 18)] + air + [lambda io: ae_move_obj(io, "", "二段跳/往下")]),
+            ("二段跳/往下", 30, "", air + [land]),
+            # the combo: the attack key leads on to the next blow
+            ("攻擊/第一段", 15, "站立", [hit(3, 8), key(ATTACK, KS_PRESS, "攻擊/第二段", 5, 15)] + hero_attack_effects()),
+            ("攻擊/第二段", 15, "站立", [hit(3, 8), key(ATTACK, KS_PRESS, "攻擊/第三段", 5, 15)]),
+            ("攻擊/第三段", 20, "站立", [hit(4, 10)]),
+            ("空中/攻擊/第一段", 12, "跳躍/往下", [hit(2, 8), key(ATTACK, KS_PRESS, "空中/攻擊/第一段", 5, 12), land]),
+            ("空中/攻擊/第二段", 12, "跳躍/往下", [hit(2, 8), key(ATTACK, KS_PRESS, "空中/攻擊/第一段", 5, 12), land]),
+            ("空中/攻擊/第三段/起始", 6, "空中/攻擊/第三段/循環", [hit(0, 6)]),
+            ("空中/攻擊/第三段/循環", 30, "", [hit(0, 30), lambda io: ae_move_obj(io, "空中/攻擊/第三段/落地", "")]),
+            ("空中/攻擊/第三段/落地", 12, "站立", [hit(0, 4)]),
+            ("空中/攻擊/第三段/落地攻擊", 12, "站立", [hit(0, 4)]),
+            ("翻滾", 15, "站立", [lambda io: ae_shift(io, 12)]),
+            ("蹲下", 3, "蹲下/待機", []),
+            ("蹲下/待機", 30, "", [key(DOWN, KS_UP, "站立")]),
+            # the guard: hit while its first frames run, the hero parries (格擋/攻擊, the fight-back range set by his skill)
+            ("格擋/起始", 20, "站立", [lambda io: ae_fight_back(io, 0, 10, "格擋/攻擊")]),
+            ("格擋/攻擊", 20, "站立", [hit(3, 8), lambda io: ae_fight_back(io, 0, 0, "")])]
+    acts += [(name, 30, "", [lambda io: ae_shift(io, 6)]) for name in HERO_RUN_ACTS]
+    acts += [(name, 30, "", []) for name in HERO_LOOP_ACTS]
+    acts += [(name, 20, "站立", []) for name in HERO_ACTS]
+    acts += [(name, 20, "跳躍/往下", []) for name in HERO_AIR_ACTS]
+    acts += [(name, 20, "爬梯/停留", []) for name in ("爬梯起始/向上", "爬梯起始/向下")]   # onto the ladder
+    io = Bin().byte(0).short(len(acts))
+    for name, frames, end_act, events in acts:
+        action(io, name, frames, end_act, events)
+    io.save("Action/" + file_name)
+
+
+# Hero.vActSys: the sword's set, the other weapon kinds' (Hero.updateActSys: the box each uses), bare hands;
+# the bow's blow shoots an arrow (the notify 弓箭射出, Hero.doNotifyShoot) instead of a box
+HERO_ACTION_SETS = [("hero", "劍攻擊範圍"), ("hero_axe", "斧攻擊範圍"), ("hero_dagger", "小刀攻擊範圍"),
+                    ("hero_bow", None), ("hero_kung_fu", "拳頭攻擊範圍")]
+
+
+def hero_action_sets():
+    for file_name, box in HERO_ACTION_SETS:
+        if box is None:
+            hit = lambda begin, end: lambda io: ae_notify(io, begin, "弓箭射出")
+        else:
+            hit = lambda begin, end, box=box: lambda io: ae_overlap(io, begin, end, box)
+        hero_actions(file_name, hit)
+
+
+# --- texts (issue 18): the 8 languages of a text
+def lang8(trad, eng, simp):
+    return [trad] + [eng] * 6 + [simp]
+
+
+# item_text's B cells (the item's info): English, simplified Chinese
+ITEM_INFO_LANG = {
+    20: ("Ordinary arrows", "普通的箭"),
+    25: ("Ordinary bullets", "普通的子弹"),
+    50: ("The first sword", "初始的剑"),
+    112: ("Gloves", "手套"),
+    152: ("Boots", "靴子"),
+    162: ("Clothes", "衣服"),
+    200: ("Restores HP", "回复 HP"),
+    402: ("Charms the monster in front", "魅惑前方的怪物"),
+    9999: ("Money", "金钱"),
+    61: ("A heavy axe", "沉重的斧"),
+    71: ("A light dagger", "轻快的短刀"),
+    131: ("A bow that shoots arrows", "射箭的弓"),
+    500: ("Gives burning when inlaid", "镶嵌后带有燃烧"),      # the gem of issue 17's blacksmith
+}
+
+# the keys the code looks up through TextTrans.Find (directly, or through MenuCom, ConfirmWnd, DamageInfoMgr,
+# MainTitleWnd, EnchantCategoryUI, ItemExt.getPreName, AttrEffect.getInfo): key, English, simplified Chinese
+TEXTS = [
+    ("存檔完成", "Saved", "存档完成"),
+    ("攻擊", "Attack", "攻击"),
+    ("重攻擊", "Heavy Attack", "重攻击"),
+    ("前往", "Go to", "前往"),
+    ("失去", "Lost", "失去"),
+    ("金錢", "Money", "金钱"),
+    ("筆記已更新", "Notes updated", "笔记已更新"),
+    ("技能點", "Skill Points", "技能点"),
+    ("閃避", "Dodge", "闪避"),
+    ("蕾拉", "Leila", "蕾拉"),
+    # the save point's and the blacksmith's menus, the save slots
+    ("儲存", "Save", "储存"),
+    ("讀取", "Load", "读取"),
+    ("傳送", "Teleport", "传送"),
+    ("倉庫", "Storage", "仓库"),
+    ("關閉", "Close", "关闭"),
+    ("交易", "Trade", "交易"),
+    ("強化", "Upgrade", "强化"),
+    ("鑲嵌", "Inlay", "镶嵌"),
+    ("存檔", "Saved Game", "存档"),
+    ("空白", "Empty", "空白"),
+    # the difficulty (Game.DIFFICULT's names): key, English, simplified, traditional
+    ("EASY", "Easy", "简单", "簡單"),
+    ("NORMAL", "Normal", "普通", "普通"),
+    ("HARD", "Hard", "困难", "困難"),
+    # the confirm texts
+    ("確定回主選單嗎？", "Return to the main menu?", "确定回主菜单吗？"),
+    ("確定儲存技能點配置嗎？", "Save the skill points?", "确定储存技能点配置吗？"),
+    ("確定覆蓋存檔嗎？", "Overwrite this save?", "确定覆盖存档吗？"),
+    ("確定離開遊戲嗎？", "Quit the game?", "确定离开游戏吗？"),
+    ("確定讀取存檔嗎？", "Load this save?", "确定读取存档吗？"),
+    # the enchant categories and the enchanted items' prefixes
+    ("武器", "Weapons", "武器"),
+    ("防具", "Armor", "防具"),
+    ("炙熱", "Scorching", "炙热"), ("縱火", "Arson", "纵火"), ("隔熱", "Heatproof", "隔热"), ("熔岩", "Lava", "熔岩"),
+    ("嗜血", "Bloodthirsty", "嗜血"), ("巨人", "Giant", "巨人"), ("止血", "Staunching", "止血"), ("長壽", "Longevity", "长寿"),
+    ("麻痺", "Paralyzing", "麻痹"), ("突襲", "Raiding", "突袭"), ("絕緣", "Insulated", "绝缘"), ("昇華", "Sublime", "升华"),
+    ("腐敗", "Rotting", "腐败"), ("侵蝕", "Eroding", "侵蚀"), ("不朽", "Undying", "不朽"), ("調節", "Balanced", "调节"),
+    ("結霜", "Frosty", "结霜"), ("凝聚", "Gathering", "凝聚"), ("禦寒", "Warm", "御寒"), ("刺骨", "Biting", "刺骨"),
+    ("不幸", "Unlucky", "不幸"), ("災禍", "Calamity", "灾祸"), ("狂信", "Fanatic", "狂信"), ("苦行", "Ascetic", "苦行"),
+    # the attribute names (AttrEffect.vSubName; 攻擊 and 金錢 above)
+    ("無", "None", "无"), ("防禦", "Defense", "防御"), ("韌性", "Poise", "韧性"), ("削韌", "Poise Damage", "削韧"),
+    ("格擋減傷", "Block Reduction", "格挡减伤"), ("生命", "HP", "生命"), ("背刺傷害", "Backstab Damage", "背刺伤害"),
+    ("藥水回復", "Potion Healing", "药水回复"), ("負面效果減少", "Debuff Reduction", "负面效果减少"),
+    ("火抗", "Fire Resist", "火抗"), ("冰抗", "Ice Resist", "冰抗"), ("雷抗", "Thunder Resist", "雷抗"),
+    ("毒抗", "Poison Resist", "毒抗"), ("出血抗", "Bleed Resist", "出血抗"), ("詛咒抗", "Curse Resist", "诅咒抗"),
+    ("燃燒", "Burn", "燃烧"), ("冰凍", "Freeze", "冰冻"), ("雷擊", "Shock", "雷击"), ("猛毒", "Venom", "猛毒"),
+    ("出血", "Bleed", "出血"), ("詛咒", "Curse", "诅咒"), ("道具攻擊力", "Item Attack", "道具攻击力"), ("魔力", "Magic", "魔力"),
+    ("反彈傷害", "Reflect Damage", "反弹伤害"), ("最大生命攻擊", "Max HP Attack", "最大生命攻击"),
+    ("空手攻擊", "Unarmed Attack", "空手攻击"), ("低血攻擊", "Low HP Attack", "低血攻击"),
+    ("低體力攻擊", "Low Stamina Attack", "低体力攻击"), ("藥水掉落", "Potion Drops", "药水掉落"),
+    ("法術時間", "Spell Duration", "法术时间"), ("法術冷卻", "Spell Cooldown", "法术冷却"),
+    ("體力回復", "Stamina Regen", "体力回复"), ("體力消耗", "Stamina Cost", "体力消耗"),
+]
+
+
+# --- sound and effects (issue 18): the stage's music, Config/env_sound, damage_sound, line_sound,
+# the hero's step, swing and shake events, the weapon's mesh
+STAGE_MUSIC = "Music/FT00reD"
+SOUND_ENV = "Sound/Env/Wind"
+SOUND_STEP = "Sound/Step/Boot Wood"
+SOUND_SWING = "Sound/Hero/Sword Swing"
+SOUND_HIT = "Sound/Hit/Sword Flesh"
+WEAPON_MESH = {50: "Sword"}     # item id: meshA, the prefab under Character/Hero/Weapon/ (WeaponGroup)
+AE_SOUND, AE_SHAKE, AE_SOUND_LINE = 9, 17, 20
+SHAKE_SMALL = 2
+
+
+# StageBaseData ver 10-14 after initPos: bit, stageInfo, envSoundGroup 0, musicExtVolume, musicMode FULL_LOOP
+def stage_base_sound(io):
+    io.int(0).string("").int(0).float(1).byte(0)
+
+
+# SoundClipR.read: byte ver 2, path, volume
+def sound_clip(io, path):
+    io.byte(2).string(path).float(1)
+
+
+# SoundGroup.read: byte ver, byte count, the SoundClipRs
+def sound_group(io, paths):
+    io.byte(0).byte(len(paths))
+    for path in paths:
+        sound_clip(io, path)
+
+
+# EnvSoundMan.read: byte ver, short count, EnvSoundGroup (byte ver, info, short count, EnvSound: byte ver 1,
+# RangeClock (byte ver, min, max, cur), SoundClipR, bInitPlay): group 0, the stage's, sounds every 3-5 s
+def env_sound():
+    io = Bin().byte(0).short(1).byte(0).string("森林").short(1)
+    io.byte(1).byte(0).float(3).float(5).float(3)
+    sound_clip(io, SOUND_ENV)
+    io.bool(False)
+    io.save("Config/env_sound")
+
+
+# DamageSound.read ver 0: int atk count, int def count, a SoundGroup for each (DamageSound.vAtkName x vDefName):
+# 長劍/揮砍 (AE_Overlap.atkSound 0) on 人體 (DamageSound.DEF_HUMAN_BLODY)
+def damage_sound():
+    io = Bin().byte(0).int(20).int(15)
+    for atk in range(20):
+        for df in range(15):
+            sound_group(io, [SOUND_HIT] if (atk, df) == (0, 1) else [])
+    io.save("Config/damage_sound")
+
+
+# SoundLine.READ ver 0: 10 ground colours, a SoundGroup for each foot x ground x touch (10 each):
+# HUMAN_BOOT on WOOD (a floor with no sound line), RUN
+def line_sound():
+    io = Bin().byte(0)
+    for _ in range(10):
+        io.float(1).float(1).float(1).float(1)
+    for i in range(1000):
+        sound_group(io, [SOUND_STEP] if i == 0 else [])
+    io.save("Config/line_sound")
+
+
+def ae_sound(io, frame, path):
+    ev_base(io, AE_SOUND, frame, frame)
+    io.byte(2)
+    sound_group(io, [path])
+    io.bool(False)                                # Talribex AE_Sound ver 2: soundGroup, bNoUseRange
+    io.byte(2)                                    # Night AE_Sound ver 2
+
+
+def ae_sound_line(io, frame):
+    ev_base(io, AE_SOUND_LINE, frame, frame)
+    io.byte(1).byte(0).byte(0).float(1)           # Talribex AE_SoundLine ver 1: foot HUMAN_BOOT, touch RUN, volume
+    io.byte(2)                                    # Night AE_SoundLine ver 2
+
+
+def ae_shake(io, frame, shake, time):
+    ev_base(io, AE_SHAKE, frame, frame)
+    io.byte(0)                                    # Talribex AE_Shake ver 0
+    io.byte(1).byte(shake).float(time)            # Night AE_Shake ver 1: shake, maxShakeTime
+
+
+# the hero's two steps in a walk cycle
+def hero_steps():
+    return [lambda io: ae_sound_line(io, 8), lambda io: ae_sound_line(io, 23)]
+
+
+# the swing's sound, and the camera's shake when the blade lands
+def hero_attack_effects():
+    return [lambda io: ae_sound(io, 2, SOUND_SWING), lambda io: ae_shake(io, 4, SHAKE_SMALL, 0.2)]
 
 
 if __name__ == "__main__":
@@ -413,16 +843,20 @@ if __name__ == "__main__":
     string_table()
     item_table()
     dialog_tables()
+    env_sound()
+    damage_sound()
+    line_sound()
+    unit_rule()
     unit_attr("hero", 100, 200, 200, [10, 10, 10, 10, 10, 10], 0, 0)
-    unit_attr("BigRat", 30, 0, 0, [5, 5, 0, 0, 0, 5], 10, 5)
+    unit_attr("BigRat", 30, 0, 0, [5, 5, 0, 0, 0, 5], 350, 150)   # two levels (經驗值表 100 + 250), a forge (強化表 100)
     stage_base(STAGE2, STAGE2_SCREENS, 1)
     for stage_id in STAGES:
         stage(stage_id, STAGE2_SCREENS if stage_id == STAGE2 else 1, STAGE_OBJS[stage_id])
     io = Bin()
     script_vm(io, STAGE2_SCRIPT)                           # the stage's own script (Stage.load: Stage/<id>/script)
     io.save("Stage/" + STAGE2 + "/script")
-    # 物品/使用 (Hero.useItem): its notify at frame 3 makes the item work (Hero.doNotifyUseItem)
-    actions("hero", "劍攻擊範圍", 6, [("物品/使用", 15, "站立", [lambda io: ae_notify(io, 3, "物品/使用")])])
+    quest_table()
+    hero_action_sets()
     # 跑步: the act the chase AI (Night.AIGroundChase2) keeps while it runs to its target
     actions("BigRat", "攻擊範圍", 2, [("跑步", 30, "", [lambda io: ae_face(io), lambda io: ae_control(io, 4)])],
             bKeys=False, death_end="站立")
