@@ -37,6 +37,13 @@ static class Program
       menuCom.vItem[i] = new GameObject("ITEM" + i, typeof(TMPro.TextMeshPro));
       menuCom.vItem[i].transform.SetParent(menu.transform, false);
     }
+    // the brick wall's (the pot's prefab too): a box taller than the 2 the hero's soft block leaves out at his feet,
+    // a hurt box wide enough for his attack where he stops
+    var wall = (GameObject)Resources.Load("GameScene/Cellar/BreakableItems/Pots/BrickWall");
+    wall.AddComponent<BoxCollider2D>().size = new Vector2(1, 4);
+    var hurt = new GameObject("HurtBox");
+    hurt.transform.SetParent(wall.transform, false);
+    hurt.AddComponent<BoxCollider2D>().size = new Vector2(3, 4);
     var go = new GameObject("Main Camera");
     go.tag = "MainCamera";
     go.AddComponent<Camera>();
@@ -79,7 +86,7 @@ static class Program
     return UnityLoop.Errors.Count == 0 ? 0 : 1;
   }
 
-  // what the scene view would show of the hero: where it stands, its action, the weapon in its hand and its money
+  // what the scene view would show of the hero: where it stands, its action, the weapon in its hand, its money and HP bar
   static string heroInfo()
   {
     Night.Hero hero = Night.Game.theOne != null ? Night.Game.theOne.stage.hero : null;

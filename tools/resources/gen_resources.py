@@ -39,25 +39,30 @@ class Bin:
 
 # StageDataMan.readTable: byte ver, int count, the stage folders
 def stage_table():
-    Bin().byte(0).int(1).string("./Assets/Resources/Stage/" + STAGE).save("Config/stage_table")   # as StageDataMan.scanDirectory writes it back
+    io = Bin().byte(0).int(len(STAGES))
+    for stage_id in sorted(STAGES):
+        io.string("./Assets/Resources/Stage/" + stage_id)  # as StageDataMan.scanDirectory writes it back
+    io.save("Config/stage_table")
 
 
-# Talribex.SideScroller.StageBaseData.read (ver 14: up to musicMode) + Night.StageBaseData.read (ver 2)
-def stage_base():
-    io = Bin().byte(14).string(STAGE)
-    io.point(0, 0)                  # worldPos
-    io.point(1, 1)                  # sizeScreen
-    io.string(STAGE_MUSIC)          # music
+# Talribex.SideScroller.StageBaseData.read (ver 14: up to musicMode, as StageBaseData.write writes it back: the map
+# editor's Save rewrites every stage's base) + Night.StageBaseData.read (ver 2)
+def stage_base(stage_id=STAGE, screens=1, world_x=0):
+    io = Bin().byte(14).string(stage_id)
+    io.point(world_x, 0)            # worldPos
+    io.point(screens, 1)            # sizeScreen
+    io.string(STAGE_MUSIC if stage_id == STAGE else "")   # music
     io.float(0).float(0).float(0)   # backColor
     io.float(0).float(0)            # (not used)
-    io.byte(0).float(3.5).float(1.31).float(0.12)   # BloomParam ver 0
+    io.byte(3).float(3.5).float(1.31).float(0.12)   # BloomParam ver 3: intensities, threshold,
+    io.string("").int(2).float(2.5).float(0)        # lut texture, blur iterations, sample distance, lut blend
     io.float(12)                    # cameraSize
     io.float(11.5).float(2.5)       # cameraXGapA, B
     io.float(0)                     # overlapMusicTime
     io.point(4, 1)                  # initPos: the hero's start, just above the floor
     stage_base_sound(io)            # bit .. musicMode
     io.byte(2).byte(0).byte(0)      # Night: ver, space NO_MAP, disp ABOVE
-    io.save("Stage/" + STAGE + "/base")
+    io.save("Stage/" + stage_id + "/base")
 
 
 # TextTable.read(string): byte ver, int count; key, TextInfo (short ver 1, byte n, n texts)
@@ -156,10 +161,17 @@ def item_table():
 
 
 # DialogTable.read(BinReader): short ver, short count; key, DialogInfo (short ver, short count, cells: short ver, name, text)
+DIALOGS = [
+    # key, traditional Chinese, English (one cell each)
+    ("存檔點", "光芒守護著這裡。", "The light guards this place."),
+    ("FT01reD第一次", "門後是一條長長的地道。", "Behind the door lies a long tunnel."),      # FT01reD's 進入場景, the first time
+    ("FT01reD又來了", "又回到了地道。", "Back in the tunnel."),                          # and later
+]
+
+
 def dialog_tables():
     for lang in range(LANGUAGES):
-        text = "光芒守護著這裡。" if lang in (0, 7) else "The light guards this place."
-        entries = [("存檔點", [("", text)])] + progress_dialogs(lang)
+        entries = [(key, [("", trad if lang in (0, 7) else eng)]) for key, trad, eng in DIALOGS] + progress_dialogs(lang)
         io = Bin().short(0).short(len(entries))
         for key, cells in entries:
             io.string(key).short(0).short(len(cells))
@@ -214,24 +226,41 @@ SID_BIG_RAT = 58
 SID_SAVE_POINT = 121
 SID_SHOP = 122
 CMD_SHOP = 54               # the script command type of CmdShop (src/Night/ScriptCmdTypes.cs: FIRST_ID + its place)
+CMD_IF, CMD_SET_VAR = 0, 1  # ScriptCmd.RegisterCmd
+CMD_DIALOG = 20              # CmdDialog (MovieTextWnd)
+CMD_MONSTER_WAVE = 30
+STAGE2 = "FT01reD"          # the second stage, through the door 門A of FT00reD
+STAGE2_SCREENS = 4
+SID_BLOCK_GATE, SID_SWTICH_GROUND, SID_SWTICH_LEVER, SID_HURT_LINE, SID_EVENT_AREA, SID_DOOR = 10, 11, 13, 14, 20, 21
+SID_BREAKABLE_A, SID_BREAKABLE_B, SID_CRATE_BOX, SID_BRICK_WALL, SID_FIRE_BLOCK = 45, 46, 80, 241, 262
 
 
 # ScriptVM.read ver 0: short count, ScriptEvent (ver 2: short numCmd, the commands, name, short firstOffset);
 # a command: int type id, ScriptCmd ver 2 (topCenter, short nextCmdOffset, byte count, basic-type params), its own byte
+# (CmdIf: ver 1, short elseCmdOffset). An event is (name, type id, params) for one command, or (name, commands),
+# a command (type id, params, next, else): next/else are offsets in the event's list, -1 for none
 def script_vm(io, events):
     io.byte(0).short(len(events))
-    for name, type_id, params in events:
-        io.byte(2).short(1)
-        io.int(type_id).byte(2).point(0, 0).short(-1).byte(len(params))
-        for p in params:
-            io.byte(2).string(p)            # BASIC_STRING
-        io.byte(0)                          # the command's reserve byte
-        io.string(name).short(0)
+    for ev in events:
+        cmds = ev[1] if len(ev) == 2 else [(ev[1], ev[2], -1)]
+        io.byte(2).short(len(cmds))
+        for type_id, params, nxt, *other in cmds:
+            io.int(type_id).byte(2).point(0, 0).short(nxt).byte(len(params))
+            for p in params:
+                if isinstance(p, int):
+                    io.byte(0).int(p)               # BASIC_INT
+                else:
+                    io.byte(2).string(p)            # BASIC_STRING
+            if type_id == CMD_IF:
+                io.byte(1).short(other[0])
+            else:
+                io.byte(0)                          # the command's reserve byte
+        io.string(ev[0]).short(0)
 
 
-def stage_obj(io, sid, x, y, name, guid, file_path, act_obj, events=None, vm=script_vm):
+def stage_obj(io, sid, x, y, name, guid, file_path, act_obj, events=None, vm=script_vm, gravity=1):
     io.int(sid)
-    io.byte(0).point(x, y).point(0, 0).point(0, 0).float(1).float(-60).int(0)   # PhysicObj: pos, speed, extShift, gravityScale, minSpeedY, bit
+    io.byte(0).point(x, y).point(0, 0).point(0, 0).float(gravity).float(-60).int(0)   # PhysicObj: pos, speed, extShift, gravityScale, minSpeedY, bit
     io.byte(4).int(0).point(x, y).string(name)                                  # StageObj: bit, defPos, name
     io.b += bytes([guid] * 16)                                                  # guid
     io.string("").int(3).bool(False)                                            # dialogName, bankMask (both banks), bInMemory
@@ -240,28 +269,117 @@ def stage_obj(io, sid, x, y, name, guid, file_path, act_obj, events=None, vm=scr
         vm(io, events)
     if act_obj:
         io.byte(0).byte(0).int(0)                                               # StageActObj: initIdleType NORMAL, param
+    return io
 
 
-def stage():
+# A stage: byte ver, PhysicMan (a floor over the whole width, a wall at each end), then its objects.
+# Each object of a stage's list (STAGE_OBJS) is a function (io, guid) that writes its SID and record: add one to place it.
+def stage(stage_id, screens, objs):
+    w = W * screens
     io = Bin().byte(0)
     io.byte(0).float(-65)
     io.byte(0).int(1)
-    io.byte(0).point(0, 0).point(W, 0).byte(0).int(0)      # Floor ver 0: line, GROUND, bit
+    io.byte(0).point(0, 0).point(w, 0).byte(0).int(0)      # Floor ver 0: line, GROUND, bit
     io.int(2)
     io.point(0, 0).point(0, H)                             # walls: left, right
-    io.point(W, 0).point(W, H)
-    io.int(3 + len(PROGRESS_NPCS))
-    stage_obj(io, SID_SAVE_POINT, 8, 0, "存檔點", 1, "Obj/SavePoint", False)
-    stage_obj(io, SID_BIG_RAT, 16, 0, "BigRat", 2, "Character/BigRat", True)
-    # a shop NPC left of the start: talking to it (up) runs 互動, which opens the shop of its list
-    stage_obj(io, SID_SHOP, 2, 0, "商人", 3, "NPC/Shop", True, [("互動", CMD_SHOP, ["商人"])])
+    io.point(w, 0).point(w, H)
+    io.int(len(objs))
+    for i, obj in enumerate(objs):
+        obj(io, STAGES.index(stage_id) * 64 + i + 1)
+    io.save("Stage/" + stage_id + "/stage")
+
+
+def shop_npc(io, g):
+    # a shop NPC: talking to it (up) runs 互動, which opens the shop of its list
+    stage_obj(io, SID_SHOP, 2, 0, "商人", g, "NPC/Shop", True, [("互動", CMD_SHOP, ["商人"])])
     io.byte(0).byte(0)                                     # NPC ver 0: sub TALK_FRONT
     shop_items = [20, 112] + [item[0] for item in WEAPON_ITEMS]
     io.byte(0).int(len(shop_items))                        # Shop ver 0: its items (arrows, gloves, the weapons)
     for id in shop_items:
         io.int(id)
-    progress_npcs(io)
-    io.save("Stage/" + STAGE + "/stage")
+
+
+# Door ver 0: sub TALK (up in front of it), sound, the linked stage and door, bNoEnter, size
+def door(x, name, link_stage, link_door):
+    def write(io, g):
+        stage_obj(io, SID_DOOR, x, 0, name, g, "", False, gravity=0)
+        io.byte(0).byte(0).byte(0).string(link_stage).string(link_door).bool(False).point(2, 3)
+    return write
+
+
+# SwitchLever ver 0: maxRestoreTime (0: stays on); its art gives the box the hero's attack hits.
+# Block ver 0: MoveControl (ver 0, from/to relative to its place, mode BACKWARD, index, speed), the name of the lever
+# or floor switch that opens it
+def lever(x, name):
+    return lambda io, g: stage_obj(io, SID_SWTICH_LEVER, x, 0, name, g, "Obj/Lever", False, gravity=0).byte(0).float(0)
+
+
+def gate(x, link):
+    def write(io, g):
+        stage_obj(io, SID_BLOCK_GATE, x, 0, "閘門", g, "", False, gravity=0)
+        io.byte(0).byte(0).short(2).point(0, 0).point(0, 4).byte(0).byte(0).float(4).string(link)
+    return write
+
+
+# SwitchGround / EventArea ver 0: size; the area's 進入 / 離開 events run when the hero walks in / out
+def floor_switch(x, name):
+    return lambda io, g: stage_obj(io, SID_SWTICH_GROUND, x, 0, name, g, "", False, gravity=0).byte(0).point(2, 0.5)
+
+
+def event_area(x, name, events):
+    return lambda io, g: stage_obj(io, SID_EVENT_AREA, x, 0, name, g, "", False, events, gravity=0).byte(0).point(4, 4)
+
+
+# the breakables (BreakableA: a wall only a bomb breaks; BreakableB: a pot that drops its item; BrickWall: broken only
+# by the weapon of its item): ver 3, (A: sub), fall range minX maxX minY maxY, SoundClipR ver 1, (B, wall: ItemSlot)
+def breakable(sid, x, name, file_path, item=None):
+    def write(io, g):
+        stage_obj(io, sid, x, 0, name, g, file_path, False, gravity=0)
+        io.byte(3)
+        if item is None:
+            io.byte(0)
+        io.float(-400).float(400).float(500).float(1400).byte(1).string("")
+        if item is not None:
+            io.byte(0).int(item).byte(0).short(0).int(1)   # ItemSlot ver 0: id, ItemExt ver 0 (count), stack
+    return write
+
+
+# CrateBox, FireBlock: a version byte; HurtLine: a version byte and its line (the spikes)
+def plain(sid, x, name, file_path):
+    return lambda io, g: stage_obj(io, sid, x, 0, name, g, file_path, False, gravity=0).byte(0)
+
+
+def spikes(x0, x1):
+    return lambda io, g: stage_obj(io, SID_HURT_LINE, x0, 0, "尖刺", g, "", False, gravity=0).byte(0).point(x0, 0.3).point(x1, 0.3)
+
+
+# 進入場景 of FT01reD: the first time (the stage script's own variable 第一次) a dialog, then 第一次 = no; later another
+STAGE2_SCRIPT = [("進入場景", [(CMD_IF, ["第一次", "=", "yes"], 1, 3),
+                                (CMD_DIALOG, ["FT01reD第一次"], 2),
+                                (CMD_SET_VAR, ["第一次", "no"], -1),
+                                (CMD_DIALOG, ["FT01reD又來了"], -1)])]
+
+STAGES = [STAGE, STAGE2]
+STAGE_OBJS = {
+    STAGE: [lambda io, g: stage_obj(io, SID_SAVE_POINT, 8, 0, "存檔點", g, "Obj/SavePoint", False),
+            lambda io, g: stage_obj(io, SID_BIG_RAT, 16, 0, "BigRat", g, "Character/BigRat", True),
+            shop_npc,
+            door(22, "門A", STAGE2, "門B")],
+    # four screens: left of the door (where the hero comes in) the spikes and a fire block (spell 408 breaks it);
+    # right of it the breakables, the lever with its gate, the floor switch, the area at 40 that starts a wave of rats
+    # (怪物配置.tsv row 2); 50-90 left free
+    STAGE2: [breakable(SID_BREAKABLE_A, 1, "破牆", "Obj/test/BreakableWall"),     # only a bomb breaks it
+             plain(SID_FIRE_BLOCK, 3, "火牆", "Obj/FIRE BLOCK"),
+             spikes(4.5, 5.5),
+             door(8, "門B", STAGE, "門A"),
+             breakable(SID_BREAKABLE_B, 11, "壺", "GameScene/Cellar/BreakableItems/Pots/BrickWall", 200),
+             plain(SID_CRATE_BOX, 14, "木桶", "Obj/Barrel"),
+             breakable(SID_BRICK_WALL, 17, "磚牆", "GameScene/Cellar/BreakableItems/Pots/BrickWall", 50),
+             lever(23.5, "拉桿"),
+             gate(25, "拉桿"),
+             floor_switch(28, "地板開關"),
+             event_area(40, "戰鬥區", [("進入", CMD_MONSTER_WAVE, ["啟動", 2])])],
+}
 
 
 # ActionSys.read: byte ver, short count, Action.TYPE_MAN objects (int type id 0 = Night.Action)
@@ -448,16 +566,17 @@ MONSTERS = [
     ("RedCrawlingSkeleton", 293, "ground", ""),
 ]
 
-# 第二關 (issue 15 的 FT01reD: 四個畫面, x 50~90 空著) 要放的飛行怪、射擊怪與頭目: SID, x, 名稱, 檔案路徑;
-# lead 合併兩個分支後放進第二關的物件 (stage_obj(io, sid, x, 0, 名稱, guid, 路徑, True)). 頭目前的區域 (EventArea: x, 名稱,
-# 事件) 在主角進入時以 CmdSetBattle 開戰: 頭目的血條 (BossWnd) 出現, 主角打到頭目時血條減少
+# 第二關 (FT01reD: 四個畫面, x 50~90 空著) 的飛行怪、射擊怪與頭目: SID, x, y, 名稱, 檔案路徑, 重力 (蝙蝠停在空中);
+# 頭目前的區域 (EventArea: x, 名稱, 事件) 在主角進入時以 CmdSetBattle 開戰: 頭目的血條 (BossWnd) 出現, 打到頭目時血條減少
 CMD_SET_BATTLE = 50         # src/Night/ScriptCmdTypes.cs: FIRST_ID + the place of CmdSetBattle
 SECOND_STAGE_MONSTERS = [
-    (59, 55, "Bat", "Character/Bat"),
-    (55, 65, "CrossbowMan", "Character/CrossbowMan"),
-    (210, 80, "MineTumor", "Character/MineTumor"),
+    (59, 55, 4, "Bat", "Character/Bat", 0),
+    (55, 65, 0, "CrossbowMan", "Character/CrossbowMan", 1),
+    (210, 80, 0, "MineTumor", "Character/MineTumor", 1),
 ]
 SECOND_STAGE_BOSS_AREA = (74, "頭目區", [("進入", CMD_SET_BATTLE, ["MineTumor", "yes"])])
+STAGE_OBJS[STAGE2] += [lambda io, g, m=m: stage_obj(io, m[0], m[1], m[2], m[3], g, m[4], True, gravity=m[5])
+                       for m in SECOND_STAGE_MONSTERS] + [event_area(*SECOND_STAGE_BOSS_AREA)]
 
 # AI 表 (AIGraph.reloadFromTable) 的樣式, 都是第一次提交的 AI 工作; {shot}: 射擊的動作
 AI_STYLES = {
@@ -508,7 +627,6 @@ def monsters():
 SID_NPC = 120
 CMD_ATTRIB_PLUS = 9          # CmdAttirbPlus
 CMD_BOOK = 12                # CmdBook
-CMD_DIALOG = 20              # CmdDialog (MovieTextWnd)
 CMD_NOTE = 35                # CmdNote
 CMD_QUIZ = 44                # CmdQuiz
 CMD_TALK_MENU = 61           # CmdTalkMenu
@@ -535,14 +653,17 @@ def chain_vm(io, events):
         io.string(name).short(0)
 
 
-def progress_npcs(io):
-    for sid, x, name, guid, cmds, items in PROGRESS_NPCS:
-        stage_obj(io, sid, x, 0, name, guid, "NPC/" + name, True, [("互動", cmds)], chain_vm)
-        io.byte(0).byte(0)                                 # NPC ver 0: sub TALK_FRONT
-        if items is not None:
-            io.byte(0).int(len(items))                     # Shop ver 0: its items
-            for id in items:
-                io.int(id)
+def progress_npc(io, npc):
+    sid, x, name, guid, cmds, items = npc
+    stage_obj(io, sid, x, 0, name, guid, "NPC/" + name, True, [("互動", cmds)], chain_vm)
+    io.byte(0).byte(0)                                     # NPC ver 0: sub TALK_FRONT
+    if items is not None:
+        io.byte(0).int(len(items))                         # Shop ver 0: its items
+        for id in items:
+            io.int(id)
+
+
+STAGE_OBJS[STAGE][3:3] = [lambda io, g, npc=npc: progress_npc(io, npc) for npc in PROGRESS_NPCS]   # after the shop
 
 
 # 學者的對話 (MovieTextWnd), 筆記 (NoteWnd: 名字 "筆記:(編號)任務/(編號)步驟") 與書 (BookWnd), 依語言
@@ -886,7 +1007,12 @@ if __name__ == "__main__":
     unit_rule()
     unit_attr("hero", 100, 200, 200, [10, 10, 10, 10, 10, 10], 0, 0)
     unit_attr("BigRat", 30, 0, 0, [5, 5, 0, 0, 0, 5], 350, 150)   # two levels (經驗值表 100 + 250), a forge (強化表 100)
-    stage()
+    stage_base(STAGE2, STAGE2_SCREENS, 1)
+    for stage_id in STAGES:
+        stage(stage_id, STAGE2_SCREENS if stage_id == STAGE2 else 1, STAGE_OBJS[stage_id])
+    io = Bin()
+    script_vm(io, STAGE2_SCRIPT)                           # the stage's own script (Stage.load: Stage/<id>/script)
+    io.save("Stage/" + STAGE2 + "/script")
     quest_table()
     hero_action_sets()
     # 跑步: the act the chase AI (Night.AIGroundChase2) keeps while it runs to its target
