@@ -68,5 +68,31 @@ namespace Night.Tests
             }
             Assert.True(count > 80, count + " kinds");
         }
+
+        // 第二關: 主角走進頭目前的區域, 頭目 (MineTumor) 開戰, 血條出現; 主角打到牠, 血條的血減少
+        [Fact]
+        public void theSecondStageBossShowsItsBarAndLosesHP()
+        {
+            Game game = StageObjTests.toSecondStage();
+            Hero hero = game.stage.hero;
+            StartTests.press(KeyCode.Return);
+            StartTests.press(KeyCode.Return);
+            StartTests.runUntil(() => !game.gameUI.movieTextWnd.bSelfShow && !game.stage.isInScript(), 60);
+            MineTumor boss = (MineTumor)game.stage.getObjInName("MineTumor");
+            hero.setPos(new Point(70, 0));      // 過了拉桿的閘門與怪物群之後
+
+            UnityLoop.KeyDown(KeyCode.RightArrow);
+            StartTests.runUntil(() => game.gameUI.bossWnd.bSelfShow, 300);
+            UnityLoop.KeyUp(KeyCode.RightArrow);
+            Assert.True(boss.bBeginBattle);
+            StartTests.runUntil(() => Mathf.Abs(boss.pos.x - hero.pos.x) < 1, 300);
+            for (int i = 0; i < 20 && boss.unitAttr.HP.cur == boss.unitAttr.HP.max; i++)
+            {
+                StartTests.press(KeyCode.X);
+                UnityLoop.RunFrames(20);
+            }
+            Assert.True(boss.unitAttr.HP.cur < boss.unitAttr.HP.max, "boss HP " + boss.unitAttr.HP.cur);
+            Assert.True(game.gameUI.bossWnd.bSelfShow);
+        }
     }
 }
