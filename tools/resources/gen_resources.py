@@ -258,10 +258,13 @@ def script_vm(io, events):
         io.string(ev[0]).short(0)
 
 
-def stage_obj(io, sid, x, y, name, guid, file_path, act_obj, events=None, vm=script_vm, gravity=1):
+FACE_RIGHT = 1 << 7         # StageObj.BIT_INIT_FACE_RIGHT
+
+
+def stage_obj(io, sid, x, y, name, guid, file_path, act_obj, events=None, vm=script_vm, gravity=1, bit=0):
     io.int(sid)
     io.byte(0).point(x, y).point(0, 0).point(0, 0).float(gravity).float(-60).int(0)   # PhysicObj: pos, speed, extShift, gravityScale, minSpeedY, bit
-    io.byte(4).int(0).point(x, y).string(name)                                  # StageObj: bit, defPos, name
+    io.byte(4).int(bit).point(x, y).string(name)                                # StageObj: bit, defPos, name
     io.b += bytes([guid] * 16)                                                  # guid
     io.string("").int(3).bool(False)                                            # dialogName, bankMask (both banks), bInMemory
     io.byte(1 if events is None else 2).string(file_path).byte(0)               # Night.StageObj: filePathName, recordMode (ver 2: scripts)
@@ -291,7 +294,8 @@ def stage(stage_id, screens, objs):
 
 def shop_npc(io, g):
     # a shop NPC: talking to it (up) runs 互動, which opens the shop of its list
-    stage_obj(io, SID_SHOP, 2, 0, "商人", g, "NPC/Shop", True, [("互動", CMD_SHOP, ["商人"])])
+    # faces right: the hero talks to him from his right (GameBase.doPrepareNPCDialog), not behind the wall
+    stage_obj(io, SID_SHOP, 2, 0, "商人", g, "NPC/Shop", True, [("互動", CMD_SHOP, ["商人"])], bit=FACE_RIGHT)
     io.byte(0).byte(0)                                     # NPC ver 0: sub TALK_FRONT
     shop_items = [20, 112] + [item[0] for item in WEAPON_ITEMS]
     io.byte(0).int(len(shop_items))                        # Shop ver 0: its items (arrows, gloves, the weapons)
