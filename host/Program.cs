@@ -67,6 +67,7 @@ static class Program
       foreach (var p in presses)
       {
         if (p.frame != f) continue;
+        logTexts(f);
         Debug.Log("host: frame " + f + " key " + p.key + (p.down ? " down" : " up") + heroInfo());
         if (p.down) UnityLoop.KeyDown(p.key); else UnityLoop.KeyUp(p.key);
       }
@@ -81,6 +82,7 @@ static class Program
       UnityLoop.Step();
       if (UnityLoop.QuitRequested) break;
     }
+    logTexts(frames);
     Debug.Log("host: end" + heroInfo());
     foreach (Exception e in UnityLoop.Errors) Console.Error.WriteLine(e);
     return UnityLoop.Errors.Count == 0 ? 0 : 1;
@@ -105,6 +107,24 @@ static class Program
     foreach (Night.StageObj so in Night.Game.theOne.stage.getObjList())
       if (so.bBoss && so.bBeginBattle && so.unitAttr != null) return ", boss bar " + so.name + " HP " + so.unitAttr.HP.cur + "/" + so.unitAttr.HP.max;
     return ", boss bar";
+  }
+
+  // the texts the game's windows show (the TextMeshPros under GameUI that are active): those new since the last key
+  static HashSet<(TMPro.TextMeshPro, string)> shownTexts = new HashSet<(TMPro.TextMeshPro, string)>();
+
+  static void logTexts(int f)
+  {
+    GameObject ui = GameObject.Find("GameUI");
+    if (ui == null) return;
+    var shown = new HashSet<(TMPro.TextMeshPro, string)>();
+    var vNew = new List<string>();
+    foreach (TMPro.TextMeshPro tm in ui.GetComponentsInChildren<TMPro.TextMeshPro>())
+    {
+      if (tm.text == "" || !shown.Add((tm, tm.text)) || shownTexts.Contains((tm, tm.text))) continue;
+      vNew.Add(tm.gameObject.name + ": " + tm.text.Replace("\n", "\\n"));
+    }
+    shownTexts = shown;
+    if (vNew.Count > 0) Debug.Log("host: frame " + f + " shows " + string.Join(" | ", vNew));
   }
 
   // the mouse moves: frame:mouse:x:y (a keys file: "frame mouse x y"), x and y in screen pixels as

@@ -6,7 +6,8 @@ using static Night.Tests.StartTests;
 
 namespace Night.Tests
 {
-    // 語言: 系統的遊戲設定裡換語言, 對話表跟著重讀, 撿到物品的提示與裝備的屬性用新語言的文字
+    // 語言: 系統的遊戲設定裡換語言, 對話表跟著重讀, 撿到物品的提示與裝備的屬性用新語言的文字;
+    // 視窗的固定字 (語言名, 頁籤, 技能組) 與對話和筆記的名字也查字串表
     public class LanguageTests
     {
         [Fact]
@@ -35,6 +36,24 @@ namespace Night.Tests
             Assert.StartsWith("Arrow x", gameUI.pickItemListWnd.vInfo[gameUI.pickItemListWnd.vInfo.Count - 1].text);
             Assert.StartsWith("Defense +", gloves.getAllAttrInfo(0));
             Assert.Equal("The light guards this place.", DialogWnd.dialogTable.find("存檔點").vCell[0].infoText);
+
+            // 簡體中文 (開始時是英文): 語言名, 頁籤, 技能組, 對話與筆記的名字查字串表, 對話表 7 是簡體字
+            press(KeyCode.LeftArrow);
+            press(KeyCode.LeftArrow);
+            Assert.Equal(Language.SIMP_CHINESE, game.gameConfig.language);
+            Assert.Equal("简体中文", gameUI.systemWnd.getTextMeshPro("GAME_SETUP_UI", "LANGUAGE").text);
+            Assert.Equal("再来啊。", DialogWnd.dialogTable.find("武器店對話_離開2").vCell[0].infoText);
+            gameUI.openWareHouseWnd();
+            UnityLoop.RunFrames(2);
+            Assert.Equal("全部", gameUI.wareHouseWnd.getTextMeshPro("Item_Category", "NAME").text);
+            gameUI.openSkillWnd();
+            Assert.Equal("剑", gameUI.skillWnd.getTextMeshPro("GROUP").text);
+            gameUI.noteWnd.addNote("學者筆記", true);
+            gameUI.openNoteWnd();
+            UnityLoop.RunFrames(2);
+            Assert.Equal("铁匠与导师", gameUI.noteWnd.getTextMeshPro("NAME_0").text);
+            gameUI.openMovieText("武器店對話_離開2");
+            Assert.Equal("铁匠", gameUI.movieTextWnd.getTextMeshPro("Name").text);
             Assert.Empty(UnityLoop.Errors);
         }
     }

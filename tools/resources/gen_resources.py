@@ -127,16 +127,17 @@ def item_text():
         rows.append((str(id) + "A", langs(name, eng, str(id) + "A")))
         eng_info, simp_info = ITEM_INFO_LANG.get(id, (info, info))
         rows.append((str(id) + "B", lang8(info, eng_info, simp_info) + [str(id) + "B"]))
+    rows.append((QUIZ_KEY, lang8(*QUIZ) + [QUIZ_KEY]))
     text_table("Config/item_text", rows + skill_texts())
 
 
-# TextTrans.table (TextTrans.ReadTable): key is the traditional Chinese text (else the traditional text is the 4th
-# field), 8 languages: traditional, English (also for Japanese, Korean, Portuguese, German, Russian), simplified
+# TextTrans.table (TextTrans.ReadTable): 8 languages: traditional, English (also for Japanese, Korean, Portuguese,
+# German, Russian), simplified; the key is the traditional Chinese text, as the sheet's import (column 0) writes it
 def string_table():
     rows = {}
-    for key, eng, simp, *trad in TEXTS + WND_TEXTS:
-        assert key not in rows, key
-        rows[key] = lang8(trad[0] if trad else key, eng, simp)
+    for trad, eng, simp in TEXTS + WND_TEXTS:
+        assert trad not in rows, trad
+        rows[trad] = lang8(trad, eng, simp)
     text_table("Config/text_table", list(rows.items()))
 
 
@@ -161,22 +162,23 @@ def item_table():
 
 
 # DialogTable.read(BinReader): short ver, short count; key, DialogInfo (short ver, short count, cells: short ver, name, text)
+# one cell each, with a speaker name: the sheet's import (TextTrans.cs DialogTable.importStr) keeps only such rows
 DIALOGS = [
-    # key, traditional Chinese, English (one cell each)
-    ("存檔點", "光芒守護著這裡。", "The light guards this place."),
-    ("FT01reD第一次", "門後是一條長長的地道。", "Behind the door lies a long tunnel."),      # FT01reD's 進入場景, the first time
-    ("FT01reD又來了", "又回到了地道。", "Back in the tunnel."),                          # and later
+    # key, speaker, traditional Chinese, English, simplified Chinese
+    ("存檔點", "蕾拉", "光芒守護著這裡。", "The light guards this place.", "光芒守护着这里。"),
+    # FT01reD's 進入場景, the first time and later
+    ("FT01reD第一次", "蕾拉", "門後是一條長長的地道。", "Behind the door lies a long tunnel.", "门后是一条长长的地道。"),
+    ("FT01reD又來了", "蕾拉", "又回到了地道。", "Back in the tunnel.", "又回到了地道。"),
 ]
 
 
 def dialog_tables():
     for lang in range(LANGUAGES):
-        entries = [(key, [("", trad if lang in (0, 7) else eng)]) for key, trad, eng in DIALOGS] + progress_dialogs(lang)
+        entries = [(key, name, lang8(trad, eng, simp)[lang]) for key, name, trad, eng, simp in DIALOGS + PROGRESS_DIALOGS]
         io = Bin().short(0).short(len(entries))
-        for key, cells in entries:
-            io.string(key).short(0).short(len(cells))
-            for name, t in cells:
-                io.short(0).string(name).string(t)
+        for key, name, t in entries:
+            io.string(key).short(0).short(1)
+            io.short(0).string(name).string(t)
         io.save("Config/dialog.tbl" + str(lang))
 
 
@@ -670,16 +672,16 @@ def progress_npc(io, npc):
 STAGE_OBJS[STAGE][3:3] = [lambda io, g, npc=npc: progress_npc(io, npc) for npc in PROGRESS_NPCS]   # after the shop
 
 
-# 學者的對話 (MovieTextWnd), 筆記 (NoteWnd: 名字 "筆記:(編號)任務/(編號)步驟") 與書 (BookWnd), 依語言
-def progress_dialogs(lang):
-    chinese = lang in (0, 7)
-    return [("學者", [("學者", "鐵匠在左邊, 導師在右邊。" if chinese else "The smith is left, the teacher right.")]),
-            ("學者筆記", [("筆記:(1)學者/(1)鐵匠與導師", "鐵匠強化與鑲嵌, 導師分配升級的點數" if chinese
-                           else "The smith forges and enchants, the teacher spends level points")]),
-            ("學者之書", [("學者之書", "夜裡的怪物怕光。" if chinese else "The monsters of the night fear the light.")]),
-            # 離開鐵匠的選單時 (TalkMenuWnd.onBlackSmithQuit) 隨機說一句
-            ("武器店對話_離開1", [("鐵匠", "慢走。" if chinese else "Take care.")]),
-            ("武器店對話_離開2", [("鐵匠", "再來啊。" if chinese else "Come again.")])]
+# 學者的對話 (MovieTextWnd), 筆記 (NoteWnd: 名字 "筆記:(編號)任務/(編號)步驟") 與書 (BookWnd): 鍵, 名字, 繁中, 英文, 簡中
+PROGRESS_DIALOGS = [
+    ("學者", "學者", "鐵匠在左邊, 導師在右邊。", "The smith is left, the teacher right.", "铁匠在左边, 导师在右边。"),
+    ("學者筆記", "筆記:(1)學者/(1)鐵匠與導師", "鐵匠強化與鑲嵌, 導師分配升級的點數",
+     "The smith forges and enchants, the teacher spends level points", "铁匠强化与镶嵌, 导师分配升级的点数"),
+    ("學者之書", "學者之書", "夜裡的怪物怕光。", "The monsters of the night fear the light.", "夜里的怪物怕光。"),
+    # 離開鐵匠的選單時 (TalkMenuWnd.onBlackSmithQuit) 隨機說一句
+    ("武器店對話_離開1", "鐵匠", "慢走。", "Take care.", "慢走。"),
+    ("武器店對話_離開2", "鐵匠", "再來啊。", "Come again.", "再来啊。"),
+]
 
 
 # ScriptVM.readResource → QuestTable.read: byte ver, short count; Quest ver 0: name, VarTable (byte ver, byte count,
@@ -709,14 +711,17 @@ def skill_texts():
     return rows
 
 
-# 學者的視窗用 TextTrans.Find 查的字 (其他視窗的字在 TEXTS): 對話與書的名字, 問題 (QuizWnd: 題目, 其後每行一個選項);
-# key, English, simplified Chinese, traditional Chinese
-QUIZ = "鐵匠在哪裡?\\n左邊\\n右邊"
+# 學者的視窗用 TextTrans.Find 查的字 (其他視窗的字在 TEXTS): 對話與書的名字, 筆記的步驟, 對話的名字;
+# traditional Chinese (the key), English, simplified Chinese
 WND_TEXTS = [
     ("學者", "Scholar", "学者"),
     ("學者之書", "The Scholar's Book", "学者之书"),
-    ("學者的問題", "Where is the smith?\\nLeft\\nRight", "铁匠在哪里?\\n左边\\n右边", QUIZ),
+    ("鐵匠與導師", "The Smith and the Teacher", "铁匠与导师"),
+    ("鐵匠", "Blacksmith", "铁匠"),
 ]
+# 問題 (QuizWnd: Game.itemInfoTable 的鍵是 CmdQuiz 的變數名; 題目, 其後每行一個選項): traditional, English, simplified
+QUIZ_KEY = "學者的問題"
+QUIZ = ("鐵匠在哪裡?\\n左邊\\n右邊", "Where is the smith?\\nLeft\\nRight", "铁匠在哪里?\\n左边\\n右边")
 
 
 def ae_force(io, speed):
@@ -873,10 +878,10 @@ TEXTS = [
     ("鑲嵌", "Inlay", "镶嵌"),
     ("存檔", "Saved Game", "存档"),
     ("空白", "Empty", "空白"),
-    # the difficulty (Game.DIFFICULT's names): key, English, simplified, traditional
-    ("EASY", "Easy", "简单", "簡單"),
-    ("NORMAL", "Normal", "普通", "普通"),
-    ("HARD", "Hard", "困难", "困難"),
+    # the difficulty (MainTitleWnd's names of Game.DIFFICULT)
+    ("簡單", "Easy", "简单"),
+    ("普通", "Normal", "普通"),
+    ("困難", "Hard", "困难"),
     # the confirm texts
     ("確定回主選單嗎？", "Return to the main menu?", "确定回主菜单吗？"),
     ("確定儲存技能點配置嗎？", "Save the skill points?", "确定储存技能点配置吗？"),
@@ -905,6 +910,14 @@ TEXTS = [
     ("低體力攻擊", "Low Stamina Attack", "低体力攻击"), ("藥水掉落", "Potion Drops", "药水掉落"),
     ("法術時間", "Spell Duration", "法术时间"), ("法術冷卻", "Spell Cooldown", "法术冷却"),
     ("體力回復", "Stamina Regen", "体力回复"), ("體力消耗", "Stamina Cost", "体力消耗"),
+    # the shop's and warehouse's tabs (ShopCategoryUI; 武器 and 防具 above), the skill window's groups (SkillWnd)
+    ("全部", "All", "全部"), ("消耗品", "Consumables", "消耗品"), ("法術", "Spells", "法术"), ("鍛造", "Crafting", "锻造"),
+    ("戒指", "Rings", "戒指"),
+    ("劍", "Sword", "剑"), ("斧", "Axe", "斧"), ("短刀", "Dagger", "短刀"), ("弓", "Bow", "弓"), ("其他", "Misc", "其他"),
+    # the languages' names (GameSetupWnd: GameConfig.vLanguageText)
+    ("繁體中文", "Traditional Chinese", "繁体中文"), ("英文", "English", "英文"), ("日文", "Japanese", "日文"),
+    ("韓文", "Korean", "韩文"), ("巴西葡萄牙文", "Brazilian Portuguese", "巴西葡萄牙文"), ("德文", "German", "德文"),
+    ("俄文", "Russian", "俄文"), ("簡體中文", "Simplified Chinese", "简体中文"),
 ]
 
 

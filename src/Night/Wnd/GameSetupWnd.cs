@@ -51,7 +51,7 @@ namespace Night
         void update()
         {
             GameConfig config = Game.theOne.gameConfig;
-            tmLanguage.text = GameConfig.vLanguageText[(int)config.language];
+            tmLanguage.text = Talribex.Text.TextTrans.Find(GameConfig.vLanguageText[(int)config.language]);
             vToggleUI[(int)ITEM.TUTORIAL].update(curFocus == (int)ITEM.TUTORIAL, !config.bDisableTutorial);
             vToggleUI[(int)ITEM.ENEMY_HP].update(curFocus == (int)ITEM.ENEMY_HP, config.bEnemyHP);
             vToggleUI[(int)ITEM.CAMERA_FOLLOW_GROUND].update(curFocus == (int)ITEM.CAMERA_FOLLOW_GROUND, config.bCameraFollowGround);

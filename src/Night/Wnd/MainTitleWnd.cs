@@ -38,6 +38,7 @@ namespace Night
         public STATE state;
         public MENU curMenu;
         public Game.DIFFICULT curDifficult = Game.DIFFICULT.NORMAL;
+        static readonly string[] vDifficultName = { "簡單", "普通", "困難" };   // Game.DIFFICULT 的名字 (字串表的鍵)
         public TO_MAIN_TITLE toMainTitle;
 
         TMPro.TextMeshPro[] vtmMenu = new TMPro.TextMeshPro[(int)MENU.COUNT];
@@ -90,7 +91,7 @@ namespace Night
         void updateMenu()
         {
             goMenuFocus.transform.localPosition = vtmMenu[(int)curMenu].transform.localPosition;
-            tmDifficult.text = Talribex.Text.TextTrans.Find(curDifficult.ToString());
+            tmDifficult.text = Talribex.Text.TextTrans.Find(vDifficultName[(int)curDifficult]);
         }
 
         void beginStart()

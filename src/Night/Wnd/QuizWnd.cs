@@ -35,7 +35,7 @@ namespace Night
         public void open(string _varName)
         {
             varName = _varName;
-            string[] vLine = TextTrans.Find(varName).Split('\n');
+            string[] vLine = Game.itemInfoTable.find(varName).Replace("\\n", "\n").Split('\n');
             tmQuestion.text = vLine[0];
             int count = Mathf.Min(vLine.Length - 1, MAX_CHOICE);
             vChoice = new string[count];

@@ -34,7 +34,7 @@ namespace Night
         void update()
         {
             if (tmName != null)
-                tmName.text = vName[(int)category];
+                tmName.text = Talribex.Text.TextTrans.Find(vName[(int)category]);
         }
 
         void setCategory(CATEGORY c)
@@ -48,6 +48,7 @@ namespace Night
 
         public void work(KeyMan keyMan, float timePass)
         {
+            update();
             if (keyMan.isBufferPreCategory())
             {
                 GameUI.PlaySound(GameUI.SOUND.PAGE_UP);

@@ -89,7 +89,7 @@ namespace Night
             Skill skill = curSkill;
             goSelect.transform.localPosition = new Vector3(goSelect.transform.localPosition.x,
                 oriSelectY - curSelect * SELECT_DY, goSelect.transform.localPosition.z);
-            tmGroup.text = vGroupName[(int)curGroup];
+            tmGroup.text = Talribex.Text.TextTrans.Find(vGroupName[(int)curGroup]);
             tmPoint.text = remainPoint.ToString();
             tmName.text = skill.getName(curGroup);
             tmInfo.text = skill.getMainInfo(curGroup);
