@@ -44,6 +44,15 @@ static class Program
     var hurt = new GameObject("HurtBox");
     hurt.transform.SetParent(wall.transform, false);
     hurt.AddComponent<BoxCollider2D>().size = new Vector2(3, 4);
+    // the hero's art: the bow string's bone, where his arrows leave (EquipMesh), at his hand's height in front of him
+    var bowString = new GameObject("string");
+    bowString.transform.SetParent(((GameObject)Resources.Load("Character/hero")).transform, false);
+    bowString.transform.localPosition = new Vector3(0.5f, 1.6f, 0);
+    // the rat's: a hurt box from its feet up, 2 high, that an arrow meets
+    var ratHurt = new GameObject("HurtBox");
+    ratHurt.transform.SetParent(((GameObject)Resources.Load("Character/BigRat")).transform, false);
+    ratHurt.transform.localPosition = new Vector3(0, 1, 0);
+    ratHurt.AddComponent<BoxCollider2D>().size = new Vector2(1, 2);
     var go = new GameObject("Main Camera");
     go.tag = "MainCamera";
     go.AddComponent<Camera>();

@@ -77,8 +77,33 @@ namespace Night.Tests
             hero.equipments.equip(EQUIP_POS._WEAPON_3, hero.itemBag.getItemSlotID(131), true);
             press(KeyCode.E);
             Assert.Equal(131, hero.getCurWeapon().baseItem.ID);
+            // 拉弓 (按住 X) 時按上: 瞄準往上一格, 放開 X 射出的箭往上飛
+            UnityLoop.KeyDown(KeyCode.RightArrow);
+            UnityLoop.RunFrames(5);
+            UnityLoop.KeyUp(KeyCode.RightArrow);
+            UnityLoop.KeyDown(KeyCode.X);
+            UnityLoop.RunFrames(5);
+            Assert.Equal("拉弓/起始", hero.actSys.curAct.name);
+            press(KeyCode.UpArrow);
+            UnityLoop.RunFrames(20);
+            UnityLoop.KeyUp(KeyCode.X);
+            runUntil(() => game.stage.getObjList().Exists(so => so is FallArrow), 30);
+            FallArrow arrow = (FallArrow)game.stage.getObjList().Find(so => so is FallArrow);
+            float arrowY = arrow.pos.y;
+            UnityLoop.Step();
+            Assert.True(arrow.pos.y > arrowY + 0.3f, "aimed arrow " + arrowY + " -> " + arrow.pos.y);
+
+            // 走到老鼠前面: 箭從主角的弓射出, 打中老鼠
+            BigRat rat = (BigRat)game.stage.getObjList().Find(so => so is BigRat);
+            UnityLoop.KeyDown(KeyCode.RightArrow);
+            runUntil(() => hero.pos.x >= rat.pos.x - 3, 600);
+            UnityLoop.KeyUp(KeyCode.RightArrow);
+            UnityLoop.RunFrames(2);
             press(KeyCode.X);
             runUntil(() => game.stage.getObjList().Exists(so => so is FallArrow), 30);
+            arrow = (FallArrow)game.stage.getObjList().Find(so => so is FallArrow);
+            Assert.True(Mathf.Abs(arrow.pos.x - hero.pos.x) < 1 && arrow.pos.y > hero.pos.y, "arrow at " + arrow.pos + ", hero at " + hero.pos);
+            runUntil(() => rat.unitAttr.HP.cur < rat.unitAttr.HP.max, 30);
         }
 
         // 格擋的前幾格裡被老鼠打中: 反擊 (格擋/攻擊), 不受傷

@@ -32,6 +32,16 @@ namespace Night.Tests
             goHurt.transform.SetParent(goWall.transform, false);
             goHurt.AddComponent<BoxCollider2D>().size = new Vector2(3, 4);
 
+            // 主角的弓弦骨頭 (EquipMesh): 箭從他面前手的高度射出
+            GameObject goString = new GameObject("string");
+            goString.transform.SetParent(((GameObject)Resources.Load("Character/hero")).transform, false);
+            goString.transform.localPosition = new Vector3(0.5f, 1.6f, 0);
+            // 老鼠的受傷框: 從腳下到 2 高, 箭打得到
+            GameObject goRatHurt = new GameObject("HurtBox");
+            goRatHurt.transform.SetParent(((GameObject)Resources.Load("Character/BigRat")).transform, false);
+            goRatHurt.transform.localPosition = new Vector3(0, 1, 0);
+            goRatHurt.AddComponent<BoxCollider2D>().size = new Vector2(1, 2);
+
             GameObject goTalkMenu = (GameObject)Resources.Load("UI/UI_FULL/UI_TALK_MENU");
             GameObject goMenu = new GameObject("MENU");
             goMenu.transform.SetParent(goTalkMenu.transform, false);

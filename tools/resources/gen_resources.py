@@ -765,8 +765,8 @@ HERO_AIR_ACTS = ["跳躍/小跳", "跳躍/高點", "跳躍/落地重", "二段�
 
 # the hero's action set of one weapon kind (Hero.vActSys): the moves on their keys (Night.KeyMan.CMD); in the air the
 # attack key (ATTACK = 3) plays the weapon's air attacks (Night.AE_Key); hit(begin, end) is the weapon's blow
-def hero_actions(file_name, hit):
-    ground = [key(ATTACK, KS_PRESS, "攻擊/第一段"), key(JUMP, KS_PRESS, "跳躍/起跳"), key(ROLL, KS_PRESS, "翻滾"),
+def hero_actions(file_name, hit, attack="攻擊/第一段"):
+    ground = [key(ATTACK, KS_PRESS, attack), key(JUMP, KS_PRESS, "跳躍/起跳"), key(ROLL, KS_PRESS, "翻滾"),
               key(DOWN, KS_DOWN, "蹲下"), key(PARRY, KS_PRESS, "格擋/起始"),
               lambda io: ae_move_obj(io, "", "跳躍/往下")]
     air = [lambda io: ae_face(io), lambda io: ae_control(io, 6), key(ATTACK, KS_PRESS, "空中/攻擊/第一段")]
@@ -803,7 +803,10 @@ def hero_actions(file_name, hit):
             ("格擋/攻擊", 20, "站立", [hit(3, 8), lambda io: ae_fight_back(io, 0, 0, "")])]
     acts += [(name, 30, "", [lambda io: ae_shift(io, 6)]) for name in HERO_RUN_ACTS]
     acts += [(name, 30, "", []) for name in HERO_LOOP_ACTS]
-    acts += [(name, 20, "站立", []) for name in HERO_ACTS]
+    if attack == "拉弓/起始":
+        # the bow is drawn while the attack key is held (Hero.lateWork aims it: UP/DOWN a step) and shoots when let go
+        acts += [("拉弓/起始", 30, "", [key(ATTACK, KS_UP, "拉弓/射出")]), ("拉弓/射出", 15, "站立", [hit(3, 8)])]
+    acts += [(name, 20, "站立", []) for name in HERO_ACTS if attack != "拉弓/起始" or not name.startswith("拉弓")]
     acts += [(name, 20, "跳躍/往下", []) for name in HERO_AIR_ACTS]
     acts += [(name, 20, "爬梯/停留", []) for name in ("爬梯起始/向上", "爬梯起始/向下")]   # onto the ladder
     io = Bin().byte(0).short(len(acts))
@@ -822,9 +825,10 @@ def hero_action_sets():
     for file_name, box in HERO_ACTION_SETS:
         if box is None:
             hit = lambda begin, end: lambda io: ae_notify(io, begin, "弓箭射出")
+            hero_actions(file_name, hit, "拉弓/起始")
         else:
             hit = lambda begin, end, box=box: lambda io: ae_overlap(io, begin, end, box)
-        hero_actions(file_name, hit)
+            hero_actions(file_name, hit)
 
 
 # --- texts (issue 18): the 8 languages of a text

@@ -614,6 +614,8 @@ namespace Talribex.SideScroller
 
 		public void lateWork(TimeInfo timeInfo)
 		{
+			if (hero != null)
+				hero.lateWork(info);
 			Night.FallPhysic.WorkAll();
 			Talribex.Effect.EffectMan.Work(timeInfo.timePass, camera.getShakeOffset());
 			if (EnvSoundMan.theOne != null)

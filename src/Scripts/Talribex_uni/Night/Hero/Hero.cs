@@ -527,7 +527,7 @@ namespace Night {
            
             string[] parts = notifyText.Split(',');
             if(parts.Length < 2)
-                radian = Talribex.Math.dereeToRad(2);
+                radian += Talribex.Math.dereeToRad(2);
             else if(parts.Length == 2)
                 radian = Talribex.Math.dereeToRad(Parse.Float(parts[1]));
             else if(parts.Length == 3)
