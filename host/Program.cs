@@ -94,7 +94,17 @@ static class Program
     Talribex.Item.ItemSlot weapon = hero.getCurWeapon();
     return ", hero at (" + hero.pos.x.ToString("0.00") + ", " + hero.pos.y.ToString("0.00") + ")" + (hero.actSys.curAct != null ? " " + hero.actSys.curAct.name : "")
       + (weapon != null && weapon.baseItem != null ? " with " + weapon.baseItem.name : "") + ", money " + hero.unitAttr.money
-      + ", HP " + hero.unitAttr.HP.cur + bossInfo();
+      + ", HP " + hero.unitAttr.HP.cur + bossInfo() + windowInfo();
+  }
+
+  // what the open dialog windows show: the line of the movie text, the answer picked in the choice box, the attribute window
+  static string windowInfo()
+  {
+    Night.GameUI ui = Night.Game.theOne.gameUI;
+    if (ui == null) return "";
+    return (ui.movieTextWnd != null && ui.movieTextWnd.bSelfShow ? ", dialog \"" + ui.movieTextWnd.curStepText + "\"" : "")
+      + (ui.selectWnd != null && ui.selectWnd.bSelfShow ? ", choice " + ui.selectWnd.vItem[ui.selectWnd.curSelect] : "")
+      + (ui.attribPlusWnd != null && ui.attribPlusWnd.bSelfShow ? ", attribute window" : "");
   }
 
   // the boss bar (BossWnd) while it shows: the HP of the boss in battle

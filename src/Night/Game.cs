@@ -346,6 +346,14 @@ namespace Night
             }
         }
 
+        // Unity 的 GUI pass (MainCom.OnGUI): 輸入中的文字欄 (TextWnd.onInputGUI) 收打的字
+        public void onGUI()
+        {
+            gameUI.onGUI();
+            if (editorMan != null)
+                editorMan.onGUI();
+        }
+
         public void lateWork()
         {
             curStage.lateWork(timeInfo);

@@ -152,7 +152,8 @@ namespace Night.Tests
             Assert.True(game.stage.objRecordMan.getRecord("開關").bOn);
         }
 
-        // 導師 (x=14) 的互動腳本打開加點視窗: 每升一級一點, 新遊戲從 0 級開始
+        // 導師 (x=14) 的互動腳本打開加點視窗: 每升一級一點, 新遊戲從 0 級開始; 視窗開著時主角不走不跳.
+        // 點在 MAX_HP (第一項): 玩家提升表格 一點 1%, 重算 (換武器) 後生命上限 100 → 101
         [Fact]
         public void theTeacherSpendsOnePointPerLevel()
         {
@@ -165,14 +166,22 @@ namespace Night.Tests
             UnityLoop.RunFrames(5);
             press(KeyCode.UpArrow);
             runUntil(() => game.gameUI.attribPlusWnd.bSelfShow, 60);
+            Talribex.Geometry.Point at = hero.pos;
 
             press(KeyCode.RightArrow);  // 加一點
             press(KeyCode.RightArrow);  // 沒有第二點
             press(KeyCode.Z);
+            Assert.Equal(at.x, hero.pos.x);
+            Assert.Equal(at.y, hero.pos.y);
             press(KeyCode.RightArrow);  // 是
             press(KeyCode.Z);
             runUntil(() => !game.gameUI.attribPlusWnd.bSelfShow, 60);
             Assert.Equal(1, hero.unitAttr.totalAttribPlus);
+            Assert.Equal(1, hero.unitAttr.vAttribPlus[(int)AttribPlus.MAX_HP]);
+
+            UnityLoop.RunFrames(60);
+            press(KeyCode.E);
+            Assert.Equal(101, hero.unitAttr.HP.max);
         }
 
         // 技能視窗: 技能點每兩級一點 (Hero.canUpgradeSkill); 技能名字從道具說明表來
@@ -222,17 +231,17 @@ namespace Night.Tests
             runUntil(() => !gameUI.shopWnd.bSelfShow && !game.stage.isInScript(), 60);
         }
 
-        // 學者 (x=20) 的互動腳本: 說話 (MovieTextWnd), 寫下筆記, 看書, 回答問題 (選的第幾項寫進同名變數)
+        // 學者 (x=16) 的互動腳本: 說話 (MovieTextWnd), 寫下筆記, 看書, 回答問題 (選的第幾項寫進同名變數)
         [Fact]
         public void theScholarTalksWritesANoteShowsABookAndAsks()
         {
             Game game = StartTests.startGame();
             GameUI gameUI = game.gameUI;
             Hero hero = game.stage.hero;
-            hero.setPos(new Talribex.Geometry.Point(17.5f, 0));
-            UnityLoop.KeyDown(KeyCode.RightArrow);
-            runUntil(() => hero.pos.x > 18f, 60);
-            UnityLoop.KeyUp(KeyCode.RightArrow);
+            hero.setPos(new Talribex.Geometry.Point(18.5f, 0));
+            UnityLoop.KeyDown(KeyCode.LeftArrow);
+            runUntil(() => hero.pos.x < 18f, 60);
+            UnityLoop.KeyUp(KeyCode.LeftArrow);
             UnityLoop.RunFrames(5);
             press(KeyCode.UpArrow);
             runUntil(() => gameUI.movieTextWnd.bSelfShow, 60);

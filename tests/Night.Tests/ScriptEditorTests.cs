@@ -25,17 +25,27 @@ namespace Night.Tests
             io.write((byte)0);
         }
 
-        // 一個事件: 設變數 -> 對話; 局部變數表帶著那個變數
-        static BinReader makeScript(string eventName, string varName, string dialogID)
+        // 一個事件: 設變數 -> 對話; 局部變數表帶著那個變數. 有 answer 時: 對話 -> 選的是 answer (CmdIf) -> 設變數
+        static BinReader makeScript(string eventName, string varName, string dialogID, string answer = null)
         {
             MemoryStream ms = new MemoryStream();
             BinWriter io = new BinWriter(ms, new BinaryWriter(ms), true);
             io.write((byte)1);
             io.write((short)1);
             io.write((byte)2);
-            io.write((short)2);
-            writeCmd(io, new CmdSetVar(), 1, varName, "yes");
-            writeCmd(io, new CmdDialog(), -1, dialogID);
+            if (answer == null)
+            {
+                io.write((short)2);
+                writeCmd(io, new CmdSetVar(), 1, varName, "yes");
+                writeCmd(io, new CmdDialog(), -1, dialogID);
+            }
+            else
+            {
+                io.write((short)3);
+                writeCmd(io, new CmdDialog(), 1, dialogID);
+                writeCmd(io, new CmdIf(), 2, SelectWnd.VAR_NAME, "=", answer);
+                writeCmd(io, new CmdSetVar(), -1, varName, "yes");
+            }
             io.write(eventName);
             io.write((short)0);
             VarTable vt = new VarTable();
@@ -90,6 +100,31 @@ namespace Night.Tests
             StartTests.runUntil(() => game.gameUI.movieTextWnd.bSelfShow, 10);
         }
 
+        // 對話的最後是選項: 關掉最後一句的那一下確定不算選項框的; 下, 確定選第二個, 劇本的 CmdIf 看到它
+        [Fact]
+        public void aDialogsChoiceBoxTakesOnlyThePressesAfterItOpens()
+        {
+            Game game = StartTests.startGame();
+            Talribex.Text.DialogInfo choice = new Talribex.Text.DialogInfo();
+            choice.vCell.Add(new Talribex.Text.DialogInfo.Cell { name = "學者", infoText = "要錢嗎?" });
+            choice.vCell.Add(new Talribex.Text.DialogInfo.Cell { name = "選項", infoText = "不要|要" });
+            DialogWnd.dialogTable.vDialogInfo["ScriptEditorTests選擇"] = choice;
+            BinReader io = makeScript("問", "拿錢", "ScriptEditorTests選擇", "要");
+            game.stage.scriptVM.read(io);
+            io.release();
+            game.stage.scriptVM.beginScript("問");
+
+            StartTests.runUntil(() => game.gameUI.movieTextWnd.curStepText == "要錢嗎?", 300);
+            StartTests.press(KeyCode.Return);
+            Assert.False(game.gameUI.movieTextWnd.bSelfShow);
+            Assert.True(game.gameUI.selectWnd.bSelfShow);
+            StartTests.press(KeyCode.DownArrow);
+            StartTests.press(KeyCode.Return);
+            Assert.False(game.gameUI.selectWnd.bSelfShow);
+            StartTests.runUntil(() => !game.stage.isInScript(), 60);
+            Assert.Equal("yes", game.stage.scriptVM.getVarTable().getVarString("拿錢"));
+        }
+
         // 對話窗: 依對話表的編號打開, 等一下後一字一字出現那一句; 讀完按確定關掉
         [Fact]
         public void dialogWndShowsALineOfTheDialogTable()
@@ -117,8 +152,8 @@ namespace Night.Tests
         }
 
         // 地圖編輯: debug_options.txt 有 "MAP EDITOR" 時, 開始就建立 EditorMan 與它的視窗. 沒選型別時 Insert 不加物件;
-        // 用滑鼠在清單選 BigRat, Insert 放在滑鼠處, Ctrl+左鍵移走, 時間鈕選 "藍色"; 手放一個帶腳本的事件區. 按 Save 寫出關卡,
-        // 寫出的 base 讀得回來; 換進寫出的關卡後 BigRat 與事件區在新位置, 主角走進事件區腳本就跑
+        // 用滑鼠在清單選 BigRat, Insert 放在滑鼠處, Ctrl+左鍵移走, 時間鈕選 "藍色", 點名稱欄打字按 Enter 改名; 手放一個帶腳本的
+        // 事件區. 按 Save 寫出關卡, 寫出的 base 讀得回來; 換進寫出的關卡後 BigRat (新名字) 與事件區在新位置, 主角走進事件區腳本就跑
         [Fact]
         public void editorPlacesObjectsAndSavesTheStage()
         {
@@ -150,6 +185,11 @@ namespace Night.Tests
             click(new Vector3(14, -3.8f, 0), true);     // 時間
             click(new Vector3(1.7f, -1.3f, 0), true);   // 對話框的第二行 "藍色"
             Assert.Equal(StageObj.RecordMode.BLUE, rat.mRecordMode);
+            string ratName = rat.name + "gnu";
+            click(new Vector3(17, -1.4f, 0), true);     // 名稱的輸入欄
+            foreach (KeyCode key in new[] { KeyCode.G, KeyCode.N, KeyCode.U, KeyCode.Return })
+                StartTests.press(key);
+            Assert.Equal(ratName, rat.name);
 
             EventArea area = (EventArea)game.stage.createObj(SID.EVENT_AREA);
             area.name = "門口";
@@ -187,6 +227,7 @@ namespace Night.Tests
                 Night.StageObj loadedRat = (Night.StageObj)game.stage.getObjList(SID.BIG_RAT)[ratCount];
                 Assert.Equal(new Point(6, 1), loadedRat.defPos);
                 Assert.Equal(StageObj.RecordMode.BLUE, loadedRat.mRecordMode);
+                Assert.Equal(ratName, loadedRat.name);
                 Assert.Equal("no", loaded.scriptVM.getVarTable().getVarString("門"));
                 Assert.True(game.stage.scriptVM.hasEvent("BOSS死掉"));
 

@@ -66,6 +66,13 @@ namespace Night.Tests
             press(KeyCode.UpArrow);
             StartTests.runUntil(() => game.stage.baseData.stageID == "FT00reD" && !game.isInEnterWorld(), 180);
             Assert.True(Math.Abs(game.stage.hero.pos.x - 22) < 1, "hero x " + game.stage.hero.pos.x);
+
+            // 回來後朝左站在門前: 按一次上只進門, 不會也跟學者說話
+            walkTo(game.stage.hero, 20.2f, 60);
+            Night.StageObj scholar = find<Night.StageObj>(game, "學者");
+            press(KeyCode.UpArrow);
+            Assert.False(scholar.scriptVM.isInScript());
+            StartTests.runUntil(() => game.stage.baseData.stageID == "FT01reD" && !game.isInEnterWorld(), 180);
         }
 
         // 打拉桿前閘門擋住主角; 打了拉桿閘門升起, 主角走得過去. 地板開關只在主角站在上面時打開

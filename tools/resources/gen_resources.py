@@ -638,8 +638,8 @@ PROGRESS_NPCS = [
     # sid, x, name, guid, its 互動 commands (type id, params), its items when a shop
     (SID_SHOP, 11, "鐵匠", 4, [(CMD_TALK_MENU, ["武器店", "鐵匠"])], [402, 500]),
     (SID_NPC, 14, "導師", 5, [(CMD_ATTRIB_PLUS, ["保留"])], None),
-    # 學者 (x=20): 說話, 記下筆記, 給你看書, 再問一題
-    (SID_NPC, 20, "學者", 6, [(CMD_DIALOG, ["學者"]), (CMD_NOTE, ["學者筆記"]), (CMD_BOOK, ["學者之書"]),
+    # 學者 (x=16): 說話, 記下筆記, 給你看書, 再問一題; 門 (22) 前按上的地方 (x > 19.5) 都碰不到他 (主角往前 2 格)
+    (SID_NPC, 16, "學者", 6, [(CMD_DIALOG, ["學者"]), (CMD_NOTE, ["學者筆記"]), (CMD_BOOK, ["學者之書"]),
                             (CMD_QUIZ, ["學者的問題"])], None),
 ]
 

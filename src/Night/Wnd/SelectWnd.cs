@@ -16,6 +16,7 @@ namespace Night
         public int curSelect;
         TMPro.TextMeshPro[] vtmItem = new TMPro.TextMeshPro[MAX_ITEM];
         GameObject goFocus;
+        int openFrame;      // 打開的那個 frame 的確定 (關掉對話的那一下) 不算
 
         public void init(WndMan wndMan, Stage stg)
         {
@@ -39,6 +40,7 @@ namespace Night
                 vtmItem[i].text = i < vItem.Length ? vItem[i] : "";
             }
             curSelect = 0;
+            openFrame = Time.frameCount;
             setPos(pnt);
             show(true);
             getWndMan().openWnd(GetType());
@@ -68,7 +70,7 @@ namespace Night
                 curSelect = (curSelect + 1) % vItem.Length;
                 updateFocus();
             }
-            else if (keyMan.isPressConfirm())
+            else if (keyMan.isPressConfirm() && Time.frameCount != openFrame)
             {
                 GameUI.PlaySound(GameUI.SOUND.CONFIRM);
                 ScriptVM.shareVT.setVar(VAR_NAME, vItem[curSelect]);

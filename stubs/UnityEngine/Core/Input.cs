@@ -65,7 +65,7 @@ namespace UnityEngine
         {
             if (key == KeyCode.Return || key == KeyCode.KeypadEnter)
             {
-                return "\n";
+                return "\r";
             }
             if (key == KeyCode.Backspace)
             {

@@ -17,7 +17,8 @@ namespace UnityEngine
         internal const int MSG_ON_DISABLE = 5;
         internal const int MSG_ON_DESTROY = 6;
         internal const int MSG_ON_APPLICATION_QUIT = 7;
-        static readonly string[] MSG_NAMES = { "Awake", "Start", "Update", "LateUpdate", "OnEnable", "OnDisable", "OnDestroy", "OnApplicationQuit" };
+        internal const int MSG_ON_GUI = 8;
+        static readonly string[] MSG_NAMES = { "Awake", "Start", "Update", "LateUpdate", "OnEnable", "OnDisable", "OnDestroy", "OnApplicationQuit", "OnGUI" };
 
         static readonly Dictionary<Type, Func<Component, object>[]> vMessages = new Dictionary<Type, Func<Component, object>[]>();
         static readonly List<GameObject> vObjects = new List<GameObject>();
@@ -75,6 +76,14 @@ namespace UnityEngine
                 if (live(c) && c.bStarted)
                 {
                     send(c, MSG_LATE_UPDATE);
+                }
+            }
+            // the GUI pass after the frame's updates: one a frame, in which the frame's typed keys reach a focused field
+            foreach (Component c in running())
+            {
+                if (live(c) && c.bStarted)
+                {
+                    send(c, MSG_ON_GUI);
                 }
             }
             runDestroys();

@@ -379,6 +379,11 @@ public class MainCom : MonoBehaviour
     game.work();
   }
 
+  void OnGUI()
+  {
+    game.onGUI();
+  }
+
   public const int PRE_VIEW_PICTURE_W=640;
   public const int PRE_VIEW_PICTURE_H=480;
 

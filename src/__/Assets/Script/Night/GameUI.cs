@@ -419,6 +419,7 @@ namespace Night
             if( movieTextWnd != null && movieTextWnd.bSelfShow ) return true;
             if( bookWnd != null && bookWnd.bSelfShow ) return true;
             if( quizWnd != null && quizWnd.bSelfShow ) return true;
+            if( attribPlusWnd != null && attribPlusWnd.bSelfShow ) return true;
             if( shopWnd != null && shopWnd.bSelfShow ) return true;
             if( wareHouseWnd != null && wareHouseWnd.bSelfShow ) return true;
             if( forgeWnd != null && forgeWnd.bSelfShow ) return true;
