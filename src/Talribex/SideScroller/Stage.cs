@@ -661,7 +661,7 @@ namespace Talribex.SideScroller
 			physicMan.read(io);
 			int count;
 			io.read(out count);
-			for (int i = 0; i < count; i++)
+			for (int i = 0; i < count && !Night.Hero.bNoLoadObj; i++)	// NO LOAD OBJ: 不讀關卡的物件
 			{
 				int sid;
 				io.read(out sid);
