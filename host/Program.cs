@@ -37,6 +37,15 @@ static class Program
       menuCom.vItem[i] = new GameObject("ITEM" + i, typeof(TMPro.TextMeshPro));
       menuCom.vItem[i].transform.SetParent(menu.transform, false);
     }
+    // the sword's (item 50's meshA): the weapon trail that WeaponGroup.getXWeaponTrail looks up, with the blade's two points
+    var sword = Resources.Load<GameObject>("Character/Hero/Weapon/Sword");
+    var trail = new GameObject("Trail").AddComponent<XftWeapon.XWeaponTrail>();
+    trail.transform.SetParent(sword.transform, false);
+    trail.PointStart = new GameObject("PointStart").transform;
+    trail.PointStart.SetParent(trail.transform, false);
+    trail.PointEnd = new GameObject("PointEnd").transform;
+    trail.PointEnd.SetParent(trail.transform, false);
+    trail.PointEnd.localPosition = new Vector3(1.5f, 0, 0);
     // the brick wall's (the pot's prefab too): a box taller than the 2 the hero's soft block leaves out at his feet,
     // a hurt box wide enough for his attack where he stops
     var wall = (GameObject)Resources.Load("GameScene/Cellar/BreakableItems/Pots/BrickWall");
@@ -94,7 +103,27 @@ static class Program
     Talribex.Item.ItemSlot weapon = hero.getCurWeapon();
     return ", hero at (" + hero.pos.x.ToString("0.00") + ", " + hero.pos.y.ToString("0.00") + ")" + (hero.actSys.curAct != null ? " " + hero.actSys.curAct.name : "")
       + (weapon != null && weapon.baseItem != null ? " with " + weapon.baseItem.name : "") + ", money " + hero.unitAttr.money
-      + ", HP " + hero.unitAttr.HP.cur + bossInfo();
+      + ", HP " + hero.unitAttr.HP.cur + trailInfo(hero) + bossInfo() + monsterInfo(hero);
+  }
+
+  // the weapon's trail while it shows: the points it has drawn
+  static string trailInfo(Night.Hero hero)
+  {
+    XftWeapon.XWeaponTrail trail = hero.equipMesh.weaponGroup.getXWeaponTrail(hero.curWeaponOffset);
+    return trail != null && trail.gameObject.activeSelf ? ", trail " + trail.SnapshotList.Count + " points" : "";
+  }
+
+  // the monster nearest the hero: its act, its HP and the effects on it (BURN, BLEED, POISON…)
+  static string monsterInfo(Night.Hero hero)
+  {
+    Night.StageActObj near = null;
+    foreach (Night.StageObj so in Night.Game.theOne.stage.getObjList())
+      if (so is Night.StageActObj sao && !(so is Night.NPC) && so != hero && so.unitAttr != null && (near == null || Math.Abs(so.pos.x - hero.pos.x) < Math.Abs(near.pos.x - hero.pos.x))) near = sao;
+    if (near == null) return "";
+    string info = ", " + near.name + (near.actSys.curAct != null ? " " + near.actSys.curAct.name : "") + " HP " + near.unitAttr.HP.cur + "/" + near.unitAttr.HP.max;
+    for (var buff = (Night.BuffEffectMan.BUFF)0; buff < Night.BuffEffectMan.BUFF.COUNT; buff++)
+      if (near.buffEffectman.hasBuff(buff)) info += " " + buff;
+    return info;
   }
 
   // the boss bar (BossWnd) while it shows: the HP of the boss in battle

@@ -5,8 +5,9 @@ using static Night.Tests.StartTests;
 
 namespace Night.Tests
 {
-    // 主角的招式在它們的鍵上: Z 跳起又落地, 空中的 X 是空中攻擊; X 連按接第二、第三段; 左 Shift 翻滾; 按住下蹲下;
-    // F 格擋 (被打中時反擊). 向商人買斧頭, 裝在第二個武器欄, E 換成斧頭, X 用斧頭的攻擊範圍攻擊; 再換成弓, X 射出箭.
+    // 主角的招式在它們的鍵上: Z 跳起又落地, 空中的 X 是空中攻擊; X 連按接第二、第三段, 劍畫出刀光; C 是重攻擊, 再按 C 接第二段;
+    // 左 Shift 翻滾; 按住下蹲下; F 格擋 (被打中時反擊). 向商人買斧頭, 裝在第二個武器欄, E 換成斧頭, X 用斧頭的攻擊範圍攻擊;
+    // 再換成弓, X 射出箭; 換成短刀, X 與 C 的兩段都沒有例外.
     public class HeroMovesTests
     {
         [Fact]
@@ -41,12 +42,22 @@ namespace Night.Tests
 
             press(KeyCode.X);
             UnityLoop.RunFrames(10);
+            XftWeapon.XWeaponTrail trail = hero.equipMesh.weaponGroup.getXWeaponTrail(hero.curWeaponOffset);
+            Assert.True(trail.gameObject.activeSelf && trail.SnapshotList.Count > 0, "trail " + trail.SnapshotList.Count);
             press(KeyCode.X);
             Assert.Equal("攻擊/第二段", hero.actSys.curAct.name);
             UnityLoop.RunFrames(10);
             press(KeyCode.X);
             Assert.Equal("攻擊/第三段", hero.actSys.curAct.name);
             runUntil(() => hero.actSys.curAct.name == "站立", 60);
+
+            press(KeyCode.C);
+            Assert.Equal("重攻擊/第一段", hero.actSys.curAct.name);
+            Assert.Equal("劍攻擊範圍", hero.actSys.curAct.getAE_Overlap().goBoxName);
+            UnityLoop.RunFrames(20);
+            press(KeyCode.C);
+            Assert.Equal("重攻擊/第二段", hero.actSys.curAct.name);
+            runUntil(() => hero.actSys.curAct.name == "站立", 120);
 
             float x = hero.pos.x;
             press(KeyCode.LeftShift);
@@ -79,6 +90,22 @@ namespace Night.Tests
             Assert.Equal(131, hero.getCurWeapon().baseItem.ID);
             press(KeyCode.X);
             runUntil(() => game.stage.getObjList().Exists(so => so is FallArrow), 30);
+            runUntil(() => hero.actSys.curAct.name == "站立", 60);
+
+            // 短刀: 攻擊刺兩下 (第二下的倍率由技能設), 重攻擊第二段有閃避的時間
+            hero.itemBag.addItem(71, hero.wareHouse);
+            hero.equipments.equip(EQUIP_POS._WEAPON_2, hero.itemBag.getItemSlotID(71), true);
+            press(KeyCode.E);
+            press(KeyCode.E);
+            Assert.Equal(71, hero.getCurWeapon().baseItem.ID);
+            press(KeyCode.X);
+            Assert.Equal("攻擊/第一段", hero.actSys.curAct.name);
+            runUntil(() => hero.actSys.curAct.name == "站立", 60);
+            press(KeyCode.C);
+            UnityLoop.RunFrames(20);
+            press(KeyCode.C);
+            Assert.Equal("重攻擊/第二段", hero.actSys.curAct.name);
+            runUntil(() => hero.actSys.curAct.name == "站立", 120);
         }
 
         // 格擋的前幾格裡被老鼠打中: 反擊 (格擋/攻擊), 不受傷

@@ -25,6 +25,16 @@ namespace Night.Tests
             GameObject goInfo = new GameObject("INFO", typeof(TMPro.TextMeshPro));
             goInfo.transform.SetParent(((GameObject)Resources.Load("UI/UI_FULL/ITEM_INFO")).transform, false);
 
+            // 劍 (物品 50 的 meshA): WeaponGroup.getXWeaponTrail 找的刀光, 帶刀身的兩點
+            GameObject goSword = Resources.Load<GameObject>("Character/Hero/Weapon/Sword");
+            XftWeapon.XWeaponTrail trail = new GameObject("Trail").AddComponent<XftWeapon.XWeaponTrail>();
+            trail.transform.SetParent(goSword.transform, false);
+            trail.PointStart = new GameObject("PointStart").transform;
+            trail.PointStart.SetParent(trail.transform, false);
+            trail.PointEnd = new GameObject("PointEnd").transform;
+            trail.PointEnd.SetParent(trail.transform, false);
+            trail.PointEnd.localPosition = new Vector3(1.5f, 0, 0);
+
             // 磚牆 (與壺同一個 prefab): 碰撞框比主角軟阻擋不看的腳下 2 高, 受傷框寬到主角停下時打得到
             GameObject goWall = (GameObject)Resources.Load("GameScene/Cellar/BreakableItems/Pots/BrickWall");
             goWall.AddComponent<BoxCollider2D>().size = new Vector2(1, 4);

@@ -473,11 +473,12 @@ def actions(file_name, box, walk_speed, extra=(), bKeys=True, death_end=""):
 
 
 # 怪物與頭目 (issue 16): 檔名 (Action/<名>, unit_attr/<名>_attr), SID, AI 表的樣式 (None: AI 在程式裡建立),
-# 其他動作 ("名稱" 或 "名稱:提示", 提示在第 5 frame 由 AE_Notify 發出, 給程式射擊、投擲); 射擊的樣式以第一個其他動作攻擊
+# 其他動作 ("名稱" 或 "名稱:提示", 提示在第 5 frame 由 AE_Notify 發出, 給程式射擊、投擲; 沒有提示的 "攻擊/…" 如 攻擊/第一段 在
+# 攻擊範圍 出手); 射擊的樣式以第一個其他動作攻擊
 MONSTERS = [
     ("Villager03", 53, None, ""),
     ("Pikemen", 54, None, ""),
-    ("CrossbowMan", 55, None, "射擊:射擊 投擲:投擲"),
+    ("CrossbowMan", 55, None, "射擊:射擊 投擲:投擲 攻擊/近身"),
     ("HeavyKnight", 56, None, ""),
     ("Princess", 57, "boss", ""),
     ("Bat", 59, None, ""),
@@ -619,7 +620,8 @@ def monsters():
         extras = [e.partition(":") for e in extra.split()]
         shot = extras[0][0] if extras else "攻擊/第一段"
         for act, _, notify in extras:
-            acts.append((act, 15, "站立", [lambda io, n=notify: ae_notify(io, 5, n)] if notify else []))
+            blow = [lambda io: ae_overlap(io, 3, 8, "攻擊範圍")] if act.startswith("攻擊/") else []   # as 攻擊/第一段
+            acts.append((act, 15, "站立", [lambda io, n=notify: ae_notify(io, 5, n)] if notify else blow))
         actions(name, "攻擊範圍", 2, acts, bKeys=False, death_end="站立")
         boss = style == "boss" or name in ("BossA", "Crowking")
         unit_attr(name, 90 if boss else 30, 0, 0, [5, 5, 0, 0, 0, 5], 30 if boss else 10, 5)
@@ -749,7 +751,7 @@ HERO_ACTS = ["站立接發呆", "跳躍", "點燈", "喘氣", "墊步", "後跳"
              "標靶衝撞", "標靶格擋", "格擋", "暫時無敵/放電", "暫時無敵/閃避/拉棍", "戰技/閃避攻擊", "攻擊/第一段2",
              "攻擊/第一段強", "攻擊/第二段強", "攻擊/第二段突進", "攻擊/第四段", "攻擊/第四段連技", "攻擊/第五段",
              "攻擊/第一段/循環", "攻擊/第二段/循環", "攻擊/第三段/循環", "攻擊/第一段/貫穿", "攻擊/第二段/貫穿",
-             "攻擊/第三段/貫穿", "重攻擊/第一段", "重攻擊/第二段", "橫掃/第一段", "橫掃/第二段", "蓄力/左", "蓄力/右",
+             "攻擊/第三段/貫穿", "橫掃/第一段", "橫掃/第二段", "蓄力/左", "蓄力/右",
              "蓄力/上劈左", "蓄力/上劈右", "蓄力/下劈斬", "旋風斬/起始", "旋風斬/起始位移", "旋風斬/結束", "旋風斬/煞車",
              "連刺/起始", "連刺/循環1", "連刺/循環2", "連刺/循環3", "連刺/結束", "一閃預備", "一閃", "一閃2", "拉弓/起始",
              "拉弓/射出", "集中射擊/34前", "集中射擊/34後", "集中射擊/64", "集中射擊/射出/無集氣", "集中射擊/射出/一階",
@@ -763,10 +765,29 @@ HERO_AIR_ACTS = ["跳躍/小跳", "跳躍/高點", "跳躍/落地重", "二段�
                  "空中攻擊/結束", "翻滾慣性", "後跳慣性", "滑坡/掉落", "滑坡/掉落重", "滑坡/跳躍", "爬梯/跳躍", "爬梯/向上跳躍"]
 
 
+SPECIAL_ATTACK = 4                  # Night.KeyMan.CMD: C, the heavy attack (重攻擊)
+AE_STATE, AE_TRAIL = 11, 18
+STATE_DODGE = 16                    # Night.AE_State.BIT_DODGE
+
+
+def ae_state(io, begin, end, bit):
+    ev_base(io, AE_STATE, begin, end)
+    io.byte(1).int(0)                             # Talribex AE_State ver 1: bit
+    io.byte(0).int(bit)                           # Night AE_State ver 0: bit
+
+
+def ae_trail(io, begin, end):
+    ev_base(io, AE_TRAIL, begin, end)             # WeapnTrail.begin for the range's time
+    io.byte(0)                                    # Talribex AE_Trail ver 0
+    io.byte(0)                                    # Night AE_Trail ver 0
+
+
 # the hero's action set of one weapon kind (Hero.vActSys): the moves on their keys (Night.KeyMan.CMD); in the air the
-# attack key (ATTACK = 3) plays the weapon's air attacks (Night.AE_Key); hit(begin, end) is the weapon's blow
-def hero_actions(file_name, hit):
-    ground = [key(ATTACK, KS_PRESS, "攻擊/第一段"), key(JUMP, KS_PRESS, "跳躍/起跳"), key(ROLL, KS_PRESS, "翻滾"),
+# attack key (ATTACK = 3) plays the weapon's air attacks (Night.AE_Key); hit(begin, end) is the weapon's blow (a list
+# of events); extra: more events of an act by name
+def hero_actions(file_name, hit, extra={}):
+    ground = [key(ATTACK, KS_PRESS, "攻擊/第一段"), key(SPECIAL_ATTACK, KS_PRESS, "重攻擊/第一段"),
+              key(JUMP, KS_PRESS, "跳躍/起跳"), key(ROLL, KS_PRESS, "翻滾"),
               key(DOWN, KS_DOWN, "蹲下"), key(PARRY, KS_PRESS, "格擋/起始"),
               lambda io: ae_move_obj(io, "", "跳躍/往下")]
     air = [lambda io: ae_face(io), lambda io: ae_control(io, 6), key(ATTACK, KS_PRESS, "空中/攻擊/第一段")]
@@ -786,21 +807,24 @@ def hero_actions(file_name, hit):
             ("二段跳/往上", 30, "", [lambda io: ae_force(io, 18)] + air + [lambda io: ae_move_obj(io, "", "二段跳/往下")]),
             ("二段跳/往下", 30, "", air + [land]),
             # the combo: the attack key leads on to the next blow
-            ("攻擊/第一段", 15, "站立", [hit(3, 8), key(ATTACK, KS_PRESS, "攻擊/第二段", 5, 15)] + hero_attack_effects()),
-            ("攻擊/第二段", 15, "站立", [hit(3, 8), key(ATTACK, KS_PRESS, "攻擊/第三段", 5, 15)]),
-            ("攻擊/第三段", 20, "站立", [hit(4, 10)]),
-            ("空中/攻擊/第一段", 12, "跳躍/往下", [hit(2, 8), key(ATTACK, KS_PRESS, "空中/攻擊/第一段", 5, 12), land]),
-            ("空中/攻擊/第二段", 12, "跳躍/往下", [hit(2, 8), key(ATTACK, KS_PRESS, "空中/攻擊/第一段", 5, 12), land]),
-            ("空中/攻擊/第三段/起始", 6, "空中/攻擊/第三段/循環", [hit(0, 6)]),
-            ("空中/攻擊/第三段/循環", 30, "", [hit(0, 30), lambda io: ae_move_obj(io, "空中/攻擊/第三段/落地", "")]),
-            ("空中/攻擊/第三段/落地", 12, "站立", [hit(0, 4)]),
-            ("空中/攻擊/第三段/落地攻擊", 12, "站立", [hit(0, 4)]),
+            ("攻擊/第一段", 15, "站立", hit(3, 8) + [key(ATTACK, KS_PRESS, "攻擊/第二段", 5, 15)] + hero_attack_effects()),
+            ("攻擊/第二段", 15, "站立", hit(3, 8) + [key(ATTACK, KS_PRESS, "攻擊/第三段", 5, 15)]),
+            ("攻擊/第三段", 20, "站立", hit(4, 10)),
+            # the heavy attack: C, again C leads on to the second blow
+            ("重攻擊/第一段", 25, "站立", hit(6, 12) + [key(SPECIAL_ATTACK, KS_PRESS, "重攻擊/第二段", 8, 25)]),
+            ("重攻擊/第二段", 25, "站立", hit(6, 12)),
+            ("空中/攻擊/第一段", 12, "跳躍/往下", hit(2, 8) + [key(ATTACK, KS_PRESS, "空中/攻擊/第一段", 5, 12), land]),
+            ("空中/攻擊/第二段", 12, "跳躍/往下", hit(2, 8) + [key(ATTACK, KS_PRESS, "空中/攻擊/第一段", 5, 12), land]),
+            ("空中/攻擊/第三段/起始", 6, "空中/攻擊/第三段/循環", hit(0, 6)),
+            ("空中/攻擊/第三段/循環", 30, "", hit(0, 30) + [lambda io: ae_move_obj(io, "空中/攻擊/第三段/落地", "")]),
+            ("空中/攻擊/第三段/落地", 12, "站立", hit(0, 4)),
+            ("空中/攻擊/第三段/落地攻擊", 12, "站立", hit(0, 4)),
             ("翻滾", 15, "站立", [lambda io: ae_shift(io, 12)]),
             ("蹲下", 3, "蹲下/待機", []),
             ("蹲下/待機", 30, "", [key(DOWN, KS_UP, "站立")]),
             # the guard: hit while its first frames run, the hero parries (格擋/攻擊, the fight-back range set by his skill)
             ("格擋/起始", 20, "站立", [lambda io: ae_fight_back(io, 0, 10, "格擋/攻擊")]),
-            ("格擋/攻擊", 20, "站立", [hit(3, 8), lambda io: ae_fight_back(io, 0, 0, "")])]
+            ("格擋/攻擊", 20, "站立", hit(3, 8) + [lambda io: ae_fight_back(io, 0, 0, "")])]
     acts += [(name, 30, "", [lambda io: ae_shift(io, 6)]) for name in HERO_RUN_ACTS]
     acts += [(name, 30, "", []) for name in HERO_LOOP_ACTS]
     acts += [(name, 20, "站立", []) for name in HERO_ACTS]
@@ -808,23 +832,32 @@ def hero_actions(file_name, hit):
     acts += [(name, 20, "爬梯/停留", []) for name in ("爬梯起始/向上", "爬梯起始/向下")]   # onto the ladder
     io = Bin().byte(0).short(len(acts))
     for name, frames, end_act, events in acts:
-        action(io, name, frames, end_act, events)
+        action(io, name, frames, end_act, events + extra.get(name, []))
     io.save("Action/" + file_name)
 
 
 # Hero.vActSys: the sword's set, the other weapon kinds' (Hero.updateActSys: the box each uses), bare hands;
-# the bow's blow shoots an arrow (the notify 弓箭射出, Hero.doNotifyShoot) instead of a box
+# the bow's blow shoots an arrow (the notify 弓箭射出, Hero.doNotifyShoot) instead of a box; the sword's blow draws its
+# trail (AE_Trail); the dagger stabs twice (Hero.onChangeAct sets the second AE_Overlap's rate) and dodges in its second
+# heavy blow (the AE_State whose end Hero.onCheckChangeActDagger sets)
 HERO_ACTION_SETS = [("hero", "劍攻擊範圍"), ("hero_axe", "斧攻擊範圍"), ("hero_dagger", "小刀攻擊範圍"),
                     ("hero_bow", None), ("hero_kung_fu", "拳頭攻擊範圍")]
 
 
 def hero_action_sets():
     for file_name, box in HERO_ACTION_SETS:
+        extra = {}
         if box is None:
-            hit = lambda begin, end: lambda io: ae_notify(io, begin, "弓箭射出")
+            hit = lambda begin, end: [lambda io: ae_notify(io, begin, "弓箭射出")]
+        elif file_name == "hero":
+            hit = lambda begin, end, box=box: [lambda io: ae_overlap(io, begin, end, box), lambda io: ae_trail(io, begin, end)]
+        elif file_name == "hero_dagger":
+            hit = lambda begin, end, box=box: [lambda io: ae_overlap(io, begin, (begin + end) // 2, box),
+                                               lambda io: ae_overlap(io, (begin + end) // 2, end, box)]
+            extra = {"重攻擊/第二段": [lambda io: ae_state(io, 0, 10, STATE_DODGE)]}
         else:
-            hit = lambda begin, end, box=box: lambda io: ae_overlap(io, begin, end, box)
-        hero_actions(file_name, hit)
+            hit = lambda begin, end, box=box: [lambda io: ae_overlap(io, begin, end, box)]
+        hero_actions(file_name, hit, extra)
 
 
 # --- texts (issue 18): the 8 languages of a text
