@@ -70,6 +70,10 @@ namespace Night
                     targetEffectInfo = Talribex.Effect.EffectMan.AddEffectInternal(castPreloadEffectInfoB);
                 }
             }
+            else
+            {
+                targetSO = null;
+            }
 
             castPreloadEffectInfoA.setPosition(frontRect.center);
             Talribex.Effect.EffectMan.AddEffectInternal(castPreloadEffectInfoA);
