@@ -136,7 +136,7 @@ namespace Talribex.AI {
         }
 
         public void keepBoxAct_IDName( string idName,AIData aiData ) {
-            if ( curBoxInfo != null && ( curBoxInfo.aiName == idName ) ) {
+            if ( curBoxInfo != null && ( curBoxInfo.idName == idName ) ) {
                 return;
             }
             foreach ( BoxInfo bi in vBoxInfo ) {
