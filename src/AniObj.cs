@@ -55,6 +55,13 @@ namespace Talribex.Ani
 		public void noPause(string aniName)
 		{
 			this.bPauseAtTime = false;
+			if (this.vSkelAni != null)
+			{
+				for (int s = 0; s < this.vSkelAni.Length; s++)
+				{
+					this.vSkelAni[s].timeScale = 1f;
+				}
+			}
 			if (this.vAnimation == null)
 			{
 				return;
@@ -420,7 +427,7 @@ namespace Talribex.Ani
 		{
 			get
 			{
-				return this.vSkelAni != null;
+				return this.vSkelAni != null && this.vSkelAni.Length > 0;
 			}
 		}
 
@@ -774,7 +781,14 @@ namespace Talribex.Ani
 			if (component != null)
 			{
 				Material material = Resources.Load<Material>("Character/test");
-				component.materials[0] = material;
+				Material[] materials = component.materials;
+				materials[0] = material;
+				component.materials = materials;
+				Shader shader = Shader.Find(shaderName);
+				if (shader != null && component.material != null)
+				{
+					component.material.shader = shader;
+				}
 			}
 		}
 
@@ -789,7 +803,7 @@ namespace Talribex.Ani
 
 		public void updateAni(AniTime aniTime)
 		{
-			aniTime.updateTo(this, this.goAni, this.vSkelAni[0]);
+			aniTime.updateTo(this, this.goAni, (this.vSkelAni != null && this.vSkelAni.Length > 0) ? this.vSkelAni[0] : null);
 		}
 
 		public Point getSizeByCom()
