@@ -199,6 +199,7 @@ public class PrefabGOBank : PoolObj {
                 goFree.transform.parent = null;
             }
             goFree.transform.localPosition = pos;
+            goFree.transform.rotation = Quaternion.identity;
 
             vInUseGO.Add(gpos);
             getGpos = gpos;
@@ -209,6 +210,7 @@ public class PrefabGOBank : PoolObj {
         // create new. 
         if ( parentGO != null ) {
             goFree = (GameObject)Object.Instantiate(prefab, pos, Quaternion.identity, parentGO.transform);
+            goFree.transform.localPosition = pos;
         }
         else {
             goFree = (GameObject)Object.Instantiate(prefab, pos, Quaternion.identity);
