@@ -122,6 +122,25 @@ namespace Night.Tests
             Assert.True(Mathf.Abs(hero.pos.x - rat.pos.x) > dist + 0.2f, "hero " + hero.pos.x + " rat " + rat.pos.x);
         }
 
+        // 中毒: 法術毒傷與累積毒傷一樣大時, 每跳仍扣血
+        [Fact]
+        public void poisonHurtsWhenSpellAndAccumulatedDamageAreEqual()
+        {
+            Game game = StartTests.startGame();
+            BigRat rat = null;
+            foreach (StageObj so in game.stage.getObjList())
+            {
+                if (so is BigRat)
+                    rat = (BigRat)so;
+            }
+            int spellDmg = (int)ItemSpell.calcElementResistFloat(rat, 4, ItemNight.ELEMENT.POISON);
+            Assert.True(spellDmg > 0, "spell dmg " + spellDmg);
+            rat.buffEffectman.addSpellPoison(rat, 4);
+            rat.buffEffectman.addAccuPoison(rat, spellDmg, 0);
+            int hp = rat.unitAttr.HP.cur;
+            StartTests.runUntil(() => rat.unitAttr.HP.cur < hp, 60);
+        }
+
         // 老鼠沒看到主角時來回巡邏; 看到後追向主角
         [Fact]
         public void ratPatrolsAndChasesTheHero()

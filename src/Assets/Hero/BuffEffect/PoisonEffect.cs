@@ -86,7 +86,7 @@ namespace Night
             {
                 int totalDmg = 0;
 
-                if ( spellDmg > accuDmg )
+                if ( spellDmg >= accuDmg )
                 {
                     totalDmg = spellDmg;
                     accuDmg = 0;
