@@ -46,7 +46,10 @@ namespace Night
             ActInfo info = (ActInfo)(object)_info;
             info.stageObj.mulForce(mulPreSpeedY);
             float fSpeed = UnityEngine.Random.Range(speedYA, speedYB);
-            info.stageObj.addForceY(fSpeed);
+            if (bResetForceY)
+                info.stageObj.setForce(fSpeed);
+            else
+                info.stageObj.addForceY(fSpeed);
             return false;
         }
         public override void write(BinWriter io)
