@@ -104,7 +104,7 @@ namespace Talribex.GUI
 
 		public void objToWnd()
 		{
-			setWndValueStr(fieldInfo.GetValue(linkObj).ToString());
+			setWndValueStr(System.Convert.ToString(fieldInfo.GetValue(linkObj)));
 		}
 	}
 }
