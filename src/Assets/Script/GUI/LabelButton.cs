@@ -20,7 +20,7 @@ namespace Talribex.GUI
             addChild(label);
 
             button = new ButtonWnd();
-            button.init(wman, "", x + w/2, 0, w / 2, h, _fnClick);
+            button.init(wman, "", w/2, 0, w / 2, h, _fnClick);
             addChild(button);
         }
     }
