@@ -20,7 +20,7 @@ namespace Night
 			{
 				((Action)newAct).getAE_Key("攻擊/第四段").bTmpDisable = false;
 			}
-			else if (newAct.name == "攻擊/第四段")
+			if (newAct.name == "攻擊/第四段")
 			{
 				float ftmp1 = 1;
 				float ftmp2 = skillTree.getAxeSkill6AtkDmgBeHurtRate(out ftmp1, curAct.name);
