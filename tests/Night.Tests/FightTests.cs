@@ -141,6 +141,22 @@ namespace Night.Tests
             StartTests.runUntil(() => rat.unitAttr.HP.cur < hp, 60);
         }
 
+        // 特效的受傷框: 只有方框、沒有多邊形的子物件, 在它的時間內每個 frame 都不出錯
+        [Fact]
+        public void aHurtBoxWithoutAPolygonKeepsTheFramesRunning()
+        {
+            StartTests.startGame();
+            GameObject go = new GameObject("effect");
+            GameObject goHurt = new GameObject("HurtBox");
+            goHurt.transform.parent = go.transform;
+            GameObject goBox = new GameObject("0-600");
+            goBox.transform.parent = goHurt.transform;
+            goBox.AddComponent<BoxCollider2D>();
+            go.AddComponent<HurtPolygonTimeCom>();
+            UnityLoop.RunFrames(5);
+            Assert.Empty(UnityLoop.Errors);
+        }
+
         // 老鼠沒看到主角時來回巡邏; 看到後追向主角
         [Fact]
         public void ratPatrolsAndChasesTheHero()

@@ -41,6 +41,7 @@ class HurtPolygonTime {
 			}
 		}
 
+		if ( vPoints == null ) return false ;
 		for ( int i = 0; i < vPoints.Length; ++i ) {
 			if ( objRect.isPointInside ( vPoints[i] ) ) return true ;
 		}
