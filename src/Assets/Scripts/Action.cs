@@ -228,7 +228,8 @@ namespace Night
                     {
                         rate[i0] = overE.getAtkHurtGateRate();
                         i0++;
-                        break;
+                        if (i0 >= rate.Length)
+                            break;
                     }
                 }
             }
