@@ -118,7 +118,7 @@ namespace Night {
                         }
                     }
 
-                    int popType = Random.Range(0, 3);// 0~2 盾、錘、弓
+                    int popType = Random.Range(0, 3);// 0~2 盾、劍、弓
                     if (popType == 0) { // 盾
                         RedSkeletonSword tmpSkeleton = (RedSkeletonSword)info.stage.createObjNextFrame(SID.SKELETON_SHIELD, popPoint, false, bFaceRight);
                         ((AISummon)tmpSkeleton.aiGraph.getAIWork("招喚")).leftSummon = 1;
@@ -130,7 +130,7 @@ namespace Night {
                         ((AISummon)tmpSkeleton.aiGraph.getAIWork("招喚")).leftSummon = 1;
                         ((AIHideGround)tmpSkeleton.aiGraph.getAIWork("地面埋伏")).detect = AIHideGround.DETECT.ALL;
                     }
-                    if (popType == 3) { // 劍
+                    if (popType == 1) { // 劍
                         RedSkeletonSword tmpSkeleton = (RedSkeletonSword)info.stage.createObjNextFrame(SID.SKELETON_SWORD, popPoint, false, bFaceRight);
                         ((AISummon)tmpSkeleton.aiGraph.getAIWork("招喚")).leftSummon = 1;
                         ((AIHideGround)tmpSkeleton.aiGraph.getAIWork("地面埋伏")).detect = AIHideGround.DETECT.ALL;
