@@ -191,6 +191,7 @@ public class GateBlock : MonoBehaviour, ComponentRW
 			bool b = curPos.moveTo( endPos, speed * timePass );
 			blockGO.transform.localPosition = new Vector3( curPos.x, curPos.y, blockGO.transform.localPosition.z );
 			if( b ) {
+				curPos = new Point( initPos );
 				blockGO.transform.localPosition = new Vector3( initPos.x, initPos.y, blockGO.transform.localPosition.z );
 				mode = MODE.TO_INIT_POS;
 			}
