@@ -207,6 +207,22 @@ namespace Night.Tests
             Assert.Equal("hero", r.readString());
             r.release();
         }
+
+        // 前綴帶資料夾時, 複製的存檔留在同一個資料夾, 檔名只換前綴
+        [Fact]
+        public void oneIOCopiesASaveWhosePrefixHoldsAFolder()
+        {
+            OneIO io = new OneIO();
+            BinWriter w = io.openWriteFile("save/slot0_game.sav");
+            w.write(42);
+            w.release();
+            io.copySaveFilePrefixName("save/slot0_", "save/slot1_");
+
+            BinReader r = io.openReadFile("save/slot1_game.sav");
+            Assert.NotNull(r);
+            Assert.Equal(42, r.readInt());
+            r.release();
+        }
     }
 
     // BIT: the flag set of StageObj, KeyMan, AIInfo, Action...

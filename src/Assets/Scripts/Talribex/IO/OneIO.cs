@@ -292,7 +292,7 @@ namespace Talribex.IO
                 if (info.pathName.IndexOf(oriPrefix) == 0)
                 {
                     string[] names = info.pathName.Replace('\\', '/').Split('/');
-                    string name = names[names.Length - 1].Substring(length);
+                    string name = info.pathName.Substring(length);
                     string newName = newPrefix + name;
                     FileInfo copyInfo = new FileInfo(info, newName);
                     vFileInfo.Add(copyInfo);
