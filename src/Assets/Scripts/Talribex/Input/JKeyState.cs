@@ -35,7 +35,7 @@ namespace Talribex.Input
             }
             else if (state == KS.RELEASE)
             {
-                return bPress;
+                return isRelease();
             }
 
             return false;
