@@ -76,7 +76,7 @@ namespace Talribex.Physic
 
         private bool _doHitLineExtLR(Line testLine, out Point itrPos,bool bExtendL,bool bExtendR)
         {
-            if (line.bHorz)
+            if (testLine.bHorz)
             {
                 //這種情況一定是看著地板走，故採嚴苛條件
                 Line copyLine = testLine;
