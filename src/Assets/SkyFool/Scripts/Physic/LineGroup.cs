@@ -590,9 +590,9 @@ namespace Talribex.Physic
 
         bool rangeCheck(Floor flr, HitHeadInfo info)
         {
-            if (info.minX > info.topLine.p2.x)
+            if (info.minX > flr.line.p2.x)
                 return false;
-            if (info.maxX < info.topLine.p1.x)
+            if (info.maxX < flr.line.p1.x)
                 return false;
             return true;
         } 
