@@ -549,6 +549,7 @@ namespace Night
                 if (this.pos.x <= this.ladderBeginPos.x)
                 {
                     this.ladderMode = LADDER.CHANGE_FROM_BOTTOM;
+                    this.actSys.startAct("爬梯起始/向上");
 
                     if (this.curLadder.dir == Ladder.DIR.LEFT)
                     {
@@ -817,7 +818,7 @@ namespace Night
                     Ladder ladder = LadderMan.theOne.getTouchLadderTop(this.rect, this.bFaceRight);
                     if (ladder != null)
                     {
-                        if (this.pos.x > this.ladderBeginPos.x)
+                        if (this.pos.x > ladder.getTopBeginPos().x)
                         {
                             this.bLadderToPosAtRight = true;
                         }
