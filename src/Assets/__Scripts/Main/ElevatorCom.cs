@@ -110,7 +110,7 @@ public class ElevatorCom : MonoBehaviour, ComponentRW {
     }
 
     void Update() {
-        if (Input.GetKeyDown(KeyCode.Space)) {
+        if (elevator != null && Input.GetKeyDown(KeyCode.Space)) {
             if (elevator.mode == Elevator.MODE.TOP) {
                 toBottom();
             } else if (elevator.mode == Elevator.MODE.BOTTOM) {
