@@ -312,7 +312,7 @@ namespace Talribex.Effect {
             flip = info.flip;
             localZ = info.localZ;
             leftEmitTime = maxEmitTime = info.maxEmitTime;
-            leftTime = maxLeftTime = info.maxLeftTime;
+            leftTime = maxLeftTime = (info.maxLeftTime == 0) ? 0.001f : info.maxLeftTime;
             extRotateX = info.extRotateX;
             extRotateY = info.extRotateY;
             extRotateZ = info.extRotateZ;
