@@ -21,7 +21,7 @@ public class LayerScroller : MonoBehaviour {
 
 	private void Start() {
 		this.initZ = this.transform.localPosition.z;
-		this.bPreGridView = this.bGridView;
+		this.bPreGridView = false;
 	}
 
 	public void toggleGridView() {
