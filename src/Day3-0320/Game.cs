@@ -207,7 +207,7 @@ namespace Night
                 }
             }
 
-            if ( dialogInfo.vCell[0].name == "選項" )
+            if ( dialogInfo.vCell.Count > 0 && dialogInfo.vCell[0].name == "選項" )
             {
                 //有選項時
                 GameUI.theOne.selectWnd.beginShow( pos, dialogInfo.vCell[0].infoText );
@@ -235,6 +235,8 @@ namespace Night
                 }else if ( dialogInfo.vCell.Count == 0 )
                 {
                     tmText.text = "空白對話 : " + textID;
+                    curFullText = tmText.text;
+                    curStepText = "";
 
                 }else{
                     updateText();
@@ -255,7 +257,7 @@ namespace Night
             Game.theOne.gameUI.quickItemWnd.foldWnd.waitUseItemClock.restart();
             GameUI.theOne.quickItemWnd.noUseItemClock.restart();
 
-            if ( curDialogCell < dialogInfo.vCell.Count )
+            if ( curDialogCell < dialogInfo.vCell.Count && isCurSelect() )
             {
                 GameUI.theOne.selectWnd.beginShow( pos, dialogInfo.vCell[ curDialogCell ].infoText );
 
@@ -297,7 +299,7 @@ namespace Night
             {
                 if ( curStepText.Length >= curFullText.Length )
                 {
-                    if ( dialogInfo != null )
+                    if ( dialogInfo != null && dialogInfo.vCell.Count > 0 )
                     {
 
                         string      curName = dialogInfo.vCell[ curDialogCell ].name;
@@ -373,7 +375,7 @@ namespace Night
             toEndClock.work( timePass );
             if ( toEndClock.bEnd )
             {
-                if ( dialogInfo != null )
+                if ( dialogInfo != null && dialogInfo.vCell.Count > 0 )
                 {
 
                     string      curName = dialogInfo.vCell[ curDialogCell ].name;

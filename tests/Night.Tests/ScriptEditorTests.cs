@@ -142,6 +142,43 @@ namespace Night.Tests
             StartTests.runUntil(() => !dialogWnd.bSelfShow, 60);
         }
 
+        // 對話表裡沒有句子的編號: 對話窗顯示 "空白對話", 按確定關掉
+        [Fact]
+        public void dialogWndShowsABlankEntryThenCloses()
+        {
+            Game game = StartTests.startGame();
+            DialogWnd dialogWnd = game.gameUI.dialogWnd;
+            TMPro.TextMeshPro tmText = dialogWnd.getChild("Text").GetComponent<TMPro.TextMeshPro>();
+            DialogWnd.dialogTable.vDialogInfo["ScriptEditorTests空白"] = new Talribex.Text.DialogInfo();
+            game.gameUI.openDialogSelect("ScriptEditorTests空白");
+            Assert.True(dialogWnd.bSelfShow);
+
+            GameObject goNotify = dialogWnd.getChild("OwlIcon");
+            StartTests.runUntil(() => goNotify.activeSelf && tmText.text == "空白對話 : ScriptEditorTests空白", 300);
+            StartTests.press(KeyCode.Return);
+            StartTests.runUntil(() => !dialogWnd.bSelfShow, 60);
+        }
+
+        // 句子後面是筆記: 讀完按確定, 對話窗關掉, 不把筆記當選項打開選項框
+        [Fact]
+        public void dialogWndClosesAtANoteWithoutAChoiceBox()
+        {
+            Game game = StartTests.startGame();
+            DialogWnd dialogWnd = game.gameUI.dialogWnd;
+            TMPro.TextMeshPro tmText = dialogWnd.getChild("Text").GetComponent<TMPro.TextMeshPro>();
+            Talribex.Text.DialogInfo info = new Talribex.Text.DialogInfo();
+            info.vCell.Add(new Talribex.Text.DialogInfo.Cell { name = "學者", infoText = "記下來吧。" });
+            info.vCell.Add(new Talribex.Text.DialogInfo.Cell { name = "筆記:(1)學者/(1)鐵匠與導師", infoText = "鐵匠強化與鑲嵌" });
+            DialogWnd.dialogTable.vDialogInfo["ScriptEditorTests筆記"] = info;
+            game.gameUI.openDialogSelect("ScriptEditorTests筆記");
+
+            StartTests.runUntil(() => tmText.text == "記下來吧。", 300);
+            StartTests.press(KeyCode.Return);
+            StartTests.runUntil(() => !dialogWnd.bSelfShow, 60);
+            UnityLoop.RunFrames(2);
+            Assert.False(game.gameUI.selectWnd.bSelfShow);
+        }
+
         // 滑鼠移到介面 (視窗座標) 或關卡 (世界座標) 的一點, 按一下左鍵
         static void click(Vector3 pos, bool bUI)
         {
