@@ -41,6 +41,7 @@ namespace Night
         {
             disp = DISP.FADE_IN;
             fadeClock.restart();
+            goGroup.SetActive(true);
             vAllSprite = goGroup.GetComponentsInChildren<SpriteRenderer>();
             vAllText = goGroup.GetComponentsInChildren<TextMesh>();
         }
