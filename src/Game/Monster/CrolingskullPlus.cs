@@ -77,6 +77,7 @@ namespace Night
             toCeilingClock.work (info.timeInfo.timePass);
             if (toCeilingClock.bEnd) {
                 mode = MODE.GROUND;
+                aiDeath.vDeathActName = new string[] { "死亡" };
                 changeClock.restart ();
                 return;
             }
@@ -102,6 +103,7 @@ namespace Night
                 }
                 else {
                     mode = MODE.GROUND;
+                    aiDeath.vDeathActName = new string[] { "死亡" };
                     changeClock.setEnd ();
                 }
             }
