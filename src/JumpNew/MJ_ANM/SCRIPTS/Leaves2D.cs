@@ -24,6 +24,10 @@ public class Leaves2D : MonoBehaviour {
     private Talribex.Geometry.Rect curRect;
     private SpriteRenderer spriteRender;
     public void checkCamera(Talribex.Geometry.Rect rect) {
+        if (spriteRender==null){
+            bInCamera = false;
+            return;
+        }
         curRect = new Talribex.Geometry.Rect(spriteRender.bounds);
         bInCamera = curRect.isOverlap(rect);
     }
