@@ -122,7 +122,7 @@ public class LayerCover {
 	public void work() {
 		float dt = UnityEngine.Time.deltaTime;
 
-		float t = fadeTime / maxFadeTime;
+		float t = (maxFadeTime > 0) ? fadeTime / maxFadeTime : 0.0f;
 		t = 1 - t;
 		Color col = new Color(0,0,0, t);
 
