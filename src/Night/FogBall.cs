@@ -92,6 +92,7 @@ namespace Night
                         if (curPos.isShorter(vUsedSO[i].centerPos, dist))
                         {
                             oldnovice = vUsedSO[i];
+                            dist = curPos.getDistance(vUsedSO[i].centerPos);
                         }
                     }
                     if (oldnovice!=null)
@@ -396,7 +397,7 @@ namespace Night
                 if (noviceSO.bCanStealItem)
                 {
                     int randInt = UnityEngine.Random.Range(0, 100);
-                    if (randInt > 100 * stealRate)
+                    if (randInt < 100 * stealRate)
                     {
                         noviceSO.bCanStealItem = false;
                         System.Collections.Generic.List<int> vItemID = ItemDropTable.theOne.getMonsterDropItemList(noviceSO.getSID());
