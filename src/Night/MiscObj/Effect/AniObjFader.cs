@@ -51,6 +51,8 @@ namespace Night
 			if (vSR != null)
 				for (int i = 0; i < vSR.Length; i++)
 				{
+					if (vSR[i] == null)
+						continue;
 					tempColor = vSR[i].color;
 					tempColor.a = 1;
 					vSR[i].color = tempColor;
@@ -59,6 +61,8 @@ namespace Night
 			if (vMR != null)
 				for (int i = 0; i < vMR.Length; i++)
 				{
+					if (vMR[i] == null)
+						continue;
 					tempColor = vMR[i].material.color;
 					tempColor.a = 1;
 					vMR[i].material.color = tempColor;
