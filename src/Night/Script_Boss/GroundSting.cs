@@ -79,9 +79,9 @@ namespace Night
             {
                 damageCom.damage = _hitDamage;
                 damageCom.hurtGate = _atkDamageGate;           
-            }
 
-            damageCom.fnCheckHitTarget = fnOnHitTarget;
+                damageCom.fnCheckHitTarget = fnOnHitTarget;
+            }
 
             this.speedX = _speedX;
 
