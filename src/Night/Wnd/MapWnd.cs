@@ -169,6 +169,8 @@ namespace Night
                     v.Add(key);
                 }
             }
+            foreach (string areaName in vSecretArea)
+                SubUI.FindChild(goMap, areaName).SetActive(false);
             vSecretArea.Clear();
             int areaCount = io.readInt();
             for (int i = 0; i < areaCount; i++)
