@@ -72,7 +72,8 @@ namespace Night
         private void stopSickleHook(bool bChangeAct)
         {
 
-            sickleObj.startHide();
+            if (sickleObj != null)
+                sickleObj.startHide();
 
 
             enableMoveControl(false);
