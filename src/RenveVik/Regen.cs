@@ -8,6 +8,7 @@ public class Regen
 		if (delta > 0) 
 		{
 			curValue += delta;		
+			if (curValue > maxValue) curValue = maxValue;
 			remainRegen -= delta;
 		}
 		return curValue;
