@@ -67,7 +67,7 @@ public class SoundLine
 		for(int x=0; x<5; x++) ED_GUI.Space();
 
 		ED_GUI.BeginHorizontal();
-		curFoot = ED_GUI.Popup(curFoot, vFootStepName);
+		curFoot = Mathf.Min(ED_GUI.Popup(curFoot, vFootStepName), (int)SoundLine.FOOT.COUNT - 1);
 		curTouch = ED_GUI.Popup(curTouch, vTouchName);
 		curGround = ED_GUI.Popup(curGround, vGroundName);
 		ED_GUI.EndHorizontal();
