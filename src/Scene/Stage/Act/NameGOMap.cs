@@ -38,7 +38,7 @@ namespace Night
 
 			if (_groupName == null)
 			{
-				if (go != _go)
+				if (go != _go || groupName != null)
 				{
 					vNameGO.Clear();
 					go = _go;
