@@ -158,13 +158,17 @@ public class ObjListEdWnd : LayoutWnd {
 	public void updateEnemyListUI() {
 		ObjGroup curGroup = (ObjGroup)listObjGroup.getCurObj();
 		int objType;
+		object typeObj;
 		if (curGroup == ObjGroup.ENEMY) {
-			objType = (int)listEnemyType.getCurObj();
+			typeObj = listEnemyType.getCurObj();
 		} else if (curGroup == ObjGroup.ITEM) {
-			objType = (int)listItemType.getCurObj();
+			typeObj = listItemType.getCurObj();
 		} else {
-			objType = (int)listNPCType.getCurObj();
+			typeObj = listNPCType.getCurObj();
 		}
+		if (typeObj == null)
+			return;
+		objType = (int)typeObj;
 
 		int	oldSel = listObj.getCurSel();
 
