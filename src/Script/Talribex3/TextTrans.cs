@@ -315,7 +315,7 @@ namespace Talribex.Text
                     this.read(io);
                     io.release();
                 }
-                return true;
+                return io != null;
             }
             catch
             {
@@ -409,6 +409,7 @@ namespace Talribex.Text
     public class TextTrans3D : TextTrans
     {
         public UnityEngine.TextMesh mesh;
+        string setText = null;
 
         public UnityEngine.Color color
         {
@@ -426,6 +427,7 @@ namespace Talribex.Text
         {
             set
             {
+                setText = value;
                 mesh.text = TextTrans.table.find(value);
             }
         }
@@ -443,7 +445,8 @@ namespace Talribex.Text
         public override void updateLanguage(TextTable tbl)
         {
             base.updateLanguage(tbl);
-            mesh.text = str();
+            if (mesh == null) return;
+            mesh.text = setText != null ? tbl.find(setText) : str();
         }
     }
 
