@@ -217,6 +217,27 @@ namespace Night.Tests
             }
         }
 
+        // 存檔裡有道具表沒有的道具: 讀進原本放著道具的欄位時, 換成道具 50, 欄位不會變空
+        [Fact]
+        public void anUnknownItemOfTheSaveIsReadAsTheDefaultItem()
+        {
+            string path = tempPath("slot.sav");
+            BinWriter w = TFile.OpenWriteSystemPath(path);
+            w.write((byte)0);
+            w.write(777);
+            ItemTable.theOne.getBaseItem(50).createItemExt().write(w);
+            w.write(1);
+            w.release();
+
+            ItemSlot slot = new ItemSlot();
+            slot.createID(112);
+            BinReader r = TFile.OpenReadSystemPath(path);
+            slot.read(r);
+            r.release();
+            Assert.Equal(50, slot.baseItem.ID);
+            Assert.Equal(1, slot.curStack);
+        }
+
         static ItemDropTable makeDropTable()
         {
             string path = tempPath("item_drop.tsv");

@@ -517,8 +517,7 @@ namespace Talribex.Item
 
             if (itemID != (int)-1)
             {
-                createID(itemID);
-                if (itemExt != null)
+                if (createID(itemID) && itemExt != null)
                 {
                     itemExt.read(io, baseItem);
                     io.read(out curStack);
@@ -576,7 +575,10 @@ namespace Talribex.Item
 
             if (newOffset >= 0)
             {
-                createID(ItemTable.theOne.getItemOffset(newOffset).ID);
+                if (baseItem == null || baseItem.ID != ItemTable.theOne.getItemOffset(newOffset).ID)
+                {
+                    createID(ItemTable.theOne.getItemOffset(newOffset).ID);
+                }
                 curStack = tempCUR_STACK;
             }
             else
