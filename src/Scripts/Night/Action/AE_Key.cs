@@ -71,10 +71,10 @@ public class AE_Key : Talribex.ActSystem.AE_Key {
 		}
 		string key = actName;
 		if (key == "攻擊/第二段/起始") {
-			if (!SkillTree.bEnableAll && hero.skillTree.getBowSkill0Level() < 1) {
+			if (!SkillTree.bEnableAll && hero != null && hero.skillTree.getBowSkill0Level() < 1) {
 				key = "攻擊/第一段/起始";
 			}
-		} else if (key == "攻擊/第三段/起始" && !SkillTree.bEnableAll && hero.skillTree.getBowSkill0Level() < 2) {
+		} else if (key == "攻擊/第三段/起始" && !SkillTree.bEnableAll && hero != null && hero.skillTree.getBowSkill0Level() < 2) {
 			key = "攻擊/第一段/起始";
 		}
 		Action act = (Action)_info.sys.getAction(key);
