@@ -250,6 +250,7 @@ public class ObjDisplayMan
             newDisplayObjName != "")
         {
             DisplayInfo info = new DisplayInfo();
+            string stageID = vStageID.Count > 0 ? vStageID[objStageOffset] : "";
 
             if (newDisplayObjName.Split('.').Length == 2)
             {
@@ -257,11 +258,11 @@ public class ObjDisplayMan
             }
             else if (newDisplayObjName.Split('.').Length == 1)
             {
-                info.objControlName = vStageID[objStageOffset] + "." + newDisplayObjName;
+                info.objControlName = stageID + "." + newDisplayObjName;
             }
             else
             {
-                info.objControlName = vStageID[objStageOffset] + ".?";
+                info.objControlName = stageID + ".?";
             }
 
             vDisplayInfo.Add(info);
