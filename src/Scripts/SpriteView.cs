@@ -121,7 +121,7 @@ public class SpriteView
 
         if (maxGridX >= gridXCount)
         {
-            maxGridX = gridXCount - 1;
+            maxGridX = gridXCount;
         }
 
         int minGridY = (int)(CameraRect.bottom / GRID_H) - 1;
@@ -133,7 +133,7 @@ public class SpriteView
 
         if (maxGridY >= gridYCount)
         {
-            maxGridY = gridYCount - 1;
+            maxGridY = gridYCount;
         }
 
         if (preMinGridX == minGridX && preMaxGridX == maxGridX && preMinGridY == minGridY && preMaxGridY == maxGridY)
@@ -141,7 +141,7 @@ public class SpriteView
             return;
         }
 
-        showInGrid(preMinGridX, preMaxGridX, preMinGridY, preMaxGridY, true);
+        showInGrid(preMinGridX, preMaxGridX, preMinGridY, preMaxGridY, false);
         showInGrid(minGridX, maxGridX, minGridY, maxGridY, true);
 
         preMinGridX = minGridX;
