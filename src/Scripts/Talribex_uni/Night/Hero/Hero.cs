@@ -158,7 +158,7 @@ namespace Night {
 			dest.y = src.y + 20;
 
 				dag1.fnHitTareget = new Dagger.FN_HIT_TARGET(this.onHitPoisonSting);
-			dag1.init(this, dmg, speed, FormulaTable.theOne.poisonStingBaseDmg, 1.0f, src, dest, 
+			dag1.init(this, dmg, speed, FormulaTable.theOne.poisonStingHurtGate, 1.0f, src, dest, 
 				"Obj/Dagger/PoisonSting", 
 				"DaggerBody", 
 				"Obj/PoisonSting_explode",
@@ -177,7 +177,7 @@ namespace Night {
 			dest.y = src.y - 20;
 
 			dag2.fnHitTareget = new Dagger.FN_HIT_TARGET(this.onHitPoisonSting);
-			dag2.init(this, dmg, speed, FormulaTable.theOne.poisonStingBaseDmg, 1.0f, src, dest, 
+			dag2.init(this, dmg, speed, FormulaTable.theOne.poisonStingHurtGate, 1.0f, src, dest, 
 				"Obj/Dagger/PoisonSting", 
 				"DaggerBody", 
 				"Obj/PoisonSting_explode",
