@@ -166,13 +166,16 @@ namespace Night
 
             dialogInfo = DialogWnd.dialogTable.find(textID);
             curDialogCell = 0;
+            curStepText = "";
             if (dialogInfo == null)
             {
-                setChildText("Text", "未知對話 : " + textID);
+                curFullText = "未知對話 : " + textID;
+                setChildText("Text", curFullText);
             }
             else if (dialogInfo.vCell.Count == 0)
             {
-                setChildText("Text", "空白對話 : " + textID);
+                curFullText = "空白對話 : " + textID;
+                setChildText("Text", curFullText);
             }
             else
             {
@@ -205,7 +208,7 @@ namespace Night
 
             bool bEnd = false;
 
-            if (bFullText)
+            if (bFullText && dialogInfo != null && dialogInfo.vCell.Count > 0)
             {
                 closeClock.work(info.timePass);
                 if(closeClock.bEnd)
