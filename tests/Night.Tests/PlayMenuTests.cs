@@ -283,6 +283,21 @@ namespace Night.Tests
             Assert.Equal(2, Talribex.Script.ScriptVM.shareVT.getVarInt("學者的問題"));
         }
 
+        // 沒有句子的書 (對話表裡空的一段): 顯示「空白對話」, 按確定關掉
+        [Fact]
+        public void anEmptyBookShowsItsBlankTextAndClosesOnConfirm()
+        {
+            Game game = StartTests.startGame();
+            BookWnd bookWnd = game.gameUI.bookWnd;
+            TMPro.TextMeshProUGUI tmText = bookWnd.getChild("TMPro_Text").GetComponent<TMPro.TextMeshProUGUI>();
+            DialogWnd.dialogTable.vDialogInfo["空的書"] = new Talribex.Text.DialogInfo();
+            game.gameUI.openBookWnd("空的書");
+            UnityLoop.RunFrames(60);    // 一字一字打完
+            Assert.Equal("空白對話 : 空的書", tmText.text);
+            press(KeyCode.Return);
+            runUntil(() => !bookWnd.bSelfShow, 60);
+        }
+
         // 存檔點選單的倉庫: 背包裡的藥水 (第五格, 前四件穿在身上) 存進倉庫一個, 再從倉庫拿回來
         [Fact]
         public void theSavePointWarehouseKeepsAnItemAndGivesItBack()

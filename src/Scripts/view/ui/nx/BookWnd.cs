@@ -194,6 +194,8 @@ namespace Night
             else if (dialogInfo.vCell.Count == 0)
             {
                 tmText.text = "空白對話 : " + textID;
+                curFullText = tmText.text;
+                curStepText = "";
             }
             else
             {
@@ -250,7 +252,7 @@ namespace Night
 			{
 				if(curStepText.Length>=curFullText.Length)
 				{
-					if (dialogInfo != null)
+					if (dialogInfo != null && dialogInfo.vCell.Count > 0)
 					{
 						string oriName=dialogInfo.vCell[curDialogCell].name;
 						if (curDialogCell+1<dialogInfo.vCell.Count)
@@ -318,7 +320,7 @@ namespace Night
 			if (toEndClock.bEnd)
 			{
 				// 與下一個對話類似則直接轉換文字
-				if (dialogInfo != null)
+				if (dialogInfo != null && dialogInfo.vCell.Count > 0)
 				{
 					string oriName=dialogInfo.vCell[curDialogCell].name;
 
