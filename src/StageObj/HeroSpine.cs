@@ -325,7 +325,7 @@ namespace Night
 			{
 				this.doBladeLight();
 				this.bladeSpellTime += info.timeInfo.timePass;
-				if (keyMan.isDown(KeyMan.CMD.SPECIAL_ATTACK))
+				if (keyMan != null && keyMan.isDown(KeyMan.CMD.SPECIAL_ATTACK))
 				{
 					this.bHoldAct = true;
 					Game.theOne.stage.baseData.bloomParam.keepDarken();
