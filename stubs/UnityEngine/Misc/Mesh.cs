@@ -34,6 +34,14 @@ namespace UnityEngine
             set { vUV = value == null ? new Vector2[0] : (Vector2[])value.Clone(); }
         }
 
+        public void Clear()
+        {
+            vVertices = new Vector3[0];
+            vNormals = new Vector3[0];
+            vTriangles = new int[0];
+            vUV = new Vector2[0];
+        }
+
         // each vertex gets the normalized sum of the faces that use it
         public void RecalculateNormals()
         {

@@ -92,7 +92,9 @@ namespace Talribex.GUI
 
 		public void setPosSize (Rect rect)
 		{
-			release ();
+			if (mesh != null) {
+				mesh.Clear ();
+			}
 			size.x = rect.right - rect.left;
 			size.y = rect.top - rect.bottom;
 
