@@ -350,11 +350,12 @@ namespace Talribex.GUI
 			if (retWnd != null) {
 				if (bRecursive) {
 					while (true) {
-						Wnd findWnd = retWnd.getChildWnd (localPos, true, ref clickChildPos);
+						Wnd findWnd = retWnd.getChildWnd (localPos, false, ref clickChildPos);
 						if (findWnd == null) {
 							break;
 						}
 						retWnd = findWnd;
+						localPos = clickChildPos;
 					}
 				}
 			}
