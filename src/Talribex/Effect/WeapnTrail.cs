@@ -107,6 +107,11 @@ namespace Talribex.Effect
                     weaponTrail.StopSmoothly(0.01f);
                 }
             }
+            else if (weaponTrail != null)
+            {
+                weaponTrail.StopSmoothly(0.01f);
+                weaponTrail = null;
+            }
         }
 
         public void work(StageActObj so, AniObjRec aniObj, OverlapGroup activeOverlapGroup, StageInfo info, bool bHideWeapon)
