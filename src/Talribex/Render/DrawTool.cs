@@ -41,13 +41,13 @@ namespace Talribex.Render
 
         public void drawCircle(float x1, float y1, float dist, Color clr)
         {
-            GL.Begin(GL.LINES);
+            GL.Begin(GL.LINE_STRIP);
             lineMaterial.SetPass(0);
             GL.Color(clr);
 
             float angle = 0;
             float period = (float)(System.Math.PI * 2 / MAX_CIRLCE_POINT);
-            for (int i = 0; i < MAX_CIRLCE_POINT; i++) 
+            for (int i = 0; i <= MAX_CIRLCE_POINT; i++) 
             {
                 GL.Vertex(
                     new Vector3(x1 + dist * Mathf.Cos(angle), y1 + dist * Mathf.Sin(angle), DRAW_LINE_Z));

@@ -6,6 +6,7 @@ namespace UnityEngine
     public static class GL
     {
         public const int LINES = 1;
+        public const int LINE_STRIP = 2;
 
         static int curMode = -1;
         static Color curColor = UnityEngine.Color.white;
