@@ -747,6 +747,7 @@ namespace Talribex.SideScroller
 				so.defPos = pos;
 				so.setPos(pos);
 				addObj(so);
+				so.reset();
 			}
 			io.release();
 			return so;
