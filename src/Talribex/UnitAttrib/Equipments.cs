@@ -110,7 +110,7 @@ namespace Talribex.UnitAttrib
                         name += val.ToString();
                     }
                     val = (slot.baseItem.ID / 10) % 10;
-                    if (val > 0)
+                    if (val > 0 || slot.baseItem.ID >= 100)
                     {
                         name += val.ToString();
                     }
