@@ -55,6 +55,16 @@ namespace Night.Tests
             runUntil(() => hero.levelExp.curExp == expected.curExp && hero.levelExp.curLevel == expected.curLevel, 300);
         }
 
+        // 經驗值表到 10 級 (共 15500): 一次拿到 20000 也只升到最後一級
+        [Fact]
+        public void experiencePastTheTableStopsAtItsLastLevel()
+        {
+            Game game = startGame();
+            Hero hero = game.stage.hero;
+            hero.addExp(20000);
+            Assert.Equal(LevelExp.expTable.maxLevel, hero.levelExp.curLevel);
+        }
+
         [Fact]
         public void aSummonedMonsterGivesNoSoul()
         {

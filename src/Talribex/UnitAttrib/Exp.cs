@@ -135,7 +135,7 @@ namespace Talribex.UnitAttrib
                 else
                     break;
 
-            } while (curExp >= rExp);
+            } while (curExp >= rExp && curLevel < expTable.maxLevel);
 
             return bUpgrade;
         }
