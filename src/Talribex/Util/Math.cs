@@ -108,7 +108,7 @@ namespace Talribex
 
         public static float zeroSin90R(float cur, float max)
         {
-            return Mathf.Sin(Mathf.PI * (1 - cur / max));
+            return Mathf.Sin(Mathf.PI * (1 - cur / max) / 2);
         }
 
         public static float zeroSin180(float cur, float max)
