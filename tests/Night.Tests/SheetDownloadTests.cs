@@ -35,6 +35,8 @@ namespace Night.Tests
             // 字串表: 8 種語言一列; 對話表: 鍵 (同一段的下一句空著), 名字, 8 種語言
             TextTable strings = new TextTable();
             strings.read("Config/text_table");
+            TextTable items = new TextTable();
+            items.read("Config/item_text");
             StringBuilder sheet = new StringBuilder();
             foreach (TextInfo ti in strings.vTextInfo.Values)
                 sheet.Append(string.Join("\t", ti.vText)).Append('\n');
@@ -81,6 +83,10 @@ namespace Night.Tests
                 Talribex.Text.TextTrans.ReadTable("Config/text_table");
                 foreach (string key in strings.vTextInfo.Keys)
                     Assert.True(TextTrans.table.vTextInfo.ContainsKey(key), key);
+                // 下載失敗的物品文字表: 出貨的那份留著
+                Game.itemInfoTable.read("Config/item_text");
+                foreach (string key in items.vTextInfo.Keys)
+                    Assert.True(Game.itemInfoTable.vTextInfo.ContainsKey(key), key);
                 MainTitleWnd title = game.gameUI.mainTitleWnd;
                 StartTests.press(KeyCode.DownArrow);
                 StartTests.press(KeyCode.UpArrow);

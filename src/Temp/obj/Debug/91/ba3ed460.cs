@@ -287,9 +287,12 @@ public class MainCom : MonoBehaviour
       {
         Debug.Log("Error downloading: " + download.error);
       }
-      string savePath=Talribex.IO.KnownFolders.GetPath(Talribex.IO.KnownFolder.Downloads)+"/"+fileName;
-      System.IO.File.Delete(savePath);
-      System.IO.File.WriteAllText(savePath,download.text);
+      else
+      {
+        string savePath=Talribex.IO.KnownFolders.GetPath(Talribex.IO.KnownFolder.Downloads)+"/"+fileName;
+        System.IO.File.Delete(savePath);
+        System.IO.File.WriteAllText(savePath,download.text);
+      }
       fnAfterRead();
     }
   }
