@@ -102,7 +102,7 @@ namespace Night
 			for ( int i = 0; i < size; i++ )
 			{
 				Talribex.Item.ItemSlot slot = getItemSlotByOffset(i);
-				if ( slot != null )
+				if ( slot != null && slot.baseItem != null )
 				{
 					ItemNight item = (ItemNight)slot.baseItem;
 					if (item.sub == ItemNight.SUB.EQUIPMENT )
@@ -173,10 +173,12 @@ namespace Night
 
 		public void getEquipPos( System.Collections.Generic.List<Talribex.Item.ItemSlot> vList, Talribex.UnitAttrib.EQUIP_POS equipPos )
 		{
+			vList.Clear();
+
 			for ( int i = 0; i < size; i++ )
 			{
 				Talribex.Item.ItemSlot slot = getItemSlotByOffset(i);
-				if ( slot != null )
+				if ( slot != null && slot.baseItem != null )
 				{
 					ItemNight item = (ItemNight)slot.baseItem;
 					if ( item.equipPos == equipPos && item.sub == ItemNight.SUB.EQUIPMENT )
