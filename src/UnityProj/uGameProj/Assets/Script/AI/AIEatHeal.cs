@@ -18,6 +18,7 @@ namespace Talribex.AI
 
 		public AIEatHeal( string _endAIName ) : base(true)
 		{
+			endAIName = _endAIName;
 		}
 
 		//// method
