@@ -20,7 +20,6 @@ namespace Talribex.AI
 		}
 		public bool checkFightback() 
 		{
-			counter=-1;
 			counter --;
 			if( counter <= 0 )
 			{
