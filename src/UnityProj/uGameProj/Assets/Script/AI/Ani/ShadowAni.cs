@@ -72,6 +72,9 @@ namespace Talribex.Ani
 		private Point prePos;
 		List<ShadowCell> vShadowCell = new List<ShadowCell>();
 		private bool bWork = false;
+		private float cellTime;
+		private Color initColor;
+		private Color endColor;
 		//// method
 		public void start( float _shadowTime, float timeGap , float _distGap 
 						, float _cellTime, Color _initColor , Color _endColor )
@@ -79,6 +82,9 @@ namespace Talribex.Ani
 			shadowTime = _shadowTime;
 			shadowClock.set(timeGap);
 			distGap = _distGap;
+			cellTime = _cellTime;
+			initColor = _initColor;
+			endColor = _endColor;
 			bWork = true;
 			shadowClock.setEnd();
 		}
@@ -105,6 +111,9 @@ namespace Talribex.Ani
 					shadowClock.restart();
 					if( goNoClone != null )
 						goNoClone.SetActive(false);
+					vShadowCell.Add(new ShadowCell(cellTime, goAni, initColor, endColor));
+					if( goNoClone != null )
+						goNoClone.SetActive(true);
 				}
 			}
 			int size = vShadowCell.Count;
@@ -119,7 +128,7 @@ namespace Talribex.Ani
 					i--;size--;
 				}else
 				{
-					return;
+					continue;
 				}
 			}
 		}
