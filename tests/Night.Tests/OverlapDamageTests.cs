@@ -172,6 +172,25 @@ namespace Night.Tests
         }
 
         [Fact]
+        public void anAttackEndingFirstLeavesTheNextAttackItsTime()
+        {
+            Fighter attacker = new Fighter("attacker", 40, 500, 0);
+            attacker.attackTargetFlag = AEInfo.TARGET_FLAG_PLAYER;
+            Fighter monster = new Fighter("monster", 10, 300, 6f);
+            monster.setHurtBox(AEInfo.TARGET_FLAG_PLAYER);
+
+            attacker.attack(makeAttack(1f), 1.5f, 1).lefTime = 0.01f;
+            attacker.attack(makeAttack(1f), 1.5f, 1);
+            hit(attacker, monster);
+            hit(attacker, monster);     // 第一個攻擊時間到了, 收掉
+
+            // 第二個攻擊還有時間: 怪物走進來就打到
+            monster.go.transform.position = new Vector3(1.5f, 0, 0);
+            hit(attacker, monster);
+            Assert.Equal(300 - 40, monster.unitAttr.HP.cur);
+        }
+
+        [Fact]
         public void namesOfTheSameTargetGroupMeet()
         {
             // 怪物用 STAGE_OBJ_TAG / ATK_FLAG / ActObj 設定攻擊, 主角群組用 AEInfo / ActCollideSystem 設定受傷框

@@ -98,10 +98,7 @@ namespace Talribex.Overlap
                         OverlapObj oo = vActiveObj[i];
 
                         oo.lefTime -= timePass;
-                        if ( oo.lefTime <= 0 )
-                        {
-                            bTimeOver = true;
-                        }
+                        bTimeOver = oo.lefTime <= 0;
 
 
                         if ( oo.bEnable )
