@@ -214,6 +214,8 @@ namespace Night
                 curMtrMask = new Material(Resources.Load<Material>("GameSystem/Talribex/GUI/MtrMapMask"));
             curMtrMask.SetTexture("_MainTex", curTxrMask);
 
+            if (curMaskRect != null)
+                curMaskRect.release();
             curMaskRect = new RectMesh(goGroup, "mask rect", -2, curMtrMask);
 
             maskRect = new Rect();
