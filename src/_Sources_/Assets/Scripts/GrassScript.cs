@@ -83,9 +83,9 @@ public class GrassScript : MonoBehaviour
             targetSpeedX -= targetSpeedX / (restoration * 5f);
             speedY = speedX / 5.0f;
 
-            speedX = (int)((speedX) * 100) / 100;
-            speedY = (int)((speedY) * 100) / 100;
-            targetSpeedX = (int)((targetSpeedX) * 100) / 100;
+            speedX = (int)((speedX) * 100) / 100f;
+            speedY = (int)((speedY) * 100) / 100f;
+            targetSpeedX = (int)((targetSpeedX) * 100) / 100f;
 
             material.SetFloat("time", time);
 
