@@ -664,7 +664,7 @@ namespace Night
         }
         public void openBossWnd(StageObj so)
         {
-            if (so == null) this.closeBossWnd();
+            if (so == null) { this.closeBossWnd(); return; }
 
             bossWnd.setBoss(so);
             this.openWnd(typeof(BossWnd));
