@@ -25,6 +25,7 @@ namespace Night
         }
         public ResultionUI(GameObject goGroup, bool _bShowTitle)
         {
+            this.goGroup = goGroup;
             this.bShowTitle = _bShowTitle;
             tmTitle = goGroup.GetComponent<TextMeshPro>();
             tmTitle.enabled = bShowTitle;
