@@ -467,6 +467,7 @@ namespace Talribex.ActSystem
             if (io != null)
             {
                 write(io);
+                io.release();
             }
         }
 
