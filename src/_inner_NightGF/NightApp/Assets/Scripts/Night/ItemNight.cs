@@ -198,7 +198,7 @@ namespace Night {
             Talribex.Editor.ED_GUI.EndHorizontal();
 
 
-            var ss = new string[] { "地面+空中", "地面" };            
+            var ss = new string[] { "地面", "地面+空中" };            
             useItem = (USE_ITEM)Talribex.Editor.ED_GUI.Popup("", (int)useItem,ss, 100);
             
 
