@@ -168,6 +168,32 @@ namespace Night.Tests
             }
         }
 
+        [Fact]
+        public void anElementFromAnOldSaveWithoutEnchantGivesNoPrefix()
+        {
+            // ItemExt ver 4 (存檔): 數量, 沒有時鐘, 等級, 屬性 (火), 擊殺數; 附魔到 ver 5 才存
+            string path = tempPath("ext.sav");
+            BinWriter w = TFile.OpenWriteSystemPath(path);
+            w.write((byte)4);
+            w.write((short)1);
+            w.write(false);
+            w.write(0);
+            w.write((byte)ItemNight.ELEMENT.FIRE);
+            w.write(0);
+            w.release();
+
+            ItemNight cloth = new ItemNight(301);
+            cloth.equipPos = EQUIP_POS.CLOTH;
+            ItemExt ext = new ItemExt(cloth);
+            BinReader r = TFile.OpenReadSystemPath(path);
+            ext.read(r, cloth);
+            r.release();
+
+            Assert.Equal("", ext.getPreName(cloth));
+            ext.reApplyEnchant(cloth);
+            Assert.Equal(0f, ext.getElementResitValue(cloth, ItemNight.ELEMENT.FIRE));
+        }
+
         static ItemNight makeItem(int id, string name, ItemNight.SUB sub, EQUIP_POS pos)
         {
             ItemNight item = new ItemNight(id);

@@ -170,6 +170,8 @@ namespace Night
 
 		public void reApplyEnchant(ItemNight baseItem)
 		{
+			if (enchant == ENCHANT.NULL)
+				return;
 			if (element == ItemNight.ELEMENT.FIRE)
 			{
 				if(baseItem.isWeapon())
@@ -243,7 +245,7 @@ namespace Night
 
 		public string getPreName(ItemNight baseItem)
 		{
-			if (element == ItemNight.ELEMENT.NULL)
+			if (element == ItemNight.ELEMENT.NULL || enchant == ENCHANT.NULL)
 				return "";
 			string keyName = "";
 			if (element == ItemNight.ELEMENT.FIRE)
