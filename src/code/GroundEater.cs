@@ -98,7 +98,7 @@ namespace Night
                 return false;
             }
             sao.passiveOverlapObj.updateBoxRect();
-            return sao.passiveOverlapObj.checkOverlap(rootRect);
+            return sao.passiveOverlapObj.checkOverlap(hurtRect);
         }
         void workFall(float timePass)
         {
