@@ -123,6 +123,7 @@ namespace Night
         )
         {
             base._beHitAI(activeObj, hurtType, force, hurtTime, attackDamageGate, bHurtFront);
+            this.attackDelay.restart();
         }
 
 
