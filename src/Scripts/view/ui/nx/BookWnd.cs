@@ -220,7 +220,7 @@ namespace Night
 				return;
 			}
 
-			if (curDialogCell<dialogInfo.vCell.Count)
+			if (curDialogCell<dialogInfo.vCell.Count && isCurSelect())
 			{
                 GameUI.theOne.selectWnd.beginShow(pos, dialogInfo.vCell[curDialogCell].infoText);
 			}
