@@ -55,7 +55,7 @@ namespace Talribex.ActSystem
         {
             base.makeGUI(fnActList);
             ED_GUI.BeginHorizontal();
-            foot = (SoundLine.FOOT)ED_GUI.Popup((int)foot, SoundLine.vFootStepName, 80);
+            foot = (SoundLine.FOOT)UnityEngine.Mathf.Min(ED_GUI.Popup((int)foot, SoundLine.vFootStepName, 80), (int)SoundLine.FOOT.COUNT - 1);
             touch = (SoundLine.TOUCH)ED_GUI.Popup((int)touch, SoundLine.vTouchName, 80);
             volume = ED_GUI.FloatField(volume, 40);
             ED_GUI.EndHorizontal();
