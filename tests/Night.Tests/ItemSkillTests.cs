@@ -168,6 +168,32 @@ namespace Night.Tests
             }
         }
 
+        [Fact]
+        public void anElementFromAnOldSaveWithoutEnchantGivesNoPrefix()
+        {
+            // ItemExt ver 4 (存檔): 數量, 沒有時鐘, 等級, 屬性 (火), 擊殺數; 附魔到 ver 5 才存
+            string path = tempPath("ext.sav");
+            BinWriter w = TFile.OpenWriteSystemPath(path);
+            w.write((byte)4);
+            w.write((short)1);
+            w.write(false);
+            w.write(0);
+            w.write((byte)ItemNight.ELEMENT.FIRE);
+            w.write(0);
+            w.release();
+
+            ItemNight cloth = new ItemNight(301);
+            cloth.equipPos = EQUIP_POS.CLOTH;
+            ItemExt ext = new ItemExt(cloth);
+            BinReader r = TFile.OpenReadSystemPath(path);
+            ext.read(r, cloth);
+            r.release();
+
+            Assert.Equal("", ext.getPreName(cloth));
+            ext.reApplyEnchant(cloth);
+            Assert.Equal(0f, ext.getElementResitValue(cloth, ItemNight.ELEMENT.FIRE));
+        }
+
         static ItemNight makeItem(int id, string name, ItemNight.SUB sub, EQUIP_POS pos)
         {
             ItemNight item = new ItemNight(id);
@@ -215,6 +241,27 @@ namespace Night.Tests
             {
                 ItemTable.theOne = oldTable;
             }
+        }
+
+        // 存檔裡有道具表沒有的道具: 讀進原本放著道具的欄位時, 換成道具 50, 欄位不會變空
+        [Fact]
+        public void anUnknownItemOfTheSaveIsReadAsTheDefaultItem()
+        {
+            string path = tempPath("slot.sav");
+            BinWriter w = TFile.OpenWriteSystemPath(path);
+            w.write((byte)0);
+            w.write(777);
+            ItemTable.theOne.getBaseItem(50).createItemExt().write(w);
+            w.write(1);
+            w.release();
+
+            ItemSlot slot = new ItemSlot();
+            slot.createID(112);
+            BinReader r = TFile.OpenReadSystemPath(path);
+            slot.read(r);
+            r.release();
+            Assert.Equal(50, slot.baseItem.ID);
+            Assert.Equal(1, slot.curStack);
         }
 
         static ItemDropTable makeDropTable()
