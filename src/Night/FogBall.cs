@@ -431,10 +431,10 @@ namespace Night
         }
     }
 
-    public class ItemSepll418 : ItemSpell
+    public class ItemSpell418 : ItemSpell
     {
         public EffectInfo preloadCastEffectInfo;
-        public ItemSepll418()
+        public ItemSpell418()
             : base(418)
         {
             preloadCastEffectInfo = new EffectInfo();

@@ -158,8 +158,8 @@ namespace Night
 
         public void init(Point initPos, int[] _vTargetSID, int _dmg, float rockTime)
         {
-            int i = UnityEngine.Random.Range(0, ItemSepll423.vPreloadPillarEffectInfo.Length);
-            init(rockTime, initPos, ItemSepll423.vPreloadPillarEffectInfo[i], new Point(2.5f, 10), _vTargetSID, _dmg);
+            int i = UnityEngine.Random.Range(0, ItemSpell423.vPreloadPillarEffectInfo.Length);
+            init(rockTime, initPos, ItemSpell423.vPreloadPillarEffectInfo[i], new Point(2.5f, 10), _vTargetSID, _dmg);
         }
 
 		public override void preWork(StageInfo info)

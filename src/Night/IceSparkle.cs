@@ -46,7 +46,7 @@ namespace Night
 
             addForceY(initForce.y);
 
-            effectInfo = EffectMan.AddEffectInternal(ItemSepll423.preloadEffectInfo);
+            effectInfo = EffectMan.AddEffectInternal(ItemSpell423.preloadEffectInfo);
 			
 
 		

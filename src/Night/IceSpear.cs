@@ -140,7 +140,7 @@ namespace Night
                 mode = MODE.GROUND;
                 bNeedDelete = true;
                 IcePillar pillar = info.stage.createObj(SID.ICE_PILLAR) as IcePillar;
-                pillar.init(rockTime, pos, ItemSepll423.preloadPillarInfo, new Point(1.6f, 5), vTargetSID, dmg);
+                pillar.init(rockTime, pos, ItemSpell423.preloadPillarInfo, new Point(1.6f, 5), vTargetSID, dmg);
             }
         }
 

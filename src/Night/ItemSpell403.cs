@@ -91,7 +91,7 @@ namespace Night
         }
     }
 
-    public class ItemSepll403 : ItemSpell
+    public class ItemSpell403 : ItemSpell
     {
         public static Talribex.Effect.EffectInfo slowPreloadEffectInfo;
 
@@ -105,7 +105,7 @@ namespace Night
 
         private Clock timeClock = new Clock(10);
 
-        public ItemSepll403() : base(403)
+        public ItemSpell403() : base(403)
         {
             if (slowPreloadEffectInfo == null)
             {

@@ -2,7 +2,7 @@ using UnityEngine;
 
 namespace Night
 {
-	public class ItemSepll407 : ItemSpell
+	public class ItemSpell407 : ItemSpell
 	{
 		public Talribex.Effect.EffectInfo		castPreloadEffectInfo;
 		public Talribex.Effect.EffectInfo		effectInfo;
@@ -10,7 +10,7 @@ namespace Night
 		Talribex.Time.Clock					timeClock = new Talribex.Time.Clock (10);
 		float								moveXSpeed;
 
-		public ItemSepll407():base(ItemSpell.ID_407)
+		public ItemSpell407():base(ItemSpell.ID_407)
 		{
 			castPreloadEffectInfo = new Talribex.Effect.EffectInfo();
 			castPreloadEffectInfo.effectPathName = "Effect/Hero/Spells/ITEM_407_A";

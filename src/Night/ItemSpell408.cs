@@ -4,7 +4,7 @@ using Talribex.Geometry;
 
 namespace Night
 {
-	public class ItemSepll408 : ItemSpell
+	public class ItemSpell408 : ItemSpell
 	{
 		public Talribex.Effect.EffectInfo		castPreloadEffectInfo;
 		public Talribex.Effect.EffectInfo		effectInfo;
@@ -12,7 +12,7 @@ namespace Night
 		Talribex.Time.Clock					hurtClock = new Talribex.Time.Clock (0.4f);
 		BoxCollider2D						box2D;
 
-		public ItemSepll408():base(ItemSpell.ID_408)
+		public ItemSpell408():base(ItemSpell.ID_408)
 		{
 			castPreloadEffectInfo = new Talribex.Effect.EffectInfo();
 			castPreloadEffectInfo.effectPathName = "Effect/Hero/Spells/ITEM_408_A";

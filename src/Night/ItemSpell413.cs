@@ -154,14 +154,14 @@ namespace Night
 		}
 	}
 
-	public class ItemSepll413 : ItemSpell
+	public class ItemSpell413 : ItemSpell
 	{
 		public Talribex.Effect.EffectInfo		preloadEffectInfoHide;
 		public Talribex.Effect.EffectInfo		preloadEffectInfoRoot;
 
 		Talribex.Time.Clock					timeClock = new Talribex.Time.Clock (10);
 
-		public ItemSepll413():base(ItemSpell.ID_413)
+		public ItemSpell413():base(ItemSpell.ID_413)
 		{
 			preloadEffectInfoHide = new Talribex.Effect.EffectInfo();
 			preloadEffectInfoHide.effectPathName = "Effect/Hero/Spells/ITEM_413_A";

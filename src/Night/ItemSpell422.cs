@@ -5,11 +5,11 @@ using Talribex.Geometry;
 namespace Night
 {
     // 落: 畫面內所有怪物受到落下的傷害
-    public class ItemSepll422 : ItemSpell
+    public class ItemSpell422 : ItemSpell
     {
         EffectInfo preloadCastEffectInfo;
 
-        public ItemSepll422()
+        public ItemSpell422()
             : base(422)
         {
             preloadCastEffectInfo = new EffectInfo();

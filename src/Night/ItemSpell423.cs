@@ -5,7 +5,7 @@ using Talribex.Geometry;
 namespace Night
 {
     // 冰柱: 主角前方升起冰柱, 冰柱存在的時間依法力等級
-    public class ItemSepll423 : ItemSpell
+    public class ItemSpell423 : ItemSpell
     {
         const int PILLAR_COUNT = 3;
         const float PILLAR_GAP = 2.5f;
@@ -15,7 +15,7 @@ namespace Night
         public static EffectInfo preloadPillarInfo;
         EffectInfo preloadCastEffectInfo;
 
-        public ItemSepll423()
+        public ItemSpell423()
             : base(423)
         {
             vPreloadPillarEffectInfo = new EffectInfo[PILLAR_COUNT];

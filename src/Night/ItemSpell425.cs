@@ -7,7 +7,7 @@ using Talribex.Time;
 namespace Night
 {
     // 風: 一陣風從主角往前吹, 經過的怪物各受一次傷害
-    public class ItemSepll425 : ItemSpell
+    public class ItemSpell425 : ItemSpell
     {
         const float WIND_BASE_SPEED = 10f;
         const float WIND_WIDTH = 3f;
@@ -18,7 +18,7 @@ namespace Night
         float windSpeed;
         List<StageActObj> vHitObj = new List<StageActObj>();
 
-        public ItemSepll425()
+        public ItemSpell425()
             : base(425)
         {
             preloadCastEffectInfo = new EffectInfo();

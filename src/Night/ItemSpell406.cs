@@ -6,7 +6,7 @@ using UnityEngine;
 
 namespace Night
 {
-    public class ItemSepll406 : ItemSpell
+    public class ItemSpell406 : ItemSpell
     {
         public Talribex.Effect.EffectInfo preloadEffectInfoFall;
         public Talribex.Effect.EffectInfo preloadEffectInfoHide;
@@ -15,7 +15,7 @@ namespace Night
 
         private Clock timeClock = new Clock(10);
 
-        public ItemSepll406() : base(406)
+        public ItemSpell406() : base(406)
         {
             preloadEffectInfoFall = new Talribex.Effect.EffectInfo();
             preloadEffectInfoFall.effectPathName = "Effect/Hero/Spells/ITEM_406_A";
