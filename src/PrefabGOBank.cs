@@ -106,9 +106,9 @@ public class GoParticleSys : PoolObj {
 };
 
 public class PrefabGOBank : PoolObj {
-    public class _ObjPol : ObjPool< PrefabGOBank >
+    public class _ObjPool : ObjPool< PrefabGOBank >
     {
-        public _ObjPol() : base("PrefabGOBank") { }
+        public _ObjPool() : base("PrefabGOBank") { }
 
         override
         public PrefabGOBank allocate () {
@@ -122,7 +122,7 @@ public class PrefabGOBank : PoolObj {
             return pGOB;
         }
     };
-    public static _ObjPol   Pool = new _ObjPol();
+    public static _ObjPool   Pool = new _ObjPool();
 
     public void _construct ()
     {

@@ -199,7 +199,7 @@ namespace Night
             
             if ( vBuffEffect[(int)BUFF.CURSE] == null )
             {
-                vBuffEffect[(int)BUFF.CURSE] = new CureseEffect( targetObj , bSword51);
+                vBuffEffect[(int)BUFF.CURSE] = new CurseEffect( targetObj , bSword51);
             }
             else
             {
@@ -306,7 +306,7 @@ namespace Night
             if ( hasBuff( BUFF.CURSE ) )
             {
                 rate -= 0.50f; //50% dmg
-                if ( (vBuffEffect[(int)BUFF.CURSE] != null) && (vBuffEffect[(int)BUFF.CURSE] as CureseEffect).bSword51 )
+                if ( (vBuffEffect[(int)BUFF.CURSE] != null) && (vBuffEffect[(int)BUFF.CURSE] as CurseEffect).bSword51 )
                 {
                     rate *= (1.0f - FormulaTable.theOne.sword51EnchantRate);//橡木大剑的特殊效果，敌人受到诅咒伤害降低
                 }

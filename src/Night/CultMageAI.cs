@@ -15,7 +15,7 @@ namespace Night
         AIGroundChase2 aigc;
         Clock createLineClock = new Clock(0.5f);
         bool bAlreadyEnchant;
-        public class OBJ_FILTER : Stage.OBJ_FILER
+        public class OBJ_FILTER : Stage.OBJ_FILTER
         {
             public override bool func(StageObj so)
             {

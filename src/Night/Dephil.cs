@@ -10,7 +10,7 @@ namespace Night
 	{
 		const int WEAPON_OFFSET = 0;
 
-		public WeapnTrail weaponTrail = new WeapnTrail();
+		public WeaponTrail weaponTrail = new WeaponTrail();
 		public EquipMesh equipMesh = new EquipMesh();
 		Equipments equipments = new Equipments(new ItemBag(false));
 

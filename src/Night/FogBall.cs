@@ -162,7 +162,7 @@ namespace Night
 
     public class ItemSpell416 : ItemSpell
     {
-        public class OBJ_FILTER:Talribex.SideScroller.Stage.OBJ_FILER
+        public class OBJ_FILTER:Talribex.SideScroller.Stage.OBJ_FILTER
         {
             Rect targetRect;
             public void set(Rect r)

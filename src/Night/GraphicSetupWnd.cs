@@ -24,7 +24,7 @@ namespace Night
         GameObject goSetupGroup = null;
         ToggleUI[] vToggleUI;
         ResolutionListUI resolutionListUI;
-        ResultionUI curResultionUI;
+        ResolutionUI curResolutionUI;
         int curFocus = 0;
         GameObject goSelect = null;
         float oriSelectY;
@@ -52,7 +52,7 @@ namespace Night
             vToggleUI[(int)TOGGLE.SHAKE_SCREEN] = new ToggleUI(UnityUtility.findChildR(goGroup, "SCREEN_SHAKE"));
             //토글7
             vToggleUI[(int)TOGGLE.LIGHT_MASK] = new ToggleUI(UnityUtility.findChildR(goGroup, "LIGHT_MASK"));
-            curResultionUI = new ResultionUI(UnityUtility.findChildR(goGroup, "RESOLUTION"), true);
+            curResolutionUI = new ResolutionUI(UnityUtility.findChildR(goGroup, "RESOLUTION"), true);
             resolutionListUI = new ResolutionListUI(UnityUtility.findChildR(goGroup, "RESOLUTION_LIST_UI"));
             goSelect = UnityUtility.findChildR(goGroup, "FOCUS_FRAME");
             oriSelectY = goSelect.transform.localPosition.y;
@@ -80,10 +80,10 @@ namespace Night
         {
 
             if (Game.theOne.gameConfig.resolutionX == 0)
-                curResultionUI.setInfo(Screen.currentResolution.width,
+                curResolutionUI.setInfo(Screen.currentResolution.width,
                     Screen.currentResolution.height, Screen.currentResolution.refreshRate);
             else
-                curResultionUI.setInfo(Game.theOne.gameConfig.resolutionX,
+                curResolutionUI.setInfo(Game.theOne.gameConfig.resolutionX,
                     Game.theOne.gameConfig.resolutionY, Game.theOne.gameConfig.resolutionHZ);
             goSelect.transform.localPosition = new Vector3(goSelect.transform.localPosition.x,
                                                 oriSelectY - curFocus * SELECT_DY, goSelect.transform.localPosition.z);

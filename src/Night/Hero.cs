@@ -166,7 +166,7 @@ namespace Night
 		public bool		bPrepareUsePotion               = false;
 		Clock           prepareUseItemClock             = new Clock(0.3f);
 		
-		public  WeapnTrail weaponTrail	                = null;
+		public  WeaponTrail weaponTrail	                = null;
 		
 		//魔法吟唱相關物理量
 		const int SPELL_MP_COST = 40;
@@ -703,7 +703,7 @@ namespace Night
 			deathInfo = new DeathInfo( goUIGroup );
 			TDebug.Log( "Hero.InitFull L" );
 			
-			weaponTrail = new WeapnTrail();
+			weaponTrail = new WeaponTrail();
 			TDebug.Log( "Hero.InitFull M" );
 			
 			restoreArrowClock.setEnd();

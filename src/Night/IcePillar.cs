@@ -105,7 +105,7 @@ namespace Night
 
 		}	
 
-        public class OBJ_FILTER : Stage.OBJ_FILER
+        public class OBJ_FILTER : Stage.OBJ_FILTER
         {
             List<StageObj> vHitSo;
             StageObj attackerSO;

@@ -7,7 +7,7 @@ namespace Night
 {
     public class IceSpear : StageObj
     {
-        public class OBJ_FILTER : Stage.OBJ_FILER
+        public class OBJ_FILTER : Stage.OBJ_FILTER
         {
             System.Collections.Generic.List<Talribex.SideScroller.StageObj> vHitSo;
             Talribex.SideScroller.StageObj attackerSO;

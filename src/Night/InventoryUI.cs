@@ -7,7 +7,7 @@ namespace Night
 {
     public class InventoryUI : SubUI
     {
-        enum CATRGORY
+        enum CATEGORY
         {
             CONSUME,
             POTION,
@@ -23,8 +23,8 @@ namespace Night
         TextMesh tmCount;
         Color colorGray = new Color(143f / 255, 143f / 255, 143f / 255);
         Color colorWhite = new Color(255f / 255, 255f / 255, 255f / 255);
-        SpriteRenderer[] vCategorySR = new SpriteRenderer[(int)CATRGORY.COUNT];
-        CATRGORY curCategory;
+        SpriteRenderer[] vCategorySR = new SpriteRenderer[(int)CATEGORY.COUNT];
+        CATEGORY curCategory;
 
         List<Talribex.Item.ItemSlot> vItem = new List<Talribex.Item.ItemSlot>();
         const int W_COUNT = 4;
@@ -81,11 +81,11 @@ namespace Night
             tmInfo = getChild("ItemDescription").GetComponent<TextMesh>();
             tmCount = getChild("CurItemAmount").GetComponent<TextMesh>();
             vCategorySR[0] = getChild("All").GetComponent<SpriteRenderer>();
-            vCategorySR[(int)CATRGORY.POTION] = getChild("General").GetComponent<SpriteRenderer>();
-            vCategorySR[(int)CATRGORY._A] = getChild("Gem").GetComponent<SpriteRenderer>();
-            vCategorySR[(int)CATRGORY._B] = getChild("Forge").GetComponent<SpriteRenderer>();
-            vCategorySR[(int)CATRGORY._C] = getChild("Key").GetComponent<SpriteRenderer>();
-            vCategorySR[(int)CATRGORY.QUEST] = getChild("Quest").GetComponent<SpriteRenderer>();
+            vCategorySR[(int)CATEGORY.POTION] = getChild("General").GetComponent<SpriteRenderer>();
+            vCategorySR[(int)CATEGORY._A] = getChild("Gem").GetComponent<SpriteRenderer>();
+            vCategorySR[(int)CATEGORY._B] = getChild("Forge").GetComponent<SpriteRenderer>();
+            vCategorySR[(int)CATEGORY._C] = getChild("Key").GetComponent<SpriteRenderer>();
+            vCategorySR[(int)CATEGORY.QUEST] = getChild("Quest").GetComponent<SpriteRenderer>();
             updateSelect();
         }
         public override void open()
@@ -93,7 +93,7 @@ namespace Night
             base.open();
             mode = MODE.SELECT;
             hero = (Hero)Game.theOne.curStage.getMainObj();
-            curCategory = CATRGORY.CONSUME;
+            curCategory = CATEGORY.CONSUME;
             updateCategory();
             updateSelect();
         }
@@ -253,7 +253,7 @@ namespace Night
                 --curCategory;
                 if (curCategory < 0)
                 {
-                    curCategory = CATRGORY.QUEST;
+                    curCategory = CATEGORY.QUEST;
                 }
                 curItemOffset = 0;
                 updateCategory();
@@ -262,9 +262,9 @@ namespace Night
             {
                 GameUI.PlaySound(GameUI.SOUND.PAGE_DOWN);
                 ++curCategory;
-                if (curCategory >= CATRGORY.COUNT)
+                if (curCategory >= CATEGORY.COUNT)
                 {
-                    curCategory = CATRGORY.CONSUME;
+                    curCategory = CATEGORY.CONSUME;
                 }
                 curItemOffset = 0;
                 updateCategory();

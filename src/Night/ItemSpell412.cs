@@ -33,7 +33,7 @@ namespace Night
 			cooldown.setMax (getLevelCooldown (FormulaTable.theOne.vSpell412_LevelPower, FormulaTable.theOne.vSpell412_CoolDown) / ItemSpell.hero._getTotalSpellCooldownRegenRate());
 		}
 
-		public class OBJ_FILTER : Stage.OBJ_FILER
+		public class OBJ_FILTER : Stage.OBJ_FILTER
 		{
 			public override bool func (StageObj so)
 			{

@@ -10,12 +10,12 @@ using Rect = Talribex.Geometry.Rect;
 
 namespace Night
 {
-    public class PoinsonExplode : ExtObj
+    public class PoisonExplode : ExtObj
     {
         EffectInfo      explodeEffectInfo;
         Rect            hurtRect;
         int             dmg = 20;
-        public PoinsonExplode( int _dmg, Point initPos, EffectInfo preloadExplodeInfo )
+        public PoisonExplode( int _dmg, Point initPos, EffectInfo preloadExplodeInfo )
         {
             dmg = _dmg;
             ExtObjMan.theOne.add(this);
@@ -86,7 +86,7 @@ namespace Night
             spawnClock.work(Time.deltaTime);
             if (spawnClock.bEnd)
             {
-                new PoinsonExplode(itemSpell429.calcDmgPower(FormulaTable.theOne.spell429_BaseDmg), spawnPos, itemSpell429.castPreloadEffectInfo);
+                new PoisonExplode(itemSpell429.calcDmgPower(FormulaTable.theOne.spell429_BaseDmg), spawnPos, itemSpell429.castPreloadEffectInfo);
                 if (bToRight)
                     spawnPos.x += 4f;
                 else

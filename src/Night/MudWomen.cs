@@ -16,7 +16,7 @@ namespace Night
     class MudWomenAI : AIGraph
     {
         AIGroundChase2 aigc;
-        public class OBJ_FILTER : Stage.OBJ_FILER
+        public class OBJ_FILTER : Stage.OBJ_FILTER
         {
             public override bool func(StageObj so)
             {

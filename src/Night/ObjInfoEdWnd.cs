@@ -28,7 +28,7 @@ namespace Night
             addChild( hookWnd );
 
 
-            switchGroundWnd = new SwitghGroundWnd();
+            switchGroundWnd = new SwitchGroundWnd();
             switchGroundWnd.init( wman, w, h, fn );
             addChild( switchGroundWnd );
 
@@ -45,7 +45,7 @@ namespace Night
 
         BlockWnd        blockWnd;
         HookWnd         hookWnd;
-        SwitghGroundWnd switchGroundWnd;
+        SwitchGroundWnd switchGroundWnd;
         SwitchLeverWnd  switchLeverWnd;
         EventAreaWnd    eventAreaWnd;
 

@@ -410,7 +410,7 @@ namespace Night {
             this.buffEffectman.addIceSlow(this);
         }
 
-        public void addCurseEffecrt(Hero hero)
+        public void addCurseEffect(Hero hero)
         {
             if (unitAttr.bDead == true)
             {
@@ -596,7 +596,7 @@ namespace Night {
         }
 
         //===
-        public override OverlapObj addActiveOverlap(Talribex.ActSystem.ActionSys actSys, WeapnTrail wt, Talribex.ActSystem.AE_Overlap aeOverlap, float timeLen, AniObj aniObj)
+        public override OverlapObj addActiveOverlap(Talribex.ActSystem.ActionSys actSys, WeaponTrail wt, Talribex.ActSystem.AE_Overlap aeOverlap, float timeLen, AniObj aniObj)
         {
             OverlapObj oo = base.addActiveOverlap(actSys, wt, aeOverlap, timeLen, aniObj);
             nameGoMap.set(aniObj.getUnityGO(), nameGroupAE_Overlap);

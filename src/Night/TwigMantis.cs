@@ -33,7 +33,7 @@ namespace Night
 		MODE mode = MODE.IDLE;
 		Hero hero;
 		bool bBurnDead = false;
-		BoxCollider2D boxScount;
+		BoxCollider2D boxScout;
 
 		//--------------------------------------------
 		// 這堆物件會被鞋盤穩固
@@ -138,11 +138,11 @@ namespace Night
 			if (platformLG == null)
 			{
 				buildPlatform();
-				boxScount = aniObj.getGO("scout").GetComponent<BoxCollider2D>();
+				boxScout = aniObj.getGO("scout").GetComponent<BoxCollider2D>();
 				actSys.startAct("待機/" + (idleID + 1));
 			}
 
-			Rect rectPlayer = new Rect(boxScount);
+			Rect rectPlayer = new Rect(boxScout);
 			if (rectPlayer.isOverlap(hero.rect))
 			{
 				delPlatformClock.restart();

@@ -102,7 +102,7 @@ namespace Night.Tests
         [Fact]
         public void seekBackPatchesAnEarlierValue()
         {
-            // as ComponetRWMan writes its table position after the elements
+            // as ComponentRWMan writes its table position after the elements
             string path = tempPath("seek.bin");
             BinWriter w = TFile.OpenWriteSystemPath(path);
             w.write((byte)0);

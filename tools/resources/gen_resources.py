@@ -782,7 +782,7 @@ def ae_state(io, begin, end, bit):
 
 
 def ae_trail(io, begin, end):
-    ev_base(io, AE_TRAIL, begin, end)             # WeapnTrail.begin for the range's time
+    ev_base(io, AE_TRAIL, begin, end)             # WeaponTrail.begin for the range's time
     io.byte(0)                                    # Talribex AE_Trail ver 0
     io.byte(0)                                    # Night AE_Trail ver 0
 

@@ -22,7 +22,7 @@ namespace Talribex.AI
 		private Rect filterRect;
 		public RootArea rootArea = null;
 		private ObjFilter objFilter;
-		private ObjFilterScount objFilterScount;
+		private ObjFilterScout objFilterScout;
 		public float cooldownRate = 1.0f;
 		private ObjFilterNotBeCharm objFilterNotBeCharm = new ObjFilterNotBeCharm();
 		private List<StageObj> vNearSO = new List<StageObj>();
@@ -30,7 +30,7 @@ namespace Talribex.AI
 		public AIData()
 		{
 			objFilter = new ObjFilter(this);
-			objFilterScount = new ObjFilterScount(this);
+			objFilterScout = new ObjFilterScout(this);
 		}
 
 		public void reset()
@@ -83,7 +83,7 @@ namespace Talribex.AI
 			targetObj = getNearObj(vNearSO, bInCharm);
 		}
 
-		public void reScountTarget()
+		public void reScoutTarget()
 		{
 			targetObj = null;
 			scoutTarget();
@@ -100,7 +100,7 @@ namespace Talribex.AI
 			else {
 				if (aiGraph.targetType == AIGraph.TARGET.FIRST && targetObj == null) {
 					if (aiGraph != null && stage != null) {
-						stage.getObjInType_OF(aiGraph.getCurTargetType(), objFilterScount, vNearSO);
+						stage.getObjInType_OF(aiGraph.getCurTargetType(), objFilterScout, vNearSO);
 					}
 
 					targetObj = getNearObj(vNearSO, false);
@@ -125,7 +125,7 @@ namespace Talribex.AI
 			}
 		}
 
-		private class ObjFilter : Stage.OBJ_FILER
+		private class ObjFilter : Stage.OBJ_FILTER
 		{
 			private AIData aiData;
 
@@ -140,11 +140,11 @@ namespace Talribex.AI
 			}
 		}
 
-		private class ObjFilterScount : Stage.OBJ_FILER
+		private class ObjFilterScout : Stage.OBJ_FILTER
 		{
 			private AIData aiData;
 
-			public ObjFilterScount(AIData _aiData)
+			public ObjFilterScout(AIData _aiData)
 			{
 				aiData = _aiData;
 			}
@@ -155,7 +155,7 @@ namespace Talribex.AI
 			}
 		}
 
-		private class ObjFilterNotBeCharm : Stage.OBJ_FILER
+		private class ObjFilterNotBeCharm : Stage.OBJ_FILTER
 		{
 			public override bool func(StageObj so)
 			{

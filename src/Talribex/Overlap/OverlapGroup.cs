@@ -37,7 +37,7 @@ namespace Talribex.Overlap
             vActiveObj.Clear();
         }
 
-        public OverlapObj addActive( ActionSys _actSys, WeapnTrail wt, StageObj _activeObj, bool _bFaceRight, OverlapNotifyObj on, AE_Overlap _aeOverlap )
+        public OverlapObj addActive( ActionSys _actSys, WeaponTrail wt, StageObj _activeObj, bool _bFaceRight, OverlapNotifyObj on, AE_Overlap _aeOverlap )
         {
             OverlapObj oo = OverlapObj.Pool.Query();
             oo.setActive( _actSys, wt, _activeObj, _bFaceRight, on, _aeOverlap );

@@ -21,7 +21,7 @@ namespace Talribex.Overlap
         int mask;
 
         public ActionSys actSys;
-        public WeapnTrail weaponTrail;
+        public WeaponTrail weaponTrail;
         public AE_Overlap aeOverlap;
         public OverlapNotifyObj overlapNotifyObj;
         public bool bFaceRight;
@@ -72,7 +72,7 @@ namespace Talribex.Overlap
             return obj;
         }
 
-        public void setActive(ActionSys _actSys, WeapnTrail wt, StageObj _activeObj, bool _bFaceRight, OverlapNotifyObj on, AE_Overlap _aeOverlap)
+        public void setActive(ActionSys _actSys, WeaponTrail wt, StageObj _activeObj, bool _bFaceRight, OverlapNotifyObj on, AE_Overlap _aeOverlap)
         {
             _destruct();
             actSys = _actSys;

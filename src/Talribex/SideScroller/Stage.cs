@@ -32,7 +32,7 @@ namespace Talribex.SideScroller
 		}
 
 		// 過濾器: 子類別改寫其中一個 func (Night.StageObj 或 Talribex.SideScroller.StageObj 版本)
-		public abstract class OBJ_FILER
+		public abstract class OBJ_FILTER
 		{
 			public virtual bool func(NightObj so) { return func((StageObj)so); }
 			public virtual bool func(StageObj so) { return true; }
@@ -61,7 +61,7 @@ namespace Talribex.SideScroller
 		public SideCamera camera;
 		public LayerMan layerMan = new LayerMan();
 		public LayerCover layerCover;
-		public ComponetRWMan componentRWMan = new ComponetRWMan();
+		public ComponentRWMan componentRWMan = new ComponentRWMan();
 		public ObjDisplayMan objDisplayMan = new ObjDisplayMan();
 		public ObjRecordMan objRecordMan = new ObjRecordMan();
 		public GrassMan grassMan = new GrassMan();
@@ -226,7 +226,7 @@ namespace Talribex.SideScroller
 
 		//   查詢
 		static bool pass(NightObj so, FN_OBJ_FILTER fn) { return fn == null || fn(so); }
-		static bool pass(NightObj so, OBJ_FILER of) { return of == null || of.func(so); }
+		static bool pass(NightObj so, OBJ_FILTER of) { return of == null || of.func(so); }
 
 		public int getObjCount() { return vObj.Count; }
 		public int getObjCount(int sid) { return getTypeList(sid, false).Count; }
@@ -258,13 +258,13 @@ namespace Talribex.SideScroller
 			return vOut;
 		}
 
-		public void getObjInType_OF(int[] vSID, OBJ_FILER of, List<NightObj> vOut)
+		public void getObjInType_OF(int[] vSID, OBJ_FILTER of, List<NightObj> vOut)
 		{
 			vOut.Clear();
 			doObjList(vSID, so => { if (pass(so, of)) vOut.Add(so); return false; });
 		}
 
-		public void getObjInType_OF(int[] vSID, OBJ_FILER of, List<StageObj> vOut)
+		public void getObjInType_OF(int[] vSID, OBJ_FILTER of, List<StageObj> vOut)
 		{
 			vOut.Clear();
 			doObjList(vSID, so => { if (pass(so, of)) vOut.Add(so); return false; });
@@ -326,7 +326,7 @@ namespace Talribex.SideScroller
 			return getObj(vSID, so => isActive(so) && so.rect.isOverlap(rect) && pass(so, fn));
 		}
 
-		public NightObj getObjInRect(int[] vSID, Rect rect, OBJ_FILER of)
+		public NightObj getObjInRect(int[] vSID, Rect rect, OBJ_FILTER of)
 		{
 			return getObj(vSID, so => isActive(so) && so.rect.isOverlap(rect) && pass(so, of));
 		}
@@ -336,12 +336,12 @@ namespace Talribex.SideScroller
 			return getObj(vSID, so => isActive(so) && !so.isDead() && so.rect.isOverlap(rect));
 		}
 
-		public List<NightObj> getObjListInRect(int[] vSID, Rect rect, OBJ_FILER of)
+		public List<NightObj> getObjListInRect(int[] vSID, Rect rect, OBJ_FILTER of)
 		{
 			return getObjInType(vSID, so => isActive(so) && so.rect.isOverlap(rect) && pass(so, of));
 		}
 
-		public int getObjCountInRect(int[] vSID, Rect rect, OBJ_FILER of)
+		public int getObjCountInRect(int[] vSID, Rect rect, OBJ_FILTER of)
 		{
 			return getObjListInRect(vSID, rect, of).Count;
 		}

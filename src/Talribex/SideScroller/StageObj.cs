@@ -274,7 +274,7 @@ namespace Talribex.SideScroller
 
 		public void clearActiveOverlap() { if (activeOverlapGroup != null) activeOverlapGroup.clearActive(); }
 
-		public virtual OverlapObj addActiveOverlap(ActionSys actSys, WeapnTrail wt, AE_Overlap aeOverlap, float timeLen, AniObj aniObj)
+		public virtual OverlapObj addActiveOverlap(ActionSys actSys, WeaponTrail wt, AE_Overlap aeOverlap, float timeLen, AniObj aniObj)
 		{
 			if (activeOverlapGroup != null) 
 			{

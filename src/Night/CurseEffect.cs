@@ -2,12 +2,12 @@ using Talribex.Effect;
 
 namespace Night
 {
-    public class CureseEffect : BuffEffect
+    public class CurseEffect : BuffEffect
     {
         static EffectInfo preloadEffectInfo;
         public bool bSword51;
 
-        public CureseEffect( StageObj targetObj ,bool bSword51)
+        public CurseEffect( StageObj targetObj ,bool bSword51)
         {
             this.bSword51 = bSword51;
 

@@ -6,7 +6,7 @@ using Night;
 
 namespace Talribex.Effect
 {
-    public class WeapnTrail
+    public class WeaponTrail
     {
         enum TRAIL_STATE
         {

@@ -4,14 +4,14 @@ using TMPro;
 
 namespace Night
 {
-    public class ResultionUI
+    public class ResolutionUI
     {
         private GameObject goGroup;
         TextMeshPro tmTitle;
         TextMeshPro tmValue;
         public Resolution resolution;
         private bool bShowTitle = true;
-        public ResultionUI(GameObject goParent, GameObject goBaseGroup, float dy, bool _bShowTitle)
+        public ResolutionUI(GameObject goParent, GameObject goBaseGroup, float dy, bool _bShowTitle)
         {
             this.bShowTitle = _bShowTitle;
             goGroup = GameObject.Instantiate(goBaseGroup);
@@ -23,7 +23,7 @@ namespace Night
             tmValue = UnityUtility.findChildR(goGroup, "VALUE_TEXT").GetComponent<TextMeshPro>();
 
         }
-        public ResultionUI(GameObject goGroup, bool _bShowTitle)
+        public ResolutionUI(GameObject goGroup, bool _bShowTitle)
         {
             this.goGroup = goGroup;
             this.bShowTitle = _bShowTitle;
@@ -60,7 +60,7 @@ namespace Night
         private const int MAX_VIEW_COUNT= 14;
         private int viewYOffset; 
 
-        private ResultionUI[] vReslutionUI;
+        private ResolutionUI[] vResolutionUI;
 
         private GameObject goBaseGroup;
         private const float DIFF_Y = 0.7597040f;
@@ -83,10 +83,10 @@ namespace Night
             oriSelectY = goSelect.transform.localPosition.y;
             goBaseGroup = UnityUtility.findChildR(goGroup, "RESOLUTION_BASE");
 
-            vReslutionUI = new ResultionUI[MAX_VIEW_COUNT];
-            for (int i = 0; i < vReslutionUI.Length; i++)
+            vResolutionUI = new ResolutionUI[MAX_VIEW_COUNT];
+            for (int i = 0; i < vResolutionUI.Length; i++)
             {
-                vReslutionUI[i] = new ResultionUI(goGroup, goBaseGroup, -(float)i * DIFF_Y, false);
+                vResolutionUI[i] = new ResolutionUI(goGroup, goBaseGroup, -(float)i * DIFF_Y, false);
             }
 
             for( int i = 0; i < Screen.resolutions.Length; i++ )
@@ -130,18 +130,18 @@ namespace Night
         {
             goSelect.transform.localPosition = new Vector3(goSelect.transform.localPosition.x, oriSelectY - curSelInView * DIFF_Y, goSelect.transform.localPosition.z);
 
-            for (int i = 0; i < vReslutionUI.Length; i++)
+            for (int i = 0; i < vResolutionUI.Length; i++)
             {
                 int iConvert = (int)i + viewYOffset;
 
                 if (iConvert < vValidResolution.Count)
                 {
-                    vReslutionUI[i].show(true);
-                    vReslutionUI[i].setInfo(vValidResolution[iConvert]);
+                    vResolutionUI[i].show(true);
+                    vResolutionUI[i].setInfo(vValidResolution[iConvert]);
                 }
                 else
                 {
-                    vReslutionUI[i].show(false);
+                    vResolutionUI[i].show(false);
                 }                
             }
 
@@ -164,7 +164,7 @@ namespace Night
             }
             else if( keyMan.isBufferMenuDown() )
             {
-                if (vValidResolution.Count <= vReslutionUI.Length)
+                if (vValidResolution.Count <= vResolutionUI.Length)
                 {
                     curSelInView++;
                     if (curSelInView >= vValidResolution.Count)
@@ -174,7 +174,7 @@ namespace Night
                 }
                 else
                 {
-                    int iMaxCount = vReslutionUI.Length;
+                    int iMaxCount = vResolutionUI.Length;
                     curSelInView++;
                     if (curSelInView >= iMaxCount)
                     {

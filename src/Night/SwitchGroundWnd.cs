@@ -10,7 +10,7 @@ using Talribex.ActSystem;
 
 namespace Night
 {
-    public class SwitghGroundWnd: LayoutWnd
+    public class SwitchGroundWnd: LayoutWnd
     {
         public void init( WndMan wndMan, float w, float h, ActionSys.EdWnd.FN_UPDATE_EVENT fn )
         {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Talribex.IO;
 
-public class ComponetRWMan
+public class ComponentRWMan
 {
 	private struct WriteInfo
 	{
