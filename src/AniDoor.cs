@@ -34,7 +34,7 @@ public class AniDoor : MonoBehaviour, ComponentRW
 		}
 
 		updatePhysic();
-		updateDispaly();
+		updateDisplay();
 	}
 
 	public
@@ -52,10 +52,10 @@ public class AniDoor : MonoBehaviour, ComponentRW
 			openClock.restart();
 		}
 
-		updateDispaly();
+		updateDisplay();
 	}
 
-	void	updateDispaly()
+	void	updateDisplay()
 	{
 		if( mode == MODE.OPEN ) {
 			if( goClosed != null ) goClosed.SetActive( false );
@@ -125,7 +125,7 @@ public class AniDoor : MonoBehaviour, ComponentRW
 			openClock.work( Time.deltaTime );
 			if( openClock.bEnd ) {
 				mode = MODE.OPEN;
-				updateDispaly();
+				updateDisplay();
 				updatePhysic();
 			} else {
 				if( openClock.rate > 0.5f ) {
@@ -157,7 +157,7 @@ public class AniDoor : MonoBehaviour, ComponentRW
 			mode = MODE.OPEN;
 		}
 		updatePhysic();
-		updateDispaly();
+		updateDisplay();
 
 		version ++;
 	}

@@ -27,7 +27,7 @@ public class AniLever : MonoBehaviour, ComponentRW
 	void Start () {
 		Night.Game.theOne.curStage.componentRWMan.add( this );
 
-		updateDispaly();
+		updateDisplay();
 	}
 
 	public bool	isKeyReady()
@@ -38,7 +38,7 @@ public class AniLever : MonoBehaviour, ComponentRW
 			if( hero.itemBag.getItemCount( keyItemID, false ) > 0 ) {
 				hero.delBackpackItemID( keyItemID, 1 );
 				bHasKeyItem = true;
-				updateDispaly();
+				updateDisplay();
 			}
 		}
 		return bHasKeyItem;
@@ -59,10 +59,10 @@ public class AniLever : MonoBehaviour, ComponentRW
 			openClock.restart();
 		}
 
-		updateDispaly();
+		updateDisplay();
 	}
 
-	void	updateDispaly()
+	void	updateDisplay()
 	{
 		if( mode == MODE.OFF ) {
 			if( goOff != null ) goOff.SetActive( true );
@@ -102,7 +102,7 @@ public class AniLever : MonoBehaviour, ComponentRW
 			openClock.work( Time.deltaTime );
 			if( openClock.bEnd ) {
 				mode = MODE.OFF;
-				updateDispaly();
+				updateDisplay();
 			}
 		}
 	}
@@ -136,7 +136,7 @@ public class AniLever : MonoBehaviour, ComponentRW
 		if( version >= 1 ) {
 			io.read( out bHasKeyItem );
 		}
-		updateDispaly();
+		updateDisplay();
 
 		version ++;
 	}

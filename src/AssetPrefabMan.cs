@@ -65,10 +65,10 @@ public class AssetPrefabMan {
 	public static AssetPrefabMan theOne = new AssetPrefabMan ();
 
 	public AssetPrefabMan() {
-		characterAssetBundelGroup = new AssetBundleGroupCharacter("Character");
+		characterAssetBundleGroup = new AssetBundleGroupCharacter("Character");
 	}
 
-	private AssetBundleGroupCharacter characterAssetBundelGroup;
+	private AssetBundleGroupCharacter characterAssetBundleGroup;
 	private AssetBundle[] vAssetBundle = new AssetBundle[(int)AssetPrefabMan.BANK.COUNT];
 	private bool[] vbLoadEnd = new bool[(int)AssetPrefabMan.BANK.COUNT];
 
@@ -195,7 +195,7 @@ public class AssetPrefabMan {
 	}
 
 	static public void ReleaseUnsedAsset() {
-		theOne.characterAssetBundelGroup.release();
+		theOne.characterAssetBundleGroup.release();
 		Resources.UnloadUnusedAssets();
 	}
 
@@ -251,7 +251,7 @@ public class AssetPrefabMan {
 					}
 				}
 			}
-			return theOne.characterAssetBundelGroup.load (fullPathName, fileName);
+			return theOne.characterAssetBundleGroup.load (fullPathName, fileName);
 		} else if( prefixName == "equipments" ) {
 			return _loadPrefab( BANK.EQUIPMENTS, fullPathName, fileName );
 		}

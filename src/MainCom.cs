@@ -12,7 +12,7 @@ public class MainCom : MonoBehaviour
   Material grayScaleMaterial;
   bool bWriteScreen = false;
   string pngFilePathName;
-  RenderTexture screenRenderTexure;
+  RenderTexture screenRenderTexture;
 
   public static bool bUseUIRender = true;
 
@@ -399,9 +399,9 @@ public class MainCom : MonoBehaviour
     {
       bWriteScreen=false;
 
-      int w=screenRenderTexure.width;
-      int h=screenRenderTexure.height;
-      RenderTexture.active=screenRenderTexure;
+      int w=screenRenderTexture.width;
+      int h=screenRenderTexture.height;
+      RenderTexture.active=screenRenderTexture;
 
       Texture2D texture = new Texture2D(PRE_VIEW_PICTURE_W,PRE_VIEW_PICTURE_H);
 
@@ -423,7 +423,7 @@ public class MainCom : MonoBehaviour
 
   void OnRenderImage(RenderTexture source, RenderTexture destination)
   {
-    screenRenderTexure=destination;
+    screenRenderTexture=destination;
     bool bEnableLightMask=true;
     if (Night.Game.theOne.curStage.bInMemory)
     {

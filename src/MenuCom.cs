@@ -35,7 +35,7 @@ public class MenuCom : MonoBehaviour {
     private FN_CONFIRM       fnConfirm;
     private FN_CANCEL        fnCancel;
 
-    private MenuIComItem[] vMenuItem;
+    private MenuComItem[] vMenuItem;
     private int            validMenuItemCount;
 
     private Vector3     initFramePos;
@@ -68,9 +68,9 @@ public class MenuCom : MonoBehaviour {
 
     public void init(FN_CHANGE_SELECT _fnChangeSelect, FN_CONFIRM _fnConfirm, FN_CANCEL _fnCancel) {
         if (vItem != null) {
-            vMenuItem = new MenuIComItem[vItem.Length];
+            vMenuItem = new MenuComItem[vItem.Length];
             for (int i = 0; i < vMenuItem.Length; i++) {
-                vMenuItem[i] = new MenuIComItem(vItem[i]);
+                vMenuItem[i] = new MenuComItem(vItem[i]);
             }
         }
 

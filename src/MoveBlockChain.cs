@@ -37,7 +37,7 @@ public class MoveBlockChain : MonoBehaviour {
     public  float       speed = 5f;
     public  float       maxbirthTime = 3f;
     BoxCollider2D       boxFullRange = null;
-    Rect                rengeRect;
+    Rect                rangeRect;
     public  MODE        mode;
     int                 curSequence = 0;
 
@@ -207,7 +207,7 @@ public class MoveBlockChain : MonoBehaviour {
 
         if ( vBaseMoveBlockGO == null ) return;
         if ( vBaseMoveBlockGO.Length == 0 ) return;
-        if ( rengeRect.width == 0 ) {
+        if ( rangeRect.width == 0 ) {
             if ( boxFullRange == null ) {
                 boxFullRange = GetComponent<BoxCollider2D>();
                 if ( boxFullRange == null ) {
@@ -215,17 +215,17 @@ public class MoveBlockChain : MonoBehaviour {
                 }
             }
 
-            rengeRect = new Rect(boxFullRange);
-            if ( rengeRect.width == 0 ) {
-                rengeRect.left   = this.gameObject.transform.position.x + boxFullRange.offset.x - (boxFullRange.size.x/2);
-                rengeRect.right  = rengeRect.left + boxFullRange.size.x;
-                rengeRect.top    = this.gameObject.transform.position.y + boxFullRange.offset.y + (boxFullRange.size.y/2);
-                rengeRect.bottom = rengeRect.top - boxFullRange.size.y; 
+            rangeRect = new Rect(boxFullRange);
+            if ( rangeRect.width == 0 ) {
+                rangeRect.left   = this.gameObject.transform.position.x + boxFullRange.offset.x - (boxFullRange.size.x/2);
+                rangeRect.right  = rangeRect.left + boxFullRange.size.x;
+                rangeRect.top    = this.gameObject.transform.position.y + boxFullRange.offset.y + (boxFullRange.size.y/2);
+                rangeRect.bottom = rangeRect.top - boxFullRange.size.y; 
             }
         }
 
         Rect farRect = Game.theOne.curStage.camera.getFarRect();
-        if ( !rengeRect.isOverlap(farRect) ) {
+        if ( !rangeRect.isOverlap(farRect) ) {
             return; // camera 보이는 거리 보다 멀리 있으면 pass.
         }
 
@@ -276,7 +276,7 @@ public class MoveBlockChain : MonoBehaviour {
         if ( vMoveBlock != null ) {
             Hero hero = (Hero)Game.theOne.curStage.getMainObj();
             for ( int i = 0; i < vMoveBlock.Count; i++ ) {
-                vMoveBlock[i].work(this, hero, dx, dy, rengeRect, Game.theOne.curStage.physicMan);
+                vMoveBlock[i].work(this, hero, dx, dy, rangeRect, Game.theOne.curStage.physicMan);
                 if ( vMoveBlock[i].bEnd ) {
                     vMoveBlock.RemoveAt(i);
                     i--;

@@ -11,7 +11,7 @@ public class ObjDisplayMan
 
     List<DisplayInfo> vDisplayInfo = new List<DisplayInfo>();
 
-    string INIT_FILE_PAHT_NAME = "Config/obj_display_init";
+    string INIT_FILE_PATH_NAME = "Config/obj_display_init";
 
     List<string> vStageID = new List<string>();
     string newDisplayObjName = "";
@@ -101,7 +101,7 @@ public class ObjDisplayMan
 
     public void writeInitFile()
     {
-        BinWriter io = File.OpenWriteResource(INIT_FILE_PAHT_NAME);
+        BinWriter io = File.OpenWriteResource(INIT_FILE_PATH_NAME);
         if (io != null)
         {
             write(io);
@@ -112,7 +112,7 @@ public class ObjDisplayMan
 
     public void readInitFile()
     {
-        BinReader io = File.OpenReadResource(INIT_FILE_PAHT_NAME);
+        BinReader io = File.OpenReadResource(INIT_FILE_PATH_NAME);
         if (io != null)
         {
             _read(io, vDisplayInfo);
@@ -124,8 +124,8 @@ public class ObjDisplayMan
     {
         cleanEmpty();
 
-        byte verion = 0;
-        io.write(verion);
+        byte version = 0;
+        io.write(version);
 
         short vCount = (short)vDisplayInfo.Count;
         io.write(vCount);
@@ -138,7 +138,7 @@ public class ObjDisplayMan
 
     void _read(BinReader io, List<DisplayInfo> vReadToInfo)
     {
-        byte verion = io.readByte();
+        byte version = io.readByte();
 
         short vCount = io.readShort();
         vReadToInfo.Clear();
@@ -152,7 +152,7 @@ public class ObjDisplayMan
             vCount--;
         }
 
-        verion++;
+        version++;
     }
 
     public void read(BinReader io)
@@ -160,7 +160,7 @@ public class ObjDisplayMan
         _read(io, vDisplayInfo);
 
         List<DisplayInfo> vInitDispInfo = new List<DisplayInfo>();
-        BinReader ioInit = File.OpenReadResource(INIT_FILE_PAHT_NAME);
+        BinReader ioInit = File.OpenReadResource(INIT_FILE_PATH_NAME);
         if (ioInit != null)
         {
             _read(ioInit, vInitDispInfo);

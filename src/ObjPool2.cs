@@ -8,7 +8,7 @@ public class ObjPool2Info
 	public delegate void	FN_MAKE_GUI();
 	static List<FN_MAKE_GUI>	vFNMakeGUI = new List<FN_MAKE_GUI>();
 	static List<FN_DUMP>	vFNDump = new  List<FN_DUMP>();
-	public static void Reigster(FN_DUMP fn, FN_MAKE_GUI fmg)
+	public static void Register(FN_DUMP fn, FN_MAKE_GUI fmg)
 	{
 		vFNDump.Add(fn);
 		vFNMakeGUI.Add(fmg);

@@ -45,8 +45,8 @@ public class ObjRecord
 
     public void write(BinWriter io)
     {
-        byte verion = 1;
-        io.write(verion);
+        byte version = 1;
+        io.write(version);
 
         io.write(name);
         bit.write(io);
@@ -56,18 +56,18 @@ public class ObjRecord
 
     public void read(BinReader io)
     {
-        byte verion = 0;
-        io.read(out verion);
+        byte version = 0;
+        io.read(out version);
 
         io.read(out name);
         bit.read(io);
 
-        if (verion >= 1)
+        if (version >= 1)
         {
             io.read(out dataInt);
         }
 
-        verion++;
+        version++;
     }
 }
 
@@ -122,8 +122,8 @@ public class ObjRecordMan
 
     public void write(BinWriter io)
     {
-        byte verion = 0;
-        io.write(verion);
+        byte version = 0;
+        io.write(version);
 
         int vCount = vObjRecord.Count;
         io.write(vCount);
@@ -136,8 +136,8 @@ public class ObjRecordMan
 
     public void read(BinReader io)
     {
-        byte verion = 0;
-        io.read(out verion);
+        byte version = 0;
+        io.read(out version);
 
         vObjRecord.Clear();
 

@@ -115,16 +115,16 @@ public class PreloadResource
 
         public void write(BinWriter io)
         {
-            byte verion = 0;
-            io.write(verion);
+            byte version = 0;
+            io.write(version);
 
             io.write(pathName);
         }
 
         public void read(BinReader io)
         {
-            byte verion = 0;
-            io.read(out verion);
+            byte version = 0;
+            io.read(out version);
 
             io.read(out pathName);
 
@@ -150,14 +150,14 @@ public class PreloadResource
         read();
     }
 
-    public void wirte()
+    public void write()
     {
         BinWriter io = File.OpenWriteResource("Config/preload");
         
         if(io != null)
         {
-            byte verion = 0;
-            io.write(verion);
+            byte version = 0;
+            io.write(version);
         
             io.write(vResourceInfo.Count);
             foreach (ResourceInfo info in vResourceInfo)
@@ -177,8 +177,8 @@ public class PreloadResource
 
         if (io != null)
         {
-            byte verion = 0;
-            io.read(out verion);
+            byte version = 0;
+            io.read(out version);
 
             int count = 0;
             io.read(out count);

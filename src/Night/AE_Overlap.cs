@@ -72,7 +72,7 @@ public class AE_Overlap : Talribex.ActSystem.AE_Overlap {
 	public override void updateActName(string oriName, string newName) {
 	}
 
-	public override void onTriggerOveralp(Talribex.ActSystem.ActInfo _info, float timeLen) {
+	public override void onTriggerOverlap(Talribex.ActSystem.ActInfo _info, float timeLen) {
 		bool bHasPreOverlap = false;
 		if (_info.act.preOverlapObj != null && _info.act.preOverlapObj.aeOverlap != null && _info.act.preOverlapObj.aeOverlap.hurt != HURT.DODGE_DETECT) {
 			bHasPreOverlap = true;

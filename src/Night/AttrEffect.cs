@@ -189,7 +189,7 @@ namespace Night
             return v;
         }
 
-        public float getElementResitValue(ItemNight.ELEMENT element, float rate)
+        public float getElementResistValue(ItemNight.ELEMENT element, float rate)
         {
             float v = 0f;
             for (int i = 0; i < vEffect.Length; i++)

@@ -57,7 +57,7 @@ namespace Night
 
         public bool _fnObjInRect( StageObj so )
         {
-            if (ItemSpell.CheckCanHitTaget(Game.theOne.curStage.getMainObj(), so) == false) return false;
+            if (ItemSpell.CheckCanHitTarget(Game.theOne.curStage.getMainObj(), so) == false) return false;
 
             if (so is StageActObj)
             {

@@ -67,7 +67,7 @@ using Rect = Talribex.Geometry.Rect;
 					if(!attackRect.isOverlap(targetObj.rect)) return;
 					
 					if(targetObj != null) {
-						if(!ItemSpell.CheckCanHitTaget(batSO, targetObj)) {
+						if(!ItemSpell.CheckCanHitTarget(batSO, targetObj)) {
 							return;
 						}
 						if(targetObj.isDead())

@@ -21,7 +21,7 @@ namespace Night
 
 			public bool func(StageObj so)
 			{
-				if (!ItemSpell.CheckCanHitTaget(Game.theOne.curStage.getMainObj(), so))
+				if (!ItemSpell.CheckCanHitTarget(Game.theOne.curStage.getMainObj(), so))
 				{
 					return false;
 				}
@@ -70,7 +70,7 @@ namespace Night
 
 		private StageActObj targetObj;
 
-		private float curRoateDegree;
+		private float curRotateDegree;
 
 		public BloodBomb()
 		{
@@ -174,7 +174,7 @@ namespace Night
 					gravityScale = 0f;
 					curPos = pos;
 					Point point = targetObj.centerPos;
-					curRoateDegree = Math.getDegree(point, pos);
+					curRotateDegree = Math.getDegree(point, pos);
 				}
 				if (bOnGroundOrObj)
 				{
@@ -210,9 +210,9 @@ namespace Night
 						break;
 					}
 				}
-				curRoateDegree += 180f * info.timeInfo.timePass;
+				curRotateDegree += 180f * info.timeInfo.timePass;
 				Point point = targetObj.centerPos;
-				float num2 = Math.dereeToRad(curRoateDegree);
+				float num2 = Math.degreeToRad(curRotateDegree);
 				point.x += 2f * Mathf.Cos(num2);
 				point.y += 2f * Mathf.Sin(num2);
 				float num3 = curPos.getDistance(point);

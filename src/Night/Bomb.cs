@@ -66,7 +66,7 @@ namespace Night
 
 		public bool fnObjInRect(StageObj so)
 		{
-			if (!ItemSpell.CheckCanHitTaget(Game.theOne.curStage.getMainObj(), so))
+			if (!ItemSpell.CheckCanHitTarget(Game.theOne.curStage.getMainObj(), so))
 			{
 				return false;
 			}
@@ -90,7 +90,7 @@ namespace Night
 
 		public bool _fnObjInRect(StageObj so)
 		{
-			if (!ItemSpell.CheckCanHitTaget(Game.theOne.curStage.getMainObj(), so))
+			if (!ItemSpell.CheckCanHitTarget(Game.theOne.curStage.getMainObj(), so))
 			{
 				return false;
 			}

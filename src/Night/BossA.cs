@@ -204,7 +204,7 @@ namespace Night
             _init();
 
             mode = initMode;
-            initFloatRad = UnityEngine.Random.Range(0f, Talribex.Math.dereeToRad(90f));
+            initFloatRad = UnityEngine.Random.Range(0f, Talribex.Math.degreeToRad(90f));
             raiseTargetPos = initPos;
             raiseTargetPos.y += raiseHeight;
             curPos = initPos;

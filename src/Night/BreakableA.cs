@@ -50,7 +50,7 @@ namespace Night
 			base.reset();
 			fallPhysic.release();
 			aniObj.show(true);
-			aniObj.restartParticel();
+			aniObj.restartParticle();
 			selfCollideBit = 4;
 		}
 

@@ -52,7 +52,7 @@ namespace Night
 			bBreak = false;
 			fallPhysic.release();
 			aniObj.show(true);
-			aniObj.restartParticel();
+			aniObj.restartParticle();
 		}
 
 		public override void onPassiveOverlap(AE_Overlap attackAeop, object activeObj, object passiveObj)

@@ -51,7 +51,7 @@ namespace Night
 
         public bool _fnObjInRect(Talribex.SideScroller.StageObj _so)
         {
-            if (!ItemSpell.CheckCanHitTaget(Game.theOne.curStage.getMainObj(),
+            if (!ItemSpell.CheckCanHitTarget(Game.theOne.curStage.getMainObj(),
                 _so))
                 return false;
             StageObj so = _so as StageObj;

@@ -29,7 +29,7 @@ namespace Night
 
 		public bool hasOilBottle()
 		{
-			return oliBottleDelay <= 0f;
+			return oilBottleDelay <= 0f;
 		}
 
 		public override void preWork(StageInfo info)
@@ -42,7 +42,7 @@ namespace Night
 		{
 			base.afterWork(info);
 			doSoftBlockX(vBlockObjID, info);
-			oliBottleDelay -= info.timeInfo.timePass;
+			oilBottleDelay -= info.timeInfo.timePass;
 			AE_Notify aE_Notify = actSys.popNotify();
 			while (aE_Notify != null)
 			{
@@ -68,7 +68,7 @@ namespace Night
 				}
 				else if (aE_Notify.info == "投擲")
 				{
-					oliBottleDelay = Random.Range(7, 12);
+					oilBottleDelay = Random.Range(7, 12);
 					OilBottle oilBottle = (OilBottle)info.stage.createObj(SID.OIL_BOTTLE);
 					Point linkPos = aniObj.getLinkPos("throw");
 					Point vTarget2 = linkPos;
@@ -80,7 +80,7 @@ namespace Night
 			}
 		}
 
-		private float oliBottleDelay;
+		private float oilBottleDelay;
 
 		private static int[] vBlockObjID = new int[4]
 		{

@@ -24,7 +24,7 @@ namespace Night
         private Point hurtForce = new Point(1, 0);
         private DamageCom damageCom;
         public delegate void FN_HIT_TARGET(StageObj so);
-        public FN_HIT_TARGET fnHitTareget;
+        public FN_HIT_TARGET fnHitTarget;
 
         public Dagger()
         {
@@ -267,9 +267,9 @@ namespace Night
                 aniObj.fadeParticle();
                 aniObj.hideChild(hideGOName);
 
-                if (fnHitTareget != null)
+                if (fnHitTarget != null)
                 {
-                    fnHitTareget(_so);
+                    fnHitTarget(_so);
                 }
 
                 bool tbClean = bFaceRight == _so.bFaceRight ? false : true;
@@ -337,7 +337,7 @@ namespace Night
 
             public bool func(Talribex.SideScroller.StageObj so)
             {
-                if (!ItemSpell.CheckCanHitTaget(attackerSO, so))
+                if (!ItemSpell.CheckCanHitTarget(attackerSO, so))
                     return false;
                 Talribex.Geometry.Rect rc = dagger.rect;
                 if (so is StageActObj)

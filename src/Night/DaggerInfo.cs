@@ -42,7 +42,7 @@ namespace Night
             {                
                 Dagger dagger = (Dagger)info.stage.createObj(SID.DAGGER);
                 dagger.bFaceRight = bFaceRight;
-                dagger.fnHitTareget = fnHitTarget;
+                dagger.fnHitTarget = fnHitTarget;
                 dagger.init(plagueDoctor, -1, 30, -1, 1, fromPos, toPos, "Effect/Enemies/PlagueDoctor/PlagueDoctor_1_skillA_2","","Effect/Enemies/PlagueDoctor/PlagueDoctor_1_skillA_3", null);
                 dagger.onEnterStage(info.stage);
             }

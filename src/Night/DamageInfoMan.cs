@@ -18,15 +18,15 @@ namespace Night
 
 		private static void initNumberSprite()
 		{
-			if (vSpirteNumber == null)
+			if (vSpriteNumber == null)
 			{
-				vSpirteNumber = new Sprite[10];
+				vSpriteNumber = new Sprite[10];
 				GameObject gameObject = Object.Instantiate(AssetPrefabMan.loadPrefab(AssetPrefabMan.BANK.UI_FULL, "UI/UI_FULL/NUMBER_TEMPLATE")) as GameObject;
 				for (int i = 0; i < 10; i++)
 				{
 					GameObject gameObject2 = gameObject.findChildR("NUMBER_" + i);
 					SpriteRenderer component = gameObject2.GetComponent<SpriteRenderer>();
-					vSpirteNumber[i] = component.sprite;
+					vSpriteNumber[i] = component.sprite;
 				}
 				Object.Destroy(gameObject);
 			}
@@ -54,10 +54,10 @@ namespace Night
 			goImage.SetActive(value: true);
 			if (dmg >= 1000)
 			{
-				srA.sprite = vSpirteNumber[dmg / 1000 % 10];
-				srB.sprite = vSpirteNumber[dmg / 100 % 10];
-				srC.sprite = vSpirteNumber[dmg / 10 % 10];
-				srD.sprite = vSpirteNumber[dmg % 10];
+				srA.sprite = vSpriteNumber[dmg / 1000 % 10];
+				srB.sprite = vSpriteNumber[dmg / 100 % 10];
+				srC.sprite = vSpriteNumber[dmg / 10 % 10];
+				srD.sprite = vSpriteNumber[dmg % 10];
 				srA.enabled = true;
 				srB.enabled = true;
 				srC.enabled = true;
@@ -65,9 +65,9 @@ namespace Night
 			}
 			else if (dmg >= 100)
 			{
-				srB.sprite = vSpirteNumber[dmg / 100 % 10];
-				srC.sprite = vSpirteNumber[dmg / 10 % 10];
-				srD.sprite = vSpirteNumber[dmg % 10];
+				srB.sprite = vSpriteNumber[dmg / 100 % 10];
+				srC.sprite = vSpriteNumber[dmg / 10 % 10];
+				srD.sprite = vSpriteNumber[dmg % 10];
 				srA.enabled = false;
 				srB.enabled = true;
 				srC.enabled = true;
@@ -75,8 +75,8 @@ namespace Night
 			}
 			else if (dmg >= 10)
 			{
-				srB.sprite = vSpirteNumber[dmg / 10 % 10];
-				srC.sprite = vSpirteNumber[dmg % 10];
+				srB.sprite = vSpriteNumber[dmg / 10 % 10];
+				srC.sprite = vSpriteNumber[dmg % 10];
 				srA.enabled = false;
 				srB.enabled = true;
 				srC.enabled = true;
@@ -84,7 +84,7 @@ namespace Night
 			}
 			else
 			{
-				srC.sprite = vSpirteNumber[dmg % 10];
+				srC.sprite = vSpriteNumber[dmg % 10];
 				srA.enabled = false;
 				srB.enabled = false;
 				srC.enabled = true;
@@ -162,7 +162,7 @@ namespace Night
 
 		private SpriteRenderer srD;
 
-		private static Sprite[] vSpirteNumber = null;
+		private static Sprite[] vSpriteNumber = null;
 
 		private Clock clock = new Clock(0.5f);
 	}

@@ -50,7 +50,7 @@ namespace Night
 			bDisableFarCamera = true;
 			equipMesh.reloadWeapon(actSys, aniObj, equipments);
 			equipMesh.restartWeaponEffect(equipments, WEAPON_OFFSET);
-			weaponTrail.onChnageWeapon(this);
+			weaponTrail.onChangeWeapon(this);
 		}
 
 		public override void beginBattle()

@@ -91,7 +91,7 @@ namespace Night
             }
         }
 
-        bool hasSpeicalItem()
+        bool hasSpecialItem()
         {
             return Talribex.Script.ScriptVM.questTable.getQuest("第三章").varTable.getVarString("真結局") == "4";
         }
@@ -160,7 +160,7 @@ namespace Night
                 }
             }
 
-            if (hasSpeicalItem() == true && unitAttr.HP.cur > 0)
+            if (hasSpecialItem() == true && unitAttr.HP.cur > 0)
             {
                 if (curLowHPOffset < vLowHPRate.Length && unitAttr.HP.rate < vLowHPRate[curLowHPOffset])
                 {

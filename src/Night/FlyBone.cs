@@ -60,7 +60,7 @@ namespace Night
 
         public bool fnObjInRect(Talribex.SideScroller.StageObj so)
         {
-            if (!ItemSpell.CheckCanHitTaget(
+            if (!ItemSpell.CheckCanHitTarget(
                 Game.theOne.curStage.getMainObj(),
                 so))
                 return false;

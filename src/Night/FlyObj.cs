@@ -92,12 +92,12 @@ namespace Night
             Talribex.SideScroller.StageObj _attackerSO,
             string prafabPathName,
             string _explodePrefabPathName,
-            Point _intiPos,
+            Point _initPos,
             Point _initForce,
             float _gravityScale)
         {
             attackerSO = _attackerSO;
-            initPos = _intiPos;
+            initPos = _initPos;
             setPos(initPos);
             explodePrefab = AssetPrefabMan.loadPrefab(_explodePrefabPathName);
             gravityScale = _gravityScale;
@@ -114,12 +114,12 @@ namespace Night
             Talribex.SideScroller.StageObj _attackerSO,
             string prafabPathName,
             string _explodePrefabPathName,
-            Point _intiPos,
+            Point _initPos,
             Point _initForce,
             float _gravityScale)
         {
             attackerSO = _attackerSO;
-            initPos = _intiPos;
+            initPos = _initPos;
             setPos(initPos);
             explodePrefab = AssetPrefabMan.loadPrefab(_explodePrefabPathName);
             gravityScale = _gravityScale;
@@ -136,12 +136,12 @@ namespace Night
             Talribex.SideScroller.StageObj _attackerSO,
             string prafabPathName,
             string _explodePrefabPathName,
-            Point _intiPos,
+            Point _initPos,
             Point _initForce,
             float _gravityScale = 1)
         {
             attackerSO = _attackerSO;
-            initPos = _intiPos;
+            initPos = _initPos;
             setPos(initPos);
             explodePrefab = AssetPrefabMan.loadPrefab(_explodePrefabPathName);
             gravityScale = _gravityScale;
@@ -156,12 +156,12 @@ namespace Night
             Talribex.SideScroller.StageObj _attackerSO,
             float lifeTime,
             string prafabPathName,
-            Point _intiPos,
+            Point _initPos,
             Point _initForce,
             Point _decayRate)
         {
             attackerSO = _attackerSO;
-            initPos = _intiPos;
+            initPos = _initPos;
             lifeClock.set(lifeTime);
             setPos(initPos);
             initForce = _initForce;
@@ -226,7 +226,7 @@ namespace Night
         protected bool _fnFilterSO_NotDeadExtLine(
             Talribex.SideScroller.StageObj so)
         {
-            if (!ItemSpell.CheckCanHitTaget(attackerSO, so))
+            if (!ItemSpell.CheckCanHitTarget(attackerSO, so))
                 return false;
 
             if (prePos.x == 0 && prePos.y == 0)

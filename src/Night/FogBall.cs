@@ -171,7 +171,7 @@ namespace Night
             }
             public override bool func(StageObj so)
             {
-                if (!CheckCanHitTaget(hero, so))
+                if (!CheckCanHitTarget(hero, so))
                 {
                     return false;
                 }
@@ -667,7 +667,7 @@ namespace Night
 
         public bool fnObjFilter(StageObj so)
         {
-            if (!ItemSpell.CheckCanHitTaget(Game.theOne.curStage.getMainObj(),so))
+            if (!ItemSpell.CheckCanHitTarget(Game.theOne.curStage.getMainObj(),so))
             {
                 return false;
             }

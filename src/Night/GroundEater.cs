@@ -63,7 +63,7 @@ namespace Night
 
         public bool fnObjFilterCheckRoot(Talribex.SideScroller.StageObj so)
         {
-            if (ItemSpell.CheckCanHitTaget(Game.theOne.curStage.getMainObj(), so) == false)
+            if (ItemSpell.CheckCanHitTarget(Game.theOne.curStage.getMainObj(), so) == false)
             {
                 return false;
             }

@@ -135,7 +135,7 @@ namespace Night
 		Talribex.Effect.EffectInfo blackEffect = null;//power:暈眩
 		
 		
-		string[] vActNameIdelRun    = new string[] {"站立","跑步"};
+		string[] vActNameIdleRun    = new string[] {"站立","跑步"};
 		
 		static  GameObject			goUIGroup		   = null;
 		static  AniObj				aniGotoStage       = null;
@@ -230,10 +230,10 @@ namespace Night
 		Clock exthaustedClock = new Clock(3.0f);
 		Clock spLowClock = new Clock(0.5f);
 
-		float preBodyRotateDreeeZ = 0.0f;
+		float preBodyRotateDegreeZ = 0.0f;
 		float bodyRotateDreeeY = 0.0f;
 		float bodyRotateDreeeZ = 0.0f;
-		float stepBodyRotateDreeeZ = 0.0f; //剛開始傾斜, 處理2D受力感,所用到的暫存角度
+		float stepBodyRotateDegreeZ = 0.0f; //剛開始傾斜, 處理2D受力感,所用到的暫存角度
 		
 		string[] vActNameBow = new string[]{ "弓墊步/往前", "弓墊步/往後", "弓墊步2/往前", "弓墊步2/往後"};
 		

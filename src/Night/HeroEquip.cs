@@ -514,7 +514,7 @@ namespace Night
             TDebug.Log("updateEquipMeshActSys F", true);
             Game.theOne.gameUI.mainWeaponWnd.updateIcon();
             TDebug.Log("updateEquipMeshActSys G", true);
-            this.weaponTrail.onChnageWeapon(this);
+            this.weaponTrail.onChangeWeapon(this);
 		}
 
 

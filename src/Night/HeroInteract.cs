@@ -33,7 +33,7 @@ namespace Night
                 ItemSlot slot = equipments.get((EQUIP_POS)k, true);
                 if (slot != null)
                 {
-                    r += slot.getTotalResitValue((ItemNight)slot.baseItem, element);
+                    r += slot.getTotalResistValue((ItemNight)slot.baseItem, element);
                 }
             }
             return r;
@@ -992,7 +992,7 @@ namespace Night
         #region Hero 判斷動作類群組
         private bool isIdleOrRun()
         {
-            return this.actSys.checkAct(vActNameIdelRun);
+            return this.actSys.checkAct(vActNameIdleRun);
         }
 
         public bool isClimbAct()

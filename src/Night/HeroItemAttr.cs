@@ -144,12 +144,12 @@ namespace Night
             float r = 0f;
             ItemSlot slot = weaponOf(weaponOffset, equipments);
             if (slot != null && slot.baseItem is ItemNight)
-                r += slot.getTotalResitValue((ItemNight)slot.baseItem, element);
+                r += slot.getTotalResistValue((ItemNight)slot.baseItem, element);
             for (int pos = FIRST_ARMOR_POS; pos < EQUIP_POS_COUNT; pos++)
             {
                 slot = equipments.get((EQUIP_POS)pos, true);
                 if (slot != null)
-                    r += slot.getTotalResitValue((ItemNight)slot.baseItem, element);
+                    r += slot.getTotalResistValue((ItemNight)slot.baseItem, element);
             }
             return r;
         }

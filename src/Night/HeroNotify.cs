@@ -137,7 +137,7 @@ namespace Night {
 
 			Dagger dag = (Dagger) Game.theOne.curStage.createObj(SID.DAGGER);
 			dag.bFaceRight = this.bFaceRight;
-			dag.fnHitTareget = new Dagger.FN_HIT_TARGET(this.onHitPoisonSting);
+			dag.fnHitTarget = new Dagger.FN_HIT_TARGET(this.onHitPoisonSting);
 			dag.init(this, dmg, speed, FormulaTable.theOne.poisonStingHurtGate, 1.0f, src, dest, 
 				"Obj/Dagger/PoisonSting", 
 				"DaggerBody", 
@@ -157,7 +157,7 @@ namespace Night {
 			dag1.bFaceRight = this.bFaceRight;
 			dest.y = src.y + 20;
 
-				dag1.fnHitTareget = new Dagger.FN_HIT_TARGET(this.onHitPoisonSting);
+				dag1.fnHitTarget = new Dagger.FN_HIT_TARGET(this.onHitPoisonSting);
 			dag1.init(this, dmg, speed, FormulaTable.theOne.poisonStingHurtGate, 1.0f, src, dest, 
 				"Obj/Dagger/PoisonSting", 
 				"DaggerBody", 
@@ -176,7 +176,7 @@ namespace Night {
 			dag2.bFaceRight = this.bFaceRight;
 			dest.y = src.y - 20;
 
-			dag2.fnHitTareget = new Dagger.FN_HIT_TARGET(this.onHitPoisonSting);
+			dag2.fnHitTarget = new Dagger.FN_HIT_TARGET(this.onHitPoisonSting);
 			dag2.init(this, dmg, speed, FormulaTable.theOne.poisonStingHurtGate, 1.0f, src, dest, 
 				"Obj/Dagger/PoisonSting", 
 				"DaggerBody", 
@@ -516,10 +516,10 @@ namespace Night {
 
 			Point src = new Point(bFaceRight ? 38 : -38, 6);
 			float radian = 0.0f;
-			if(preBodyRotateDreeeZ > 0)
-				radian = Talribex.Math.dereeToRad(preBodyRotateDreeeZ*MAX_GROND_SLIDE_TIME);
+			if(preBodyRotateDegreeZ > 0)
+				radian = Talribex.Math.degreeToRad(preBodyRotateDegreeZ*MAX_GROND_SLIDE_TIME);
 			else
-				radian = Talribex.Math.dereeToRad(preBodyRotateDreeeZ*0.85f);
+				radian = Talribex.Math.degreeToRad(preBodyRotateDegreeZ*0.85f);
 
             int num             = 1;
             float curWaveRadian = 0f;
@@ -527,19 +527,19 @@ namespace Night {
            
             string[] parts = notifyText.Split(',');
             if(parts.Length < 2)
-                radian += Talribex.Math.dereeToRad(2);
+                radian += Talribex.Math.degreeToRad(2);
             else if(parts.Length == 2)
-                radian = Talribex.Math.dereeToRad(Parse.Float(parts[1]));
+                radian = Talribex.Math.degreeToRad(Parse.Float(parts[1]));
             else if(parts.Length == 3)
             {
-                radian      = Talribex.Math.dereeToRad(Parse.Float(parts[1]));
+                radian      = Talribex.Math.degreeToRad(Parse.Float(parts[1]));
                 bPenetrate  = parts[2] == "貫穿";
             }
             else if(parts.Length == 5)
             {
-                radian      = Talribex.Math.dereeToRad(Parse.Float(parts[1]));
+                radian      = Talribex.Math.degreeToRad(Parse.Float(parts[1]));
                 num         = Parse.Int(parts[3]);
-                curWaveRadian = Talribex.Math.dereeToRad(Parse.Float(parts[4]));
+                curWaveRadian = Talribex.Math.degreeToRad(Parse.Float(parts[4]));
                 bPenetrate  = parts[2] == "貫穿";
             }
 

@@ -947,7 +947,7 @@ using Rect = Talribex.Geometry.Rect;
             if (newAct.name == "拉弓/射出")
             {
                 bowState = BOW_STATE.END;
-                preBodyRotateDreeeZ = bodyRotateDreeeZ;
+                preBodyRotateDegreeZ = bodyRotateDreeeZ;
             }
 
             #endregion

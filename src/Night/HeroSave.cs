@@ -247,9 +247,9 @@ namespace Night
 			else if (bowState == BOW_STATE.KEY_BEGIN)
 			{
 				bDoing = true;
-				if (preBodyRotateDreeeZ != bodyRotateDreeeZ)
+				if (preBodyRotateDegreeZ != bodyRotateDreeeZ)
 				{
-					bodyRotateDreeeZ = Math.stepNear(preBodyRotateDreeeZ, bodyRotateDreeeZ, 180.0f * stageInfo.timeInfo.timePass);
+					bodyRotateDreeeZ = Math.stepNear(preBodyRotateDegreeZ, bodyRotateDreeeZ, 180.0f * stageInfo.timeInfo.timePass);
 				}
 				else bowState = BOW_STATE.READY;
 			}
@@ -268,15 +268,15 @@ namespace Night
 				if (keyMan.isPress(KeyMan.CMD.UP))
 				{
                     int degreeMultiply = (int)((bodyRotateDreeeZ + 30.0f) / 30.0f);
-                    stepBodyRotateDreeeZ = (float)degreeMultiply * 30.0f;
-					if (stepBodyRotateDreeeZ > 60.0f)   stepBodyRotateDreeeZ=60.0f;
+                    stepBodyRotateDegreeZ = (float)degreeMultiply * 30.0f;
+					if (stepBodyRotateDegreeZ > 60.0f)   stepBodyRotateDegreeZ=60.0f;
 					bowState = BOW_STATE.KEY_STEP;
 				}
 				if (keyMan.isPress(KeyMan.CMD.DOWN))
 				{
                     int degreeMultiply = (int)((bodyRotateDreeeZ - 30.0f) / 30.0f);
-                    stepBodyRotateDreeeZ = (float)degreeMultiply * 30.0f;
-					if (stepBodyRotateDreeeZ < -60.0f)   stepBodyRotateDreeeZ=-60.0f;
+                    stepBodyRotateDegreeZ = (float)degreeMultiply * 30.0f;
+					if (stepBodyRotateDegreeZ < -60.0f)   stepBodyRotateDegreeZ=-60.0f;
 					bowState = BOW_STATE.KEY_STEP;
 				}
 				if (keyMan.isDown(KeyMan.CMD.BACK) == true)
@@ -294,9 +294,9 @@ namespace Night
 			else if (bowState == BOW_STATE.KEY_STEP)
 			{
 				bDoing = true;
-				if (stepBodyRotateDreeeZ != bodyRotateDreeeZ)
+				if (stepBodyRotateDegreeZ != bodyRotateDreeeZ)
 				{
-					bodyRotateDreeeZ = Math.stepNear(stepBodyRotateDreeeZ, bodyRotateDreeeZ, 180.0f * stageInfo.timeInfo.timePass);
+					bodyRotateDreeeZ = Math.stepNear(stepBodyRotateDegreeZ, bodyRotateDreeeZ, 180.0f * stageInfo.timeInfo.timePass);
 				}
 				else bowState = BOW_STATE.READY;
 			}

@@ -118,7 +118,7 @@ namespace Night
 
             public override bool func(StageObj so)
             {
-                if (!ItemSpell.CheckCanHitTaget(attackerSO, so))
+                if (!ItemSpell.CheckCanHitTarget(attackerSO, so))
                 {
                     return false;
                 }

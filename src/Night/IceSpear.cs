@@ -20,7 +20,7 @@ namespace Night
 
             public override bool func(Talribex.SideScroller.StageObj so)
             {
-                if (!ItemSpell.CheckCanHitTaget(attackerSO, so))
+                if (!ItemSpell.CheckCanHitTarget(attackerSO, so))
                     return false;
 
                 for (int i = 0; i < vHitSo.Count; i++)

@@ -7,7 +7,7 @@ namespace Night
     public class InstructionUI
     {
         GameObject goGroup = null;
-        GameObject goOneKye = null;
+        GameObject goOneKey = null;
         GameObject goTwoKey = null;
         public InstructionUI(GameObject goParent, float XOffset)
         {
@@ -17,7 +17,7 @@ namespace Night
             goGroup.transform.localPosition = new Vector3(goGroup.transform.localPosition.x
                 + XOffset, goGroup.transform.localPosition.y, 0.6f);
             goGroup.transform.parent = goParent.transform;
-            goOneKye = UnityUtility.findChildR(goGroup, "Bottom_1Key");
+            goOneKey = UnityUtility.findChildR(goGroup, "Bottom_1Key");
             goTwoKey = UnityUtility.findChildR(goGroup, "Bottom_2Key");
         }
 
@@ -53,14 +53,14 @@ namespace Night
         }
         public void set1(KeyMan.CMD_SLOT slotA, string cmdInfoA)
         {
-            goOneKye.SetActive(true);
+            goOneKey.SetActive(true);
             goTwoKey.SetActive(false);
         }
 
         public void set2(KeyMan.CMD_SLOT slotA, string cmdInfoA,
                                             KeyMan.CMD_SLOT slotB, string cmdInfoB)
         {
-            goOneKye.SetActive(false);
+            goOneKey.SetActive(false);
             goTwoKey.SetActive(true);
         }
         public void work(KeyMan keyMan)

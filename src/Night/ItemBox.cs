@@ -119,8 +119,8 @@ public class ItemBox : StageObj {
 	}
 	//--------------------------------------------------------------
 
-	public override void checkFarCamrea(Rect cameraFarRect) {
-		base.checkFarCamrea(cameraFarRect);
+	public override void checkFarCamera(Rect cameraFarRect) {
+		base.checkFarCamera(cameraFarRect);
 		if (sub == SUB.DROP_ITEM) {
 			if (bOpen) {
 				aniObj.show(false);
@@ -171,7 +171,7 @@ public class ItemBox : StageObj {
 			aniObj.show(false);
 		}
 		
-		aniObj.restartParticel();
+		aniObj.restartParticle();
 		
 		pickTime = MAX_PICK_TIME;
 

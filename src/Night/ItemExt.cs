@@ -138,11 +138,11 @@ namespace Night
 			return mapAttrEffect != null && mapAttrEffect.check(AttrEffect.SUB.ATK_ICE);
 		}
 
-		public float getElementResitValue(ItemNight baseItem, ItemNight.ELEMENT resistElement)
+		public float getElementResistValue(ItemNight baseItem, ItemNight.ELEMENT resistElement)
 		{
 			if (mapAttrEffect == null)
 				return 0;
-			return mapAttrEffect.getElementResitValue(resistElement, baseItem.getPosEnchantRate());
+			return mapAttrEffect.getElementResistValue(resistElement, baseItem.getPosEnchantRate());
 		}
 
 		public float getItemPotionDropRate(float enchantRate)

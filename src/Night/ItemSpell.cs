@@ -67,7 +67,7 @@ namespace Night
 			}
 		}
 
-		public static bool CheckCanHitTaget(Talribex.SideScroller.StageObj attackerSO, Talribex.SideScroller.StageObj _targetSO)
+		public static bool CheckCanHitTarget(Talribex.SideScroller.StageObj attackerSO, Talribex.SideScroller.StageObj _targetSO)
 		{
 			if (_targetSO == null)
 			{
@@ -121,7 +121,7 @@ namespace Night
 			return (stageActObj.actSys == null || !stageActObj.actSys.isDodge()) && (stageActObj.passiveOverlapObj == null || stageActObj.passiveOverlapObj.bEnable);
 		}
 
-		public static bool CheckCanHitTaget(StageActObj so)
+		public static bool CheckCanHitTarget(StageActObj so)
 		{
 			if (so == null)
 			{

@@ -78,7 +78,7 @@ namespace Night
 
         public bool objFilter(StageObj so)
         {
-            return CheckCanHitTaget(hero, so);
+            return CheckCanHitTarget(hero, so);
         }
 
         private void getDmgTime(out int dmg, out float stunTime, float rate)

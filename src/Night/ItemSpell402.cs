@@ -56,7 +56,7 @@ namespace Night
 
             targetSO = Game.theOne.curStage.getObjInRect(Hero.vMonsterID, frontRect);
 
-            if (CheckCanHitTaget(ItemSpell.hero, targetSO) && targetSO.aiGraph != null && !(targetSO.bBoss) && !targetSO.unitAttr.bNoCharm)
+            if (CheckCanHitTarget(ItemSpell.hero, targetSO) && targetSO.aiGraph != null && !(targetSO.bBoss) && !targetSO.unitAttr.bNoCharm)
             {
                 float charmTime = calcElementResistFloat((StageActObj)targetSO, FormulaTable.theOne.spell402_CharmTime, ItemNight.ELEMENT.CURSE);
 

@@ -33,7 +33,7 @@ namespace Night
 
 		public bool FN_OBJ_FILTER(StageObj _so)
 		{
-			return ItemSpell.CheckCanHitTaget (ItemSpell.hero, _so);
+			return ItemSpell.CheckCanHitTarget (ItemSpell.hero, _so);
 		}
 
 

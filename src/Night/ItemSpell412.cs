@@ -37,7 +37,7 @@ namespace Night
 		{
 			public override bool func (StageObj so)
 			{
-				return ItemSpell.CheckCanHitTaget (ItemSpell.hero, so);
+				return ItemSpell.CheckCanHitTarget (ItemSpell.hero, so);
 			}
 		}
 			

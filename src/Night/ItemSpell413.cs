@@ -81,7 +81,7 @@ namespace Night
 			
 		public bool fnObjFilter (StageObj so)
 		{
-			if (!ItemSpell.CheckCanHitTaget (hero, so))
+			if (!ItemSpell.CheckCanHitTarget (hero, so))
 				return false;
 			
 			for (int i = 0; i < vRootObj.Count; i++) {

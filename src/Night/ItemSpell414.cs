@@ -85,7 +85,7 @@ namespace Night
 			hurtTime.work (Time.deltaTime);
 			if (hurtTime.bEndNow) {
 				StageActObj monster = (StageActObj)Game.theOne.curStage.getObjInRect (Hero.vMonsterID, effectRect);
-				if (CheckCanHitTaget (monster)) {
+				if (CheckCanHitTarget (monster)) {
 					float time = getLevelTableFloat (FormulaTable.theOne.vSpell414_LevelPower, FormulaTable.theOne.vSpell414_KillRate);
 					int dmg = 0;
 					int dmgType = dmg;

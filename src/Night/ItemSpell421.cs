@@ -55,7 +55,7 @@ namespace Night
             foreach (var obj in Game.theOne.curStage.getObjListInRect(Hero.vMonsterID, r, null))
             {
                 StageActObj so = obj as StageActObj;
-                if (so != null && CheckCanHitTaget(hero, so))
+                if (so != null && CheckCanHitTarget(hero, so))
                     vTarget.Add(so);
             }
             return vTarget;

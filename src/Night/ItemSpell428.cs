@@ -48,7 +48,7 @@ namespace Night
 
         public bool fnCheckHitObj( StageObj so )
         {
-            if (ItemSpell.CheckCanHitTaget(Game.theOne.curStage.getMainObj(), so) == false) return false;
+            if (ItemSpell.CheckCanHitTarget(Game.theOne.curStage.getMainObj(), so) == false) return false;
             if (so is StageActObj == false) return false;
             StageActObj obj = so as StageActObj;
 
@@ -153,7 +153,7 @@ namespace Night
 
             for (int i=0;i< 6;i++)
             {
-                float radian = Talribex.Math.dereeToRad(60 * i);
+                float radian = Talribex.Math.degreeToRad(60 * i);
                 Point targetPos = startPos;
                 targetPos.x += 50f * Mathf.Cos(radian);
                 targetPos.y += 50f * Mathf.Sin(radian);

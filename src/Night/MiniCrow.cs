@@ -18,7 +18,7 @@ namespace Night {
 
         public bool fnHitObj(StageObj _so)
         {
-            if (!ItemSpell.CheckCanHitTaget(Game.theOne.curStage.getMainObj(), _so))
+            if (!ItemSpell.CheckCanHitTarget(Game.theOne.curStage.getMainObj(), _so))
             {
                 return false;
             }

@@ -138,7 +138,7 @@ namespace Night {
 			
 			base.preWork(info);
 
-			princessAI.doExtSfhit();
+			princessAI.doExtShift();
 			this.doFrostCollide(info.timeInfo.timePass);
 		}
 

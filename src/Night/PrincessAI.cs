@@ -64,7 +64,7 @@ namespace Night
 		}
 
 		// 起風時推英雄
-		public void doExtSfhit()
+		public void doExtShift()
 		{
 			if (windClock.bEnd || hero == null)
 			{

@@ -319,9 +319,9 @@ namespace Night
 				delayClock.work(info.timeInfo.timePass);
 				if ( delayClock.bEnd)
 				{
-					float gapRad = Math.dereeToRad(20);
+					float gapRad = Math.degreeToRad(20);
 					float allRad = gapRad * 5;
-					float beginRad = Math.dereeToRad(90* 3) - allRad/2;
+					float beginRad = Math.degreeToRad(90* 3) - allRad/2;
 					float rad = 5;
 					for( int i = 0; i < 6; ++i)
 					{

@@ -15,7 +15,7 @@ namespace Night
 	{
 		static int[] vBlockObjID = new int[]{ SID.MINION_A, SID.HERO, SID.HEAVY_KNIGHT, SID.CROSSBOW_MAN, SID.SKELETON_BOW,SID.SKELETON_SWORD,SID.SKELETON_SHIELD};
 
-		float oliBottleDelay;
+		float oilBottleDelay;
 		
 		GameObject goBody;
 		bool bShootDirRight;
@@ -68,7 +68,7 @@ namespace Night
 
 		public bool hasOilBottle()
 		{
-			return oliBottleDelay <= 0;
+			return oilBottleDelay <= 0;
 		}
 
 		public override void preWork(StageInfo info)
@@ -126,7 +126,7 @@ namespace Night
 			}
 			
 			doSoftBlockX( vBlockObjID, info);
-			oliBottleDelay -= info.timeInfo.timePass;
+			oilBottleDelay -= info.timeInfo.timePass;
 
 
 			AE_Notify notify = actSys.popNotify();

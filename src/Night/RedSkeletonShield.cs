@@ -14,7 +14,7 @@ namespace Night
 	{
 		static int[] vBlockObjID = new int[]{ SID.MINION_A, SID.HERO, SID.HEAVY_KNIGHT, SID.CROSSBOW_MAN, SID.SKELETON_SWORD, SID.GHOUL, SID.GHOUL_AXE};
 
-		float oliBottleDelay;
+		float oilBottleDelay;
 
 		AniObjRec aniBreak = new AniObjRec();
 		FallPhysic fallPhysic = new FallPhysic();
@@ -87,7 +87,7 @@ namespace Night
 			aniObj.show(actSys.curAct.name != "地面/隱藏" && !unitAttr.bDead);
 
 			doSoftBlockX( vBlockObjID, info);
-			oliBottleDelay -= info.timeInfo.timePass;
+			oilBottleDelay -= info.timeInfo.timePass;
 
 		}
 

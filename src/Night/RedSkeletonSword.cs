@@ -18,7 +18,7 @@ namespace Night {
         AniObjRec aniBreak = new AniObjRec();
         FallPhysic fallPhysic = new FallPhysic();
         bool bInHide = true;
-        float oliBottleDelay;
+        float oilBottleDelay;
         GameObject goBody;
         // ----------------------------------------------------
         public RedSkeletonSword() {
@@ -141,7 +141,7 @@ namespace Night {
 
             this.doSoftBlockX(vBlockObjID, info);
 
-            oliBottleDelay -= info.timeInfo.timePass;
+            oilBottleDelay -= info.timeInfo.timePass;
         }
         static int[] vBlockObjID = { SID.MINION_A, SID.HERO, SID.HEAVY_KNIGHT, SID.CROSSBOW_MAN,
         SID.SKELETON_SWORD, SID.SKELETON_SHIELD }; // 阻擋能通過的 Obj

@@ -92,7 +92,7 @@ namespace Night {
                     dagger.init(this, -1, 30, -1, 1, creatPos, dirPos,
                     "Effect/Enemies/Siren/Siren_Ink_Spit", "", "Effect/Enemies/Siren/Siren_Ink_Explode", hitTargetID);
                     dagger.updateAniPos();
-                    dagger.fnHitTareget = fnShootHitTarget;
+                    dagger.fnHitTarget = fnShootHitTarget;
 
                 }
                 notify = actSys.popNotify();

@@ -20,7 +20,7 @@ namespace Night {
         protected const float NO_EXT_DEF_Z = -99f;
         protected float extDefZ = NO_EXT_DEF_Z;
         protected float extRotateY;
-        private bool bPreFarCamare = true;
+        private bool bPreFarCamera = true;
         private string visibleControlName = "";
 
         public Talribex.Script.ScriptVM scriptVM = new ScriptVM();
@@ -94,11 +94,11 @@ namespace Night {
                 waterSurfaceSoundGroup.addSound("Sound/Animal/Toad/sInto Water Small 07");
             }
         }
-        public override void checkFarCamrea(Talribex.Geometry.Rect cameraFarRect)
+        public override void checkFarCamera(Talribex.Geometry.Rect cameraFarRect)
         {
-            base.checkFarCamrea(cameraFarRect);
+            base.checkFarCamera(cameraFarRect);
 
-            if (bPreFarCamare == true)
+            if (bPreFarCamera == true)
             {
                 if (this.bFarCamera == false)
                 {
@@ -117,7 +117,7 @@ namespace Night {
                         aniObj.show(false);
                 }
             }
-            bPreFarCamare = this.bFarCamera;
+            bPreFarCamera = this.bFarCamera;
         }
 
         public override void addExtShift(float speedX, float speedY)

@@ -14,7 +14,7 @@ namespace Night
             SIDE_MENU,
             MAIN_TITLE,
         }
-        KeyboardSetupWnd keySteupWnd;
+        KeyboardSetupWnd keySetupWnd;
 
         enum SUB
         {
@@ -62,7 +62,7 @@ namespace Night
             confirmWnd = new ConfirmWnd(goUI, false);
           
             gameSetupWnd = new GameSetupWnd(getChild("GAME_SETUP_UI"));
-            keySteupWnd = new KeyboardSetupWnd(goUI, getChild("KEYBOARD_SETUP_UI"));
+            keySetupWnd = new KeyboardSetupWnd(goUI, getChild("KEYBOARD_SETUP_UI"));
             joystickSetupWnd = new JoystickSetupWnd(goUI, getChild("JOYSTICK_SETUP_UI")); 
             graphicSetupWnd = new GraphicSetupWnd(getChild("GRAPHIC_SETUP_UI"));
             soundSetupWnd = new SoundSetupWnd(getChild("SOUND_SETUP_UI"));
@@ -114,7 +114,7 @@ namespace Night
             bInSelect = true;
             bEnd = false;
             confirmWnd.hide();
-            keySteupWnd.hide();
+            keySetupWnd.hide();
             gameSetupWnd.hide();
             joystickSetupWnd.hide();
             graphicSetupWnd.hide();
@@ -196,8 +196,8 @@ namespace Night
         void workKeyboardSetup(WndInfo info)
         {
             KeyMan key = info.keyMan as KeyMan;
-            keySteupWnd.work(key);
-            if (keySteupWnd.bEnd)
+            keySetupWnd.work(key);
+            if (keySetupWnd.bEnd)
             {
                 bInSelect = true;
                 setKeyConfirmClose();
@@ -256,7 +256,7 @@ namespace Night
                 else if (sub == SUB.KEYBOARD_SETUP)
                 {
                     GameUI.PlaySound(GameUI.SOUND.ENTER);
-                    keySteupWnd.open(key, true);
+                    keySetupWnd.open(key, true);
                     bInSelect = false;
                     setKeyConfirmPrevious();
                     return;

@@ -21,7 +21,7 @@ namespace Night.Tests
             public override void work(StageInfo info) { }
             public override void finalWork(StageInfo info) { }
             public override void afterWork(StageInfo info) { }
-            public override void checkFarCamrea(Talribex.Geometry.Rect cameraFarRect) { }
+            public override void checkFarCamera(Talribex.Geometry.Rect cameraFarRect) { }
             public override void onLeaveStage(Stage stage) { }
             public override void release() { }
         }

@@ -151,8 +151,8 @@ namespace Night.Tests
                 ItemExt ext = new ItemExt(cloth);
 
                 ext.applyEnchant(cloth, ItemNight.ELEMENT.CURSE, ItemExt.ENCHANT.A);
-                Assert.Equal(12f, ext.getElementResitValue(cloth, ItemNight.ELEMENT.CURSE), 3);
-                Assert.Equal(0f, ext.getElementResitValue(cloth, ItemNight.ELEMENT.FIRE));
+                Assert.Equal(12f, ext.getElementResistValue(cloth, ItemNight.ELEMENT.CURSE), 3);
+                Assert.Equal(0f, ext.getElementResistValue(cloth, ItemNight.ELEMENT.FIRE));
 
                 ext.applyEnchant(cloth, ItemNight.ELEMENT.CURSE, ItemExt.ENCHANT.B);
                 Assert.Equal(30f, ext.getEnchantAttribValue(cloth, AttrEffect.SUB.LOW_SP_ATK), 3);
@@ -191,7 +191,7 @@ namespace Night.Tests
 
             Assert.Equal("", ext.getPreName(cloth));
             ext.reApplyEnchant(cloth);
-            Assert.Equal(0f, ext.getElementResitValue(cloth, ItemNight.ELEMENT.FIRE));
+            Assert.Equal(0f, ext.getElementResistValue(cloth, ItemNight.ELEMENT.FIRE));
         }
 
         static ItemNight makeItem(int id, string name, ItemNight.SUB sub, EQUIP_POS pos)

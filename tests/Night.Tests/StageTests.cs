@@ -22,7 +22,7 @@ namespace Night.Tests
             public override void work(StageInfo info) { workCount++; }
             public override void finalWork(StageInfo info) { }
             public override void afterWork(StageInfo info) { }
-            public override void checkFarCamrea(Talribex.Geometry.Rect cameraFarRect) { }
+            public override void checkFarCamera(Talribex.Geometry.Rect cameraFarRect) { }
             public override void onLeaveStage(Stage stage) { leaveCount++; }
             public override void release() { }
         }

@@ -63,7 +63,7 @@ namespace Talribex.ActSystem
         #endregion
 
         #region 工作
-        public abstract void onTriggerOveralp(ActInfo info, float timeLen);
+        public abstract void onTriggerOverlap(ActInfo info, float timeLen);
 
         public override bool work(ActInfo _info)
         {
@@ -75,14 +75,14 @@ namespace Talribex.ActSystem
             {
                 if (_info.sys.isTriggerTime(_beginTime, isByMoving))
                 {
-                    this.onTriggerOveralp(_info, this.getRangeTime());
+                    this.onTriggerOverlap(_info, this.getRangeTime());
                     bTriggerAtBeginTime = true;
 
                 }
 
                 if (bTriggerAtBeginTime == false && _info.sys.isTriggerTime(_endTime, isByMoving))
                 {
-                    this.onTriggerOveralp(_info, 0.0001f);
+                    this.onTriggerOverlap(_info, 0.0001f);
                 }
 
                 if (isByMoving && _info.sys.curTime > this._endTime)
@@ -93,12 +93,12 @@ namespace Talribex.ActSystem
             }
             else if (this.isAlways())
             {
-                this.onTriggerOveralp(_info, 9999);
+                this.onTriggerOverlap(_info, 9999);
                 bWork = true;
             }
             else if (_info.sys.isTriggerTime(this.getTriggerTime(), isByMoving))
             {
-                this.onTriggerOveralp(_info, 0);
+                this.onTriggerOverlap(_info, 0);
 
                 bWork = true;
             }

@@ -846,7 +846,7 @@ namespace Talribex.Ani
 			}
 		}
 
-		public void restartParticel()
+		public void restartParticle()
 		{
 			if (this.goAni != null)
 			{

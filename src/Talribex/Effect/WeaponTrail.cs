@@ -71,7 +71,7 @@ namespace Talribex.Effect
             if (preAniObj == null) return;
         }
 
-        public void onChnageWeapon(StageActObj _so)
+        public void onChangeWeapon(StageActObj _so)
         {
             waitCounter = 4;
             so = _so;

@@ -138,14 +138,14 @@ namespace Talribex.GUI
 			return inputWnd;
 		}
 
-		public InputWnd addInput(string label, float w, TextWnd.FN_CHANGE fnChnage)
+		public InputWnd addInput(string label, float w, TextWnd.FN_CHANGE fnChange)
 		{
 
 			if(w == 0){
 				w = this.size.x;
 			}
 			InputWnd inputWnd = new InputWnd();
-			inputWnd.init(getWndMan(), label, offset.x, offset.y, w, 0.5f, 0.5f, fnChnage);
+			inputWnd.init(getWndMan(), label, offset.x, offset.y, w, 0.5f, 0.5f, fnChange);
 			inputWnd.bBack = false;
 			inputWnd.bInput = true;
 			inputWnd.bSelfShow = true;

@@ -318,7 +318,7 @@ namespace Talribex.GUI
 			vChild.Add (wnd);
 		}
 
-		public Wnd getInutWnd (Point cp)
+		public Wnd getInputWnd (Point cp)
 		{
 			foreach (Wnd wnd in vChild) {
 				if (wnd.bFinalShow) {

@@ -335,13 +335,13 @@ namespace Talribex.Item
         /// <param name="baseItem"></param>
         /// <param name="element"></param>
         /// <returns></returns>
-        public float getTotalResitValue(Night.ItemNight baseItem, Night.ItemNight.ELEMENT element)
+        public float getTotalResistValue(Night.ItemNight baseItem, Night.ItemNight.ELEMENT element)
         {
             int level = getLevel();
             float itemRateFromUpgrade = 1f + FormulaTable.theOne.vWeaponUpgradeRate[level];
 
             return baseItem.getBasicElementValue(element) * itemRateFromUpgrade
-                + ((Night.ItemExt)itemExt).getElementResitValue(baseItem, element)
+                + ((Night.ItemExt)itemExt).getElementResistValue(baseItem, element)
                 ;
         }
 

@@ -646,7 +646,7 @@ namespace Talribex.Physic
         //-----------------------------
         //-----------------------------
         //-----------------------------
-        public void clearGroundStaet()
+        public void clearGroundState()
         {
         }
         //-----------------------------

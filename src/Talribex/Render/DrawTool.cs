@@ -8,7 +8,7 @@ namespace Talribex.Render
     {
         private Material lineMaterial;
         float DRAW_LINE_Z = -90.5f;
-        const int MAX_CIRLCE_POINT = 16;
+        const int MAX_CIRCLE_POINT = 16;
 
         public void init(float drawZ)
         {
@@ -46,8 +46,8 @@ namespace Talribex.Render
             GL.Color(clr);
 
             float angle = 0;
-            float period = (float)(System.Math.PI * 2 / MAX_CIRLCE_POINT);
-            for (int i = 0; i <= MAX_CIRLCE_POINT; i++) 
+            float period = (float)(System.Math.PI * 2 / MAX_CIRCLE_POINT);
+            for (int i = 0; i <= MAX_CIRCLE_POINT; i++) 
             {
                 GL.Vertex(
                     new Vector3(x1 + dist * Mathf.Cos(angle), y1 + dist * Mathf.Sin(angle), DRAW_LINE_Z));

@@ -27,7 +27,7 @@ namespace Talribex.SideScroller
 
 
 			remainShakeTime = _totalShakeTime;
-			shakeDir = Talribex.Math.dereeToRad(UnityEngine.Random.Range(0, 360));
+			shakeDir = Talribex.Math.degreeToRad(UnityEngine.Random.Range(0, 360));
 
 			curShake = shake;
 

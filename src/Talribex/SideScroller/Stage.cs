@@ -589,7 +589,7 @@ namespace Talribex.SideScroller
 			for (int i = 0; i < vObj.Count; i++)
 			{
 				if (!vObj[i].bDisableFarCamera)
-					vObj[i].checkFarCamrea(farRect);
+					vObj[i].checkFarCamera(farRect);
 			}
 
 			if (isInBattle())

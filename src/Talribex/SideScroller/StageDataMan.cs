@@ -92,11 +92,11 @@ namespace Talribex.SideScroller
 
 
         private static Point CELL_SIZE = new Point( 24f, 13.5f);// 24*13.5
-		private const string TALBE_PATH_NAME = "Config/stage_table";
+		private const string TABLE_PATH_NAME = "Config/stage_table";
 
 		private void writeTable( string[] vSubFolder )
 		{
-			BinWriter writer = File.OpenWriteResource(TALBE_PATH_NAME);
+			BinWriter writer = File.OpenWriteResource(TABLE_PATH_NAME);
 			if( writer!=null )
 			{
 				byte version = 0;
@@ -112,7 +112,7 @@ namespace Talribex.SideScroller
 		private string[] readTable()
 		{
 			string[] vSubFolder = null;
-			BinReader reader = File.OpenReadResource(TALBE_PATH_NAME);
+			BinReader reader = File.OpenReadResource(TABLE_PATH_NAME);
 			if( reader!=null )
 			{
 				byte version;

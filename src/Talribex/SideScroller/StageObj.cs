@@ -140,7 +140,7 @@ namespace Talribex.SideScroller
 			passiveOverlapObj.setMask(defendFlag);
 		}
 
-		public	virtual	void	checkFarCamrea(Rect cameraFarRect) 
+		public	virtual	void	checkFarCamera(Rect cameraFarRect) 
 		{
 			bFarCamera = !rect.isOverlap(cameraFarRect);
 			if (displayInfo != null) 

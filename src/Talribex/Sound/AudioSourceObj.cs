@@ -83,7 +83,7 @@ namespace Talribex.Sound
             audioSource.Play();
         }
 
-        public void setVoluem(float volume)
+        public void setVolume(float volume)
         {
             audioSource.volume = volume;
         }

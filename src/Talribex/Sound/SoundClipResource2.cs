@@ -35,7 +35,7 @@ namespace Talribex.Sound
         {
             if (audioSourceObj != null)
             {
-                audioSourceObj.setVoluem(volume);
+                audioSourceObj.setVolume(volume);
             }
         }
 

@@ -69,7 +69,7 @@ namespace Talribex
             return ret;
         }
 
-        public static float dereeToRad(float degree)
+        public static float degreeToRad(float degree)
         {
             return degree * (float)System.Math.PI / 180;
         }

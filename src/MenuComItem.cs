@@ -2,12 +2,12 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class MenuIComItem {
+public class MenuComItem {
     private TextMesh[]      vTextMesh;
     private TextMeshPro[] vTextMeshPro;
     public  MenuCom.FN_MENU_ITEM   fnItem;
 
-    public MenuIComItem(GameObject goGroup) {
+    public MenuComItem(GameObject goGroup) {
         vTextMesh     = goGroup.GetComponentsInChildren<TextMesh>();
         vTextMeshPro = goGroup.GetComponentsInChildren<TextMeshPro>();
     }
