@@ -474,7 +474,7 @@ def actions(file_name, box, walk_speed, extra=(), bKeys=True, death_end=""):
     io.save("Action/" + file_name)
 
 
-# 怪物與頭目 (issue 16): 檔名 (Action/<名>, unit_attr/<名>_attr), SID, AI 表的樣式 (None: AI 在程式裡建立),
+# 怪物與頭目: 檔名 (Action/<名>, unit_attr/<名>_attr), SID, AI 表的樣式 (None: AI 在程式裡建立),
 # 其他動作 ("名稱" 或 "名稱:提示", 提示在第 5 frame 由 AE_Notify 發出, 給程式射擊、投擲; 沒有提示的 "攻擊/…" 如 攻擊/第一段 在
 # 攻擊範圍 出手); 射擊的樣式以第一個其他動作攻擊
 MONSTERS = [
@@ -868,7 +868,7 @@ def hero_action_sets():
         hero_actions(file_name, hit, extra, "拉弓/起始" if box is None else "攻擊/第一段")
 
 
-# --- texts (issue 18): the 8 languages of a text
+# --- texts: the 8 languages of a text
 def lang8(trad, eng, simp):
     return [trad] + [eng] * 6 + [simp]
 
@@ -887,7 +887,7 @@ ITEM_INFO_LANG = {
     61: ("A heavy axe", "沉重的斧"),
     71: ("A light dagger", "轻快的短刀"),
     131: ("A bow that shoots arrows", "射箭的弓"),
-    500: ("Gives burning when inlaid", "镶嵌后带有燃烧"),      # the gem of issue 17's blacksmith
+    500: ("Gives burning when inlaid", "镶嵌后带有燃烧"),      # the blacksmith's gem
 }
 
 # the keys the code looks up through TextTrans.Find (directly, or through MenuCom, ConfirmWnd, DamageInfoMgr,
@@ -957,7 +957,7 @@ TEXTS = [
 ]
 
 
-# --- sound and effects (issue 18): the stage's music, Config/env_sound, damage_sound, line_sound,
+# --- sound and effects: the stage's music, Config/env_sound, damage_sound, line_sound,
 # the hero's step, swing and shake events, the weapon's mesh
 STAGE_MUSIC = "Music/FT00reD"
 SOUND_ENV = "Sound/Env/Wind"
