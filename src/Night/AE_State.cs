@@ -22,37 +22,37 @@ public class AE_State : Talribex.ActSystem.AE_State {
 
 	public bool bNoHitTurn {
 		get {
-			return bit.check(8);
+			return bit.check(BIT_NO_HIT_TURN);
 		}
 		set {
-			bit.copy(8, value);
+			bit.copy(BIT_NO_HIT_TURN, value);
 		}
 	}
 
 	public bool bDodge {
 		get {
-			return bit.check(16);
+			return bit.check(BIT_DODGE);
 		}
 		set {
-			bit.copy(16, value);
+			bit.copy(BIT_DODGE, value);
 		}
 	}
 
 	public bool bNoStop {
 		get {
-			return bit.check(32);
+			return bit.check(BIT_NO_STOP);
 		}
 		set {
-			bit.copy(32, value);
+			bit.copy(BIT_NO_STOP, value);
 		}
 	}
 
 	public bool bBlock {
 		get {
-			return bit.check(64);
+			return bit.check(BIT_BLOCK);
 		}
 		set {
-			bit.copy(64, value);
+			bit.copy(BIT_BLOCK, value);
 		}
 	}
 

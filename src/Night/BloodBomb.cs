@@ -200,7 +200,7 @@ namespace Night
 					{
 						targetObj.startAI("死亡");
 					}
-					if (dmgCounter < 4)
+					if (dmgCounter < MAX_DMG_COUNTER)
 					{
 						dmgTickClock.restart();
 					}

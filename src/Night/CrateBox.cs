@@ -24,7 +24,7 @@ namespace Night
 
 		private const float MAX_BREAK_TIME = 5f;
 
-		private float breakTime = 5f;
+		private float breakTime = MAX_BREAK_TIME;
 
 		public CrateBox()
 		{
@@ -42,7 +42,7 @@ namespace Night
 		{
 			base.reset();
 			this.state = CrateBox.STATE.NORMAL;
-			this.breakTime = 5f;
+			this.breakTime = MAX_BREAK_TIME;
 		}
 
 		public override void onPassiveOverlap(AE_Overlap attackAeop, object activeObj, object passiveObj)

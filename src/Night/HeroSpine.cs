@@ -78,7 +78,7 @@ namespace Night
 			base.queryActiveOverlapGroup();
 			base.queryPassiveOverlap(1);
 			base.queryLightMask("Light/ObjLight_HeroSpine");
-			this.curBladeLight = new GrowLight(15f, 1f, 0.02f, 0.1f, 0.1f);
+			this.curBladeLight = new GrowLight(MAX_BLADE_LIGHT_SIZE, 1f, 0.02f, 0.1f, 0.1f);
 			this.enchantControl = new EnchantControl(this.curBladeLight);
 		}
 
@@ -331,7 +331,7 @@ namespace Night
 					Game.theOne.stage.baseData.bloomParam.keepDarken();
 					return;
 				}
-				if (this.bladeSpellTime > 0.35f)
+				if (this.bladeSpellTime > DEF_BLADE_SPELL_TIME)
 				{
 					this.bladeState = HeroSpine.BLADE_STATE.READY;
 					this.bladeEnchantInfo.instantFade();
@@ -349,7 +349,7 @@ namespace Night
 				{
 					this.doBladeLight();
 					this.bladeSpellTime += info.timeInfo.timePass;
-					if (this.bladeSpellTime > 0.35f)
+					if (this.bladeSpellTime > DEF_BLADE_SPELL_TIME)
 					{
 						this.bladeState = HeroSpine.BLADE_STATE.READY;
 						this.bladeEnchantInfo.instantFade();
@@ -468,13 +468,13 @@ namespace Night
 			{
 				float num = (float)(-(float)action.costSP) / 10f;
 				this.accuRegenTime += info.timeInfo.timePass;
-				if (this.accuRegenTime > 0.8f)
+				if (this.accuRegenTime > ACCU_REGEN_DELAY)
 				{
-					if (this.accuRegenTime > 4f)
+					if (this.accuRegenTime > MAX_ACCU_REGEN_TIME)
 					{
-						this.accuRegenTime = 4f;
+						this.accuRegenTime = MAX_ACCU_REGEN_TIME;
 					}
-					this.regenSP += info.timeInfo.timePass * 10f + this.accuRegenTime * 60f * info.timeInfo.timePass;
+					this.regenSP += info.timeInfo.timePass * REGEN_TIME_RATE + this.accuRegenTime * ACCU_REGEN_TIME_RATE * info.timeInfo.timePass;
 					this.regenSP *= num;
 					float num2 = (float)((int)this.regenSP);
 					this.regenSP -= num2;

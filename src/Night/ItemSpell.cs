@@ -165,7 +165,7 @@ namespace Night
 
 		public int getHitBackDmg(int oriDmg)
 		{
-			return (int)((float)oriDmg * 1.5f);
+			return (int)((float)oriDmg * HIT_BACK_DMG_RATE);
 		}
 
 		public virtual bool isReady(int _itemID)

@@ -66,7 +66,7 @@ namespace Night{
 		private AniObj aniMouth4;
 	
 	
-		public int curHP = 2000;
+		public int curHP = MAX_HP;
 		private Clock outClock = new Clock( 1f );
 		private RangeClock poisonDartClock = new RangeClock( 5f , 8f );
 	
@@ -236,7 +236,7 @@ namespace Night{
 			toIdleAni();
 			vInsideSound[0].play( 1f , true );
 			mode = MODE.NORMAL;
-			curHP = 2000;
+			curHP = MAX_HP;
 			toadCannonL.enable( true );
 			toadCannonR.enable( true );
 			toadCannonL.bTmpDisable = false;

@@ -250,7 +250,7 @@ namespace Talribex.Script
     {
       int x = offset%CMD_LIST_W_COUNT;
       int y = offset/CMD_LIST_W_COUNT;
-      return new Rect( x*80, y*20, (x+1)*80, (y+1)*20 );
+      return new Rect( x*CMD_W, y*CMD_H, (x+1)*CMD_W, (y+1)*CMD_H );
     }
 
     public static ScriptCmd getClickCmd( Point clickPos )
@@ -335,7 +335,7 @@ namespace Talribex.Script
         cmdRect = getCmdRect( i );
         cmdCenter.x = cmdRect.centerX;
         cmdCenter.y = cmdRect.top;
-        ED_GUI.Box( cmdCenter, 80, 20, ScriptCmd.typeMan.vTypeNames[i] ); //  名稱
+        ED_GUI.Box( cmdCenter, CMD_W, CMD_H, ScriptCmd.typeMan.vTypeNames[i] ); //  名稱
       }
     }
     #endregion
