@@ -29,7 +29,7 @@ internal class AssetBundleFileInfo
 		}
 		if(assetBundle != null)
 		{
-			return (UnityEngine.AudioClip)assetBundle.LoadAsset<UnityEngine.AudioClip>(fileName);
+			return assetBundle.LoadAsset<UnityEngine.AudioClip>(fileName);
 		}
 		return null;
 	}

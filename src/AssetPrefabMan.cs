@@ -129,8 +129,7 @@ public class AssetPrefabMan {
 	}
 
 	static private AssetBundle LoadAssetBundle( BANK bank ) {
-		AssetBundle retBundle = AssetBundle.LoadFromFile (GetAssetFilePath (bank.ToString ()));
-		return retBundle;
+		return AssetBundle.LoadFromFile (GetAssetFilePath (bank.ToString ()));
 	}
 
 	public IEnumerator< AssetBundleCreateRequest > initFullAsyncBegin(AssetPrefabMan.BANK[] vBank ) {

@@ -135,7 +135,6 @@ public class Grass2D : MonoBehaviour {
                 Texture tex = spriteRender.material.mainTexture;
                 curSetColor = spriteRender.color;
                 Material mtr = new Material(mtrStdMorph);
-                mtr = new Material(mtrStdMorph);
                 mtr.mainTexture = tex;
                 mtr.SetFloat("power", power);
                 mtr.SetFloat("startTime", startTime);

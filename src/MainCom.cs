@@ -66,7 +66,6 @@ public class MainCom : MonoBehaviour
 
     var mainCom2=gameObject.GetComponent<MainCom2>();
 
-    var camMain = gameObject.GetComponent<Camera>();
     if (!bUseUIRender) mainCom2.enabled=false;
   }
   void Awake()

@@ -80,8 +80,7 @@ namespace Night
         /// </summary>
         public int getExtDmgRate()
         {
-            int v = 0;
-            return v;
+            return 0;
         }
 
         /// <summary>
@@ -100,9 +99,7 @@ namespace Night
 
         public int getExtDefRate()
         {
-            int v = 0;
-
-            return v;
+            return 0;
         }
 
         public Point getSubWeaponPos()

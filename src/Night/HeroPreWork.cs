@@ -931,7 +931,7 @@ using Rect = Talribex.Geometry.Rect;
             #region 【拔箭起始, 射出】判斷
             if (newAct.name == "拉弓/起始")
             {
-                if ((bool)UnityEngine.Input.GetKey(KeyCode.Mouse0) == true)
+                if (UnityEngine.Input.GetKey(KeyCode.Mouse0) == true)
                 {
                     bowState = BOW_STATE.MOUSE;
                 }

@@ -336,7 +336,7 @@ namespace Night {
                 if (_resistElement != ELEMENT.NULL) {
                     AttrEffect a = new AttrEffect();
                     a.sub = (AttrEffect.SUB)(10+((int)_resistElement-1));
-                    a.value = (int)_elementValue;
+                    a.value = _elementValue;
                     vAttrEffect.Add(a);
                 }
             }

@@ -22,8 +22,7 @@ namespace Night
             if (oriStr[0] == '(')
             {
                 int endIndex = oriStr.IndexOf(')');
-                int number = Parse.Int(oriStr.Substring(1, endIndex - 1));
-                return number;
+                return Parse.Int(oriStr.Substring(1, endIndex - 1));
             }
             return NO_NUMBER;
         }

@@ -132,7 +132,7 @@ namespace Night
 
             for (int i = 0; i < vResolutionUI.Length; i++)
             {
-                int iConvert = (int)i + viewYOffset;
+                int iConvert = i + viewYOffset;
 
                 if (iConvert < vValidResolution.Count)
                 {
@@ -169,7 +169,7 @@ namespace Night
                     curSelInView++;
                     if (curSelInView >= vValidResolution.Count)
                     {
-                        curSelInView = (int)vValidResolution.Count - 1;
+                        curSelInView = vValidResolution.Count - 1;
                     }
                 }
                 else

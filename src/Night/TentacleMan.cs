@@ -28,7 +28,7 @@ namespace Night
 		public override void onHitTarget(StageObj so)
 		{
 			beginFade();
-			DamageCom damageCom = (DamageCom)effectInfoMove.goEffect.GetComponent<DamageCom>();
+			DamageCom damageCom = effectInfoMove.goEffect.GetComponent<DamageCom>();
 			if (damageCom != null)
 			{
 				damageCom.applyHit(so);

@@ -497,7 +497,7 @@ namespace Talribex.Item
 
             if (baseItem == null)
             {
-                io.write((int)-1);
+                io.write(-1);
                 return;
             }
 
@@ -515,7 +515,7 @@ namespace Talribex.Item
             io.read(out itemID);
             Debug.Log("ItemSlot.read for itemID : " + itemID);
 
-            if (itemID != (int)-1)
+            if (itemID != -1)
             {
                 if (createID(itemID) && itemExt != null)
                 {

@@ -22,7 +22,7 @@ namespace Talribex.Render
             lineMaterial.SetInt("_SrcBlend", (int)UnityEngine.Rendering.BlendMode.SrcAlpha);
             lineMaterial.SetInt("_DstBlend", (int)UnityEngine.Rendering.BlendMode.OneMinusSrcAlpha);
             lineMaterial.SetInt("_Cull", (int)UnityEngine.Rendering.CullMode.Off);
-            lineMaterial.SetInt("_ZWrite", (int)0);
+            lineMaterial.SetInt("_ZWrite", 0);
         }
 
         public void drawPoint2D(float x1, float y1, Color clr)

@@ -132,8 +132,7 @@ namespace Talribex.SideScroller
 		}
 		public static string[] ScanDirectory( )
 		{
-			string[] vSubFolder = IO.Directory.getSubFolder("./Assets/Resources/Stage");
-			return vSubFolder;
+			return IO.Directory.getSubFolder("./Assets/Resources/Stage");
 		}
 		public void scanDirectory( Game game )
 		{

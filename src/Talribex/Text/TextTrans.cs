@@ -332,7 +332,7 @@ namespace Talribex.Text
 
             if (!read(fullFileName))
             {
-                s = ((int)0).ToString();
+                s = 0.ToString();
 
                 fullFileName = resourcePathName + "/" + fileName + s;
                 read(fullFileName);
