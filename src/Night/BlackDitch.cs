@@ -196,10 +196,10 @@ namespace Night {
 					else if(!bFaceRight 
 					&& hero.pos.x < rect.left) {
 						if(bFaceRight != hero.bFaceRight) {
-							hero.startActHurt(-20, 0, true, AE_Overlap.HURT.NORMAL_BACK, "受傷/背面", 3);
+							hero.startActHurt(20, 0, true, AE_Overlap.HURT.NORMAL_BACK, "受傷/正面", 3);
 						}
 						else {
-							hero.startActHurt(20, 0, true, AE_Overlap.HURT.NORMAL_BACK, "受傷/正面", 3);
+							hero.startActHurt(-20, 0, true, AE_Overlap.HURT.NORMAL_BACK, "受傷/背面", 3);
 						}
 					}
 				}

@@ -726,7 +726,7 @@ namespace Night
 
         public override void updateMaxCooldown()
         {
-            this.cooldown.setMax(FormulaTable.theOne.spell425_CoolDown / ItemSpell.hero._getTotalSpellCooldownRegenRate());
+            this.cooldown.setMax(FormulaTable.theOne.spell420_CoolDown / ItemSpell.hero._getTotalSpellCooldownRegenRate());
         }
 
         public override bool restart(Talribex.Item.ItemSlot slot)
@@ -735,6 +735,7 @@ namespace Night
             {
                 return false;
             }
+            ItemSpell.hero.unitAttr.MP.add(-getCostMP());
             Point eyePos = ItemSpell.hero.pos;
             if (ItemSpell.hero.bFaceRight)
             {

@@ -107,7 +107,7 @@ namespace Night
 			else if (newAct.name == "橫掃/第一段" || newAct.name == "橫掃/第二段")
 			{
 				if (newAct.name == "橫掃/第一段")
-					((Action)newAct).getAE_Key("橫掃/第二段").workFrame = STD_ARROW_ID - ActEvent.timeToFrame(skillTree.getAxeSkill3DecTime());
+					((Action)newAct).getAE_Key("橫掃/第二段").workFrame = 20 - ActEvent.timeToFrame(skillTree.getAxeSkill3DecTime());
 				else
 					((Action)newAct).getAE_Key("橫掃/第一段").workFrame = 28 - ActEvent.timeToFrame(skillTree.getAxeSkill3DecTime());
 			}

@@ -53,13 +53,12 @@ namespace Night
 
         public override void work(float timePass)
         {
+            curTime += timePass;
             hurtClock.work(timePass);
             if (!hurtClock.bEnd)
             {
                 return;
             }
-
-            curTime += timePass;
 
             if (curTime < hurtTimeBegin) return;
             if (curTime > hurtTimeEnd) return;

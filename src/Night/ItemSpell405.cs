@@ -64,6 +64,7 @@ namespace Night
 			{
 				return false;
 			}
+			ItemSpell.hero.unitAttr.MP.add(-this.getCostMP());
 			this.showCastEffect(ItemSpell.hero, this.preloadCastEffectInfo);
 			this.viewEyePreloadEffectInfoHero.setPosition(this.getEyePos(ItemSpell.hero));
 			this.viewEyePreloadEffectInfoHero.maxEmitTime = 3f;

@@ -33,6 +33,7 @@ namespace Night
 		{
 			if (!base.restart(slot))
 				return false;
+			ItemSpell.hero.unitAttr.MP.add(-getCostMP());
 
 			Talribex.Geometry.Point	spos = ItemSpell.hero.pos;
 			if(ItemSpell.hero.bFaceRight)

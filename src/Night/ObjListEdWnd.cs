@@ -282,7 +282,7 @@ public class ObjListEdWnd : LayoutWnd {
 
 			for (int i = 0; i < vObjType.Length; ++i) {
 				if (typeID == vObjType[i]) {
-					listEnemyType.setCurSel(i);
+					listEnemyType.setSelectObj(typeID);
 				}
 			}
 			updateObjListUI();

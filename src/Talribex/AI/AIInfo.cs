@@ -724,13 +724,13 @@ namespace Talribex.AI
 			}
 			aiName = "";
 
-			idName = _baseBoxInfo.idName;
-			useBoxName = _baseBoxInfo.aiBoxName;
-			vActName = _baseBoxInfo.vActName;
+			idName = _baseBoxInfo?.idName;
+			useBoxName = _baseBoxInfo?.aiBoxName;
+			vActName = _baseBoxInfo?.vActName;
 
 
-			initClock = new RangeClock(_baseBoxInfo.initTimeMin, _baseBoxInfo.initTimeMax);
-			coolDownClock = new  Clock(_baseBoxInfo.coolDown);
+			initClock = new RangeClock(_baseBoxInfo?.initTimeMin ?? 0, _baseBoxInfo?.initTimeMax ?? 0);
+			coolDownClock = new  Clock(_baseBoxInfo?.coolDown ?? 0);
 			coolDownClock.setEnd();
 		}
 

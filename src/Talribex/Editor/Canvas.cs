@@ -86,13 +86,13 @@ namespace Talribex.Editor
 
         public void line(Point from, Point to, Color color)
         {
+            from.shift(viewOffset);
+            to.shift(viewOffset);
             if (axis == AXIS.LEFT_BOTTOM)
             {
                 from.y = viewHeight - from.y;
                 to.y = viewHeight - to.y;
             }
-            from.shift(viewOffset);
-            to.shift(viewOffset);
             ED_GUI.Line(from, to, color);
         }
     }

@@ -88,7 +88,7 @@ namespace Talribex.GUI {
 		{
 			for( int y1 = 0; y1 < vvItem.GetLength(0); y1++){
 				for( int x1 = 0; x1 < vvItem.GetLength(1); x1++){
-					if(vvItem[y1, x1].obj == obj){
+					if(Equals(vvItem[y1, x1].obj, obj)){
 						return x1 * hCount + y1;
 					}
 				}
