@@ -258,9 +258,9 @@ namespace Night
                 StageActObj _so = so as StageActObj;
                 if (_so.unitAttr.bDead)
                     return;
+                aniObj.show(false);
                 if (!_so.isEnablePassiveOverlap())
                     return;
-                aniObj.show(false);
                 bNeedDelete = true;
                 bEnd = true;
                 enableMoveControl(false);

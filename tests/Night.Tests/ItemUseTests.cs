@@ -107,6 +107,35 @@ namespace Night.Tests
             }
         }
 
+        // 法術 405, 407, 420 施法時也付各自的 MP (405 的表格是 0, 測試時給它 10); 420 的冷卻是它自己的表格值
+        [Fact]
+        public void everySpellPaysItsMPAndTakesItsOwnCooldown()
+        {
+            int[] vOld405CostMP = FormulaTable.theOne.vSpell405_CostMP;
+            try
+            {
+                ForgetSpellHero.forget();
+                Hero hero = startGame().stage.hero;
+                FormulaTable.theOne.vSpell405_CostMP = new[] { 10, 10, 10 };
+                foreach (int id in new[] { 405, 407, 420 })
+                {
+                    ItemSpell spell = ItemSpellMan.theOne.getSpell(id);
+                    Assert.True(spell.getCostMP() > 0);
+                    hero.unitAttr.MP.cur = hero.unitAttr.MP.max;
+                    int mp = hero.unitAttr.MP.cur;
+                    spell.cooldown.setEnd();
+                    Assert.True(spell.restart(new Talribex.Item.ItemSlot()), id.ToString());
+                    Assert.Equal(mp - spell.getCostMP(), hero.unitAttr.MP.cur);
+                }
+                UnityLoop.Step();
+                Assert.Equal(FormulaTable.theOne.spell420_CoolDown / hero._getTotalSpellCooldownRegenRate(), ItemSpellMan.theOne.getSpell(420).cooldown.max);
+            }
+            finally
+            {
+                FormulaTable.theOne.vSpell405_CostMP = vOld405CostMP;
+            }
+        }
+
         // 大老鼠倒下, 掉出金錢的道具盒; 主角走過去碰到就撿起, 錢加上掉的數目, 盒子消失.
         // 關卡裡的寶箱 (放著道具 112) 要站在上面按上才打開, 道具進背包
         [Fact]

@@ -69,6 +69,30 @@ namespace Night.Tests
             Assert.True(count > 80, count + " kinds");
         }
 
+        // 裂嘴獸與黑溝的地震: 頭目面向左 (出場的頭兩秒), 主角在牠左邊的地上面向牠: 主角正面受傷, 被推離頭目, 如面向右時
+        [Fact]
+        public void aBossQuakeHurtsTheHeroFacingItFromTheFront()
+        {
+            Game game = StartTests.startGame();
+            Hero hero = game.stage.hero;
+            foreach (int sid in new[] { SID.GAPING_MOUTH, SID.BLACK_DITCH })
+            {
+                StageActObj boss = (StageActObj)game.stage.createObjNextFrame(sid, new Point(hero.pos.x + 10, hero.pos.y));
+                UnityLoop.RunFrames(2);
+                hero.setPos(new Point(boss.rect.left - 2, hero.pos.y));
+                hero.bFaceRight = true;
+                UnityLoop.Step();
+                Assert.False(boss.bFaceRight);
+                float x = hero.pos.x;
+                boss.actSys.pushNotify(new AE_Notify { info = "地震" });
+                UnityLoop.RunFrames(5);
+                Assert.Equal("受傷/正面", hero.actSys.curAct.name);
+                Assert.True(hero.pos.x < x, boss.GetType().Name + " pushed the hero to " + hero.pos.x);
+                game.stage.delObj(boss);
+                UnityLoop.RunFrames(60);
+            }
+        }
+
         // 第二關: 主角走進頭目前的區域, 頭目 (MineTumor) 開戰, 血條出現; 主角打到牠, 血條的血減少
         [Fact]
         public void theSecondStageBossShowsItsBarAndLosesHP()
