@@ -118,5 +118,31 @@ namespace Night.Tests
             Assert.True(boss.unitAttr.HP.cur < boss.unitAttr.HP.max, "boss HP " + boss.unitAttr.HP.cur);
             Assert.True(game.gameUI.bossWnd.bSelfShow);
         }
+
+        // 冰風暴 (公主的招): 主角站在風暴裡, 風暴 1.2 秒到 4.2 秒間每 0.2 秒打他 (往上推, 冰緩); 風暴的時間每個frame都算 (冷卻中也算),
+        // 所以他被打過, 而 5.3 秒後 (一frame 1/60 秒) 不再被打: 之後一秒都站在地上, 沒有冰緩
+        [Fact]
+        public void theIceStormStopsHittingAfterItsTime()
+        {
+            Game game = StartTests.startGame();
+            Hero hero = game.stage.hero;
+            // 空白的特效 prefab 加上高的傷害框, 主角被推起時仍在裡面 (遊戲以 Resources.Load(路徑) 載入)
+            GameObject prefab = (GameObject)Resources.Load("Effect/Enemies/Princess/Princess_FrostTornado");
+            prefab.AddComponent<BoxCollider2D>().size = new Vector2(4, 60);
+            new IceStorm(hero.pos);
+            bool bHit = false;
+            for (int i = 0; i < 320; i++)
+            {
+                UnityLoop.Step();
+                bHit |= hero.buffEffectman.hasBuff(BuffEffectMan.BUFF.ICE_SLOW);
+            }
+            Assert.True(bHit);
+            for (int i = 0; i < 60; i++)
+            {
+                UnityLoop.Step();
+                Assert.True(hero.bOnGroundOrObj && !hero.buffEffectman.hasBuff(BuffEffectMan.BUFF.ICE_SLOW), "frame " + (320 + i) + ", hero y " + hero.pos.y);
+            }
+            Assert.Empty(UnityLoop.Errors);
+        }
     }
 }
