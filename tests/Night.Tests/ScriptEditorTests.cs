@@ -208,6 +208,14 @@ namespace Night.Tests
             int ratCount = game.stage.getObjList(SID.BIG_RAT).Count;
             StartTests.press(KeyCode.Insert);
             Assert.Equal(ratCount, game.stage.getObjList(SID.BIG_RAT).Count);
+            // 點到地上的開關: 怪物清單沒有它的型別, 不選到別的怪物型別 (如 Villager03), Insert 仍不加物件
+            StageObj groundSwitch = game.stage.createObj(SID.SWTICH_GROUND);
+            groundSwitch.setPos(new Point(14, 0));
+            click(new Vector3(14, 0.5f, 0), false);
+            int objCount = game.stage.getObjList().Count;
+            StartTests.press(KeyCode.Insert);
+            Assert.Equal(objCount, game.stage.getObjList().Count);
+            game.stage.delObj(groundSwitch);
 
             click(new Vector3(6, -2.8f, 0), true);      // 清單的 BigRat
             click(new Vector3(10, 1, 0), false);
